@@ -1,0 +1,9 @@
+namespace RetroGecko.PluginSdk.Editor;
+
+/// <summary>
+/// Editor lifecycle notifications passed to EditorPlugin.HandleEvent.
+/// </summary>
+public enum EditorEvent
+{
+    MapLoaded, MapSaved
+}

@@ -1,0 +1,11 @@
+namespace RetroGecko.PluginSdk;
+
+/// <summary>
+/// Game-wide notifications passed to Plugin.HandleEvent.
+/// </summary>
+public enum GameEvent : byte
+{
+    LoadComplete,
+    SongChanged,
+    ModeSwitched
+}

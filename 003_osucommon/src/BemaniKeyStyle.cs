@@ -1,0 +1,8 @@
+namespace osu_common
+{
+    public enum BemaniKeyStyle
+    {
+        LeftToRight,
+        Symmetrical
+    }
+}

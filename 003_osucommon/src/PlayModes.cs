@@ -1,0 +1,9 @@
+namespace osu_common
+{
+    public enum PlayModes
+    {
+        OsuStandard,
+        Taiko,
+        CatchTheBeat
+    }
+}

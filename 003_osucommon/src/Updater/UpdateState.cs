@@ -1,0 +1,10 @@
+namespace osu_common.Updater
+{
+    public enum UpdateState
+    {
+        NoUpdate,
+        Error,
+        NeedsRestart,
+        Completed
+    }
+}

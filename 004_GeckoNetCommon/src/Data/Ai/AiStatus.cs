@@ -1,0 +1,8 @@
+namespace GeckoNet.Common.Data.Ai;
+
+public enum AiStatus : byte
+{
+    Unknown,
+    Offline,
+    Online
+}

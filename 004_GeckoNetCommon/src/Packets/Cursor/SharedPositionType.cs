@@ -1,0 +1,8 @@
+namespace GeckoNet.Common.Packets.Cursor;
+
+public enum SharedPositionType : byte
+{
+    Cursor,
+    Miss,
+    Smoke,
+}

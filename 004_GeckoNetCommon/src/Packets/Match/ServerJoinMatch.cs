@@ -1,0 +1,10 @@
+using MessagePack;
+
+namespace GeckoNet.Common.Packets.Match;
+
+[PacketImplemention(1)]
+[MessagePackObject]
+public class ServerJoinMatch : IPacket
+{
+    [Key(0)] public int UserId { get; set; }
+}

@@ -1,0 +1,7 @@
+using MessagePack;
+
+namespace GeckoNet.Common.Packets.Ping;
+
+[PacketImplemention(1)]
+[MessagePackObject]
+public class ClientPong : IPacket;

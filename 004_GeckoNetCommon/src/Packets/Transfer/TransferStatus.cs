@@ -1,0 +1,8 @@
+namespace GeckoNet.Common.Packets.Transfer;
+
+public enum TransferStatus : byte
+{
+    Ongoing,
+    Complete,
+    Aborted,
+}

@@ -1,0 +1,9 @@
+namespace GeckoNet.Common.Packets.Transfer;
+
+public enum TransferType : byte
+{
+    SkinCursor,
+    BeatmapPackage,
+    BeatmapFile,
+    SkinPackage,
+}

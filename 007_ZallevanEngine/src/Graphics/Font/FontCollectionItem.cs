@@ -1,0 +1,9 @@
+using System.Drawing;
+
+namespace Zallevan.Engine.Graphics.Font;
+
+public struct FontCollectionItem
+{
+    public FontFamily Family;
+    public FontStyle Style;
+}

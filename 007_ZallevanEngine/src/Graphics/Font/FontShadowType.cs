@@ -1,0 +1,8 @@
+namespace Zallevan.Engine.Graphics.Font;
+
+public enum FontShadowType : byte
+{
+    None,
+    Normal,
+    Border
+}

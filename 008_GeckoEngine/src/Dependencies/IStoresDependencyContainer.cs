@@ -1,0 +1,10 @@
+using GeckoEngine.Dependencies.Containers;
+
+namespace GeckoEngine.Dependencies;
+
+public interface IStoresDependencyContainer
+{
+    IDependencyContainer Dependencies { get; }
+
+    IStoresDependencyContainer? ParentDependencyContainer { get; }
+}

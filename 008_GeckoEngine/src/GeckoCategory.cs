@@ -1,0 +1,27 @@
+namespace GeckoEngine;
+
+public enum GeckoCategory
+{
+    Startup,
+    Drawable,
+    Input,
+    Draw,
+    Update,
+    Audio,
+    Window,
+    Network,
+    Chat,
+    Status,
+    Notification,
+    MassiveNotification,
+    Config,
+    BeatmapManager,
+    TextureManager,
+    Hardware,
+    Interop,
+    Updater,
+    Job,
+    OpenXR,
+    FNA3D,
+    SDL
+}

@@ -1,0 +1,8 @@
+namespace GeckoEngine.Graphics.Text;
+
+public enum FontShadowType : byte
+{
+    None,
+    Normal,
+    Border
+}

@@ -1,0 +1,11 @@
+using Microsoft.Xna.Framework.Graphics;
+using Microsoft.Xna.Framework;
+using System.Drawing;
+
+namespace GeckoEngine.Graphics.Text;
+
+public struct MeasuredText
+{
+    public required Vector2 Measurements;
+    public required RectangleF[] CharacterRegions;
+}

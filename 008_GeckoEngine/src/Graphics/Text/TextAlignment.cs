@@ -1,0 +1,9 @@
+namespace GeckoEngine.Graphics.Text;
+
+public enum TextAlignment : byte
+{
+    Left = 0,
+    LeftFixed = 3,
+    Centre = 1,
+    Right = 2
+}

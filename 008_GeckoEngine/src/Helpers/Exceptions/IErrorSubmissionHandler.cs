@@ -1,0 +1,6 @@
+namespace GeckoEngine.Helpers.Exceptions;
+
+public interface IErrorSubmissionHandler
+{
+    void Submit(Exception e, string feedback = "");
+}

@@ -1,0 +1,2 @@
+namespace GeckoEngine.Textures;
+public abstract class Texture {}

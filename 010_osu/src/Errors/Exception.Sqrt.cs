@@ -1,0 +1,13 @@
+using System;
+
+namespace Errors
+{
+
+    public class PlainException : Exception
+    {
+        public PlainException()
+        {
+
+        }
+    }
+}

@@ -1,0 +1,15 @@
+namespace GeckoNet.Common.Data.Cursor;
+
+public class CachedCursor
+{
+    public readonly int OwnerId;
+    public readonly string TextureName;
+    public readonly CompressedData TextureData;
+
+    public CachedCursor(int ownerId,string textureName)
+    {
+        OwnerId = ownerId;
+        TextureName = textureName ?? string.Empty;
+        TextureData = new CompressedData();
+    }
+}

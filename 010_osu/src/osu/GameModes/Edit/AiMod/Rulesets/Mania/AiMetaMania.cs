@@ -1,0 +1,63 @@
+using System;
+using osu.Graphics.Renderers;
+using osu.GameplayElements.HitObjects;
+using osu.GameplayElements.HitObjects.Osu;
+using osu.GameplayElements.HitObjects.Mania;
+using osu.GameplayElements.Scoring.Processors;
+using osu.GameModes.Play;
+using osu.GameModes.Play.Rulesets.Mania;
+using osu.GameModes.Edit.AiMod.Rulesets.Osu;
+using osu_common.Helpers;
+
+
+namespace osu.GameModes.Edit.AiMod.Rulesets.Mania
+{
+    internal sealed class AiMetaMania : AiMeta
+    {
+        public AiMetaMania()
+        {
+            checkStacking = false;
+        }
+
+        protected override void checkLetterboxAndCountdown()
+        {
+            if (map.LetterboxInBreaks)
+            {
+                Reports.Add(new AiReport(Severity.Warning, LocalisationManager.GetString(OsuString.AIMetaMania_NoManiaLetterbox)));
+            }
+
+            if (map.Countdown != CountdownSpeed.NoCountdown)
+            {
+                Reports.Add(new AiReport(Severity.Warning, LocalisationManager.GetString(OsuString.AIMetaMania_NoManiaCountdown)));
+            }
+            
+            base.checkLetterboxAndCountdown();
+        }
+
+        protected override void checkStatistics()
+        {
+            if (Math.Round(map.DifficultyHpDrainRate) < 4 && (int)Difficulty < 2)
+            {
+                Reports.Add(new AiReport(Severity.Notice, LocalisationManager.GetString(OsuString.AIMetaMania_EasyHpBelow4)));
+            }
+            else if (Math.Round(map.DifficultyHpDrainRate) < 7 && (int)Difficulty >= 2)
+            {
+                Reports.Add(new AiReport(Severity.Notice, LocalisationManager.GetString(OsuString.AIMetaMania_HardHpBelow7)));
+            }
+
+            double silderRatio = (double)map.countSlider / (double)map.ObjectCount;
+            if (silderRatio < 0.05 && Math.Round(map.DifficultyOverall) < 8)
+            {
+                Reports.Add(new AiReport(Severity.Notice, LocalisationManager.GetString(OsuString.AIMetaMania_VeryLowSliderOdBelow8)));
+            }
+            else if (silderRatio < 0.25 && Math.Round(map.DifficultyOverall) < 7)
+            {
+                Reports.Add(new AiReport(Severity.Notice, LocalisationManager.GetString(OsuString.AIMetaMania_LowSliderOdBelow7)));
+            }
+            else if (Math.Round(map.DifficultyOverall) < 5)
+            {
+                Reports.Add(new AiReport(Severity.Notice, LocalisationManager.GetString(OsuString.AIMetaMania_OdBelow5)));
+            }
+        }
+    }
+}

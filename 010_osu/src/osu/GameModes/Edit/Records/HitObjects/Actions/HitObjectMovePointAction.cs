@@ -1,0 +1,154 @@
+using System.Collections.Generic;
+using Microsoft.Xna.Framework;
+using osu.Input;
+using osu.GameplayElements.HitObjects;
+using osu.GameplayElements.HitObjects.Osu;
+using osu.GameplayElements;
+using System;
+using osu_common.Helpers;
+using osu.GameModes.Edit.Components;
+using osu.GameModes.Edit.Forms;
+using osu.UserInterface;
+
+namespace osu.GameModes.Edit.Records.HitObjects.Actions
+{
+    class HitObjectMovePointAction : HitObjectAction
+    {
+        internal HitObjectMovePointAction(HitObjectRecord record, Modifier mod = Modifier.None)
+            : base(record, mod)
+        {
+            //on by default, turned off once the curve type data has been replaced.
+            allowCurveTypeUpdates = true;
+
+            pointData = new List<HitObjectRecord.SliderPointData>();
+            curveTypeData = new List<CurveTypes>();
+
+            Type = ActionType.HitObject_MovePoint;
+        }
+
+        protected override bool usesActiveStorage
+        {
+            get { return false; } //should always store everything
+        }
+
+        protected override void storeObject(object obj)
+        {
+            HitObjectRecord.SliderPointData data = obj as HitObjectRecord.SliderPointData;
+
+            if (data == null || !data.HasValidData() || pointData.Contains(data))
+                return; //fail
+
+            pointData.Add(data);
+            curveTypeData.Add(data.Slider.CurveTypeSavable);
+        }
+
+        protected override void replaceObjects(object obj)
+        {
+            HitObjectRecord.SliderPointData data = obj as HitObjectRecord.SliderPointData;
+
+            if (data == null || !data.HasValidData())
+                return; //fail
+
+            //clear old data
+            pointData.Clear();
+            pointData.Add(data);
+
+            if (allowCurveTypeUpdates)
+            {
+                curveTypeData.Clear();
+                curveTypeData.Add(data.Slider.CurveTypeSavable);
+
+                allowCurveTypeUpdates = false; //done
+            }
+        }
+
+        internal override bool SetBackupData()
+        {
+            return true;
+        }
+
+        internal override void RemoveBackupData()
+        {
+            removeList.Add(pointData);
+            removeList.Add(curveTypeData);
+
+            base.RemoveBackupData();
+        }
+
+        internal override bool HasChange
+        {
+            get
+            {
+                int dataIndex = 0;
+                foreach (HitObjectRecord.SliderPointData data in pointData)
+                {
+                    if (data.HasValidData())
+                    {
+                        if (data.Position != data.Slider.sliderCurvePoints[data.SliderPointIndex] ||
+                            data.Slider.CurveType != curveTypeData[dataIndex]) //if any data changed
+                        {
+                            return true;
+                        }
+                    }
+
+                    ++dataIndex;
+                }
+                return false;
+            }
+        }
+
+        internal override void ChangeState(State undoState)
+        {
+            int index = 0;
+            foreach (HitObjectRecord.SliderPointData data in pointData)
+            {
+                SliderOsu slider = data.Slider;
+                List<Vector2> controlPoints = slider.sliderCurvePoints;
+
+                int pIndex = data.SliderPointIndex;
+
+                Vector2 pointOriginalPosition = controlPoints[pIndex];
+
+                float xDiff = pointOriginalPosition.X - data.Position.X;
+                float yDiff = pointOriginalPosition.Y - data.Position.Y;
+
+                Vector2 difference = new Vector2(xDiff, yDiff);
+
+                Vector2 newPosition = pointOriginalPosition - difference;
+
+                //move point
+                controlPoints[pIndex] = newPosition;
+
+                //move linked inheritedPoint.
+                if(data.IsRed)
+                {
+                    if (pIndex >= 1 && controlPoints[pIndex - 1] == data.Position)
+                        controlPoints[pIndex - 1] = newPosition;
+                    else
+                        controlPoints[pIndex + 1] = newPosition;
+                }
+
+                //update data
+                data.Position = pointOriginalPosition;
+
+                //move whole slider if first point is selected
+                if(pIndex == 0)
+                {
+                    slider.Position = slider.BasePosition -= difference;
+                    slider.sliderStartCircle.UpdatePosition(slider.Position, false);
+                }
+
+                //change curve type
+                CurveTypes old = slider.CurveType;
+                slider.CurveTypeSavable = slider.CurveType = curveTypeData[index];
+                curveTypeData[index] = old; //replace data
+
+                slider.SpatialLength = 0; //reset spatialLength so that it can be recalculated
+
+                slider.UpdateCalculations(true);
+
+                ++index;
+            }
+        }
+    }
+}

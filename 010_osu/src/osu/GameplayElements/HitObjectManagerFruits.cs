@@ -1,0 +1,116 @@
+using System;
+using osu.GameplayElements;
+using osu.GameplayElements.HitObjects;
+using osu.GameplayElements.HitObjects.Fruits;
+using osu.GameplayElements.HitObjects.Osu;
+using osu.GameModes.Play.Rulesets;
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Graphics;
+using Microsoft.Xna.Framework.Input;
+using osu.Graphics;
+using osu.Graphics.Primitives;
+using osu.GameplayElements.Scoring;
+using System.Windows.Forms;
+using osu.GameModes.Play.Rulesets.Catch;
+using osu.Audio;
+using osu.GameplayElements.Beatmaps;
+using Un4seen.Bass;
+using osu.Helpers;
+using osu.GameplayElements.StatisticEvents;
+using osu.Graphics.Renderers;
+using osu.Graphics.Sprites;
+using osu.GameModes.SongSelection;
+using osu.Input.Handlers;
+using osu.Graphics.Skinning;
+using osu.Online;
+using osu.Input;
+using osu.Input.Bindings;
+using osu.UserInterface;
+using osu_common.Helpers;
+using osu.Input.Sets;
+using osu.GameModes.Play;
+
+namespace osu.GameplayElements
+{
+    public class HitObjectManagerFruits : HitObjectManager
+    {
+        internal HitObjectManagerFruits()
+            : base()
+        {
+        }
+
+        internal override HitFactory CreateHitFactory() { return new HitFactoryFruits(this); }
+
+        internal override void ComboColoursReset()
+        {
+            ComboColours.Clear();
+
+            Color tempColor;
+            for (int i = 1; i < 6; i++)
+            {
+                tempColor = SkinManager.LoadColour("Combo" + i.ToString(), true);
+
+                if (tempColor.A != 0)
+                {
+                    ComboColours.Add(tempColor);
+                }
+            }
+        }
+
+        protected override void AddSlider(Slider s)
+        {
+            s.Update();
+            SliderFruits sf = (SliderFruits)s;
+            foreach (HitCircleFruits h in sf.Fruits)
+            {
+                Add(h);
+            }
+        }
+
+        protected override void AddSpinner(Spinner s)
+        {
+            SpinnerFruits sf = (SpinnerFruits)s;
+            foreach (HitCircleFruitsSpin h in sf.Fruits)
+            {
+                Add(h);
+            }
+        }
+
+        protected override void PostProcessing()
+        {
+        }
+
+        internal override void UpdateVariables(bool redrawSliders, bool lazy)
+        {
+            base.UpdateVariables(redrawSliders, lazy);
+        }
+
+        internal override IncreaseScoreType Hit(HitObject h)
+        {
+            lastHitObject = h;
+
+            //keep miss streak
+            IncreaseScoreType i = h.Hit();
+            if (i == IncreaseScoreType.Miss)
+                CurrentComboBad++;
+
+            //keep a barrier on hitObjects recognized by current time
+            int index = hitObjects.BinarySearch(h);
+            currentHitObjectIndex = index < 0 ? ~index : index;
+
+            string audio = string.Empty;
+
+            //end of combo
+            if (index == hitObjectsCount - 1 || hitObjects[index + 1].NewCombo)
+            {
+                audio = CurrentComboBad == 0 ? "g" : "b";
+                if (i == IncreaseScoreType.Hit300 && CurrentComboBad == 0)
+                    i |= IncreaseScoreType.GekiAddition;
+                CurrentComboBad = 0;
+            }
+
+            OnHit(i, audio, h);
+            return i;
+        }
+    }
+}

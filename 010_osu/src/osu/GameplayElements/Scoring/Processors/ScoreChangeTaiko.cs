@@ -1,0 +1,27 @@
+using osu.GameModes.Play.Rulesets;
+
+namespace osu.GameplayElements.Scoring.Processors
+{
+	internal sealed class ScoreChangeTaiko : ScoreChange
+	{
+        override public int BaseHitValue
+		{
+			get
+			{
+				IncreaseScoreType type =
+					this.HitValue & (IncreaseScoreType)(~7);
+				int num = 0;
+				if ((((int)type) & 1536) > 0)
+					num = 300;
+				else if ((((int)type) & 0x8000) > 0)
+					num = 200;
+
+				return num;
+			}
+		}
+
+        public ScoreChangeTaiko(IncreaseScoreType value, bool increaseCombo, bool addComboMultiplier)
+            : base(value, increaseCombo, addComboMultiplier)
+        { }
+    }
+}

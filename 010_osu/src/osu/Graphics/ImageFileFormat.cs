@@ -1,0 +1,8 @@
+namespace osu.Graphics
+{
+    internal enum ImageFileFormat
+    {
+        Jpg,
+        Png,
+    }
+}

@@ -1,0 +1,12 @@
+namespace osu.Graphics.Notifications
+{
+    public enum MessageBoxIcon
+    {
+        Information,
+        Error,
+        Exclamation,
+        Asterisk,
+        Question,
+        None,
+    }
+}

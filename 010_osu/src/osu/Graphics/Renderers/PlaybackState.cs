@@ -1,0 +1,9 @@
+namespace osu.Graphics.Renderers
+{
+    internal enum PlaybackState : byte
+    {
+        Stopped,
+        Running,
+        Exiting
+    }
+}

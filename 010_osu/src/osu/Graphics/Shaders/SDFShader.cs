@@ -1,0 +1,182 @@
+using Microsoft.Xna.Framework;
+using OpenTK.Graphics.OpenGL;
+using System;
+using System.Collections.Generic;
+
+namespace osu.Graphics.Shaders
+{
+    public sealed class SDFShader : IDisposable
+    {
+        private int prog = 0;
+        private int vs = 0;
+        private int fs = 0;
+        private int vao = 0;
+
+        private readonly Dictionary<string, int> u = new Dictionary<string, int>();
+
+        public SDFShader()
+        {
+            vs = Compile(ShaderType.VertexShader, vsSrc);
+            fs = Compile(ShaderType.FragmentShader, fsSrc);
+
+            prog = GL.CreateProgram();
+            GL.AttachShader(prog, vs);
+            GL.AttachShader(prog, fs);
+
+            GL.BindAttribLocation(prog, 0, "m_Position");
+            GL.BindAttribLocation(prog, 1, "m_Colour");
+            GL.BindAttribLocation(prog, 2, "m_TexCoord");
+            GL.BindAttribLocation(prog, 3, "m_Time");
+            GL.BindAttribLocation(prog, 4, "m_Extent");
+
+            GL.LinkProgram(prog);
+            GL.GetProgram(prog, GetProgramParameterName.LinkStatus, out int ok);
+            if (ok == 0)
+            {
+                string log = GL.GetProgramInfoLog(prog);
+                Cleanup();
+                throw new Exception("GL link failed: " + log);
+            }
+
+            try
+            {
+                GL.GetInteger(GetPName.MajorVersion, out int maj);
+                GL.GetInteger(GetPName.MinorVersion, out int min);
+                if (maj >= 3)
+                {
+                    GL.GenVertexArrays(1, out vao);
+                    GL.BindVertexArray(vao);
+                }
+            }
+            catch { }
+        }
+
+        public void Begin()
+        {
+            GL.UseProgram(prog);
+        }
+
+        public void End()
+        {
+            GL.UseProgram(0);
+        }
+
+        // ─── uniform helpers ───────────────────────────────────────
+        private int UL(string name)
+        {
+            if (u.TryGetValue(name, out int id)) return id;
+            id = GL.GetUniformLocation(prog, name);
+            u[name] = id;
+            return id;
+        }
+        public void Set(string name, float v)
+        {
+            GL.Uniform1(UL(name), v);
+        }
+        public void Set(string name, Vector2 v)
+        {
+            GL.Uniform2(UL(name), v.X, v.Y);
+        }
+        public void Set(string name, Vector4 v)
+        {
+            GL.Uniform4(UL(name), v.X, v.Y, v.Z, v.W);
+        }
+        public void Set(string name, int v)
+        {
+            GL.Uniform1(UL(name), v);
+        }
+        public void Set(string name, bool v)
+        {
+            GL.Uniform1(UL(name), v ? 1 : 0);
+        }
+        public void Set(string name, OpenTK.Matrix4 m)
+        {
+            // OpenTK 1.x: UniformMatrix4 takes ref + transpose flag
+            GL.UniformMatrix4(UL(name), false, ref m);
+        }
+
+        // ─── compile/link ──────────────────────────────────────────
+        private static int Compile(ShaderType type, string src)
+        {
+            int id = GL.CreateShader(type);
+            GL.ShaderSource(id, src);
+            GL.CompileShader(id);
+            GL.GetShader(id, ShaderParameter.CompileStatus, out int ok);
+            if (ok == 0)
+            {
+                string log = GL.GetShaderInfoLog(id);
+                GL.DeleteShader(id);
+                throw new Exception($"{type} compile failed: {log}");
+            }
+            return id;
+        }
+
+        private void Cleanup()
+        {
+            if (prog != 0) GL.DeleteProgram(prog);
+            if (vs != 0) GL.DeleteShader(vs);
+            if (fs != 0) GL.DeleteShader(fs);
+            if (vao != 0) GL.DeleteVertexArray(vao);
+            prog = vs = fs = vao = 0;
+        }
+        public void Dispose()
+        {
+            Cleanup();
+        }
+
+        // ─── GLSL ──────────────────────────────────────────────────
+        private static readonly string vsSrc = @"
+        attribute vec2 m_Position;
+        attribute vec4 m_Colour;
+        attribute vec2 m_TexCoord;
+        attribute float m_Time;
+        attribute float m_Extent;
+
+        varying vec4 v_Colour;
+        varying vec2 v_TexCoord;
+        varying float v_Extent;
+        varying float v_Time;
+
+        uniform mat4 g_ProjMatrix;
+        uniform float g_FadeClock;
+
+        void main() {
+	        gl_Position = g_ProjMatrix * vec4(m_Position, 1.0, 1.0);
+	        v_Colour = m_Colour;
+	        v_TexCoord = m_TexCoord;
+	        v_Extent = m_Extent;
+	        v_Time = m_Time - g_FadeClock;
+        }
+    ";
+
+        private static readonly string fsSrc = @"
+        varying vec4 v_Colour;
+        varying vec2 v_TexCoord;
+        varying float v_Extent;
+        varying float v_Time;
+
+        uniform float g_OnePx;
+        uniform bool g_WhiteBlend;
+
+        // https://sdf-reference.example/articles/distfunctions2d/
+        float sdSegment(in vec2 p, in vec2 a, in vec2 b) {
+            vec2 pa = p-a, ba = b-a;
+            float h = clamp(dot(pa,ba)/dot(ba,ba), 0.0, 1.0);
+            return length(pa - ba*h);
+        }
+
+        float linearstep(float edge0, float edge1, float x) {
+            return clamp((x - edge0) / (edge1 - edge0), 0.0, 1.0);
+        }
+
+        void main() {
+            float dist = 1.0 - sdSegment(v_TexCoord, vec2(-v_Extent, 0.0), vec2(v_Extent, 0.0));
+            float invTime = 1.0 - v_Time;
+            float timeInterp = invTime * invTime * invTime;
+            float alpha = v_Colour.a * linearstep(timeInterp, timeInterp + g_OnePx, dist) * v_Time;
+            vec3 col = g_WhiteBlend ? pow(mix(pow(v_Colour.rgb, vec3(2.2)), vec3(1.0), linearstep(32.0 * timeInterp, 32.0 * timeInterp + 0.75, dist)), vec3(1.0 / 2.2)) : v_Colour.rgb;
+            gl_FragColor = vec4(col * alpha, alpha);
+        }
+    ";
+    }
+}

@@ -1,0 +1,10 @@
+namespace osu.Graphics.Skinning
+{
+    public enum Section
+    {
+        General,
+        Colours,
+        Fonts,
+        Mania
+    }
+}

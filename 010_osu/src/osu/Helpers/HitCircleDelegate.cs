@@ -1,0 +1,6 @@
+using osu.GameplayElements.HitObjects;
+
+namespace osu.Helpers
+{
+    internal delegate void HitCircleDelegate(HitObject h);
+}

@@ -1,0 +1,100 @@
+/*
+ * Start hands run to a background thread that polls kernel32's power status in a loop. Handlers
+ * added or removed from other threads reach that loop through the shared OnACOffline field, and
+ * lastStatus carries the previous reading between passes so that only a change raises the
+ * callback.
+ */
+namespace osu.Helpers
+{
+    using System;
+    using System.Runtime.InteropServices;
+    using System.Threading;
+
+    internal sealed partial class SystemPowerDetector
+    {
+        private Action OnACOffline;
+        /// <summary>
+        /// Null until the first poll finishes, so the first reading counts as a change.
+        /// </summary>
+        private ACLineStatus? lastStatus;
+
+        [DllImport("kernel32", EntryPoint = "GetSystemPowerStatus")]
+        private static extern bool GetSystemPowerStatus(SystemPowerStatus status);
+
+        internal void add_OnACOffline(Action value)
+        {
+            Action action;
+            Action onACOffline = OnACOffline;
+            do
+            {
+                action = onACOffline;
+                Action action3 = (Action) Delegate.Combine(action, value);
+                // If another thread replaced the handler list after it was read, the exchange
+                // fails and the loop retries with the newer list, so no registration is lost.
+                onACOffline = Interlocked.CompareExchange<Action>(ref OnACOffline, action3, action);
+            }
+            while (onACOffline != action);
+        }
+
+        internal void remove_OnACOffline(Action value)
+        {
+            Action action;
+            Action onACOffline = OnACOffline;
+            do
+            {
+                action = onACOffline;
+                Action action3 = (Action) Delegate.Remove(action, value);
+                onACOffline = Interlocked.CompareExchange<Action>(ref OnACOffline, action3, action);
+            }
+            while (onACOffline != action);
+        }
+
+        public void Start()
+        {
+            GameBase.RunBackgroundThread(new osu_common.Helpers.VoidDelegate(this.run));
+        }
+
+        private void run()
+        {
+            while (true)
+            {
+                try
+                {
+                    SystemPowerStatus status = new SystemPowerStatus();
+                    GetSystemPowerStatus(status);
+                    // Machines that report no battery never raise the callback.
+                    if ((status.BatteryFlag & BatteryFlag.NoBattery) == 0 && status.ACLineStatus == ACLineStatus.Offline)
+                    {
+                        ACLineStatus? nullable = this.lastStatus;
+                        ACLineStatus aCLineStatus = status.ACLineStatus;
+                        // True when there was no previous reading or it differed. For example,
+                        // Online then Offline fires once, and a second Offline poll does not.
+                        if (!((nullable.GetValueOrDefault() == aCLineStatus) & nullable.HasValue))
+                        {
+                            this.OnACOffline?.Invoke();
+                        }
+                    }
+                    // Stored on every pass, so returning to Online re-arms the next Offline.
+                    this.lastStatus = new ACLineStatus?(status.ACLineStatus);
+                    Thread.Sleep(0x2710);
+                }
+                catch
+                {
+                    // Any exception ends polling for good.
+                    break;
+                }
+            }
+        }
+
+        [StructLayout(LayoutKind.Sequential)]
+        public sealed class SystemPowerStatus
+        {
+            public ACLineStatus ACLineStatus;
+            public BatteryFlag BatteryFlag;
+            public byte BatteryLifePercent;
+            public byte SystemStatusFlag;
+            public int BatteryLifeTime;
+            public int BatteryFullLifeTime;
+        }
+    }
+}

@@ -1,0 +1,4 @@
+namespace osu.Helpers
+{
+    internal delegate void VoidDelegate();
+}

@@ -1,0 +1,4 @@
+namespace osu.Online;
+
+// ReSharper disable once InconsistentNaming
+internal delegate void GotDirectDownload(OsuDirectDownload odd);
