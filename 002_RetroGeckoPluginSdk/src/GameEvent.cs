@@ -7,5 +7,9 @@ public enum GameEvent : byte
 {
     LoadComplete,
     SongChanged,
-    ModeSwitched
+    ModeSwitched,
+
+    AfterGameLoad = LoadComplete,
+    SongChange = SongChanged,
+    GameSceneChange = ModeSwitched
 }

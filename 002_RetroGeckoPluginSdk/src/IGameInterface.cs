@@ -54,8 +54,8 @@ public interface IGameInterface
 
     GameplayState GameplayState { get; }
 
-    // internal Game is core stuff and should not be used by plugins
-    internal Game Game { get; }
+    // Game is core stuff and should not be used by plugins
+    Game Game { get; }
 
     void RegisterInputDriver(InputDriver driver);
 

@@ -8,6 +8,8 @@ namespace osu_common
         None = 0,
         Normal = 1,
         BAT = 2,
-        Subscriber = 4
+        Subscriber = 4,
+        Supporter = Subscriber,
+        Admin = 8
     }
 }

@@ -2,8 +2,11 @@ namespace osu_common
 {
     public enum PlayModes
     {
-        OsuStandard,
+        Osu = 0,
         Taiko,
-        CatchTheBeat
+        CatchTheBeat,
+        OsuMania,
+        OsuStandard = Osu,
+        Fruits = CatchTheBeat
     }
 }

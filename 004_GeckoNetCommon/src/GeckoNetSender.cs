@@ -2,6 +2,7 @@ using System.Collections.Concurrent;
 using System.IO;
 using System.Text;
 using MessagePack;
+using MessagePack.Resolvers;
 
 namespace GeckoNet.Common;
 
@@ -10,6 +11,13 @@ public abstract class GeckoNetSender
     protected readonly ConcurrentQueue<IPacket> SendQueue = new();
 
     protected int ProtocolVersion { private get; set; } = 1;
+
+    static GeckoNetSender()
+    {
+        // MessagePack 2.5 does not find the checked-in generated resolver by itself: put it in front of the default one
+        MessagePackSerializer.DefaultOptions = MessagePackSerializer.DefaultOptions.WithResolver(
+            CompositeResolver.Create(GeneratedMessagePackResolver.Instance, MessagePackSerializer.DefaultOptions.Resolver));
+    }
 
     public abstract void Send(byte[] buffer);
 

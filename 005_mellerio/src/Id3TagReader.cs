@@ -6,7 +6,7 @@ using System.Security;
 using System.Text;
 
 [SuppressUnmanagedCodeSecurity]
-internal class Id3TagReader
+public class Id3TagReader
 {
     // Methods
     [MethodImpl(MethodImplOptions.NoInlining)]

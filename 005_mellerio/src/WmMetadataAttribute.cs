@@ -4,7 +4,7 @@ using System.Runtime.InteropServices;
 using System.Security;
 
 [SuppressUnmanagedCodeSecurity]
-internal sealed class WmMetadataAttribute
+public sealed class WmMetadataAttribute
 {
     // Methods
     [MethodImpl(MethodImplOptions.NoInlining)]

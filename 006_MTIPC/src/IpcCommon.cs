@@ -23,7 +23,25 @@ namespace MTIPC
             GridSize,
             DistanceSpacing,
             ComposeTool,
-            SnapPosition
+            SnapPosition,
+
+            Handshake = Hello,
+            IsEditing = CheckEditor,
+            GameConstants = ReadHOM,
+            BeatmapInfo = ReadBeatmap,
+            Bookmarks = ReadBookmarks,
+            TimingPoints = ReadControlPoints,
+            HitObjects = ReadObjects,
+            NewSelectedObjects = ReadSelected,
+            NewHoverObject = ReadHovered,
+            NewSliderCircle = ReadSliderPlacement,
+            WindowTitle = ProcessTitle,
+            NewBeatSnapDivisor = BeatDivisor,
+            GetTime = EditorTime,
+            NewGridSize = GridSize,
+            NewDistanceSpacing = DistanceSpacing,
+            NewComposeTool = ComposeTool,
+            NewSnapPosition = SnapPosition
         }
     }
 }

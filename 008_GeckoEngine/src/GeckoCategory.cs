@@ -23,5 +23,12 @@ public enum GeckoCategory
     Job,
     OpenXR,
     FNA3D,
-    SDL
+    SDL,
+    OsuMain,
+    AssetLoading,
+    Online,
+    Networking,
+    GeckoNet,
+    GeckoEngine,
+    BeatmapLoading
 }

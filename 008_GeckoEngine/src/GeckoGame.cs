@@ -22,7 +22,6 @@ using GeckoEngine.Helpers.Exceptions;
 using GeckoEngine.Host;
 using GeckoEngine.OpenXR;
 using Hexa.NET.ImGui;
-using Hexa.NET.ImPlot;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Logger = NotEnoughLogs.Logger;
@@ -32,7 +31,7 @@ using Color = System.Drawing.Color;
 using Rectangle = Microsoft.Xna.Framework.Rectangle;
 using GeckoEngine.Graphics.Rendering;
 using GeckoEngine.Graphics.Textures;
-using GeckoEngine.Inputs;
+using GeckoEngine.Input;
 using InteropServices = System.Runtime.InteropServices;
 
 namespace GeckoEngine;
@@ -125,6 +124,10 @@ public class GeckoGame : Game, IStoresDependencyContainer
     /// </summary>
     private readonly bool _multiThreaded;
     private Thread? _updateThread;
+    /// <summary>
+    /// The thread that creates the game, which runs the loop and draws.
+    /// </summary>
+    private readonly int _mainThreadId = Environment.CurrentManagedThreadId;
 
     private XRManagerStatus _xrStatus;
     private XRManager? _xrManager;
@@ -291,6 +294,19 @@ public class GeckoGame : Game, IStoresDependencyContainer
     protected virtual IErrorSubmissionHandler CreateErrorSubmissionHandler()
     {
         return new LoggingErrorSubmissionHandler(Logger);
+    }
+
+    protected override void Initialize()
+    {
+        base.Initialize();
+
+        // The GUI is updated and drawn by this game itself rather than as a component, so it is
+        // initialized here, once the graphics device exists.
+        Gui.Initialize();
+        Host.OnGameInitialized(this);
+
+        if (_xrManager is not null)
+            XRStatus = _xrManager.Initialize() ? XRManagerStatus.Active : XRManagerStatus.Failed;
     }
 
     protected override void LoadContent()
@@ -464,7 +480,7 @@ public class GeckoGame : Game, IStoresDependencyContainer
         // Clears to black only when the base allows drawing. NonPremultiplied blending is set
         // either way, so colours use straight alpha.
         if (result)
-            GraphicsDevice.Clear(Microsoft.Xna.Framework.Color.Black);
+            GraphicsDevice.Clear(Microsoft.Xna.Framework.Graphics.Color.Black);
 
         GraphicsDevice.BlendState = BlendState.NonPremultiplied;
 
@@ -473,6 +489,7 @@ public class GeckoGame : Game, IStoresDependencyContainer
 
     protected override void Draw(GameTime gameTime)
     {
+        GraphicsScheduler.Update();
         Root.Draw(_renderer);
 
         base.Draw(gameTime);
@@ -485,6 +502,25 @@ public class GeckoGame : Game, IStoresDependencyContainer
         Gui.Draw(GameTime);
 
         base.EndDraw();
+    }
+
+    /// <summary>
+    /// Throws unless called on the thread that runs Update: the update thread in multithreaded
+    /// mode once it has started, else the main thread.
+    /// </summary>
+    public void AssertUpdateThread()
+    {
+        if (Environment.CurrentManagedThreadId != (_updateThread?.ManagedThreadId ?? _mainThreadId))
+            throw new InvalidOperationException("This must be called on the update thread.");
+    }
+
+    /// <summary>
+    /// Throws unless called on the main thread, which draws.
+    /// </summary>
+    public void AssertDrawThread()
+    {
+        if (Environment.CurrentManagedThreadId != _mainThreadId)
+            throw new InvalidOperationException("This must be called on the draw thread.");
     }
 
     private void OnResize(object? sender, EventArgs eventArgs)

@@ -35,8 +35,8 @@ public class ConfigItem<T>(T defaultValue = default) : ConfigItem
     public static implicit operator ConfigItem<T>(T value) => new(value);
     public static implicit operator T(ConfigItem<T> value) => value.Value;
     /// <summary>
-    /// A null value prints as an empty string.
+    /// A null value prints as an empty string; like SetValue, it uses the invariant culture.
     /// </summary>
-    public override string ToString() => Value?.ToString() ?? string.Empty;
+    public override string ToString() => Convert.ToString(Value, CultureInfo.InvariantCulture) ?? string.Empty;
 #pragma warning restore CS8714
 }

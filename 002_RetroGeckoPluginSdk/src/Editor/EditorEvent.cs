@@ -5,5 +5,7 @@ namespace RetroGecko.PluginSdk.Editor;
 /// </summary>
 public enum EditorEvent
 {
-    MapLoaded, MapSaved
+    MapLoaded, MapSaved, Changed,
+
+    Saved = MapSaved
 }

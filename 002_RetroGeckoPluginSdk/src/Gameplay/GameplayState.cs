@@ -12,5 +12,7 @@ public enum GameplayState
     Playing = 1,
     Paused = 2,
     Multiplayer = 4,
-    Break = 8
+    Break = 8,
+
+    None = NotPlaying
 }

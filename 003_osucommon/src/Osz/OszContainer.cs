@@ -126,8 +126,8 @@ namespace osu_common.Osz
         {
             _isosz = Directory.Exists(path) ? false : true;
 
-            if (!_isosz && path[path.Length - 1] != '\\')
-                path += '\\';
+            if (!_isosz && path[path.Length - 1] != Path.DirectorySeparatorChar)
+                path += Path.DirectorySeparatorChar;
 
             _path = path;
             _key = key;
@@ -309,8 +309,8 @@ namespace osu_common.Osz
         /// </summary>
         public void ExtractAll(string dest)
         {
-            if (dest[dest.Length - 1] != '\\')
-                dest += '\\';
+            if (dest[dest.Length - 1] != Path.DirectorySeparatorChar)
+                dest += Path.DirectorySeparatorChar;
 
             if (!Directory.Exists(dest))
                 Directory.CreateDirectory(dest);

@@ -15,6 +15,7 @@ namespace Zallevan.Engine.Logging
         Tournament,
         Update,
         Performance,
-        Debug
+        Debug,
+        Console
     }
 }

@@ -24,6 +24,7 @@ public partial class ImGuiManager(GeckoGame game) : DrawableGameComponent(game)
     public bool UsingKeyboard { get; private set; }
 
     private readonly List<WindowComponent> _windows = [];
+    private readonly List<Action> _renderCallbacks = [];
     private float _scale = 1f;
     
     public override void Initialize()
@@ -135,7 +136,7 @@ public partial class ImGuiManager(GeckoGame game) : DrawableGameComponent(game)
             return;
         }
 
-        if (_windows.Count > 0 || _demoWindowActive)
+        if (_windows.Count > 0 || _renderCallbacks.Count > 0 || _demoWindowActive)
         {
             var io = ImGui.GetIO();
             UsingMouse = io.WantCaptureMouse;
@@ -179,6 +180,18 @@ public partial class ImGuiManager(GeckoGame game) : DrawableGameComponent(game)
                 _game.ErrorSubmission.Submit(e, "ImGui window update of " + windowTitle);
                 ImGui.End();
                 RemoveWindow(window);
+            }
+        }
+
+        foreach (var callback in _renderCallbacks.ToArray())
+        {
+            try
+            {
+                callback();
+            }
+            catch (Exception e)
+            {
+                _game.Logger.LogError(GeckoCategory.Window, $"ImGui render callback failed: {e}".AsSpan());
             }
         }
 
@@ -259,6 +272,19 @@ public partial class ImGuiManager(GeckoGame game) : DrawableGameComponent(game)
         {
             _windows.Remove(window);
         }, true);
+    }
+
+    /// <summary>
+    ///     Calls the callback in every GUI frame, after the windows, so it can lay out its own ImGui items.
+    /// </summary>
+    public void RegisterRenderCallback(Action callback)
+    {
+        _renderCallbacks.Add(callback);
+    }
+
+    public void UnregisterRenderCallback(Action callback)
+    {
+        _renderCallbacks.Remove(callback);
     }
 
     public void RemoveAll(Predicate<WindowComponent> predicate)

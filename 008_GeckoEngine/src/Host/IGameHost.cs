@@ -4,7 +4,7 @@ using NotEnoughLogs.Sinks;
 
 namespace GeckoEngine.Host;
 
-[DynamicallyAccessedMembers(DynamicallyAccessedMemberTypes.PublicConstructorsWithInherited)]
+[DynamicallyAccessedMembers(DynamicallyAccessedMemberTypes.PublicConstructors)]
 public interface IGameHost
 {
     IEnumerable<ILoggerSink> CreateLogSinks();

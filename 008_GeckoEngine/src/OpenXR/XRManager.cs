@@ -1,5 +1,4 @@
 using Microsoft.Xna.Framework.Graphics;
-using Microsoft.Xna.Framework.Graphics.PackedVector;
 using NotEnoughLogs;
 using SDL3;
 using Silk.NET.OpenXR;
@@ -193,6 +192,23 @@ public class XRManager : IDisposable
         {
             _game.SuppressDraw();
         }
+    }
+
+    /// <summary>
+    /// Ends the frame BeginFrame began, for the display time it predicted. Like BeginFrame, it does
+    /// nothing until the session runs.
+    /// </summary>
+    public unsafe void EndFrame()
+    {
+        if (!_running) return;
+
+        FrameEndInfo endInfo = new FrameEndInfo
+        {
+            Type = StructureType.TypeFrameEndInfo,
+            DisplayTime = _frameState.PredictedDisplayTime,
+            EnvironmentBlendMode = EnvironmentBlendMode.Opaque
+        };
+        ThrowIfFailure(_xr.EndFrame(_session, &endInfo));
     }
 
     public unsafe void BeginDraw()

@@ -5,7 +5,6 @@
  */
 using System.Diagnostics.CodeAnalysis;
 using System.Runtime.InteropServices;
-using Silk.NET.Core.Native;
 using Silk.NET.OpenXR;
 using Result = Silk.NET.OpenXR.Result;
 
@@ -46,8 +45,8 @@ internal static partial class XrCustomInterop
     [DllImport("SDL3")]
     internal static extern SDL3.SDL.SDLBool SDL_OpenXR_LoadLibrary();
 
-    [LibraryImport("SDL3")]
-    internal static partial XRGetInstanceProcAddr? SDL_OpenXR_GetXrGetInstanceProcAddr();
+    [DllImport("SDL3")]
+    internal static extern XRGetInstanceProcAddr? SDL_OpenXR_GetXrGetInstanceProcAddr();
 
     /// <summary>
     /// Cdecl delegate for the native lookup; the function name is marshalled as an ANSI string.

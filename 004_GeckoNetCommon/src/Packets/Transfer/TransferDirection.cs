@@ -6,4 +6,6 @@ public enum TransferDirection : byte
 {
     Pull, // user is pulling file from host (i.e. user is downloading)
     Push, // user is pushing file to host (i.e. user is uploading)
+
+    Download = Push, // host downloads
 }

@@ -5,4 +5,6 @@ public enum TransferStatus : byte
     Ongoing,
     Complete,
     Aborted,
+
+    Transferring = Ongoing,
 }

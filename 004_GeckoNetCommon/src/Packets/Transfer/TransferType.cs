@@ -6,4 +6,9 @@ public enum TransferType : byte
     BeatmapPackage,
     BeatmapFile,
     SkinPackage,
+
+    Cursor = SkinCursor,
+    File = BeatmapPackage,
+    Screenshot = BeatmapFile,
+    Log = SkinPackage,
 }

@@ -19,10 +19,10 @@ public class XnaRenderer : IRenderer, IDisposable
 	// Represents a quad we can render.
 	private readonly VertexPositionColorTexture[] _quadVert =
 	[
-		new(new(0f,0f,0f), Microsoft.Xna.Framework.Color.White, new(0,0)), // TL
-		new(new(1f,0f,0f), Microsoft.Xna.Framework.Color.White, new(1,0)), // TR
-		new(new(0f,1f,0f), Microsoft.Xna.Framework.Color.White, new(0,1)), // BL
-		new(new(1f,1f,0f), Microsoft.Xna.Framework.Color.White, new(1,1)), // BR
+		new(new(0f,0f,0f), Microsoft.Xna.Framework.Graphics.Color.White, new(0,0)), // TL
+		new(new(1f,0f,0f), Microsoft.Xna.Framework.Graphics.Color.White, new(1,0)), // TR
+		new(new(0f,1f,0f), Microsoft.Xna.Framework.Graphics.Color.White, new(0,1)), // BL
+		new(new(1f,1f,0f), Microsoft.Xna.Framework.Graphics.Color.White, new(1,1)), // BR
 	];
 
 	private readonly short[] _quadIndices = [0, 1, 2, 2, 1, 3];
@@ -62,7 +62,7 @@ public class XnaRenderer : IRenderer, IDisposable
 		Microsoft.Xna.Framework.Matrix matrix = Microsoft.Xna.Framework.Matrix.CreateScale(size.X, size.Y, 1) * ConvertMatrix(info.Matrix);
 
 		// Set the color. Maybe this should be per-overload.
-		Microsoft.Xna.Framework.Color c = ColourHelper.Convert(color);
+		Microsoft.Xna.Framework.Graphics.Color c = ColourHelper.Convert(color);
 		for (int i = 0; i < _quadVert.Length; i++)
 		{
 			_quadVert[i].Color = c;

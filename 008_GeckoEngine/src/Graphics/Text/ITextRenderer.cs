@@ -1,6 +1,6 @@
 using Microsoft.Xna.Framework;
 using System.Drawing;
-using Color = Microsoft.Xna.Framework.Color;
+using Color = Microsoft.Xna.Framework.Graphics.Color;
 
 namespace GeckoEngine.Graphics.Text;
 

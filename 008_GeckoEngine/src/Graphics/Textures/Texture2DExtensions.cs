@@ -2,7 +2,7 @@ using System;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using NetVips;
-using NetVips.Enums;
+using static NetVips.Enums;
 
 namespace GeckoEngine.Graphics.Textures;
 

@@ -8,9 +8,7 @@ using System.Diagnostics.CodeAnalysis;
 using System.Reflection;
 using Hexa.NET.ImGui;
 using GeckoEngine.Drawables;
-using GeckoEngine.Drawables.UI.Primitives;
 using GeckoEngine.Gui.Components;
-using GeckoEngine.Localization;
 
 namespace GeckoEngine.Gui.Windows;
 

@@ -8,7 +8,6 @@
  */
 using Hexa.NET.ImGui;
 using GeckoEngine.Drawables;
-using GeckoEngine.Drawables.UI.Primitives;
 using GeckoEngine.Gui.Components;
 
 namespace GeckoEngine.Gui.Windows;

@@ -1,6 +1,7 @@
 /*
  * Play, Pause and Seek only set fields, and Update advances the position at most once per rendered
- * frame while playing. As a result, Position follows game time scaled by the playback rate.
+ * frame while playing. As a result, Position follows game time scaled by the playback rate, and a
+ * reversed track runs backwards.
  */
 namespace osu.Audio
 {
@@ -14,6 +15,11 @@ namespace osu.Audio
         {
             // playbackRate is a percentage where 100 means normal speed; Update divides it by 100.
             playbackRate = 100.0f;
+        }
+
+        internal override void SetDirection(bool reverse)
+        {
+            reversed = reverse;
         }
 
         internal override void Seek(double seek)
@@ -47,7 +53,7 @@ namespace osu.Audio
             if (isPlaying)
             {
                 // For example, 16 ms elapsed at a playbackRate of 150 adds 24 ms to the position.
-                position += GameBase.ElapsedMilliseconds * playbackRate / 100.0;
+                position += (reversed ? -1 : 1) * GameBase.ElapsedMilliseconds * playbackRate / 100.0;
                 lastUpdateFrame = GameBase.TotalFramesRendered;
             }
         }

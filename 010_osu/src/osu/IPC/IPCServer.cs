@@ -60,7 +60,7 @@ namespace osu.IPC
         /// Sends kill to an already running instance and returns false if connecting or writing
         /// throws, for example when no server answers within the client's timeout.
         /// </summary>
-        private static bool killOtherOsu()
+        internal static bool killOtherOsu()
         {
             try
             {

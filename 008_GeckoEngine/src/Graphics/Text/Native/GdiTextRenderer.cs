@@ -20,7 +20,7 @@ public class GdiTextRenderer : ITextRenderer
 	private readonly GraphicsDevice _graphicsDevice;
 	private readonly List<FontCollectionItem> _fontCollection = [];
 	private readonly Dictionary<string, Font> _fontCache = [];
-	private static readonly Lock _renderLock = new();
+	private static readonly object _renderLock = new();
 	private static readonly System.Drawing.Brush _shadowBrush = new SolidBrush(System.Drawing.Color.FromArgb(100, 0, 0, 0));
 	private static readonly System.Drawing.Brush _greyBrush = new SolidBrush(System.Drawing.Color.FromArgb(160, 20, 20, 20));
 
@@ -49,8 +49,8 @@ public class GdiTextRenderer : ITextRenderer
 	public RenderedText? RenderText(
 		FontFace font, string text, float fontSize, float scale,
 		Vector2 originPosition, Vector2 position,
-		Microsoft.Xna.Framework.Color color,
-		FontShadowType shadow, System.Drawing.FontStyle style, TextAlignment alignment, Microsoft.Xna.Framework.Color background, Microsoft.Xna.Framework.Color border,
+		Microsoft.Xna.Framework.Graphics.Color color,
+		FontShadowType shadow, System.Drawing.FontStyle style, TextAlignment alignment, Microsoft.Xna.Framework.Graphics.Color background, Microsoft.Xna.Framework.Graphics.Color border,
 		int borderWidth, Vector4 cornerBounds, Vector2 padding, Vector2 restrictBounds)
 	{
 		lock (_renderLock)
@@ -80,7 +80,7 @@ public class GdiTextRenderer : ITextRenderer
 		}
 	}
 
-	public MeasuredText? MeasureText(FontFace font, string text, float fontSize, float scale, System.Drawing.FontStyle style, TextAlignment alignment, Microsoft.Xna.Framework.Color background, Vector2 padding, Vector2 restrictBounds)
+	public MeasuredText? MeasureText(FontFace font, string text, float fontSize, float scale, System.Drawing.FontStyle style, TextAlignment alignment, Microsoft.Xna.Framework.Graphics.Color background, Vector2 padding, Vector2 restrictBounds)
 	{
 		lock (_renderLock)
 		{
@@ -131,7 +131,7 @@ public class GdiTextRenderer : ITextRenderer
 
 	private RenderCalculations? CalculateForRender(Graphics graphics, StringFormat sf,
 		FontFace font, ref string text, ref float fontSize, float scale,
-		System.Drawing.FontStyle style, TextAlignment alignment, Microsoft.Xna.Framework.Color background,
+		System.Drawing.FontStyle style, TextAlignment alignment, Microsoft.Xna.Framework.Graphics.Color background,
 		Vector2 padding, ref Vector2 restrictBounds)
 	{
 		if (_dpiRatio == 0)
@@ -295,7 +295,7 @@ public class GdiTextRenderer : ITextRenderer
 	}
 
 	private unsafe RenderedText? RenderTextInternal(Graphics graphics, StringFormat sf, RenderCalculations calc, string text,
-		Microsoft.Xna.Framework.Color color, FontShadowType shadow, Microsoft.Xna.Framework.Color background, Microsoft.Xna.Framework.Color border, int borderWidth, Vector4 cornerBounds,
+		Microsoft.Xna.Framework.Graphics.Color color, FontShadowType shadow, Microsoft.Xna.Framework.Graphics.Color background, Microsoft.Xna.Framework.Graphics.Color border, int borderWidth, Vector4 cornerBounds,
 		Vector2 padding, Vector2 restrictBounds)
 	{
 		using var bitmap = new Bitmap(calc.Width, calc.Height, PixelFormat.Format32bppArgb);

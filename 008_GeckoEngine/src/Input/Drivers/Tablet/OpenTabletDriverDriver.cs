@@ -9,6 +9,7 @@ using OpenTabletDriver.Plugin.Devices;
 using OpenTabletDriver.Plugin.Platform.Pointer;
 using OpenTabletDriver.Plugin.Tablet;
 using XnaButtonState = Microsoft.Xna.Framework.Input.ButtonState;
+using Vector2 = System.Numerics.Vector2;
 
 namespace GeckoEngine.Input.Drivers.Tablet;
 

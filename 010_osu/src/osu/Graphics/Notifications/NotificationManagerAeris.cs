@@ -11,6 +11,7 @@ using osu.GameModes.Play;
 using osu.Configuration;
 using osu.Input;
 using osu.Audio;
+using VoidDelegate = osu_common.Helpers.VoidDelegate;
 
 namespace osu.Graphics.Notifications
 {
@@ -159,7 +160,7 @@ namespace osu.Graphics.Notifications
 
         #endregion
 
-        public static DialogResult MessageBox(string text, MessageBoxButtons buttons, MessageBoxIcon icon)
+        public static DialogResult MessageBox(string text, MessageBoxButtons buttons, System.Windows.Forms.MessageBoxIcon icon)
         {
             GameBase.MenuActive = true;
             DialogResult result = System.Windows.Forms.MessageBox.Show(text, "osu!", buttons, icon);

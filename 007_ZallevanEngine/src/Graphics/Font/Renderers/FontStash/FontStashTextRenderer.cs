@@ -92,7 +92,7 @@ public class FontStashTextRenderer : ITextRenderer
         Vector2 restrictBounds
     )
     {
-        var dynamicFont = fontSystem.GetFont(fontSize);
+        var dynamicFont = fontSystem.GetFont(fontSize / 0.75f);
 
         if (dynamicFont == null)
             return null;

@@ -1,0 +1,47 @@
+using GeckoNet.Common.Packets.Ai;
+using GeckoNet.Common.Packets.Bell;
+using GeckoNet.Common.Packets.Cursor;
+using GeckoNet.Common.Packets.Handshake;
+using GeckoNet.Common.Packets.Match;
+using GeckoNet.Common.Packets.Ping;
+using GeckoNet.Common.Packets.Presence;
+using GeckoNet.Common.Packets.Transfer.Handshake;
+using GeckoNet.Common.Packets.Transfer.Status;
+using GeckoNet.Common.Packets.Transfer.Transmission;
+using MessagePack;
+
+namespace GeckoNet.Common;
+
+[Union(0, typeof(ServerHello))]
+[Union(1, typeof(ClientHello))]
+[Union(2, typeof(ServerPing))]
+[Union(3, typeof(ClientPong))]
+[Union(4, typeof(ServerSessionInvalidated))]
+[Union(5, typeof(ClientSharedPosition))]
+[Union(6, typeof(ServerSharedPosition))]
+[Union(7, typeof(ClientJoinMatch))]
+[Union(8, typeof(ClientLeaveMatch))]
+[Union(9, typeof(ServerJoinMatch))]
+[Union(10, typeof(ServerLeaveMatch))]
+[Union(11, typeof(TransferRequest))]
+[Union(12, typeof(TransferRequestReply))]
+[Union(13, typeof(TransferBegin))]
+[Union(14, typeof(TransferSlicePacket))]
+[Union(15, typeof(TransferRequestSlice))]
+[Union(16, typeof(TransferStatusUpdate))]
+[Union(17, typeof(ClientGoodbye))]
+[Union(18, typeof(TransferMetadataUpdate))]
+[Union(19, typeof(ClientCursorMetadata))]
+[Union(20, typeof(ServerCursorMetadata))]
+[Union(21, typeof(ServerUserStatusUpdate))]
+[Union(22, typeof(ServerMessage))]
+[Union(23, typeof(ServerAiStatusUpdate))]
+[Union(24, typeof(ClientBeginAiConversation))]
+[Union(25, typeof(ServerAiConversationBegun))]
+[Union(26, typeof(ClientAiMessage))]
+[Union(27, typeof(ServerAiMessageToken))]
+[Union(28, typeof(ServerAiMessageComplete))]
+[Union(29, typeof(ClientEndAiConversation))]
+[Union(30, typeof(ClientRingBell))]
+[Union(31, typeof(ServerBellRung))]
+public interface IPacket;

@@ -1,0 +1,10 @@
+using System.Drawing;
+using Microsoft.Xna.Framework;
+
+namespace Zallevan.Engine.Graphics.Font;
+
+public class MeasuredText
+{
+    public Vector2 Measurements { get; init; }
+    public RectangleF[] CharacterRegions { get; init; }
+}

@@ -1,0 +1,48 @@
+using System;
+using System.Collections.Concurrent;
+using System.Threading;
+
+namespace Zallevan.Engine.Scheduler
+{
+    /// <summary>
+    /// Runs work on the thread that created it: queued work runs at its next <see cref="Update"/>.
+    /// </summary>
+    public class Scheduler
+    {
+        private readonly int mainThreadId = Thread.CurrentThread.ManagedThreadId;
+        private readonly ConcurrentQueue<Action> queue = new();
+
+        /// <summary>
+        /// Adds work. Unless <paramref name="forceScheduled"/> is set, work added from the scheduler's own thread runs at once.
+        /// </summary>
+        /// <returns>Whether the work ran at once.</returns>
+        public bool Add(Action task, bool forceScheduled = false)
+        {
+            if (!forceScheduled && Thread.CurrentThread.ManagedThreadId == mainThreadId)
+            {
+                task();
+                return true;
+            }
+
+            queue.Enqueue(task);
+            return false;
+        }
+
+        /// <summary>
+        /// Runs the work queued so far.
+        /// </summary>
+        /// <returns>Whether any work ran.</returns>
+        public bool Update()
+        {
+            bool ran = false;
+
+            while (queue.TryDequeue(out Action task))
+            {
+                ran = true;
+                task();
+            }
+
+            return ran;
+        }
+    }
+}

@@ -1,0 +1,8 @@
+namespace osu.Configuration
+{
+    public enum InterfaceStyle
+    {
+        Default,
+        Hidden
+    }
+}

@@ -1,0 +1,10 @@
+namespace osu.Configuration
+{
+    public enum ProgressBarPosition
+    {
+        Off,
+        TopRight,
+        BottomRight,
+        Bottom
+    }
+}

@@ -1,0 +1,8 @@
+namespace osu.Configuration
+{
+    public enum UpdateRate
+    {
+        Unlimited,
+        Limit30
+    }
+}

@@ -1,0 +1,389 @@
+/*
+ * The game itself: it opens the main window through the WinForms host, keeps the game clock and
+ * the window metrics (the 640x480 standard field scaled to the window), switches between screens
+ * with a fade, and starts the plug-ins and the two IPC servers.
+ */
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using GeckoEngine;
+using GeckoEngine.Configuration;
+using GeckoEngine.Helpers;
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Content;
+using Microsoft.Xna.Framework.Graphics;
+using OpenTK.Graphics;
+using OpenTK.Graphics.OpenGL;
+using osu.Audio;
+using osu.Configuration;
+using osu.Framework;
+using osu.GameModes;
+using osu.Graphics;
+using osu.Graphics.Notifications;
+using osu.Graphics.OpenGl;
+using osu.Graphics.Sprites;
+using osu.Input;
+using osu.IPC;
+using osu.Online.Drawable;
+using osu.PluginSupport;
+using RetroGecko.PluginSdk;
+
+namespace osu
+{
+    public partial class GameBase : GeckoGame
+    {
+        public static GameBase Instance;
+
+        public static bool OGL = true;
+        public static bool D3D;
+        public static bool DX11;
+
+        /// <summary>
+        /// The game clock in milliseconds, advanced once per frame.
+        /// </summary>
+        public static int Time;
+
+        /// <summary>
+        /// Milliseconds between the last two frames.
+        /// </summary>
+        public static double ElapsedMilliseconds;
+
+        public static double SixtyFramesPerSecondLength = 1000 / 60d;
+
+        /// <summary>
+        /// True on frames where at least one sixtieth of a second has passed since the last such frame.
+        /// </summary>
+        public static bool SixtyFramesPerSecondFrame;
+
+        public static readonly Random random = new Random();
+
+        public static OsuModes Mode = OsuModes.Unknown;
+        public static OsuModes LastMode = OsuModes.Unknown;
+        public static DrawableGameComponent RunningGameMode;
+        public static FadeStates FadeState = FadeStates.Idle;
+        public static event EventHandler FadeInComplete;
+
+        public static int WindowWidth = 800;
+        public static int WindowHeight = 600;
+
+        public static ContentManager content;
+        public static GraphicsDeviceManager graphics;
+
+        public static SpriteManager spriteManager;
+        public static SpriteManager spriteManagerOverlay;
+        public static SpriteManager spriteManagerOverlayHighest;
+
+        public static User User = new User();
+        public static bool HasLogin;
+        public static bool UpdateAvailable;
+        public static readonly List<string> NewFiles = new List<string>();
+
+        public PluginLoader PluginLoader { get; private set; }
+
+        private static OsuModes pendingMode = OsuModes.Unknown;
+        private static double fadeLevel;
+        private static pSprite fadeSprite;
+        private double sixtyFramesAccumulated;
+
+        private readonly string startFile;
+        private readonly Stopwatch clock = new Stopwatch();
+        private WindowsGameHost host;
+
+        public GameBase(string file)
+            : base(new GeckoEngineConfig())
+        {
+            Instance = this;
+            startFile = file;
+        }
+
+        /// <summary>
+        /// The scheduler that runs work on the update thread.
+        /// </summary>
+        public static new Scheduler Scheduler => ((GeckoGame)Instance).Scheduler;
+
+        public static OsuGlControl GlControl => Instance?.host?.GlControl;
+
+        public static System.Windows.Forms.Form Form => Instance?.host?.GlControl;
+
+        public static GameStates GameState => (GameStates)Enum.Parse(typeof(GameStates), Mode.ToString());
+
+        /// <summary>
+        /// The window size divided by the 480-pixel height of the standard field.
+        /// </summary>
+        public static float WindowRatio => WindowHeight / 480f;
+
+        public static int WindowWidthScaled => (int)(WindowWidth / WindowRatio);
+
+        public static int WindowHeightScaled => 480;
+
+        /// <summary>
+        /// How far a 640-wide standard field sits from the left of a wider window, in window pixels.
+        /// </summary>
+        public static int WindowOffsetX => (int)((WindowWidth - 640 * WindowRatio) / 2);
+
+        public static float WindowOffsetXScaled => (WindowWidthScaled - 640) / 2f;
+
+        public override void Run()
+        {
+            host = new WindowsGameHost(this, GraphicsContextFlags.Default);
+            host.Idle += delegate { tick(); };
+            host.Exiting += delegate { onExit(); };
+
+            host.Window.Form.Show();
+            GlControl.MakeCurrent();
+
+            EnsureInitializedGEXT();
+            clock.Start();
+
+            host.Run();
+        }
+
+        protected override void Initialize()
+        {
+            base.Initialize();
+
+            ConfigManager.LoadConfig();
+
+            graphics = Graphics;
+            content = new ResourceContentManager(Services, Resource1.ResourceManager);
+
+            spriteManager = new SpriteManager();
+            spriteManagerOverlay = new SpriteManager();
+            spriteManagerOverlayHighest = new SpriteManager();
+
+            fadeSprite = new pSprite(WhitePixel, FieldTypes.Window, OriginTypes.TopLeft, ClockTypes.Game,
+                Vector2.Zero, 1, true, Color.Black);
+            fadeSprite.VectorScale = new Vector2(10000, 10000);
+            fadeSprite.CurrentAlpha = 0;
+            spriteManagerOverlayHighest.Add(fadeSprite);
+
+            InputManager.Initialize(host.Window.Form);
+
+            IPCServer.AcceptConnections();
+
+            PluginLoader = new PluginLoader(new OsuGameInterface(this));
+            PluginLoader.InitializePlugins();
+
+            ChangeModeInstant(OsuModes.Menu);
+
+            if (startFile != null)
+                Scheduler.Add(() => ChangeModeFromFile(startFile));
+
+            PluginLoader.FireEvent(GameEvent.AfterGameLoad);
+        }
+
+        private void tick()
+        {
+            double now = clock.Elapsed.TotalMilliseconds;
+            ElapsedMilliseconds = now - Time;
+            Time = (int)now;
+
+            sixtyFramesAccumulated += ElapsedMilliseconds;
+            SixtyFramesPerSecondFrame = sixtyFramesAccumulated >= SixtyFramesPerSecondLength;
+            if (SixtyFramesPerSecondFrame)
+                sixtyFramesAccumulated %= SixtyFramesPerSecondLength;
+
+            GameTime time = new GameTime(TimeSpan.FromMilliseconds(now), TimeSpan.FromMilliseconds(ElapsedMilliseconds));
+
+            Update(time);
+
+            if (host.Window.Form.IsDisposed)
+                return;
+
+            GlControl.MakeCurrent();
+            Draw(time);
+            GlControl.SwapBuffers();
+        }
+
+        protected override void Update(GameTime gameTime)
+        {
+            System.Drawing.Size size = host.Window.Form.ClientSize;
+            if (size.Width > 0 && size.Height > 0)
+            {
+                WindowWidth = size.Width;
+                WindowHeight = size.Height;
+            }
+
+            InputManager.UpdateFrame();
+            AudioEngine.Update();
+
+            base.Update(gameTime);
+
+            updateFade();
+
+            spriteManager.Update();
+            spriteManagerOverlay.Update();
+            spriteManagerOverlayHighest.Update();
+
+            PluginLoader.Update();
+        }
+
+        protected override void Draw(GameTime gameTime)
+        {
+            GL.Viewport(0, 0, WindowWidth, WindowHeight);
+            GL.MatrixMode(MatrixMode.Projection);
+            GL.LoadIdentity();
+            GL.Ortho(0, WindowWidth, WindowHeight, 0, -1, 1);
+            GL.MatrixMode(MatrixMode.Modelview);
+            GL.LoadIdentity();
+            GL.ClearColor(0, 0, 0, 1);
+            GL.Clear(ClearBufferMask.ColorBufferBit);
+
+            base.Draw(gameTime);
+
+            spriteManager.Draw();
+            spriteManagerOverlay.Draw();
+            spriteManagerOverlayHighest.Draw();
+        }
+
+        private void updateFade()
+        {
+            switch (FadeState)
+            {
+                case FadeStates.Out:
+                    fadeLevel = Math.Min(100, fadeLevel + ElapsedMilliseconds / 2);
+                    if (fadeLevel >= 100)
+                        switchMode(pendingMode);
+                    break;
+                case FadeStates.In:
+                    fadeLevel = Math.Max(0, fadeLevel - ElapsedMilliseconds / 3);
+                    if (fadeLevel <= 0)
+                    {
+                        FadeState = FadeStates.Idle;
+                        FadeInComplete?.Invoke(null, EventArgs.Empty);
+                    }
+                    break;
+            }
+
+            fadeSprite.CurrentAlpha = (float)(fadeLevel / 100);
+        }
+
+        /// <summary>
+        /// Fades out the current screen and then starts the screen of the given mode. Safe to call
+        /// from any thread: the switch happens on the update thread.
+        /// </summary>
+        public static void ChangeMode(OsuModes mode, bool force = false)
+        {
+            Scheduler.Add(() =>
+            {
+                if (mode == OsuModes.Quit || mode == OsuModes.Exit)
+                {
+                    Instance.host.Exit();
+                    return;
+                }
+
+                if ((mode == Mode && !force) || FadeState == FadeStates.Out)
+                    return;
+
+                pendingMode = mode;
+                FadeState = FadeStates.Out;
+            });
+        }
+
+        public static void ChangeModeInstant(OsuModes mode, bool force = false)
+        {
+            if (mode == OsuModes.Quit || mode == OsuModes.Exit)
+            {
+                Instance.host.Exit();
+                return;
+            }
+
+            if (mode == Mode && !force)
+                return;
+
+            Instance.switchMode(mode);
+            fadeLevel = 0;
+        }
+
+        public void ChangeMode(GameStates state, bool force = false)
+        {
+            ChangeMode((OsuModes)Enum.Parse(typeof(OsuModes), state.ToString()), force);
+        }
+
+        /// <summary>
+        /// Called by a screen once it has loaded, so the fade-in can begin.
+        /// </summary>
+        public static void LoadComplete()
+        {
+            if (FadeState == FadeStates.WaitingLoad)
+                FadeState = FadeStates.In;
+        }
+
+        private void switchMode(OsuModes mode)
+        {
+            DrawableGameComponent next = createMode(mode);
+            if (next == null)
+            {
+                NotificationManager.ShowMessage($"{mode} is not available.", Color.OrangeRed, 3000);
+                FadeState = FadeStates.In;
+                return;
+            }
+
+            if (RunningGameMode != null)
+            {
+                Components.Remove(RunningGameMode);
+                RunningGameMode.Dispose();
+            }
+
+            LastMode = Mode;
+            Mode = mode;
+            RunningGameMode = next;
+            FadeState = FadeStates.WaitingLoad;
+
+            Components.Add(next);
+
+            PluginLoader.FireEvent(GameEvent.GameSceneChange);
+        }
+
+        private DrawableGameComponent createMode(OsuModes mode)
+        {
+            switch (mode)
+            {
+                case OsuModes.Menu:
+                    return new Menu(this);
+            }
+
+            return null;
+        }
+
+        /// <summary>
+        /// Takes a file handed to the game (at start or from a second instance) and answers the mode
+        /// to show it in, or Unknown when the game has no use for it.
+        /// </summary>
+        public static OsuModes ReceiveFile(string filename)
+        {
+            if (!File.Exists(filename))
+                return OsuModes.Unknown;
+
+            switch (Path.GetExtension(filename).ToLowerInvariant())
+            {
+                case ".osz":
+                case ".osz2":
+                case ".osu":
+                    string songs = Path.Combine(OsuMain.UserPath, "Songs");
+                    Directory.CreateDirectory(songs);
+                    File.Copy(filename, Path.Combine(songs, Path.GetFileName(filename)), true);
+                    NotificationManager.ShowMessage($"Received {Path.GetFileName(filename)}", Color.YellowGreen, 3000);
+                    return OsuModes.SelectPlay;
+            }
+
+            return OsuModes.Unknown;
+        }
+
+        private void ChangeModeFromFile(string filename)
+        {
+            OsuModes mode = ReceiveFile(filename);
+            if (mode != OsuModes.Unknown)
+                ChangeMode(mode, true);
+        }
+
+        private void onExit()
+        {
+            PluginLoader?.WriteConfiguration(ConfigManager.Configuration);
+            ConfigManager.SaveConfig();
+            PluginLoader?.Dispose();
+            IPCServer.StopAcceptingConnections();
+        }
+    }
+}

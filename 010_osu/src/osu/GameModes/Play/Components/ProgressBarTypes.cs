@@ -1,0 +1,10 @@
+namespace osu.GameModes.Play.Components
+{
+    public enum ProgressBarTypes
+    {
+        Pie,
+        TopRight,
+        BottomRight,
+        Bottom
+    }
+}

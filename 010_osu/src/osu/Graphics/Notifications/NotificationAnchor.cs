@@ -1,0 +1,8 @@
+namespace osu.Graphics.Notifications
+{
+    public enum NotificationAnchor
+    {
+        Top,
+        Bottom
+    }
+}

@@ -1,0 +1,90 @@
+/*
+ * A WinForms form that is also an OpenGL surface: once its handle exists it creates an OpenTK
+ * context of the requested version on it (through the platform's window info: Windows, or
+ * Mono's X11 display when WinForms runs on X11), makes it current and loads the GL entry points.
+ */
+using System;
+using System.Reflection;
+using System.Windows.Forms;
+using OpenTK.Graphics;
+using OpenTK.Platform;
+using osu.Framework.GLControl;
+
+namespace osu.Graphics.OpenGl
+{
+    public class OsuGlControl : Form, IGLControl
+    {
+        private readonly GraphicsMode mode;
+        private readonly int major;
+        private readonly int minor;
+        private readonly GraphicsContextFlags flags;
+        private IWindowInfo windowInfo;
+
+        public IGraphicsContext Context { get; private set; }
+
+        public OsuGlControl(GraphicsMode mode, int major, int minor, GraphicsContextFlags flags)
+        {
+            this.mode = mode;
+            this.major = major;
+            this.minor = minor;
+            this.flags = flags;
+
+            SetStyle(ControlStyles.Opaque | ControlStyles.UserPaint | ControlStyles.AllPaintingInWmPaint, true);
+            DoubleBuffered = false;
+        }
+
+        protected override void OnHandleCreated(EventArgs e)
+        {
+            base.OnHandleCreated(e);
+
+            if (Context == null)
+                Context = CreateContext(major, minor, flags);
+        }
+
+        public IGraphicsContext CreateContext(int major, int minor, GraphicsContextFlags flags)
+        {
+            windowInfo = createWindowInfo();
+
+            GraphicsContext context = new GraphicsContext(mode, windowInfo, major, minor, flags);
+            context.MakeCurrent(windowInfo);
+            context.LoadAll();
+            return context;
+        }
+
+        private IWindowInfo createWindowInfo()
+        {
+            if (Environment.OSVersion.Platform == PlatformID.Win32NT)
+                return Utilities.CreateWindowsWindowInfo(Handle);
+
+            // Mono's WinForms keeps the X display, root window and screen in its X11 driver.
+            Type xplat = Type.GetType("System.Windows.Forms.XplatUIX11, System.Windows.Forms");
+            BindingFlags binding = BindingFlags.Static | BindingFlags.NonPublic;
+            IntPtr display = (IntPtr)xplat.GetField("DisplayHandle", binding).GetValue(null);
+            IntPtr root = (IntPtr)xplat.GetField("RootWindow", binding).GetValue(null);
+            int screen = (int)xplat.GetField("ScreenNo", binding).GetValue(null);
+
+            return Utilities.CreateX11WindowInfo(display, screen, Handle, root, IntPtr.Zero);
+        }
+
+        public void MakeCurrent()
+        {
+            Context?.MakeCurrent(windowInfo);
+        }
+
+        public void SwapBuffers()
+        {
+            Context?.SwapBuffers();
+        }
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing && Context != null)
+            {
+                Context.Dispose();
+                Context = null;
+            }
+
+            base.Dispose(disposing);
+        }
+    }
+}

@@ -1,0 +1,8 @@
+namespace osu.ReplayRendering
+{
+    public enum EditorRecorderFormat
+    {
+        Mp4,
+        Avif
+    }
+}
