@@ -39,7 +39,15 @@ namespace Zallevan.Engine.Scheduler
             while (queue.TryDequeue(out Action task))
             {
                 ran = true;
-                task();
+
+                try
+                {
+                    task();
+                }
+                catch (Exception e)
+                {
+                    Console.WriteLine($"Exception in scheduled delegate: {e}");
+                }
             }
 
             return ran;

@@ -26,8 +26,6 @@ using osu.Graphics.Sprites;
 using osu.Input;
 using osu.IPC;
 using osu.Online.Drawable;
-using osu.PluginSupport;
-using RetroGecko.PluginSdk;
 
 namespace osu
 {
@@ -78,8 +76,6 @@ namespace osu
         public static bool HasLogin;
         public static bool UpdateAvailable;
         public static readonly List<string> NewFiles = new List<string>();
-
-        public PluginLoader PluginLoader { get; private set; }
 
         private static OsuModes pendingMode = OsuModes.Unknown;
         private static double fadeLevel;
@@ -162,15 +158,10 @@ namespace osu
 
             IPCServer.AcceptConnections();
 
-            PluginLoader = new PluginLoader(new OsuGameInterface(this));
-            PluginLoader.InitializePlugins();
-
             ChangeModeInstant(OsuModes.Menu);
 
             if (startFile != null)
                 Scheduler.Add(() => ChangeModeFromFile(startFile));
-
-            PluginLoader.FireEvent(GameEvent.AfterGameLoad);
         }
 
         private void tick()
@@ -215,8 +206,6 @@ namespace osu
             spriteManager.Update();
             spriteManagerOverlay.Update();
             spriteManagerOverlayHighest.Update();
-
-            PluginLoader.Update();
         }
 
         protected override void Draw(GameTime gameTime)
@@ -332,8 +321,6 @@ namespace osu
             FadeState = FadeStates.WaitingLoad;
 
             Components.Add(next);
-
-            PluginLoader.FireEvent(GameEvent.GameSceneChange);
         }
 
         private DrawableGameComponent createMode(OsuModes mode)
@@ -371,6 +358,14 @@ namespace osu
             return OsuModes.Unknown;
         }
 
+        /// <summary>
+        /// Asks the player to log in; the login screen joins with online play.
+        /// </summary>
+        public static void ShowLogin()
+        {
+            NotificationManager.ShowMessage("Please log in to enable online facilities.", Color.Orange, 5000);
+        }
+
         private void ChangeModeFromFile(string filename)
         {
             OsuModes mode = ReceiveFile(filename);
@@ -380,9 +375,7 @@ namespace osu
 
         private void onExit()
         {
-            PluginLoader?.WriteConfiguration(ConfigManager.Configuration);
             ConfigManager.SaveConfig();
-            PluginLoader?.Dispose();
             IPCServer.StopAcceptingConnections();
         }
     }

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
 using Microsoft.Xna.Framework;
-using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
@@ -11,11 +10,8 @@ using osu.Audio;
 using osu.Input;
 using osu.Graphics.Sprites;
 using osu.GameplayElements.Beatmaps;
-using osu.GameplayElements.Scoring;
 using osu.Online;
 using osu.Configuration;
-using osu.GameModes.Play;
-using Microsoft.Xna.Framework.Storage;
 using osu.Online.Social;
 
 namespace osu.GameModes
