@@ -74,6 +74,7 @@ namespace osu
 
         public static User User = new User();
         public static bool HasLogin;
+        public static bool MenuActive;
         public static bool UpdateAvailable;
         public static readonly List<string> NewFiles = new List<string>();
 
@@ -155,6 +156,7 @@ namespace osu
             spriteManagerOverlayHighest.Add(fadeSprite);
 
             InputManager.Initialize(host.Window.Form);
+            AudioEngine.Initialize();
 
             IPCServer.AcceptConnections();
 
@@ -178,6 +180,7 @@ namespace osu
             GameTime time = new GameTime(TimeSpan.FromMilliseconds(now), TimeSpan.FromMilliseconds(ElapsedMilliseconds));
 
             Update(time);
+            TotalFramesRendered++;
 
             if (host.Window.Form.IsDisposed)
                 return;
@@ -202,6 +205,7 @@ namespace osu
             base.Update(gameTime);
 
             updateFade();
+            NotificationManager.Update();
 
             spriteManager.Update();
             spriteManagerOverlay.Update();

@@ -86,6 +86,7 @@ namespace osu.Audio
         private static OsuModes lastMode = OsuModes.Unknown;
         private static readonly List<AudioTrack> tracks = new List<AudioTrack>();
         private static readonly Dictionary<int, AudioSample> samples = new Dictionary<int, AudioSample>();
+        private static readonly Dictionary<string, int> namedSamples = new Dictionary<string, int>();
 
         internal static int VolumeMusic
         {
@@ -210,7 +211,8 @@ namespace osu.Audio
 
             try
             {
-                AudioTrack = new AudioTrackBass(File.OpenRead(filename));
+                // A beatmap names its audio file relative to its folder.
+                AudioTrack = new AudioTrackBass(File.OpenRead(Path.Combine(BeatmapManager.Current?.ContainingFolder ?? string.Empty, filename)));
             }
             catch (Exception e) when (e is IOException || e is UnauthorizedAccessException || e is AudioNotLoadedException)
             {
@@ -359,6 +361,25 @@ namespace osu.Audio
         internal static void PlaySample(int sample, bool newChannel)
         {
             playSample(sample, 100, 0, newChannel);
+        }
+
+        /// <summary>
+        /// Plays a sound of the game's resources by name, loading it the first time.
+        /// </summary>
+        internal static void PlaySample(string name, int volume = 100)
+        {
+            if (!namedSamples.TryGetValue(name, out int sample))
+                namedSamples[name] = sample = loadSample(name.Replace('-', '_'));
+
+            PlaySample(sample, volume);
+        }
+
+        /// <summary>
+        /// The sound of a click on the interface.
+        /// </summary>
+        internal static void Click(object sender = null, string sample = @"click-short")
+        {
+            PlaySample(sample);
         }
 
         private static void playSample(int sample, int volume, int pan, bool newChannel)

@@ -456,7 +456,7 @@ namespace osu.GameModes
             fadeButtons(sender);
         }
 
-        private void GameBase_OnKeyRepeat(object sender, Keys k, bool first)
+        private bool GameBase_OnKeyRepeat(object sender, Keys k, bool first)
         {
             switch (k)
             {
@@ -475,6 +475,7 @@ namespace osu.GameModes
                     p_next(null, null);
                     break;
             }
+            return false;
         }
 
         private void p_next(object sender, EventArgs e)
@@ -522,7 +523,7 @@ namespace osu.GameModes
             manualPause = false;
         }
 
-        private void Game1_OnKeyPressed(object sender, Keys k)
+        private bool Game1_OnKeyPressed(object sender, Keys k)
         {
             switch (k)
             {
@@ -544,6 +545,7 @@ namespace osu.GameModes
                     break;
 
             }
+            return false;
         }
     }
 }

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 
 using Microsoft.Xna.Framework.Input;
 
-using osu.Support;
 using osu.GameplayElements;
 using Keys = Microsoft.Xna.Framework.Input.Keys;
 
