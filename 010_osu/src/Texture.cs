@@ -11,8 +11,9 @@ using System;
 using System.Runtime.InteropServices;
 using Microsoft.Xna.Framework;
 using OpenTK.Graphics.OpenGL;
+using GlState = osu.Graphics.OpenGl.GlControl;
 
-internal sealed class Texture : TextureBase
+internal sealed class TextureGl : TextureBase
 {
     /// <summary>
     /// Zero-filled buffer shared by all instances and grown on demand; it supplies the initial
@@ -42,7 +43,7 @@ internal sealed class Texture : TextureBase
     /// </summary>
     private byte[] pixelData;
 
-    public Texture(int w, int h)
+    public TextureGl(int w, int h)
     {
         textureId = -1;
 
@@ -142,7 +143,7 @@ internal sealed class Texture : TextureBase
         bool flipY = size.Y < 0;
         bool flipX = size.X < 0;
 
-        GlState.SetColor(color);
+        GlState.SetColour(color);
 
         // Translating to the location, then rotating, then shifting by the origin makes the
         // rotation pivot on the origin point.

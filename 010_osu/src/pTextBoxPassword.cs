@@ -7,6 +7,7 @@
 using System;
 using osu.Graphics.UserInterface;
 using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Graphics;
 
 internal class pTextBoxPassword : pTextBox
 {

@@ -4,7 +4,7 @@ using NotEnoughLogs.Sinks;
 
 namespace NotEnoughLogs;
 
-public class Logger : IDisposable
+public partial class Logger : IDisposable
 {
     private readonly ILoggerSink[] _sinks;
     private readonly LoggerConfiguration _configuration;

@@ -133,6 +133,12 @@ namespace osu
             EnsureInitializedGEXT();
             clock.Start();
 
+            // Screens added after initialization are initialized as they are added.
+            ChangeModeInstant(OsuModes.Menu);
+
+            if (startFile != null)
+                Scheduler.Add(() => ChangeModeFromFile(startFile));
+
             host.Run();
         }
 
@@ -160,10 +166,6 @@ namespace osu
 
             IPCServer.AcceptConnections();
 
-            ChangeModeInstant(OsuModes.Menu);
-
-            if (startFile != null)
-                Scheduler.Add(() => ChangeModeFromFile(startFile));
         }
 
         private void tick()
@@ -214,12 +216,8 @@ namespace osu
 
         protected override void Draw(GameTime gameTime)
         {
-            GL.Viewport(0, 0, WindowWidth, WindowHeight);
-            GL.MatrixMode(MatrixMode.Projection);
-            GL.LoadIdentity();
-            GL.Ortho(0, WindowWidth, WindowHeight, 0, -1, 1);
-            GL.MatrixMode(MatrixMode.Modelview);
-            GL.LoadIdentity();
+            osu.Graphics.OpenGl.GlControl.ResetViewport(false);
+            osu.Graphics.OpenGl.GlControl.ResetState();
             GL.ClearColor(0, 0, 0, 1);
             GL.Clear(ClearBufferMask.ColorBufferBit);
 
@@ -227,6 +225,7 @@ namespace osu
 
             spriteManager.Draw();
             spriteManagerOverlay.Draw();
+            ActiveDialog?.Draw();
             spriteManagerOverlayHighest.Draw();
         }
 

@@ -8,6 +8,7 @@ using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using osu.Audio;
 using osu.Input;
+using osu.Input.Handlers;
 using osu.Graphics.Sprites;
 using osu.GameplayElements.Beatmaps;
 using osu.Online;
@@ -228,7 +229,7 @@ namespace osu.GameModes
             pText tipText = new pText(GetTip(), 18, new Vector2(0, 480), new Vector2(640, 80), 1f, false, Color.White, false);
             
             tipText.BackgroundColour = new Color(0, 0, 0, 180);
-            tipText.TextAlignment = Graphics.Alignment.Centre;
+            tipText.TextAlignment = Zallevan.Engine.Graphics.Font.TextAlignment.Centre;
 
             tipText.MoveTo(new Vector2(0, 360), 1000, EasingTypes.In);
             tipText.Transformations.Add(new Transformation(TransformationType.Fade, 0, 1, GameBase.Time, GameBase.Time + 1000));

@@ -21,12 +21,12 @@ using Un4seen.Bass;
 
 #endregion
 
-namespace osu.GameModes
+namespace osu.GameModes.Play
 {
     /// <summary>
     /// Player's main class.  Handles most of the logic of the game, and loads related data.
     /// </summary>
-    internal class Player : DrawableGameComponent
+    internal partial class Player : DrawableGameComponent
     {
         #region Move-able Variables
 
@@ -716,6 +716,7 @@ namespace osu.GameModes
             AudioEngine.SetVolumeMusic(100);
 
             GameBase.LoadComplete();
+            LoadGameplayPlugins();
 
             if (!InputManager.ReplayMode)
             {
@@ -1124,6 +1125,7 @@ namespace osu.GameModes
 
             if (Failed)
             {
+                ReportFail();
                 s_scoreBar.DrawWidth = 0;
                 foreach (HitObject h in HitObjectManager.hitObjectsMinimal) h.StopSound();
                 if (failFreq > 101)
@@ -1225,6 +1227,7 @@ namespace osu.GameModes
                         currentScore.perfect = totalHits - currentScore.maxCombo <= 0;
 
                         currentScore.pass = true;
+                        ReportPass();
                     }
                     else
                     {
@@ -1889,6 +1892,7 @@ namespace osu.GameModes
         private void hitObjectManager_ForcedHit(IncreaseScoreType value, bool increaseCombo, string comboBonus)
         {
             IncreaseScoreHit(value, increaseCombo);
+            ReportHit(value);
             if (comboBonus.Length > 0) UpdatePassing(comboBonus);
             if ((int)value >= (int)IncreaseScoreType.Hit50 && (int)value <= (int)IncreaseScoreType.Hit300substract)
                 currentScore.hpGraph.Add(new Vector2((float)AudioEngine.Time, (float)Math.Min(1, currentHp / HitObjectManager.lastHitObject.MaxHp)));

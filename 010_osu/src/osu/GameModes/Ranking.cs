@@ -23,7 +23,7 @@ using osu.Helpers.Forms;
 using osu.GameModes.Play;
 using osu.Graphics.Renderers;
 
-namespace osu.GameModes
+namespace osu.GameModes.Ranking
 {
     class Ranking : DrawableGameComponent
     {

@@ -18,7 +18,7 @@ using Keys = Microsoft.Xna.Framework.Input.Keys;
 
 namespace osu.Input
 {
-    internal static class InputManager
+    internal static partial class InputManager
     {
         /// <summary>
         /// The keys held down, in the order they were pressed.

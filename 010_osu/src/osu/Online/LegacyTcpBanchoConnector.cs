@@ -1,3 +1,5 @@
+using System;
+using System.IO;
 using System.Net.Sockets;
 using GeckoEngine;
 using GeckoEngine.Networking.Connectors;
@@ -69,7 +71,7 @@ public class LegacyTcpBanchoConnector : IBanchoConnector
 
     public void Send(byte[] data)
     {
-        _stream.Write(data);
+        _stream.Write(data, 0, data.Length);
         _stream.Flush();
     }
 

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using osu.Online.Social;
 using osu.Online.Drawable;

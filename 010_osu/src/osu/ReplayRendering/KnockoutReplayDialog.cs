@@ -37,7 +37,7 @@ namespace osu.ReplayRendering
         private readonly List<KnockoutReplayCandidate> candidates = new List<KnockoutReplayCandidate>();
         private readonly Dictionary<string, bool> loadedReplayIdentities = new Dictionary<string, bool>();
 
-        private pScrollableArea2013 scrollableArea;
+        private pScrollableArea scrollableArea;
 
         private const int listY = 80;
         private const int listWidth = 550;
@@ -515,7 +515,7 @@ namespace osu.ReplayRendering
                 scrollableArea = null;
             }
 
-            scrollableArea = new pScrollableArea2013(new Rectangle(listX, listY, listWidth, listHeight), Vector2.Zero, false, 0f);
+            scrollableArea = new pScrollableArea(new Rectangle(listX, listY, listWidth, listHeight), Vector2.Zero, false, 0f);
             scrollableArea.SpriteManager.CatchUniversal = true;
 
             if (candidates.Count == 0)

@@ -41,7 +41,7 @@ namespace osu.GameModes.ServerSelect
         internal pText Header;
         internal pText HideMsg;
 
-        internal pScrollableArea2013 content;
+        internal pScrollableArea content;
 
         internal SpriteManager spriteManager = new SpriteManager(true) { HandleMouseClicks = true };
 
@@ -86,7 +86,7 @@ namespace osu.GameModes.ServerSelect
                                  };
             liner.OnHoverLost += delegate { LinerHoverLost(); };
 
-            content = new pScrollableArea2013(new Rectangle(65, 50, 700, 400), Vector2.Zero, true);
+            content = new pScrollableArea(new Rectangle(65, 50, 700, 400), Vector2.Zero, true);
 
             content.SpriteManager.HandleMouseClicks = true;
 

@@ -9,7 +9,16 @@ namespace osu.GameplayElements.Beatmaps
     {
         public static List<Beatmap> BeatmapAvailable = new List<Beatmap>();
 
-        public static Beatmap Current;
+        private static Beatmap current;
+
+        /// <summary>
+        /// The beatmap the game is on; setting it is where a change of song is known.
+        /// </summary>
+        public static Beatmap Current
+        {
+            get => current;
+            set => current = value;
+        }
 
         public static Beatmap GetBeatmapByChecksum(string checksum)
         {

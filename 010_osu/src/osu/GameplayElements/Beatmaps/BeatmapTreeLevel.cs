@@ -29,8 +29,9 @@ namespace osu.GameplayElements.Beatmaps
             List<BeatmapTreeItem> items = new List<BeatmapTreeItem>();
             foreach (BeatmapTreeLevel btl in Children)
             {
-                items.Add(new BeatmapTreeItem(btl, this.Level));
-                items.AddRange(btl.MakeMenuItems(parent));
+                BeatmapTreeItem item = new BeatmapTreeItem(btl, this.Level);
+                items.Add(item);
+                items.AddRange(btl.MakeMenuItems(item));
             }
             foreach (Beatmap b in Beatmaps)
             {

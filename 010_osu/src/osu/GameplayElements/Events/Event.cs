@@ -10,7 +10,6 @@ using osu.GameplayElements.HitObjects;
 using osu.Graphics;
 using osu.GameplayElements.Beatmaps;
 using osu.Graphics.Primitives;
-using osu.GameModes.Edit;
 using osu.Graphics.Notifications;
 using osu.GameModes.Play;
 using osu.Helpers;

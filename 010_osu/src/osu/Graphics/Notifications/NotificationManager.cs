@@ -12,6 +12,7 @@ using osu.Configuration;
 using osu.GameModes.Options;
 using osu.Graphics.Sprites;
 using osu_common.Helpers;
+using Zallevan.Engine.Graphics.Font;
 
 namespace osu.Graphics.Notifications
 {

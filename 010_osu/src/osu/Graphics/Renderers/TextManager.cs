@@ -26,7 +26,7 @@ public static class TextManager
     static TextManager()
     {
         List<Type> types = new();
-        types.AddRange(typeof(ITextRenderer).Assembly.GetTypes().Where(t => t.IsAssignableTo(typeof(ITextRenderer))));
+        types.AddRange(typeof(ITextRenderer).Assembly.GetTypes().Where(t => typeof(ITextRenderer).IsAssignableFrom(t)));
         types.Remove(typeof(ITextRenderer));
         RendererTypes = types.ToFrozenSet();
     }
@@ -76,7 +76,7 @@ public static class TextManager
     private static void addFont(string fontFace, FontStyle style = FontStyle.Regular)
     {
         //Retrieve font file as a resource.
-        if (osu_ui.ResourcesStore.ResourceManager.GetObject(fontFace) is not byte[] fontFileBytes)
+        if (mellerio.ResourceStore.ResourceManager.GetObject(fontFace) is not byte[] fontFileBytes)
             return;
 
         TextRenderer.AddFont(fontFileBytes, style);

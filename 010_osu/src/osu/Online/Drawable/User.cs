@@ -10,7 +10,7 @@ using osu.Graphics.Sprites;
 
 namespace osu.Online.Drawable
 {
-    public class User
+    public partial class User
     {
         public int Id;
         public string Name = string.Empty;

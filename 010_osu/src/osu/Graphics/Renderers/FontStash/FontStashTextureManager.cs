@@ -1,7 +1,7 @@
 using FontStashSharp.Interfaces;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
-using osuTK.Graphics.ES30;
+using OpenTK.Graphics.OpenGL;
 using System.Drawing;
 using Point = System.Drawing.Point;
 using Rectangle = System.Drawing.Rectangle;

@@ -14,7 +14,7 @@ using osu.Graphics.Renderers;
 
 namespace osu.Graphics.UserInterface
 {
-    internal class pScrollableArea2013 : GameComponent
+    internal class pScrollableArea : GameComponent
     {
         internal bool ScrollDragger = true;
         internal bool ScrollDraggerPadding = true;
@@ -91,11 +91,11 @@ namespace osu.Graphics.UserInterface
 
         internal bool DraggerHovered => scrollDraggerV.Hovering;
 
-        internal pScrollableArea2013(Rectangle displayRectangle, Vector2 contentDimensions, bool widescreenAware, float headerHeight = 0)
+        internal pScrollableArea(Rectangle displayRectangle, Vector2 contentDimensions, bool widescreenAware, float headerHeight = 0)
             : this(new RectangleF(displayRectangle.X, displayRectangle.Y, displayRectangle.Width, displayRectangle.Height), contentDimensions, widescreenAware, headerHeight)
         { }
 
-        internal pScrollableArea2013(RectangleF displayRectangle, Vector2 contentDimensions, bool widescreenAware, float headerHeight = 0)
+        internal pScrollableArea(RectangleF displayRectangle, Vector2 contentDimensions, bool widescreenAware, float headerHeight = 0)
             : base(GameBase.Instance)
         {
             MouseManager.OnClick += new EventHandler(MouseHandler_OnClick);
@@ -419,6 +419,21 @@ namespace osu.Graphics.UserInterface
         {
             float targetHeight = TargetHeight;
             ScrollToPosition(targetHeight + distanceY);
+        }
+
+        /// <summary>
+        /// Scrolls to the given height: gliding there when animated, else at once (clamped to the content).
+        /// </summary>
+        internal void ScrollToY(float positionY, bool animate)
+        {
+            if (animate)
+            {
+                ScrollToPosition(positionY);
+                return;
+            }
+
+            ResetScrollVelocity();
+            SetScrollPosition(new Vector2(0, positionY), 1);
         }
 
         internal void ScrollToBottom(float decelerationFactor = 1)

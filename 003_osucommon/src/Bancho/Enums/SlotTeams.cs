@@ -1,0 +1,9 @@
+namespace osu_common.Bancho.Enums
+{
+    public enum SlotTeams
+    {
+        Neutral,
+        Blue,
+        Red
+    }
+}

@@ -1,0 +1,8 @@
+namespace osu_common
+{
+    public enum MatchScoringTypes
+    {
+        Score,
+        Accuracy
+    }
+}

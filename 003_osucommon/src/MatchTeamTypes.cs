@@ -1,0 +1,10 @@
+namespace osu_common
+{
+    public enum MatchTeamTypes
+    {
+        HeadToHead,
+        TagCoop,
+        TeamVs,
+        TagTeamVs
+    }
+}

@@ -1,0 +1,45 @@
+/*
+ * One timing point of a beatmap: from offset on, a beat lasts beatLength ms (an inherited point, with a
+ * negative beatLength, only scales the slider velocity of the section before it by -100 / beatLength),
+ * with its time signature, hit-sound set, custom sample index and volume, and whether kiai time is on.
+ */
+namespace osu.Audio
+{
+    public class ControlPoint
+    {
+        internal double offset;
+        internal double beatLength;
+        internal int timeSignature = 4;
+        internal SampleSet sampleSet = SampleSet.Normal;
+        internal int customSamples;
+        internal int volume = 100;
+        internal bool timingChange = true;
+        internal bool kiaiMode;
+
+        internal ControlPoint()
+        {
+        }
+
+        internal ControlPoint(double offset, double beatLength, int timeSignature, SampleSet sampleSet, int customSamples, int volume, bool timingChange, bool kiaiMode)
+        {
+            this.offset = offset;
+            this.beatLength = beatLength;
+            this.timeSignature = timeSignature;
+            this.sampleSet = sampleSet;
+            this.customSamples = customSamples;
+            this.volume = volume;
+            this.timingChange = timingChange;
+            this.kiaiMode = kiaiMode;
+        }
+
+        /// <summary>
+        /// The slider velocity multiplier of an inherited point (1 for a timing change), kept between 0.1 and 10.
+        /// </summary>
+        internal double bpmMultiplier => beatLength >= 0 ? 1 : System.Math.Min(10, System.Math.Max(0.1, -beatLength / 100));
+
+        internal ControlPoint Clone()
+        {
+            return (ControlPoint)MemberwiseClone();
+        }
+    }
+}

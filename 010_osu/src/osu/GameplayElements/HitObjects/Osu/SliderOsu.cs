@@ -1,0 +1,51 @@
+/*
+ * A slider of the standard mode on screen: its body is a row of placeholder dots along the path, its head
+ * a slider start circle, and the follower ball moves along the path once per pass, which is also the
+ * path autoplay follows.
+ */
+using System.Collections.Generic;
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Graphics;
+using osu.Graphics.Sprites;
+
+namespace osu.GameplayElements.HitObjects.Osu
+{
+    public class SliderOsu : Slider
+    {
+        internal pSprite sliderFollower;
+
+        internal SliderOsu(Vector2 startPosition, int startTime, bool newCombo, HitObjectSoundType soundType, CurveTypes curveType, int repeatCount, double sliderLength, List<Vector2> sliderPoints, List<HitObjectSoundType> soundTypes, HitObjectManager hitObjectManager, int comboOffset)
+            : base(hitObjectManager, startPosition, startTime, newCombo, soundType, curveType, repeatCount, sliderLength, sliderPoints, soundTypes, comboOffset)
+        {
+            sliderStartCircle = new HitCircleSliderStart(Position, StartTime, newCombo, soundTypes != null && soundTypes.Count > 0 ? soundTypes[0] : soundType, comboOffset);
+
+            float radius = HitObjectManager.HitObjectRadius;
+            for (double along = 0; along <= this.sliderLength; along += radius / 2)
+            {
+                pSprite dot = HitCircleOsu.CreateSprite(PositionAtLength(along), radius * 1.6f, StartTime, 0.62f);
+                dot.CurrentColour = new Color(160, 160, 160);
+                dot.CurrentAlpha = 0;
+                dot.Transformations.Add(new Transformation(TransformationType.Fade, 1, 0, EndTime, EndTime + 150));
+                Sprites.Add(dot);
+            }
+
+            sliderFollower = HitCircleOsu.CreateSprite(Position, radius * 2, StartTime, 0.58f);
+            sliderFollower.Transformations.Clear();
+            sliderFollower.Transformations.Add(new Transformation(TransformationType.Fade, 1, 1, StartTime, EndTime));
+            sliderFollower.Transformations.Add(new Transformation(TransformationType.Fade, 1, 0, EndTime, EndTime + 100));
+            for (int span = 0; span < SegmentCount; span++)
+            {
+                double spanStart = StartTime + span * SpanDuration;
+                int steps = sliderCurveSmoothLines.Count;
+                for (int i = 0; i < steps - 1; i++)
+                {
+                    double t1 = spanStart + SpanDuration * i / (steps - 1);
+                    double t2 = spanStart + SpanDuration * (i + 1) / (steps - 1);
+                    sliderFollower.Transformations.Add(new Transformation(PositionAtTime(t1), PositionAtTime(t2), (int)t1, (int)t2));
+                }
+            }
+            Sprites.Add(sliderFollower);
+            Sprites.AddRange(sliderStartCircle.Sprites);
+        }
+    }
+}

@@ -1,0 +1,32 @@
+/*
+ * A spinner of the standard mode on screen: a placeholder disc in the centre of the field that turns while
+ * it is spun.
+ */
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Graphics;
+using osu.Graphics.Sprites;
+
+namespace osu.GameplayElements.HitObjects.Osu
+{
+    public class SpinnerOsu : Spinner
+    {
+        internal pSprite SpriteCircle;
+
+        internal SpinnerOsu(int startTime, int endTime, HitObjectSoundType soundType)
+            : base(startTime, endTime, soundType)
+        {
+            SpriteCircle = HitCircleOsu.CreateSprite(Position, 300, StartTime, 0.6f);
+            SpriteCircle.CurrentColour = new Color(80, 80, 120);
+            SpriteCircle.CurrentAlpha = 0;
+            SpriteCircle.Transformations.Add(new Transformation(TransformationType.Fade, 1, 0, EndTime, EndTime + 150));
+            Sprites.Add(SpriteCircle);
+        }
+
+        internal override IncreaseScoreType GetScorePoints(Vector2 cursorPosition)
+        {
+            IncreaseScoreType result = base.GetScorePoints(cursorPosition);
+            SpriteCircle.CurrentRotation = (float)(rotationCount * 2 * System.Math.PI);
+            return result;
+        }
+    }
+}

@@ -1,0 +1,33 @@
+/*
+ * What a judgement is worth. A hit's value divided by 25 is its combo bonus weight (Hit300 variants 12,
+ * Hit100 4, Hit50 2; ticks, repeats and spins none); values above zero keep the combo going, Miss (zero)
+ * and below break it. The m, k and g variants end a combo: mu, katu and geki.
+ */
+namespace osu.GameplayElements
+{
+    public enum IncreaseScoreType
+    {
+        Ignore = -3,
+        MissHpOnlyNoCombo = -2,
+        MissHpOnly = -1,
+        Miss = 0,
+        SliderTick = 1,
+        SliderRepeat = 2,
+        SpinnerSpin = 3,
+        SpinnerSpinPoints = 4,
+        SpinnerBonus = 5,
+        Hit50 = 50,
+        Hit50m,
+        Hit50k,
+        Hit50g,
+        Hit100 = 100,
+        Hit100m,
+        Hit100k,
+        Hit100g,
+        Hit300 = 300,
+        Hit300m,
+        Hit300k,
+        Hit300g,
+        Hit300substract
+    }
+}

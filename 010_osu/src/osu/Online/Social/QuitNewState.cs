@@ -1,0 +1,7 @@
+namespace osu.Online.Social
+{
+    internal enum QuitNewState
+    {
+        Quit
+    }
+}
