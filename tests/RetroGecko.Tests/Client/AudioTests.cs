@@ -4,6 +4,7 @@ using System.Text;
 using System.Threading;
 using osu;
 using osu.Audio;
+using AudioStates = osu.Audio.AudioEngine.AudioStates;
 using Un4seen.Bass;
 using Xunit;
 

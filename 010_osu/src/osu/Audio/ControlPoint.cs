@@ -1,6 +1,6 @@
 /*
  * One timing point of a beatmap: from offset on, a beat lasts beatLength ms (an inherited point, with a
- * negative beatLength, only scales the slider velocity of the section before it by -100 / beatLength),
+ * negative beatLength, only makes the slider velocity of its section -100 / beatLength times as fast),
  * with its time signature, hit-sound set, custom sample index and volume, and whether kiai time is on.
  */
 namespace osu.Audio
@@ -33,7 +33,8 @@ namespace osu.Audio
         }
 
         /// <summary>
-        /// The slider velocity multiplier of an inherited point (1 for a timing change), kept between 0.1 and 10.
+        /// What an inherited point multiplies the beat length by for slider speed (1 for a timing change), kept
+        /// between 0.1 and 10: -50 halves it, doubling the speed.
         /// </summary>
         internal double bpmMultiplier => beatLength >= 0 ? 1 : System.Math.Min(10, System.Math.Max(0.1, -beatLength / 100));
 

@@ -1,8 +1,8 @@
 /*
  * The native part of WindowsGameHost: the exit flag and the two user32 calls of its message loop.
  * Away from Windows (Mono's X11 WinForms) there is no user32; there PeekMessage lets WinForms
- * handle what is queued and answers whether the loop must hand control back (the window closed),
- * and GetForegroundWindow answers with the active form.
+ * handle what is queued and answers whether the loop must hand control back (an exit was asked
+ * for, or the window closed), and GetForegroundWindow answers with the active form.
  */
 using System;
 using System.Runtime.InteropServices;
@@ -39,6 +39,9 @@ namespace osu.Framework
                 return PeekMessageNative(out message, handle, filterMin, filterMax, flags);
 
             message = default;
+            if (exitRequested)
+                return true;
+
             Application.DoEvents();
             return Window.Form.IsDisposed;
         }

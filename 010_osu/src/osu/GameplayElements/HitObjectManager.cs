@@ -179,14 +179,14 @@ namespace osu.GameplayElements
         }
 
         /// <summary>
-        /// Slider ball speed in gamefield units per millisecond at a time: 100 units a beat times the slider
-        /// multiplier and the section's velocity.
+        /// Slider ball speed in gamefield units per millisecond at a time: 100 units times the slider multiplier
+        /// a beat, the beat shortened or drawn out by the section's multiplier.
         /// </summary>
         internal double SliderVelocityAt(int time)
         {
             ControlPoint point = Beatmap.ControlPointAt(time);
-            double beatLength = Beatmap.BeatLengthAt(time);
-            return beatLength <= 0 ? 0 : 100 * Beatmap.DifficultySliderMultiplier * (point?.bpmMultiplier ?? 1) / beatLength;
+            double beatLength = Beatmap.BeatLengthAt(time) * (point?.bpmMultiplier ?? 1);
+            return beatLength <= 0 ? 0 : 100 * Beatmap.DifficultySliderMultiplier / beatLength;
         }
 
         /// <summary>

@@ -19,7 +19,7 @@ using Color = Microsoft.Xna.Framework.Graphics.Color;
 
 namespace osu.Graphics
 {
-    public class pTexture : IDisposable
+    public partial class pTexture : IDisposable
     {
         internal TextureGl TextureGl;
 

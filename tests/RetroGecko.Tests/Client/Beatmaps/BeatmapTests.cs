@@ -227,11 +227,10 @@ SliderTickRate:2
 0,100,1000,2,0,P|100:0|200:100,1,157.08
 ");
         Slider s = (Slider)load(b).hitObjects[0];
-        // Half a circle of radius 100 round (100,100) from (0,100) through (100,0) to (200,100); a quarter is the top.
-        Vector2 top = s.PositionAtLength(157.08 / 2 * 1);
-        Assert.InRange(top.X, 98, 102);
-        Assert.InRange(top.Y, 0, 3);
-        Assert.InRange(Vector2.Distance(s.EndPosition, new Vector2(100, 0)), 0, 2);
+        // The circle of radius 100 round (100,100) from (0,100) through (100,0) to (200,100), cut to a quarter.
+        Vector2 eighth = s.PositionAtLength(157.08 / 2);
+        Assert.InRange(Vector2.Distance(eighth, new Vector2(29.29f, 29.29f)), 0, 1);
+        Assert.InRange(Vector2.Distance(s.EndPosition, new Vector2(100, 0)), 0, 1);
     }
 
     [Fact]
@@ -241,28 +240,28 @@ SliderTickRate:2
         // OD 5: 300 within 50 ms, 100 within 100, 50 within 150.
         AudioEngine.Time = 1040;
         Assert.Equal(IncreaseScoreType.Hit300, hom.Hit(hom.hitObjects[0]));
-        Assert.Equal("g", bonuses[0]);
         AudioEngine.Time = 1580;
         Assert.Equal(IncreaseScoreType.Hit100k, hom.Hit(hom.hitObjects[1]));
-        Assert.Equal("k", bonuses[1]);
+        Assert.Equal(new List<string> { "", "k" }, bonuses);
         Assert.Equal(IncreaseScoreType.Ignore, hom.Hit(hom.hitObjects[1]));
 
-        HitObjectManager again = load(BeatmapManager.BeatmapAvailable[0]);
         judgements.Clear();
-        bonuses.Clear();
+        HitObjectManager again = load(BeatmapManager.BeatmapAvailable[0]);
         AudioEngine.Time = 1000;
         again.Hit(again.hitObjects[0]);
         AudioEngine.Time = 1510;
         again.Hit(again.hitObjects[1]);
-        Assert.Equal(new[] { IncreaseScoreType.Hit300g, IncreaseScoreType.Hit300g }, judgements);
+        Assert.Equal(new List<IncreaseScoreType> { IncreaseScoreType.Hit300, IncreaseScoreType.Hit300g }, judgements);
 
         judgements.Clear();
         bonuses.Clear();
         HitObjectManager third = load(BeatmapManager.BeatmapAvailable[0]);
         AudioEngine.Time = 1130;
         third.Hit(third.hitObjects[0]);
-        Assert.Equal(new[] { IncreaseScoreType.Hit50m }, judgements);
-        Assert.Equal("b", bonuses[0]);
+        AudioEngine.Time = 1500;
+        third.Hit(third.hitObjects[1]);
+        Assert.Equal(new List<IncreaseScoreType> { IncreaseScoreType.Hit50, IncreaseScoreType.Hit300m }, judgements);
+        Assert.Equal("b", bonuses[1]);
     }
 
     [Fact]
@@ -274,7 +273,7 @@ SliderTickRate:2
         Assert.Empty(judgements);
         AudioEngine.Time = 1151;
         hom.Update();
-        Assert.Equal(new[] { IncreaseScoreType.Miss }, judgements);
+        Assert.Equal(IncreaseScoreType.Miss, Assert.Single(judgements));
 
         // The slider head missed breaks the combo; the untracked slider end is a miss.
         AudioEngine.Time = 2200;

@@ -29,7 +29,6 @@ namespace osu.GameplayElements.Beatmaps
         public PlayModes PlayMode = PlayModes.Osu;
         public int AudioLeadIn;
         public bool Countdown = true;
-        public float StackLeniency = 0.7f;
         public SubmissionStatus submissionStatus = SubmissionStatus.NotSubmitted;
 
         public float DifficultyHpDrainRate = 5;
@@ -171,7 +170,6 @@ namespace osu.GameplayElements.Beatmaps
                 case @"AudioLeadIn": AudioLeadIn = (int)number; break;
                 case @"PreviewTime": PreviewTime = (int)number; break;
                 case @"Countdown": Countdown = number != 0; break;
-                case @"StackLeniency": StackLeniency = number; break;
                 case @"Mode": PlayMode = (PlayModes)(int)number; break;
                 case @"Title": Title = value; break;
                 case @"TitleUnicode": TitleUnicode = value; break;

@@ -6,7 +6,6 @@
 using System;
 using System.Collections.Generic;
 using Microsoft.Xna.Framework;
-using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using osu.Audio;
 using osu.Graphics.Sprites;
@@ -19,7 +18,6 @@ namespace osu.GameplayElements.HitObjects
         internal bool IsHit;
         internal IncreaseScoreType scoreValue;
         internal double MaxHp;
-        internal Color Colour = Color.White;
         internal List<pSprite> Sprites = new List<pSprite>();
 
         /// <summary>

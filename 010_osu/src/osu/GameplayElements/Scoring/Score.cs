@@ -53,8 +53,8 @@ namespace osu.GameplayElements.Scoring
                 if (!pass)
                     return Rankings.F;
                 int hits = totalHits;
-                float ratio300 = hits == 0 ? 1 : count300 / (float)hits;
-                float ratio50 = hits == 0 ? 0 : count50 / (float)hits;
+                double ratio300 = hits == 0 ? 1 : count300 / (double)hits;
+                double ratio50 = hits == 0 ? 0 : count50 / (double)hits;
                 bool silver = (enabledMods & (Mods.Hidden | Mods.Flashlight)) > 0;
 
                 if (ratio300 == 1)

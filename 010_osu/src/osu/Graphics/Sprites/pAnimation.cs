@@ -7,7 +7,7 @@ using Microsoft.Xna.Framework.Graphics;
 
 namespace osu.Graphics.Sprites
 {
-    public class pAnimation : pSprite
+    public partial class pAnimation : pSprite
     {
         internal pTexture[] TextureArray;
         internal double FrameDelay;

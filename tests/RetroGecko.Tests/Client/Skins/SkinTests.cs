@@ -1,0 +1,161 @@
+using System;
+using System.Drawing;
+using System.Drawing.Imaging;
+using System.IO;
+using System.Threading;
+using osu;
+using osu.Configuration;
+using osu.Graphics;
+using osu.Graphics.Skinning;
+using osu.Jobs;
+using Xunit;
+using Color = Microsoft.Xna.Framework.Graphics.Color;
+using Keys = Microsoft.Xna.Framework.Input.Keys;
+
+namespace RetroGecko.Tests.Client;
+
+[Collection("Client statics")]
+public class SkinTests : IDisposable
+{
+    private readonly string userPath = Path.Combine(Path.GetTempPath(), "skins-" + Guid.NewGuid().ToString("N"));
+    private readonly string previousDirectory = Environment.CurrentDirectory;
+    private readonly string skinFolder;
+
+    public SkinTests()
+    {
+        if (GameBase.Instance == null)
+            new GameBase(null);
+
+        skinFolder = Path.Combine(userPath, "Skins", "Blue");
+        Directory.CreateDirectory(skinFolder);
+        Environment.CurrentDirectory = userPath;
+    }
+
+    public void Dispose()
+    {
+        ConfigManager.sSkin = "Default";
+        SkinManager.LoadSkin(true);
+        Environment.CurrentDirectory = previousDirectory;
+        Directory.Delete(userPath, true);
+    }
+
+    private void image(string name, int width, int height)
+    {
+        using (Bitmap bitmap = new Bitmap(width, height))
+            bitmap.Save(Path.Combine(skinFolder, name), ImageFormat.Png);
+    }
+
+    private void select(string ini)
+    {
+        File.WriteAllText(Path.Combine(skinFolder, "skin.ini"), ini);
+        ConfigManager.sSkin = "Blue";
+        SkinManager.LoadSkin(true);
+    }
+
+    [Fact]
+    public void SkinFolderGivesItsIniImagesAndColours()
+    {
+        image("hit300@2x.png", 8, 4);
+        image("hit300.png", 3, 3);
+        select("[General]\nName: Blue Skin\nAuthor: someone\n\n[Colours]\nCombo1: 10, 20, 30\nSliderBorder: 1,2,3,4\nBad: 300,0,0\n[Fonts]\nScorePrefix: numbers\nScoreOverlap: 3\n");
+
+        Assert.Equal("Blue Skin", SkinManager.Current.SkinName);
+        Assert.Equal("someone", SkinManager.Current.SkinAuthor);
+        Assert.Equal("numbers", SkinManager.Current.FontScore);
+        Assert.Equal(3, SkinManager.Current.FontScoreOverlap);
+        Assert.Contains("Blue", SkinManager.SkinNames());
+
+        pTexture texture = SkinManager.Load("hit300");
+        Assert.Equal(8, texture.Width);
+        Assert.Equal(2, texture.DpiScale);
+        Assert.Equal(SkinSource.Skin, texture.Source);
+        Assert.Same(texture, SkinManager.Load("hit300"));
+        Assert.Equal(3, SkinManager.Load("hit300", true, false, false).Width);
+
+        Assert.Equal(new Color(10, 20, 30), SkinManager.LoadColour("Combo1", false));
+        Assert.Equal(new Color(1, 2, 3, 4), SkinManager.LoadColour("SliderBorder", false));
+        Assert.False(SkinManager.Colours.ContainsKey("Bad"));
+        // What the skin leaves out comes from the default skin, or is transparent.
+        Assert.Equal(new Color(81, 212, 255), SkinManager.LoadColour("CrossMenuTopColour", false));
+        Assert.Equal(0, SkinManager.LoadColour("SliderTrackOverride", true).A);
+    }
+
+    [Fact]
+    public void BeatmapColoursComeFirstOnlyWhereAllowed()
+    {
+        select("[Colours]\nCombo1: 10,20,30\n");
+        SkinManager.BeatmapColours["Combo1"] = new Color(1, 1, 1);
+        try
+        {
+            Assert.Equal(new Color(1, 1, 1), SkinManager.LoadColour("Combo1", true));
+            Assert.Equal(new Color(10, 20, 30), SkinManager.LoadColour("Combo1", false));
+        }
+        finally
+        {
+            SkinManager.BeatmapColours.Clear();
+        }
+    }
+
+    [Fact]
+    public void MissingImageFallsBackToTheDefaultPlaceholder()
+    {
+        image("menu-back-0.png", 2, 2);
+        image("menu-back-1.png", 2, 2);
+        select("[General]\nName: Blue\n");
+
+        Assert.Same(TextureManager.Placeholder, SkinManager.Load("no-such-image"));
+        Assert.Null(SkinManager.Load("no-such-image", SkinSource.Skin));
+        Assert.Null(SkinManager.LoadAll("no-such-image", SkinSource.Skin, true));
+        Assert.Equal(2, SkinManager.LoadAll("menu-back").Length);
+
+        // A configured skin without a folder gives the default skin.
+        ConfigManager.sSkin = "Gone";
+        SkinManager.LoadSkin();
+        Assert.True(SkinManager.IsDefault);
+        Assert.Equal("Default", ConfigManager.sSkin);
+        Assert.Equal(SkinSource.Osu, SkinManager.Load("menu-back").Source);
+    }
+
+    [Fact]
+    public void ManiaSectionIsPickedByItsKeyCount()
+    {
+        select("[Mania]\nKeys: 4\nColumnWidth: 40,41,42,43\nColumnLine: 1,0,1,1,1\nHitPosition: 300\nSpecialStyle: 1\nKey0: D\nColourHold: 1,2,3\nNoteImage0: custom-note\n[Mania]\nKeys: 7\nHitPosition: 420\n");
+
+        SkinManager.LoadManiaSkin(4, true);
+        ManiaSkin mania = SkinManager.CurrentManiaSkin;
+        Assert.Equal(new[] { 40, 41, 42, 43 }, mania.ColumnWidth);
+        Assert.Equal(new[] { true, false, true, true, true }, mania.ColumnLine);
+        Assert.Equal(300, mania.HitPosition);
+        Assert.True(mania.SpecialStyle);
+        Assert.Equal(Keys.D, mania.KeyDict["Key0"]);
+        Assert.Equal(new Color(1, 2, 3), mania.Colours["ColourHold"]);
+        Assert.Equal("custom-note", mania.ImageMap["NoteImage0"]);
+
+        SkinManager.LoadManiaSkin(5, true);
+        Assert.Equal(5, SkinManager.CurrentManiaSkin.ColumnWidth.Count);
+        Assert.Equal(6, SkinManager.CurrentManiaSkin.ColumnLine.Count);
+        Assert.Equal(402, SkinManager.CurrentManiaSkin.HitPosition);
+    }
+
+    [Fact]
+    public void Create1xJobWritesHalfSizeImages()
+    {
+        image("button@2x.png", 40, 20);
+        image("kept@2x.png", 40, 20);
+        image("kept.png", 3, 3);
+        select("[General]\nName: Blue\n");
+
+        SkinCreate1xAssetsJob.RunJobAsync();
+
+        string written = Path.Combine(skinFolder, "button.png");
+        for (int i = 0; i < 200 && !File.Exists(written); i++)
+            Thread.Sleep(25);
+        Thread.Sleep(100);
+
+        using (Bitmap bitmap = new Bitmap(written))
+            Assert.Equal(new Size(20, 10), bitmap.Size);
+        // An existing 1x image is left as it is.
+        using (Bitmap bitmap = new Bitmap(Path.Combine(skinFolder, "kept.png")))
+            Assert.Equal(new Size(3, 3), bitmap.Size);
+    }
+}
