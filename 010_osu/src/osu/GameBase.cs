@@ -25,7 +25,9 @@ using osu.Graphics.OpenGl;
 using osu.Graphics.Sprites;
 using osu.Input;
 using osu.IPC;
+using osu.Online;
 using osu.Online.Drawable;
+using osu.PluginSupport;
 
 namespace osu
 {
@@ -77,6 +79,8 @@ namespace osu
         public static bool MenuActive;
         public static bool UpdateAvailable;
         public static readonly List<string> NewFiles = new List<string>();
+
+        public PluginLoader PluginLoader { get; private set; }
 
         private static OsuModes pendingMode = OsuModes.Unknown;
         private static double fadeLevel;
@@ -165,6 +169,7 @@ namespace osu
             AudioEngine.Initialize();
 
             IPCServer.AcceptConnections();
+            BanchoClient.Initialize();
 
         }
 

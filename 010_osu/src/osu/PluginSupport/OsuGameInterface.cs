@@ -1,3 +1,4 @@
+using System;
 using GeckoEngine;
 using GeckoEngine.Gui.Components;
 using Microsoft.Xna.Framework;

@@ -1,3 +1,7 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
 using RetroGecko.PluginSdk;
 using RetroGecko.PluginSdk.Config;
 using RetroGecko.PluginSdk.Gameplay;
