@@ -28,6 +28,7 @@ using osu.IPC;
 using osu.Online;
 using osu.Online.Drawable;
 using osu.PluginSupport;
+using RetroGecko.PluginSdk;
 
 namespace osu
 {
@@ -143,6 +144,8 @@ namespace osu
             if (startFile != null)
                 Scheduler.Add(() => ChangeModeFromFile(startFile));
 
+            PluginLoader.FireEvent(GameEvent.AfterGameLoad);
+
             host.Run();
         }
 
@@ -169,6 +172,7 @@ namespace osu
             AudioEngine.Initialize();
 
             IPCServer.AcceptConnections();
+            MTIPCServer.Start();
             BanchoClient.Initialize();
 
         }
@@ -208,6 +212,7 @@ namespace osu
 
             InputManager.UpdateFrame();
             AudioEngine.Update();
+            MTIPCServer.HandleQueuedMessages();
 
             base.Update(gameTime);
 
@@ -217,6 +222,8 @@ namespace osu
             spriteManager.Update();
             spriteManagerOverlay.Update();
             spriteManagerOverlayHighest.Update();
+
+            PluginLoader?.Update();
         }
 
         protected override void Draw(GameTime gameTime)
@@ -329,6 +336,8 @@ namespace osu
             FadeState = FadeStates.WaitingLoad;
 
             Components.Add(next);
+
+            PluginLoader.FireEvent(GameEvent.GameSceneChange);
         }
 
         private DrawableGameComponent createMode(OsuModes mode)
@@ -337,6 +346,8 @@ namespace osu
             {
                 case OsuModes.Menu:
                     return new Menu(this);
+                case OsuModes.Edit:
+                    return new GameModes.Edit.Editor(this);
             }
 
             return null;
@@ -383,7 +394,9 @@ namespace osu
 
         private void onExit()
         {
+            PluginLoader?.WriteConfiguration(ConfigManager.Configuration);
             ConfigManager.SaveConfig();
+            PluginLoader?.Dispose();
             IPCServer.StopAcceptingConnections();
         }
     }

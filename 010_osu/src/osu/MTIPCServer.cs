@@ -16,7 +16,6 @@ using System.Linq;
 using System.Windows.Forms;
 using Microsoft.Xna.Framework.Graphics;
 using osu.Audio;
-using osu.Database;
 using osu.GameModes.Edit;
 using osu.GameplayElements;
 using osu.GameplayElements.Beatmaps;
@@ -24,6 +23,7 @@ using osu.GameplayElements.HitObjects;
 using osu.GameplayElements.HitObjects.Osu;
 using osu.Graphics;
 using osu.Graphics.Notifications;
+using osu.Helpers;
 using osu.Input;
 using osu_common;
 using osu_common.Helpers;
@@ -66,21 +66,21 @@ namespace osu
                 {
                     var msgBytes = msgQueue.Dequeue();
 
-                    // Once the editor is gone, no request can be answered. Closing the pipe makes
-                    // the reading loop exit or fail, and either way it creates a new server, which
-                    // also clears the queue.
-                    if (Editor.Instance == null)
-                    {
-                        server.Close();
-                        return;
-                    }
-
                     using (BinaryReader reader = new BinaryReader(new MemoryStream(msgBytes.ToArray())))
                     using (BinaryWriter ret = new BinaryWriter(new MemoryStream()))
                     {
                         // The first four bytes select the request. No case reads anything more, so
                         // any extra bytes are ignored.
                         var msgType = (MTIPC.IpcCommon.MessageType)reader.ReadUInt32();
+
+                        // Once the editor is gone, no request about it can be answered. Closing the
+                        // pipe makes the reading loop exit or fail, and either way it creates a new
+                        // server, which also clears the queue.
+                        if (Editor.Instance == null && msgType != MTIPC.IpcCommon.MessageType.Handshake && msgType != MTIPC.IpcCommon.MessageType.IsEditing)
+                        {
+                            server.Close();
+                            return;
+                        }
 
                         switch (msgType)
                         {

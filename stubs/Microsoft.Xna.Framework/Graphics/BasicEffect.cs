@@ -5,7 +5,7 @@ using System.Collections.Generic;
 
 namespace Microsoft.Xna.Framework.Graphics
 {
-    public class EffectPass
+    public partial class EffectPass
     {
         public EffectPass(string name) => Name = name;
 

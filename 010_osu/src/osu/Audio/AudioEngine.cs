@@ -14,7 +14,7 @@ using Un4seen.Bass;
 
 namespace osu.Audio
 {
-    internal static class AudioEngine
+    internal static partial class AudioEngine
     {
         internal enum AudioStates
         {

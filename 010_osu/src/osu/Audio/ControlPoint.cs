@@ -5,7 +5,7 @@
  */
 namespace osu.Audio
 {
-    public class ControlPoint
+    public partial class ControlPoint
     {
         internal double offset;
         internal double beatLength;

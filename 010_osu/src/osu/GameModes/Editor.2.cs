@@ -26,7 +26,7 @@ using osu.Input.Sources;
 using osu.Graphics.Sprites;
 using osu_common;
 
-namespace osu.GameModes
+namespace osu.GameModes.Edit
 {
     partial class Editor : DrawableGameComponent
     {

@@ -28,7 +28,7 @@ using osu.Graphics;
 
 #endregion Using Statements
 
-namespace osu.GameModes
+namespace osu.GameModes.Edit
 {
     /// <summary>
     /// This is an amazing class.  Some would agree it is perhaps the best class in the entire osu! project.  But most others would not, claiming that it should not even exist,

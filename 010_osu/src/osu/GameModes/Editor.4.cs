@@ -30,7 +30,7 @@ using osu.Input.Handlers;
 using System.Security.Cryptography.X509Certificates;
 using osu.UserInterface;
 
-namespace osu.GameModes
+namespace osu.GameModes.Edit
 {
     internal partial class Editor : DrawableGameComponent
     {

@@ -12,7 +12,7 @@ using osu.Online;
 using osu.Input;
 using osu.Graphics;
 
-namespace osu.GameModes
+namespace osu.GameModes.Edit
 {
     internal partial class Editor : DrawableGameComponent
     {

@@ -18,7 +18,7 @@ using osu_common;
 using osu.GameplayElements.Events;
 using osu.Graphics.UserInterface;
 
-namespace osu.GameModes
+namespace osu.GameModes.Edit
 {
     partial class Editor : DrawableGameComponent
     {

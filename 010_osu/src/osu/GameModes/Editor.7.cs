@@ -18,7 +18,7 @@ using osu.Graphics.UserInterface;
 using osu.Graphics.Notifications;
 using osu.Support;
 
-namespace osu.GameModes
+namespace osu.GameModes.Edit
 {
     partial class Editor : DrawableGameComponent
     {

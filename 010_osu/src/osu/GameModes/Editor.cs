@@ -24,7 +24,7 @@ using osu.Graphics.Notifications;
 using osu.GameplayElements;
 using osu.GameplayElements.Beatmaps;
 
-namespace osu.GameModes
+namespace osu.GameModes.Edit
 {
     partial class Editor : DrawableGameComponent
     {
@@ -265,9 +265,7 @@ namespace osu.GameModes
         int currBeat = 0;
         int currStanza = 0;
         bool distSnapOverride = false;
-        internal osu.GameplayElements.Events.EventManager eventManager;
         bool gridSnapOverride = false;
-        internal osu.GameplayElements.HitObjects.HitObjectManager HitObjectManager;
         LineManager lineManager;
         int s_metronomeHigh;
         int s_metronomeLow;
@@ -283,7 +281,6 @@ namespace osu.GameModes
         pSprite beatBpmDisplay;
         pSprite beatDisplay;
         pSprite[] beatSquares;
-        internal static int beatSnapDivisor = 4;
         int TimelineTickHeight = 10;
         int TimelineWidth = 420;
         pSprite timeText;
@@ -318,8 +315,6 @@ namespace osu.GameModes
         bool dragSelection;
         Vector2 dragStartPosOffset;
         int dragStartTimeOffset;
-        List<UndoState> HistoryBackward;
-        Stack<UndoState> HistoryForward;
         osu.GameplayElements.Events.Event hoveredEvent = null;
         osu.GameplayElements.HitObjects.HitObject hoveredObject = null;
         bool hoveredResizeMode = false;

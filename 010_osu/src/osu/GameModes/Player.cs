@@ -18,6 +18,10 @@ using osu.Graphics.Sprites;
 using osu.Input;
 using osu.Online;
 using Un4seen.Bass;
+using osu.Graphics.Skinning;
+using osu.Input.Handlers;
+using osu.Online.Social;
+using osu_common;
 
 #endregion
 
@@ -488,12 +492,12 @@ namespace osu.GameModes.Play
                 spriteManager.Add(testInfo);
             }
 
-            MouseHandler.OnClick += Game1_OnClick;
+            MouseManager.OnClick += Game1_OnClick;
             KeyboardHandler.OnKeyPressed += GameBase_OnKeyPressed;
             GameBase.FadeInComplete += GameBase_FadeInComplete;
             KeyboardHandler.OnKeyRepeat += GameBase_OnKeyRepeat;
-            MouseHandler.OnMouseWheelUp += GameBase_OnMouseWheelUp;
-            MouseHandler.OnMouseWheelDown += GameBase_OnMouseWheelDown;
+            MouseManager.OnMouseWheelUp += GameBase_OnMouseWheelUp;
+            MouseManager.OnMouseWheelDown += GameBase_OnMouseWheelDown;
 
             arrow1 = new pSprite(SkinManager.Load(@"play-warningarrow"), FieldTypes.Window, OriginTypes.Centre, ClockTypes.Audio,
                 new Vector2(80, 100), 1, false, Color.TransparentWhite);
@@ -1025,10 +1029,10 @@ namespace osu.GameModes.Play
                 Game.IsMouseVisible = false;
             HandleScoreSubmission();
             AudioEngine.audioRate = 100;
-            MouseHandler.OnClick -= Game1_OnClick;
+            MouseManager.OnClick -= Game1_OnClick;
             KeyboardHandler.OnKeyPressed -= GameBase_OnKeyPressed;
-            MouseHandler.OnMouseWheelDown -= GameBase_OnMouseWheelDown;
-            MouseHandler.OnMouseWheelUp -= GameBase_OnMouseWheelUp;
+            MouseManager.OnMouseWheelDown -= GameBase_OnMouseWheelDown;
+            MouseManager.OnMouseWheelUp -= GameBase_OnMouseWheelUp;
             KeyboardHandler.OnKeyRepeat -= GameBase_OnKeyRepeat;
             Relaxing = false;
             HitObjectManager.ForcedHit -= hitObjectManager_ForcedHit;
@@ -1763,12 +1767,12 @@ namespace osu.GameModes.Play
 
         private void Game1_OnClick(object sender, EventArgs e)
         {
-            if (MouseHandler.mouseMiddle == ButtonState.Pressed && GameBase.GameState == GameStates.Play)
+            if (MouseManager.mouseMiddle == ButtonState.Pressed && GameBase.GameState == GameStates.Play)
                 TogglePause();
 
             if (Failed || Paused || Unpausing || Recovering)
                 return;
-            if (!MouseHandler.gameClickRegistered && !Relaxing)
+            if (!MouseManager.gameClickRegistered && !Relaxing)
                 return;
             if (Relaxing && sender == null)
                 return;

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
@@ -19,9 +18,13 @@ using osu.GameplayElements.Scoring;
 using osu.GameModes.Play.Components;
 using Microsoft.Xna.Framework;
 using osu.Graphics.Notifications;
-using osu.Helpers.Forms;
 using osu.GameModes.Play;
 using osu.Graphics.Renderers;
+using osu.Graphics.Primitives;
+using osu.Graphics.Skinning;
+using osu.Input.Handlers;
+using osu.Online.Social;
+using osu_common;
 
 namespace osu.GameModes.Ranking
 {
@@ -102,7 +105,7 @@ namespace osu.GameModes.Ranking
         protected override void Dispose(bool disposing)
         {
             KeyboardHandler.OnKeyPressed -= GameBase_OnKeyPressed;
-            MouseHandler.OnClick -= GameBase_OnClick;
+            MouseManager.OnClick -= GameBase_OnClick;
 
             content.Unload();
 
@@ -231,7 +234,7 @@ namespace osu.GameModes.Ranking
             startTime = GameBase.Time + 300;
 
             KeyboardHandler.OnKeyPressed += GameBase_OnKeyPressed;
-            MouseHandler.OnClick += GameBase_OnClick;
+            MouseManager.OnClick += GameBase_OnClick;
 
             spriteManager = new SpriteManager();
 

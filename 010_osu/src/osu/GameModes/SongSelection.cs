@@ -19,6 +19,11 @@ using Key = Microsoft.Xna.Framework.Input.Keys;
 using ButtonState = Microsoft.Xna.Framework.Input.ButtonState;
 using FileRequest = osu.Online.FileNetRequest;
 using Point = Microsoft.Xna.Framework.Point;
+using osu.Graphics.Skinning;
+using osu.Input.Handlers;
+using osu.Online.Social;
+using osu_common;
+using osu.Localisation;
 
 namespace osu.GameModes
 {
@@ -136,9 +141,9 @@ namespace osu.GameModes
             }
 
             KeyboardHandler.OnKeyRepeat += GameBase_OnKeyRepeat;
-            MouseHandler.OnMouseWheelDown += GameBase_OnMouseWheelDown;
-            MouseHandler.OnMouseWheelUp += GameBase_OnMouseWheelUp;
-            MouseHandler.OnClick += GameBase_OnClick;
+            MouseManager.OnMouseWheelDown += GameBase_OnMouseWheelDown;
+            MouseManager.OnMouseWheelUp += GameBase_OnMouseWheelUp;
+            MouseManager.OnClick += GameBase_OnClick;
 
             GameBase.FadeInComplete += GameBase_FadeInComplete;
 
@@ -937,9 +942,9 @@ namespace osu.GameModes
         protected override void Dispose(bool disposing)
         {
             KeyboardHandler.OnKeyRepeat -= GameBase_OnKeyRepeat;
-            MouseHandler.OnMouseWheelDown -= GameBase_OnMouseWheelDown;
-            MouseHandler.OnMouseWheelUp -= GameBase_OnMouseWheelUp;
-            MouseHandler.OnClick -= GameBase_OnClick;
+            MouseManager.OnMouseWheelDown -= GameBase_OnMouseWheelDown;
+            MouseManager.OnMouseWheelUp -= GameBase_OnMouseWheelUp;
+            MouseManager.OnClick -= GameBase_OnClick;
 
             GameBase.FadeInComplete -= GameBase_FadeInComplete;
 

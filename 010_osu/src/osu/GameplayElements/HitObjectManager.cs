@@ -24,7 +24,7 @@ namespace osu.GameplayElements
 {
     internal delegate void ForcedHitHandler(IncreaseScoreType value, bool increaseCombo, string comboBonus);
 
-    public class HitObjectManager : IDisposable
+    public partial class HitObjectManager : IDisposable
     {
         internal static int PreEmpt = 1200;
         internal static int hitWindow50 = 150;

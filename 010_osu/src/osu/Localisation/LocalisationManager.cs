@@ -80,7 +80,7 @@ public static class LocalisationManager
         catch (Exception e)
         {
             Console.WriteLine($"Error while setting UI Culture:\\n{e}");
-            ErrorSubmissionHandler.Submit(new GeckoEngine.Helpers.Exceptions.ErrorReport(e));
+            GameBase.Instance.ErrorSubmission.Submit(e);
         }
 
         onCompletionAction?.Invoke();
@@ -108,7 +108,7 @@ public static class LocalisationManager
         if (!Directory.Exists(localisation_directory))
             Directory.CreateDirectory(localisation_directory);
 
-        await File.WriteAllTextAsync(filename, text, Encoding.UTF8);
+        File.WriteAllText(filename, text, Encoding.UTF8);
         return true;
     }
 
@@ -157,7 +157,7 @@ public static class LocalisationManager
 
                 try
                 {
-                    Strings[Enum.Parse<OsuString>(line.Remove(sep))] = line[(sep + 1)..].Replace("\\n", "\n");
+                    Strings[(OsuString)Enum.Parse(typeof(OsuString), line.Remove(sep))] = line[(sep + 1)..].Replace("\\n", "\n");
                 }
                 catch { }
             }
@@ -205,7 +205,7 @@ public static class LocalisationManager
     private static string? ReadResourcesFromFile(string lang)
     {
         const string localisation_directory = "Localisation";
-        var filename = Path.Join(localisation_directory, lang + ".txt");
+        var filename = Path.Combine(localisation_directory, lang + ".txt");
 
         if (!Directory.Exists(localisation_directory) || !File.Exists(filename))
             return null;

@@ -2,6 +2,8 @@
  * The song list: every beatmap that is available to play, and the one that is current.
  */
 using System.Collections.Generic;
+using osu.PluginSupport;
+using RetroGecko.PluginSdk;
 
 namespace osu.GameplayElements.Beatmaps
 {
@@ -17,7 +19,13 @@ namespace osu.GameplayElements.Beatmaps
         public static Beatmap Current
         {
             get => current;
-            set => current = value;
+            set
+            {
+                bool changed = current != value;
+                current = value;
+                if (changed)
+                    PluginLoader.FireEvent(GameEvent.SongChange);
+            }
         }
 
         public static Beatmap GetBeatmapByChecksum(string checksum)

@@ -4,7 +4,6 @@ using osu.GameplayElements.Beatmaps;
 using osu.GameplayElements.Scoring;
 using osu.GameplayElements.HitObjects;
 using osu.GameplayElements;
-using osu.GameplayElements.HitObjects.Circles;
 using osu.GameplayElements.HitObjects.Osu;
 using osu_common.Helpers;
 using osu_common;

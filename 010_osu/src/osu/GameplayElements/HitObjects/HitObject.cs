@@ -13,7 +13,7 @@ using osu.Input;
 
 namespace osu.GameplayElements.HitObjects
 {
-    public abstract class HitObject : HitObjectBase
+    public abstract partial class HitObject : HitObjectBase
     {
         internal bool IsHit;
         internal IncreaseScoreType scoreValue;

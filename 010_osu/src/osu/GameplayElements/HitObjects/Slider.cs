@@ -13,7 +13,7 @@ using osu.Audio;
 
 namespace osu.GameplayElements.HitObjects
 {
-    public class Slider : HitObject
+    public partial class Slider : HitObject
     {
         internal CurveTypes CurveType;
         internal List<Vector2> sliderCurvePoints;

@@ -7,6 +7,7 @@ using Microsoft.Xna.Framework.Graphics;
 using osu.Graphics.Renderers;
 using osu.Graphics.Skinning;
 using osu.Graphics.Sprites;
+using Zallevan.Engine.Graphics.Font;
 
 #endregion
 

@@ -16,6 +16,7 @@ using osu.GameplayElements.Beatmaps.Difficulty.Rulesets.Osu.Skills;
 using osu.GameplayElements.Beatmaps.Difficulty.Skills;
 using osu.GameplayElements.HitObjects;
 using osu.GameplayElements.HitObjects.Osu;
+using osu.Localisation;
 using osu_common;
 
 namespace osu.GameplayElements.Beatmaps.Difficulty.Rulesets.Osu

@@ -1,0 +1,39 @@
+/*
+ * One step of the editor's undo history: the hit objects (as their .osu lines) and bookmarks as they
+ * were. Restore puts them back into the editor.
+ */
+using System.Collections.Generic;
+using osu.GameplayElements;
+using osu.GameplayElements.HitObjects;
+
+namespace osu.GameModes.Edit
+{
+    internal class UndoState
+    {
+        private readonly List<string> hitObjects = new List<string>();
+        private readonly List<int> bookmarks;
+
+        internal UndoState(Editor editor)
+        {
+            foreach (HitObject h in editor.hitObjectManager.hitObjects)
+                hitObjects.Add(HitObjectManager.ToOsuLine(h));
+            bookmarks = new List<int>(HitObjectManager.Bookmarks);
+        }
+
+        internal void Restore(Editor editor)
+        {
+            HitObjectManager manager = editor.hitObjectManager;
+            editor.Compose.SelectNone();
+            foreach (HitObject h in manager.hitObjects.ToArray())
+                manager.Remove(h, false);
+            foreach (string line in hitObjects)
+            {
+                HitObject h = manager.ParseHitObject(line);
+                if (h != null)
+                    manager.Add(h, false, true);
+            }
+            manager.Sort(true);
+            HitObjectManager.Bookmarks = new List<int>(bookmarks);
+        }
+    }
+}

@@ -1,0 +1,23 @@
+/*
+ * The managed star-rating calculator of a play mode for this beatmap; none for a mode without one.
+ */
+using osu.GameplayElements.Beatmaps.Difficulty;
+using osu.GameplayElements.Beatmaps.Difficulty.Rulesets.Osu;
+using osu_common;
+
+namespace osu.GameplayElements.Beatmaps
+{
+    public partial class Beatmap
+    {
+        internal DifficultyCalculator CreateDifficultyCalculator(PlayModes mode)
+        {
+            switch (mode)
+            {
+                case PlayModes.Osu:
+                    return new OsuDifficultyCalculator(this);
+                default:
+                    return null;
+            }
+        }
+    }
+}
