@@ -19,7 +19,7 @@ namespace osu.GameplayElements.Beatmaps.Difficulty.Rulesets.Osu.Skills
         {
         }
 
-        protected override double SkillMultiplier => 0.05;
+        protected override double SkillMultiplier => 1.5;
 
         protected override double StrainDecayBase => 0.15;
 
