@@ -7,7 +7,7 @@ using System.Numerics;
 
 namespace Hexa.NET.ImGui
 {
-    public static class ImGui
+    public static partial class ImGui
     {
         private static ImGuiContext _current;
 

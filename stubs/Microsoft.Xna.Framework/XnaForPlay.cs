@@ -40,6 +40,8 @@ namespace Microsoft.Xna.Framework.Graphics
         public void SetValue(float value) => Value = value;
 
         public void SetValue(Texture value) => Value = value;
+
+        public void SetValue(object value) => Value = value;
     }
 
     public class EffectParameterCollection

@@ -84,7 +84,7 @@ namespace osu
         public PluginLoader PluginLoader { get; private set; }
 
         private static OsuModes pendingMode = OsuModes.Unknown;
-        private static double fadeLevel;
+        internal static double fadeLevel;
         private static pSprite fadeSprite;
         private double sixtyFramesAccumulated;
 
@@ -348,6 +348,10 @@ namespace osu
                     return new Menu(this);
                 case OsuModes.Edit:
                     return new GameModes.Edit.Editor(this);
+                case OsuModes.Play:
+                    return new GameModes.Play.Player(this);
+                case OsuModes.Options:
+                    return new GameModes.Menus.Options(this);
             }
 
             return null;

@@ -184,6 +184,7 @@ namespace osu.Audio
                 AudioTrack.State = AudioStates.Stopped;
 
             Time = (int)AudioTrack.Position;
+            updateSampleCache();
 
             int level = (AudioTrack as AudioTrackBass)?.Level ?? 0;
             int left = level & 0xFFFF;

@@ -14,6 +14,7 @@ using osu.GameplayElements.Events;
 using osu.GameplayElements.HitObjects;
 using osu.GameplayElements.Scoring;
 using osu.Graphics;
+using osu.Graphics.Notifications;
 using osu.Graphics.Sprites;
 using osu.Input;
 using osu.Online;
@@ -94,9 +95,10 @@ namespace osu.GameModes.Play
         private EffectParameter fireTime;
         private int frame;
         private HitObjectManager hitObjectManager;
+        private static HitObjectManager HitObjectManager => Instance.hitObjectManager;
         internal double HpDropRate;
 
-        internal Texture2D
+        internal pTexture
             kiDanger,
             kiDanger2,
             kiNormal;
@@ -247,7 +249,7 @@ namespace osu.GameModes.Play
             {
                 GameBase.LoadComplete();
                 main.ChangeMode(GameStates.SelectPlay);
-                GameBase.ShowMessage(@"Beatmap or audio could not be loaded successfully.");
+                NotificationManager.ShowMessage(@"Beatmap or audio could not be loaded successfully.");
                 denied = true;
                 return;
             }
@@ -257,7 +259,7 @@ namespace osu.GameModes.Play
                 GameBase.LoadComplete();
                 if (ChatEngine.watchTarget.Length > 0) main.ChangeMode(GameStates.Rank);
                 else main.ChangeMode(GameStates.Menu);
-                GameBase.ShowMessage(@"No replay data.");
+                NotificationManager.ShowMessage(@"No replay data.");
                 denied = true;
                 return;
             }
@@ -377,7 +379,7 @@ namespace osu.GameModes.Play
                 ChatEngine.SetWatching("");
 
             if (ModManager.CheckActive(currentScore.enabledMods, Mods.DoubleTime))
-                AudioEngine.audioRate = 150;
+                AudioEngine.CurrentPlaybackRate = 150;
 
             GameBase.SetTitle(BeatmapManager.Current.DisplayTitle);
 
@@ -834,11 +836,11 @@ namespace osu.GameModes.Play
         private static string CalcScoreChecksum()
         {
             return
-                osu.Helpers.MathHelper.GetMd5String(currentScore.totalScore + @"moocow" + hitCombo +
+                osu_common.Helpers.CryptoHelper.GetMd5String(currentScore.totalScore + @"moocow" + hitCombo +
                                         @"yeah");
         }
 
-        private void GameBase_OnKeyPressed(object sender, Keys k)
+        private bool GameBase_OnKeyPressed(object sender, Keys k)
         {
             if (k == Keys.Escape && GameBase.FadeState == FadeStates.Idle)
             {
@@ -865,6 +867,7 @@ namespace osu.GameModes.Play
                 ToggleFF();
             if (k == Keys.Space)
                 skip_OnClick(null, null);
+            return false;
         }
 
         private void ToggleFF()
@@ -873,12 +876,12 @@ namespace osu.GameModes.Play
             InputManager.ReplayModeFF = !InputManager.ReplayModeFF;
             if (InputManager.ReplayModeFF)
             {
-                AudioEngine.audioRate = 200;
+                AudioEngine.CurrentPlaybackRate = 200;
                 overlayFF.Texture = content.Load<Texture2D>(@"overlay-2x");
             }
             else
             {
-                AudioEngine.audioRate = 100;
+                AudioEngine.CurrentPlaybackRate = 100;
                 overlayFF.Texture = content.Load<Texture2D>(@"overlay-1x");
             }
         }
@@ -901,7 +904,7 @@ namespace osu.GameModes.Play
                     pauseSprites = new List<pSprite>();
 
                     pSprite p_fade =
-                        new pSprite(GameBase.White, FieldTypes.WindowNone, OriginTypes.TopLeft, ClockTypes.Game,
+                        new pSprite(GameBase.WhitePixel, FieldTypes.WindowNone, OriginTypes.TopLeft, ClockTypes.Game,
                                     Vector2.Zero, 0.98f, true, Color.TransparentBlack);
                     p_fade.UseVectorScale = true;
                     p_fade.VectorScale = new Vector2(GameBase.WindowWidth, GameBase.WindowHeight);
@@ -1028,7 +1031,7 @@ namespace osu.GameModes.Play
             if(!ChatEngine.IsFullVisible)
                 Game.IsMouseVisible = false;
             HandleScoreSubmission();
-            AudioEngine.audioRate = 100;
+            AudioEngine.CurrentPlaybackRate = 100;
             MouseManager.OnClick -= Game1_OnClick;
             KeyboardHandler.OnKeyPressed -= GameBase_OnKeyPressed;
             MouseManager.OnMouseWheelDown -= GameBase_OnMouseWheelDown;
@@ -1124,7 +1127,7 @@ namespace osu.GameModes.Play
                     leadInActive = false;
                 }
                 else if (GameBase.FadeState == FadeStates.Idle)
-                    leadInAccumulated += (gameTime.ElapsedGameTime.TotalMilliseconds * (AudioEngine.audioRate / 100f));
+                    leadInAccumulated += (gameTime.ElapsedGameTime.TotalMilliseconds * (AudioEngine.CurrentPlaybackRate / 100f));
             }
 
             if (Failed)
@@ -1138,7 +1141,7 @@ namespace osu.GameModes.Play
                     if (HitObjectManager.spriteManager.Alpha > 0)
                         HitObjectManager.spriteManager.Alpha =
                             (Math.Max(0, HitObjectManager.spriteManager.Alpha - 0.007f));
-                    foreach (pSprite p in HitObjectManager.spriteManager.spriteList)
+                    foreach (pSprite p in HitObjectManager.spriteManager.SpriteList)
                     {
                         p.Transformations.RemoveAll(t => t.Type == TransformationType.Movement);
                         p.CurrentPosition = new Vector2(p.CurrentPosition.X, p.CurrentPosition.Y * 1.01f);
@@ -1244,7 +1247,7 @@ namespace osu.GameModes.Play
                         spriteManager.Remove(arrow2);
                         spriteManager.Remove(arrow3);
                         spriteManager.Remove(arrow4);
-                        foreach (pSprite aux in spriteManager.spriteList)
+                        foreach (pSprite aux in spriteManager.SpriteList)
                             aux.FadeOut(500);
                         hpBarVisible = false;
                     }
@@ -1608,7 +1611,7 @@ namespace osu.GameModes.Play
             {
                 if (currentScore.ranking == Rankings.F)
                 {
-                    GameBase.ShowMessage(@"An error occurred during score calculation.");
+                    NotificationManager.ShowMessage(@"An error occurred during score calculation.");
                     main.ChangeMode(GameStates.SelectPlay);
                 }
                 else
@@ -1724,31 +1727,33 @@ namespace osu.GameModes.Play
                 {
                     ConfigManager.sComboFire = false;
                     comboFire = false;
-                    GameBase.ShowMessage("Rendering of fire effect failed - automatically disabling.");
+                    NotificationManager.ShowMessage("Rendering of fire effect failed - automatically disabling.");
                 }
         }
 
-        private static void GameBase_OnMouseWheelDown(object sender, EventArgs e)
+        private static bool GameBase_OnMouseWheelDown(object sender, EventArgs e)
         {
             if (ChatEngine.IsVisible)
-                return;
+                return false;
 
             AudioEngine.VolumeUniversal = Math.Max(0,
                                         AudioEngine.VolumeUniversal -
                                         5);
+            return true;
         }
 
-        private static void GameBase_OnMouseWheelUp(object sender, EventArgs e)
+        private static bool GameBase_OnMouseWheelUp(object sender, EventArgs e)
         {
             if (ChatEngine.IsVisible)
-                return;
+                return false;
 
             AudioEngine.VolumeUniversal = Math.Min(100,
                                         AudioEngine.VolumeMusicRaw +
                                         5);
+            return true;
         }
 
-        private static void GameBase_OnKeyRepeat(object sender, Keys k, bool first)
+        private static bool GameBase_OnKeyRepeat(object sender, Keys k, bool first)
         {
             switch (k)
             {
@@ -1761,8 +1766,9 @@ namespace osu.GameModes.Play
                     AudioEngine.VolumeUniversal = Math.Min(100,
                                                 AudioEngine.VolumeMusicRaw +
                                                 5);
-                    break;
+                    return true;
             }
+            return false;
         }
 
         private void Game1_OnClick(object sender, EventArgs e)
@@ -1795,7 +1801,7 @@ namespace osu.GameModes.Play
                     bool canHit = true;
                     foreach (HitObject ho in HitObjectManager.hitObjectsMinimal)
                     {
-                        if (ho.StartTime + HitObjectManager.Hit50 >
+                        if (ho.StartTime + HitObjectManager.hitWindow50 >
                             AudioEngine.Time && !ho.IsHit)
                         {
                             if (ho.StartTime < h.StartTime && ho != h)

@@ -149,6 +149,8 @@ namespace osu.Input
                 windowRight = down;
                 windowRightClicked |= down;
             }
+            else if (button == System.Windows.Forms.MouseButtons.Middle)
+                MouseManager.mouseMiddle = down ? ButtonState.Pressed : ButtonState.Released;
         }
 
         /// <summary>

@@ -11,7 +11,7 @@ using Microsoft.Xna.Framework.Input;
 
 namespace osu.Input
 {
-    internal static class MouseManager
+    internal static partial class MouseManager
     {
         internal static event EventHandler OnClick;
         internal static event EventHandler OnClickUp;

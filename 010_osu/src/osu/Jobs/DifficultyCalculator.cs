@@ -1,7 +1,12 @@
 #nullable enable
 
+using System;
 using System.Collections.Concurrent;
+using System.Collections.Generic;
 using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Threading;
 using osu;
 using osu.Native.Bindings;
 using GeckoEngine;
@@ -85,11 +90,11 @@ public class BackgroundDifficultyCalculationJob : IDisposable
             if (!_mapsToCalculate.TryDequeue(out var map))
                 break;
 
-            var dictionary = (_mode == OsuMode.Standard
+            var dictionary = (_mode == OsuMode.OsuStandard
                 ? map.ModsToOsuDifficultyStars
                 : _mode == OsuMode.Taiko
                     ? map.ModsToTaikoDifficultyStars
-                    : _mode == OsuMode.Catch
+                    : _mode == OsuMode.CatchTheBeat
                         ? map.ModsToCatchDifficultyStars
                         : throw new ArgumentOutOfRangeException());
 
@@ -275,7 +280,7 @@ public static class DifficultyCalculator
 
     internal static void ScheduleJobForCurrentMap(OsuMode mode, Mods mods) => ScheduleJobForMap(BeatmapManager.Current, mode, mods);
 
-    public static void ScheduleJobsForCurrentMapSet(OsuMode mode = OsuMode.Standard, Mods mods = Mods.None)
+    public static void ScheduleJobsForCurrentMapSet(OsuMode mode = OsuMode.OsuStandard, Mods mods = Mods.None)
     {
         var map = BeatmapManager.Current;
         if (map == null) return;
@@ -284,10 +289,10 @@ public static class DifficultyCalculator
             mode, mods);
     }
 
-    public static void ScheduleJobsForAllMaps(OsuMode mode = OsuMode.Standard, Mods mods = Mods.None) =>
+    public static void ScheduleJobsForAllMaps(OsuMode mode = OsuMode.OsuStandard, Mods mods = Mods.None) =>
         ScheduleCalculationJob(BeatmapManager.Beatmaps, mode, mods);
 
-    public static void ScheduleJobsForChangedMaps(OsuMode mode = OsuMode.Standard, Mods mods = Mods.None)
+    public static void ScheduleJobsForChangedMaps(OsuMode mode = OsuMode.OsuStandard, Mods mods = Mods.None)
     {
         List<Beatmap> changedContainers = [];
         foreach (var folder in BeatmapManager.ChangedFolders)

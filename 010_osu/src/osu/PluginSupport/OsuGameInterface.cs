@@ -2,6 +2,7 @@ using System;
 using GeckoEngine;
 using GeckoEngine.Gui.Components;
 using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Graphics;
 using osu.Audio;
 using osu.Constants;
 using osu.GameModes.Edit;

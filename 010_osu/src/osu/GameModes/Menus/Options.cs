@@ -15,7 +15,8 @@ using osu.Graphics.Sprites;
 using osu.Graphics.Skinning;
 using osu.Graphics.UserInterface;
 using osu.Graphics.Renderers;
-using osu.Graphics.Colours;
+using osu.Input.Handlers;
+using osu_common;
 using osu.GameplayElements.Beatmaps;
 using osu.Configuration;
 using osu.GameModes.Play;
@@ -96,7 +97,7 @@ namespace osu.GameModes.Menus
 
             spriteManager.Add(new pSprite(GameBase.WhitePixel, FieldTypes.Window, OriginTypes.TopLeft, ClockTypes.Game, new Vector2(0, 0), 0.7F, true, Color.Black) { VectorScale = new Vector2(1024, 83), UseVectorScale = true });
 
-            pText pt = new pText("osu! " + osu.Constants.General.BUILD_NAME, 10, new Vector2(640, 0), 0.99F, true, Color.White) { OriginType = OriginTypes.TopRight, TextRenderSpecific = false, TextAa = false }; spriteManager.Add(pt);
+            pText pt = new pText("osu! " + osu.Constants.General.BUILD_NAME, 10, new Vector2(640, 0), 0.99F, true, Color.White) { OriginType = OriginTypes.TopRight }; spriteManager.Add(pt);
 
             pTabCollection tabMenu = new pTabCollection(spriteManager, 10, new Vector2(230, 52), 0.9F, true) { TabColour = Color.Tomato };
             tabMenu.Add("Graphics", spriteManagerGraphics);
@@ -180,7 +181,7 @@ namespace osu.GameModes.Menus
                 UpdateResolutionCheckboxes();
             };
 
-            new pCheckbox(spriteManagerGraphics, "Fullscreen Mode", new Vector2(160, 250), 0.8F, ConfigManager.sFullscreen).OnCheckChanged += new CheckboxCallbackDelegate(fullscreen_OnCheckChanged);
+            new pCheckbox(spriteManagerGraphics, "Fullscreen Mode", new Vector2(160, 250), 0.8F, ConfigManager.sFullscreen).OnCheckChanged += new CheckboxCheckedDelegate(fullscreen_OnCheckChanged);
 
             height = 280;
             pc800 = new pCheckbox(spriteManagerGraphics, "800x600", new Vector2(10, 280), 0.8F, false);
@@ -190,9 +191,9 @@ namespace osu.GameModes.Menus
                 UpdateResolutionCheckboxes();
             };
 
-            pCheckbox fs = new pCheckbox(spriteManagerGraphics, "Limit Framerate", new Vector2(160, 280), 0.8F, ConfigManager.sFrameSync);
+            pCheckbox fs = new pCheckbox(spriteManagerGraphics, "Limit Framerate", new Vector2(160, 280), 0.8F, ConfigManager.sFrameSync.Value != FrameSync.Unlimited);
             fs.Tooltip = "Limits all internal calculations to 60fps.\nThis will help fix lag problems - try toggling it if you experience lag!";
-            fs.OnCheckChanged += new CheckboxCallbackDelegate(frameSync_OnClick);
+            fs.OnCheckChanged += new CheckboxCheckedDelegate(frameSync_OnClick);
  
             height = 310;
             pc1024 = new pCheckbox(spriteManagerGraphics, "1024x768", new Vector2(10, 310), 0.8F, false);
@@ -204,7 +205,7 @@ namespace osu.GameModes.Menus
 
             pCheckbox fps = new pCheckbox(spriteManagerGraphics, "Show FPS Counter", new Vector2(160, 310), 0.8F, ConfigManager.sFpsCounter);
             fps.Tooltip = "Show a subtle FPS counter in the bottom right corner of the screen.";
-            fps.OnCheckChanged += new CheckboxCallbackDelegate(fpsCounter_OnClick);
+            fps.OnCheckChanged += new CheckboxCheckedDelegate(fpsCounter_OnClick);
 
             height = 340;
             pc1280 = new pCheckbox(spriteManagerGraphics, "1280x960", new Vector2(10, 340), 0.8F, false);
@@ -248,25 +249,25 @@ namespace osu.GameModes.Menus
 
             pCheckbox cb = new pCheckbox(spriteManagerGraphics, "Background Video", new Vector2(320, 255), 0.8F, ConfigManager.sVideo);
             cb.Tooltip = "Enable full-window video playback.\nThis requires ffdshow (available from the osu! site).\nNote that if your ffdshow doesn't have a red system-tray icon, it is outdated and will not work correctly";
-            cb.OnCheckChanged += new CheckboxCallbackDelegate(video_OnClick);
+            cb.OnCheckChanged += new CheckboxCheckedDelegate(video_OnClick);
 
             cb = new pCheckbox(spriteManagerGraphics, "Snaking Sliders", new Vector2(480, 255), 0.8F, ConfigManager.sSnakingSliders);
             cb.Tooltip = "Sliders gradually snake out from their starting point.\nThis should run fine unless you have an ancient machine.";
-            cb.OnCheckChanged += new CheckboxCallbackDelegate(snakingSliders_OnClick);
+            cb.OnCheckChanged += new CheckboxCheckedDelegate(snakingSliders_OnClick);
 
             height = 290;
             cb = new pCheckbox(spriteManagerGraphics, "Combo Bursts", new Vector2(320, 290), 0.8F, ConfigManager.sComboBurst);
             cb.Tooltip = "A character image bursts from the side of the screen at combo milestones.";
-            cb.OnCheckChanged += new CheckboxCallbackDelegate(comboBurst_OnClick);
+            cb.OnCheckChanged += new CheckboxCheckedDelegate(comboBurst_OnClick);
 
             cb = new pCheckbox(spriteManagerGraphics, "Shader Effects", new Vector2(480, 290), 0.8F, ConfigManager.sBloom);
             cb.Tooltip = "Enables application of a softening and other shader special effects in gameplay.\nThis requires Pixel Shader 2.0 support, and a relatively powerful PC.\nIf your card is unsupported, this will be automatically disabled.";
-            cb.OnCheckChanged += new CheckboxCallbackDelegate(bloom_OnClick);
+            cb.OnCheckChanged += new CheckboxCheckedDelegate(bloom_OnClick);
 
             height = 325;
             cb = new pCheckbox(spriteManagerGraphics, "Show Combo Fire", new Vector2(320, 325), 0.8F, ConfigManager.sComboFire);
             cb.Tooltip = "When you achieve a combo of 30 or greater, fire will burn from the bottom of the screen.\nThis requires Pixel Shader 2.0 support.\nIf your card is unsupported, this will be automatically disabled.";
-            cb.OnCheckChanged += new CheckboxCallbackDelegate(comboFire_OnClick);
+            cb.OnCheckChanged += new CheckboxCheckedDelegate(comboFire_OnClick);
             comboFireHeight = new pSliderBar(spriteManagerGraphics, 0, 10, ConfigManager.sComboFireHeight, new Vector2(480, 335), 120);
             comboFireHeight.SpriteCollection[1].ToolTip = "Adjust the maximum height of combo fire.";
             comboFireHeight.Visible = ConfigManager.sComboFire;
@@ -352,17 +353,17 @@ namespace osu.GameModes.Menus
 
             pCheckbox pctemp = new pCheckbox(spriteManagerInput, "Disable mouse wheel in play mode", new Vector2(10, height), 0.8F, ConfigManager.sMouseDisableWheel);
             pctemp.Tooltip = "During play, you can use the mouse wheel to adjust the volume and pause the game.\nThis will disable that functionality";
-            pctemp.OnCheckChanged += new CheckboxCallbackDelegate(disableMouseWheel_OnClick);
+            pctemp.OnCheckChanged += new CheckboxCheckedDelegate(disableMouseWheel_OnClick);
             height += yOffset;
             
             pctemp = new pCheckbox(spriteManagerInput, "Disable mouse buttons in play mode", new Vector2(10, height), 0.8F, ConfigManager.sMouseDisableButtons);
             pctemp.Tooltip = "This option will disable all mouse buttons.\nSpecifically for people who use Z/X/Ctrl/Space to click.";
-            pctemp.OnCheckChanged += new CheckboxCallbackDelegate(disableMouseButtons_OnClick);
+            pctemp.OnCheckChanged += new CheckboxCheckedDelegate(disableMouseButtons_OnClick);
             height += yOffset;
 
             pctemp = new pCheckbox(spriteManagerInput, "Force TabletPC support", new Vector2(10, height), 0.8F, ConfigManager.sTablet);
             pctemp.Tooltip = "osu! attempts to auto-detect if you are running on a tablet PC.\nThis sometimes fails depending on the operating sytem.\nEnable this if you are running a TabletPC or using a tablet and your clicks aren't handled correctly.";
-            pctemp.OnCheckChanged += new CheckboxCallbackDelegate(tablet_OnClick);
+            pctemp.OnCheckChanged += new CheckboxCheckedDelegate(tablet_OnClick);
 
             height += yOffset;
 
@@ -425,12 +426,12 @@ namespace osu.GameModes.Menus
 
             pCheckbox pc1 = new pCheckbox(spriteManagerOnline, "Show chat ticker", new Vector2(10, height), 0.8F, ConfigManager.sTicker);
             pc1.Tooltip = "Popup new chat messages in a one-line display at the bottom of the screen\nwhen the chat console is not visible";
-            pc1.OnCheckChanged += delegate(object a, bool b) { osu.Online.ChatEngine.ticker_OnClick(null, null); pc1.SetStatusQuietly(ConfigManager.sTicker); };
+            pc1.OnCheckChanged += delegate(object a, bool b) { osu.Online.Social.ChatEngine.ticker_OnClick(null, null); pc1.SetStatusQuietly(ConfigManager.sTicker); };
             height += yOffset;
 
             pCheckbox pc2 = new pCheckbox(spriteManagerOnline, "Automatically hide chat", new Vector2(10, height), 0.8F, ConfigManager.sAutoChatHide);
             pc2.Tooltip = "When enabled, chat will automatically hide itself during gameplay.\nIt will be visible during breaks and intro/outro time.";
-            pc2.OnCheckChanged += delegate(object a, bool b) { osu.Online.ChatEngine.hideMode_OnClick(null, null); pc2.SetStatusQuietly(ConfigManager.sAutoChatHide); };
+            pc2.OnCheckChanged += delegate(object a, bool b) { osu.Online.Social.ChatEngine.hideMode_OnClick(null, null); pc2.SetStatusQuietly(ConfigManager.sAutoChatHide); };
             height += yOffset;
 
             pCheckbox pc3 = new pCheckbox(spriteManagerOnline, "Popup notification when someone says your name", new Vector2(10, height), 0.8F, ConfigManager.sChatHighlightName);
@@ -522,8 +523,8 @@ namespace osu.GameModes.Menus
             //Can be done live on D3D
             if (GameBase.D3D)
             {
-                ConfigManager.sFrameSync = status;
-                GameBase.graphics.SynchronizeWithVerticalRetrace = ConfigManager.sFrameSync;
+                ConfigManager.sFrameSync.Value = status ? FrameSync.Limit120 : FrameSync.Unlimited;
+                GameBase.graphics.SynchronizeWithVerticalRetrace = ConfigManager.VSync;
                 GameBase.graphics.ApplyChanges();
             }
             else
@@ -532,7 +533,7 @@ namespace osu.GameModes.Menus
                 pDialog diag = new pDialog("osu! will restart to " + (status ? "enable" : "disable") + " frame sync", true);
                 diag.AddOption("Let's do it!", Color.YellowGreen, delegate(object obj, EventArgs e)
                 {
-                    ConfigManager.sFrameSync = status;
+                    ConfigManager.sFrameSync.Value = status ? FrameSync.Limit120 : FrameSync.Unlimited;
                     GameBase.Restart();
                 });
                 diag.AddOption("Cancel", Color.OrangeRed, delegate(object obj, EventArgs e)
@@ -575,7 +576,7 @@ namespace osu.GameModes.Menus
         private void changeSkin_OnClick(object sender, EventArgs e)
         {
             AudioEngine.PlaySample(AudioEngine.s_MenuHit);
-            GameBase.Instance.ChangeModeInstant(Modes.OptionsSkin);
+            GameBase.ChangeModeInstant(OsuModes.OptionsSkin);
         }
 
         private void updateAccount()
@@ -611,7 +612,7 @@ namespace osu.GameModes.Menus
         {
             AudioEngine.continuePlayback = true;
             AudioEngine.PlaySample(AudioEngine.s_MenuBack);
-            GameBase.ChangeMode(Modes.Menu);
+            GameBase.ChangeMode(OsuModes.Menu);
         }
 
         private void provideLogin_OnClick(object sender, EventArgs e)
@@ -620,21 +621,22 @@ namespace osu.GameModes.Menus
             updateAccount();
         }
 
-        static void GameBase_OnKeyPressed(object sender, Keys k)
+        static bool GameBase_OnKeyPressed(object sender, Keys k)
         {
             if (k == Keys.Q || k == Keys.Escape)//Escape (exit)
             {
                 back_OnClick(null, null);
-                return;
+                return true;
             }
 
             if (k == Keys.E)
                 OpenOffsetWizard();
+            return k == Keys.E;
         }
 
         private static void OpenOffsetWizard()
         {
-            GameBase.ChangeMode(Modes.OptionsOffsetWizard);
+            GameBase.ChangeMode(OsuModes.OptionsOffsetWizard);
         }
 
         protected override void Dispose(bool disposing)
@@ -669,7 +671,7 @@ namespace osu.GameModes.Menus
 
                 if (skinPending == 1)
                 {
-                    GameBase.ChangeMode(Modes.Options, true);
+                    GameBase.ChangeMode(OsuModes.Options, true);
                     skinPending = 0;
                 }
             }
@@ -685,7 +687,7 @@ namespace osu.GameModes.Menus
                     {
                         localHovering = true;
 
-                        if (AudioEngine.AudioState == Audio.AudioStates.Playing)
+                        if (AudioEngine.AudioState == AudioEngine.AudioStates.Playing)
                         {
                             wasPaused = true;
                             AudioEngine.Pause();
@@ -693,7 +695,7 @@ namespace osu.GameModes.Menus
                         else
                             wasPaused = false;
 
-                        byte[] resourceOffsetSample = (byte[])mellerio.ResourcesStore.ResourceManager.GetObject(@"offsetfinder");
+                        byte[] resourceOffsetSample = (byte[])mellerio.ResourceStore.ResourceManager.GetObject(@"offsetfinder");
                         offsetSample = Un4seen.Bass.Bass.BASS_SampleLoad(resourceOffsetSample, 0, resourceOffsetSample.Length, 10, Un4seen.Bass.BASSFlag.BASS_SAMPLE_LOOP);
                         offsetStream = Un4seen.Bass.Bass.BASS_SampleGetChannel(offsetSample, false);
                         Un4seen.Bass.Bass.BASS_ChannelSetPosition(offsetStream, AudioEngine.FindSilence(offsetSample));

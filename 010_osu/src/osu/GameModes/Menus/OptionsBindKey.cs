@@ -1,4 +1,5 @@
 using System;
+using Zallevan.Engine.Graphics.Font;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
@@ -8,7 +9,7 @@ using osu.Graphics.UserInterface;
 
 namespace osu.GameModes.Menus
 {
-	public class OptionsBindKey : pDialog
+	internal class OptionsBindKey : pDialog
 	{
 		EventHandler callback;
 
@@ -25,7 +26,7 @@ namespace osu.GameModes.Menus
 			t.TextBounds = new Vector2(1024, 0);
 			t.TextAlignment = TextAlignment.Centre;
 			t.OriginType = OriginTypes.Centre;
-			SpriteCollection.Add(t);
+			AddSprite(t);
 
 			base.Display();
 		}

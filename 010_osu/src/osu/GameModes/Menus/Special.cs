@@ -113,10 +113,10 @@ namespace osu.GameModes.Menus
             GameBase.ChangeMode(OsuModes.Menu);
         }
 
-        private void GameBase_OnKeyRepeat(object sender, Keys k, bool first)
+        private bool GameBase_OnKeyRepeat(object sender, Keys k, bool first)
         {
             if (!first)
-                return;
+                return false;
 
             switch (k)
             {
@@ -131,6 +131,7 @@ namespace osu.GameModes.Menus
                     fruits_OnClick(null, null);
                     break;
             }
+            return false;
         }
 
         protected override void Dispose(bool disposing)

@@ -3,6 +3,7 @@ using System.IO;
 using osu.Online;
 using osu.Online.Drawable;
 using osu_common;
+using osu_common.Bancho.Enums;
 using osu_common.Bancho.Objects;
 
 namespace osu.GameModes.Online
@@ -10,6 +11,11 @@ namespace osu.GameModes.Online
     public class ClientSideMatch : bMatch
     {
         public new User[] UserSlots = new User[8];
+
+        /// <summary>
+        /// The slots that are not locked: the most players the match can hold.
+        /// </summary>
+        public int slotOpenCount => Array.FindAll(slotStatus, s => (s & SlotStatus.Locked) == 0).Length;
 
         internal ClientSideMatch(MatchTypes matchType, MatchScoringTypes matchScoringType, MatchTeamTypes matchTeamType, PlayModes playMode,
             string gameName, string gamePassword, int initialSlotCount, string beatmapName, string beatmapChecksum, int beatmapId, Mods activeMods, int hostId)

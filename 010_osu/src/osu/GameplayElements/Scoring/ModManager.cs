@@ -8,7 +8,7 @@ using osu_common;
 
 namespace osu.GameplayElements.Scoring
 {
-    internal static class ModManager
+    internal static partial class ModManager
     {
         internal static Mods ModStatus;
 

@@ -12,7 +12,7 @@ using osu_common;
 
 namespace osu.GameplayElements.Scoring
 {
-    public class Score
+    public partial class Score
     {
         internal string fileChecksum;
         internal string playerName;

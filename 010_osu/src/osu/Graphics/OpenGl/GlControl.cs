@@ -122,7 +122,9 @@ internal static class GlControl
     /// </summary>
     internal static void ResetViewport(bool flip)
     {
-        Viewport = new System.Drawing.Rectangle(0, 0, GameBase.WindowWidth, GameBase.WindowHeight);
+        // GL counts from the surface's bottom, and the window shows its top (see OsuGlControl.SurfaceHeight).
+        int bottom = (GameBase.GlControl?.SurfaceHeight ?? GameBase.WindowHeight) - GameBase.WindowHeight;
+        Viewport = new System.Drawing.Rectangle(0, bottom, GameBase.WindowWidth, GameBase.WindowHeight);
         Ortho = new System.Drawing.RectangleF(0, 0, GameBase.WindowWidth, GameBase.WindowHeight);
         ProjectionMatrix = flip
             ? Matrix4.CreateOrthographicOffCenter(Ortho.Left, Ortho.Right, Ortho.Top, Ortho.Bottom, -1, 1)

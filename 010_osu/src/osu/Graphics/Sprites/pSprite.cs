@@ -384,6 +384,9 @@ namespace osu.Graphics.Sprites
             if (Bypass)
                 return UpdateResult.NotVisible;
 
+            if (Font != null && TextChanged)
+                Texture = renderFontText();
+
             int time = getClockTime();
 
             TransformationType started = TransformationType.None;
@@ -472,12 +475,13 @@ namespace osu.Graphics.Sprites
             Vector2 position = FieldToWindow(CurrentPosition - ViewOffsetIn(manager), manager?.WidescreenAware ?? false);
 
             GlControl.Texturing = true;
-            if (Additive)
+            if (Additive || (manager?.Additive ?? false))
                 GlControl.SetBlend(BlendingFactorSrc.SrcAlpha, BlendingFactorDest.One);
             else
                 GlControl.SetBlend(BlendingFactorSrc.SrcAlpha, BlendingFactorDest.OneMinusSrcAlpha);
 
-            Color drawColour = new Color(colour.R, colour.G, colour.B, (byte)Math.Round(MathHelper.Clamp(alpha, 0, 1) * 255));
+            float dim = DimImmune ? 1 : 1 - (manager?.Blackness ?? 0);
+            Color drawColour = new Color((byte)(colour.R * dim), (byte)(colour.G * dim), (byte)(colour.B * dim), (byte)Math.Round(MathHelper.Clamp(alpha, 0, 1) * 255));
             texture.TextureGl.Draw(position, OriginPosition, drawColour, DrawScale, CurrentRotation, DrawRectangle, SpriteEffect);
             return true;
         }

@@ -14,7 +14,7 @@ using ZallevanFontFace = Zallevan.Engine.Graphics.Font.FontFace;
 
 namespace osu.Graphics.Sprites
 {
-    public class pText : pSprite
+    public partial class pText : pSprite
     {
         internal static string DefaultFontFace = ZallevanFont.GetFontFace(ZallevanFontFace.TahomaRegular);
 

@@ -11,7 +11,7 @@ using osu.Graphics.Sprites;
 
 namespace osu.Graphics.UserInterface
 {
-    internal class pDialog : GameComponent
+    internal partial class pDialog : GameComponent
     {
         internal SpriteManager spriteManager = new SpriteManager(true);
         internal event EventHandler Closed;

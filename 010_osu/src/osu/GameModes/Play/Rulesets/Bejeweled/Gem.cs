@@ -10,10 +10,8 @@ using osu.Graphics.Sprites;
 using osu.Input;
 using osu.Graphics.Skinning;
 using osu.GameplayElements.Scoring;
-using osu.GameModes.Play.Rulesets.Bemani;
 using Newtonsoft.Json;
 using osu.Configuration;
-using Microsoft.Xna.Framework.Audio;
 
 namespace osu.GameModes.Play.Rulesets.Bejeweled
 {

@@ -4,8 +4,6 @@ using GeckoEngine.Logging.Backends;
 using Hexa.NET.ImGui;
 using osu.GameplayElements.Beatmaps;
 using osu.GameplayElements.HitObjects;
-using Titanic.Updater.Shared.Data;
-using Titanic.Updater.Shared.Data.Trickle;
 using osu.Jobs;
 using osu.Audio;
 using GeckoEngine;

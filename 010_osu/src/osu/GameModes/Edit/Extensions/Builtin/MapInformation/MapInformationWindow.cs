@@ -35,7 +35,7 @@ internal class MapInformationWindow(GeckoGame game) : WindowComponent(game), IRe
         ImGui.Text(_timeFormatted);
         ImGui.Value("Current Audio Time (ticks)", AudioEngine.Time);
         ImGui.Value("BPM", (float)AudioEngine.beatPerMinute);
-        ImGui.Value("Slider Velocity", (float)HitObjectManager.SliderVelocityAt(AudioEngine.Time));
+        ImGui.Value("Slider Velocity", (float)Editor.Instance.hitObjectManager.SliderVelocityAt(AudioEngine.Time));
 
         ImGui.SeparatorText("Beatmap Difficulty");
         ImGuiEXT.HintText("To recalculate star ratings, save the map.");

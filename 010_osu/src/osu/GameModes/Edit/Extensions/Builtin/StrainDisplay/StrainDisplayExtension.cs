@@ -1,5 +1,4 @@
 using GeckoEngine.Gui.Components;
-using osu.Beatmaps;
 using osu.GameplayElements.Beatmaps;
 using osu.Input.Handlers;
 using RetroGecko.PluginSdk.Editor;

@@ -1,3 +1,4 @@
+using System;
 using GeckoEngine;
 using osu.GameplayElements.Beatmaps;
 using Hexa.NET.ImGui;

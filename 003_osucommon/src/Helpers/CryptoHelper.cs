@@ -1,0 +1,22 @@
+using System.Security.Cryptography;
+using System.Text;
+
+namespace osu_common.Helpers
+{
+    public static class CryptoHelper
+    {
+        /// <summary>
+        /// The MD5 hash of the string's UTF-8 bytes, as 32 lower-case hex digits.
+        /// </summary>
+        public static string GetMd5String(string instr)
+        {
+            using (MD5 md5 = MD5.Create())
+            {
+                StringBuilder sb = new StringBuilder();
+                foreach (byte b in md5.ComputeHash(Encoding.UTF8.GetBytes(instr)))
+                    sb.Append(b.ToString("x2"));
+                return sb.ToString();
+            }
+        }
+    }
+}

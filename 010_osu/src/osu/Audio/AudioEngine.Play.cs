@@ -1,0 +1,85 @@
+/*
+ * What the player asks of the audio beside the track: the playing BASS stream and its frequency (the
+ * fail slow-down), the beatmap's timing points and the one active now, the sample set of the hit sounds,
+ * and sounds queued to play at a song time (the countdown, section pass and fail).
+ */
+using System.Collections.Generic;
+using osu.GameplayElements.Beatmaps;
+using Un4seen.Bass;
+
+namespace osu.Audio
+{
+    internal class SampleCacheItem
+    {
+        internal readonly int Time;
+        internal readonly int Sample;
+
+        internal SampleCacheItem(int time, int sample)
+        {
+            Time = time;
+            Sample = sample;
+        }
+    }
+
+    internal static partial class AudioEngine
+    {
+        /// <summary>
+        /// Sounds to play once the song reaches their time.
+        /// </summary>
+        internal static readonly List<SampleCacheItem> SampleCache = new List<SampleCacheItem>();
+
+        /// <summary>
+        /// The sample set the hit sounds play in.
+        /// </summary>
+        internal static SampleSet CurrentSampleSet = SampleSet.Normal;
+
+        internal static int audioStream => (AudioTrack as AudioTrackBass)?.Stream ?? 0;
+
+        internal static float audioFrequency
+        {
+            get
+            {
+                float frequency = 44100;
+                Bass.BASS_ChannelGetAttribute(audioStream, BASSAttribute.BASS_ATTRIB_FREQ, ref frequency);
+                return frequency;
+            }
+        }
+
+        internal static List<ControlPoint> TimingPoints => BeatmapManager.Current?.ControlPoints ?? new List<ControlPoint>();
+
+        /// <summary>
+        /// The index of the timing point in force at the current time; -1 before the first.
+        /// </summary>
+        internal static int activeTimingPoint
+        {
+            get
+            {
+                List<ControlPoint> points = TimingPoints;
+                int active = -1;
+                for (int i = 0; i < points.Count && points[i].offset <= Time; i++)
+                    active = i;
+                return active;
+            }
+        }
+
+        internal static void LoadSampleSet(SampleSet sampleSet)
+        {
+            CurrentSampleSet = sampleSet == SampleSet.None || sampleSet == SampleSet.All ? SampleSet.Normal : sampleSet;
+        }
+
+        /// <summary>
+        /// Plays the queued sounds whose time the song has passed; a seek back before them keeps them queued.
+        /// </summary>
+        private static void updateSampleCache()
+        {
+            for (int i = 0; i < SampleCache.Count; i++)
+            {
+                SampleCacheItem item = SampleCache[i];
+                if (item.Time > Time || item.Time <= TimeLastFrame)
+                    continue;
+                PlaySample(item.Sample);
+                SampleCache.RemoveAt(i--);
+            }
+        }
+    }
+}

@@ -1,0 +1,40 @@
+using System;
+using System.Windows.Forms;
+using osu.Configuration;
+using osu.Graphics.Sprites;
+
+namespace osu
+{
+    public partial class GameBase
+    {
+        internal static pText fpsDisplay = new pText(string.Empty, 10, new Microsoft.Xna.Framework.Vector2(640, 470), 1, true, Microsoft.Xna.Framework.Graphics.Color.White) { OriginType = OriginTypes.BottomRight };
+        internal static TimeSpan fpsElapsedTime;
+        internal static int frameCounter;
+
+        /// <summary>
+        /// Saves the settings and starts the client again, so settings read at start take effect.
+        /// </summary>
+        internal static void Restart()
+        {
+            ConfigManager.SaveConfig();
+            Application.Restart();
+            Environment.Exit(0);
+        }
+
+        internal static void SetScreenSize(int width, int height)
+        {
+            if (Form == null)
+                return;
+            Form.TopLevelControl.ClientSize = new System.Drawing.Size(width, height);
+            WindowWidth = width;
+            WindowHeight = height;
+        }
+
+        internal static void ToggleFullscreen()
+        {
+            graphics.IsFullScreen = !graphics.IsFullScreen;
+            if (Form?.TopLevelControl is Form window)
+                window.WindowState = graphics.IsFullScreen ? FormWindowState.Maximized : FormWindowState.Normal;
+        }
+    }
+}

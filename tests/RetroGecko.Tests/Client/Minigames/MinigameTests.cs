@@ -1,0 +1,101 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using Microsoft.Xna.Framework;
+using osu.GameModes.Play.Rulesets.Bejeweled;
+using osu.GameModes.Play.Rulesets.GaldaRexClicker;
+using Xunit;
+
+namespace RetroGecko.Tests.Client.Minigames;
+
+[Collection("Client statics")]
+public class MinigameTests
+{
+    /// <summary>
+    /// A board with no match on it: neighbours in a row differ by one kind, in a column by two.
+    /// </summary>
+    private static BejeweledGameBoard board()
+    {
+        BejeweledGameBoard.BasicTypes = 5;
+        var b = new BejeweledGameBoard(new BejeweledStatsTracker(BejeweledGameMode.Classic));
+        for (int x = 0; x < 8; x++)
+            for (int y = 0; y < 8; y++)
+                b.Grid[x, y] = new Gem((GemType)((x + 2 * y) % 5));
+        b.Score = 0;
+        return b;
+    }
+
+    [Fact]
+    public void A_swap_that_makes_a_match_clears_it_scores_and_refills()
+    {
+        var b = board();
+        b.Grid[0, 0] = new Gem(GemType.Heart);
+        b.Grid[1, 0] = new Gem(GemType.Heart);
+        b.Grid[2, 1] = new Gem(GemType.Heart);
+        List<BejeweledGameBoard.GemDrop> drops = null;
+        b.OnBoardRefilled += d => drops = d;
+
+        Assert.True(b.TrySwap(new Point(2, 0), new Point(2, 1)));
+
+        Assert.Equal(30u, b.Score);
+        Assert.Equal(1, b.cascadeDepthThisMove);
+        for (int x = 0; x < 3; x++)
+            Assert.Contains(drops, d => d.Column == x && d.ToRow == 0 && d.FromRow < 0);
+        foreach (Gem g in b.Grid)
+            Assert.False(g.IsEmpty());
+    }
+
+    [Fact]
+    public void A_swap_that_makes_no_match_is_undone()
+    {
+        var b = board();
+        GemType a = b.Grid[4, 4].Type, c = b.Grid[5, 4].Type;
+
+        Assert.False(b.TrySwap(new Point(4, 4), new Point(5, 4)));
+
+        Assert.Equal(a, b.Grid[4, 4].Type);
+        Assert.Equal(c, b.Grid[5, 4].Type);
+        Assert.Equal(0u, b.Score);
+    }
+
+    [Fact]
+    public void Four_in_a_line_leave_a_flame_gem_where_the_gem_was_moved()
+    {
+        var b = board();
+        for (int x = 0; x < 3; x++)
+            b.Grid[x, 0] = new Gem(GemType.Heart);
+        b.Grid[3, 1] = new Gem(GemType.Heart);
+
+        Assert.True(b.TrySwap(new Point(3, 1), new Point(3, 0)));
+
+        Assert.True(b.Grid[3, 0].IsFlame);
+        Assert.Equal(GemType.Heart, b.Grid[3, 0].Type);
+    }
+
+    [Fact]
+    public void Clicks_are_saved_and_read_back()
+    {
+        string dir = Directory.GetCurrentDirectory();
+        string tmp = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+        Directory.CreateDirectory(tmp);
+        Directory.SetCurrentDirectory(tmp);
+        try
+        {
+            GaldaRexDatabase.DatabaseVersion = 0;
+            GaldaRexDatabase.Initialize();
+            GaldaRexDatabase.GaldaRexClicks = 1234;
+            GaldaRexDatabase.DatabaseSerialize();
+
+            GaldaRexDatabase.GaldaRexClicks = 0;
+            GaldaRexDatabase.DatabaseVersion = 0;
+            GaldaRexDatabase.Initialize();
+
+            Assert.Equal(1234m, GaldaRexDatabase.GaldaRexClicks);
+        }
+        finally
+        {
+            Directory.SetCurrentDirectory(dir);
+            Directory.Delete(tmp, true);
+        }
+    }
+}
