@@ -62,6 +62,32 @@ namespace osu.Audio
             }
         }
 
+        /// <summary>
+        /// Follows the beatmap's timing: the beat length and offset of the last timing change at or before
+        /// the current time (the first one before it), and kiai from the point in force.
+        /// </summary>
+        private static void updateTimingPoint()
+        {
+            List<ControlPoint> points = TimingPoints;
+            ControlPoint timing = null;
+            ControlPoint active = null;
+            foreach (ControlPoint p in points)
+            {
+                if (p.offset > Time && timing != null)
+                    break;
+                if (p.timingChange && p.beatLength > 0)
+                    timing = p;
+                if (p.offset <= Time)
+                    active = p;
+            }
+
+            if (timing == null)
+                return;
+            beatLength = timing.beatLength;
+            beatOffset = timing.offset;
+            KiaiEnabled = active != null && active.kiaiMode;
+        }
+
         internal static void LoadSampleSet(SampleSet sampleSet)
         {
             CurrentSampleSet = sampleSet == SampleSet.None || sampleSet == SampleSet.All ? SampleSet.Normal : sampleSet;

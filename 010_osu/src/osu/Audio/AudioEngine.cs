@@ -184,6 +184,7 @@ namespace osu.Audio
                 AudioTrack.State = AudioStates.Stopped;
 
             Time = (int)AudioTrack.Position;
+            updateTimingPoint();
             updateSampleCache();
 
             int level = (AudioTrack as AudioTrackBass)?.Level ?? 0;
@@ -305,6 +306,7 @@ namespace osu.Audio
 
             AudioTrack.Seek(time);
             Time = (int)AudioTrack.Position;
+            updateTimingPoint();
         }
 
         /// <summary>

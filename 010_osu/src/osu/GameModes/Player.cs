@@ -245,7 +245,7 @@ namespace osu.GameModes.Play
 
             eventManager = HitObjectManager.eventManager;
 
-            if (HitObjectManager.hitObjects.Count == 0 || !System.IO.File.Exists(BeatmapManager.Current.AudioFilename))
+            if (HitObjectManager.hitObjects.Count == 0 || !BeatmapManager.Current.AudioPresent)
             {
                 GameBase.LoadComplete();
                 main.ChangeMode(GameStates.SelectPlay);

@@ -20,7 +20,7 @@ namespace osu.Graphics.OpenGl
         private readonly int minor;
         private readonly GraphicsContextFlags flags;
         private IWindowInfo windowInfo;
-        private IntPtr display;
+        private IntPtr surfaceDisplay;
 
         public IGraphicsContext Context { get; private set; }
 
@@ -41,7 +41,6 @@ namespace osu.Graphics.OpenGl
 
             if (Context == null)
                 Context = CreateContext(major, minor, flags);
-            measureSurface();
         }
 
         public IGraphicsContext CreateContext(int major, int minor, GraphicsContextFlags flags)
@@ -62,32 +61,25 @@ namespace osu.Graphics.OpenGl
             // Mono's WinForms keeps the X display, root window and screen in its X11 driver.
             Type xplat = Type.GetType("System.Windows.Forms.XplatUIX11, System.Windows.Forms");
             BindingFlags binding = BindingFlags.Static | BindingFlags.NonPublic;
-            display = (IntPtr)xplat.GetField("DisplayHandle", binding).GetValue(null);
+            IntPtr display = (IntPtr)xplat.GetField("DisplayHandle", binding).GetValue(null);
             IntPtr root = (IntPtr)xplat.GetField("RootWindow", binding).GetValue(null);
             int screen = (int)xplat.GetField("ScreenNo", binding).GetValue(null);
+            surfaceDisplay = XOpenDisplay(IntPtr.Zero);
 
             return Utilities.CreateX11WindowInfo(display, screen, Handle, root, IntPtr.Zero);
         }
 
         /// <summary>
-        /// The height of the GL surface, taken when it is made or resized. Without a window manager,
-        /// Mono's X11 WinForms makes a bordered form's client window (the surface) as large as the whole
-        /// form, of which only ClientSize at the top left shows.
+        /// The height of the GL surface. Without a window manager, Mono's X11 WinForms makes a bordered
+        /// form's client window (the surface) as large as the whole form, of which only ClientSize at the
+        /// top left shows. Measured through a connection of its own, as Mono reads events from its one.
         /// </summary>
-        internal int SurfaceHeight { get; private set; }
+        internal int SurfaceHeight => surfaceDisplay != IntPtr.Zero && XGetGeometry(surfaceDisplay, Handle, out _, out _, out _, out _, out uint height, out _, out _) != 0
+            ? (int)height
+            : ClientSize.Height;
 
-        protected override void OnSizeChanged(EventArgs e)
-        {
-            base.OnSizeChanged(e);
-            measureSurface();
-        }
-
-        private void measureSurface()
-        {
-            SurfaceHeight = ClientSize.Height;
-            if (display != IntPtr.Zero && XGetGeometry(display, Handle, out _, out _, out _, out _, out uint height, out _, out _) != 0)
-                SurfaceHeight = (int)height;
-        }
+        [DllImport("libX11")]
+        private static extern IntPtr XOpenDisplay(IntPtr name);
 
         [DllImport("libX11")]
         private static extern int XGetGeometry(IntPtr display, IntPtr drawable, out IntPtr root, out int x, out int y, out uint width, out uint height, out uint border, out uint depth);
