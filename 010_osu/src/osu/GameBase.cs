@@ -233,6 +233,7 @@ namespace osu
             GL.ClearColor(0, 0, 0, 1);
             GL.Clear(ClearBufferMask.ColorBufferBit);
 
+            Zallevan.Engine.Engine.GraphicsScheduler.Update();
             base.Draw(gameTime);
 
             spriteManager.Draw();
