@@ -333,6 +333,7 @@ namespace osu
 
             LastMode = Mode;
             Mode = mode;
+            AudioEngine.Update(); // the music stops for the new screen before it loads, unless it is to continue
             RunningGameMode = next;
             FadeState = FadeStates.WaitingLoad;
 

@@ -1,7 +1,8 @@
 /*
  * What the player asks of the audio beside the track: the playing BASS stream and its frequency (the
  * fail slow-down), the beatmap's timing points and the one active now, the sample set of the hit sounds,
- * and sounds queued to play at a song time (the countdown, section pass and fail).
+ * and sounds queued to play at a song time (the countdown, section pass and fail), dropped when the music is
+ * rewound for a new play.
  */
 using System.Collections.Generic;
 using osu.GameplayElements.Beatmaps;
@@ -94,16 +95,18 @@ namespace osu.Audio
         }
 
         /// <summary>
-        /// Plays the queued sounds whose time the song has passed; a seek back before them keeps them queued.
+        /// Takes the queued sounds whose time the music has reached off the queue, playing those it reached by
+        /// playing rather than by a seek past them.
         /// </summary>
         private static void updateSampleCache()
         {
             for (int i = 0; i < SampleCache.Count; i++)
             {
                 SampleCacheItem item = SampleCache[i];
-                if (item.Time > Time || item.Time <= TimeLastFrame)
+                if (item.Time > Time)
                     continue;
-                PlaySample(item.Sample);
+                if (item.Time > TimeLastFrame)
+                    PlaySample(item.Sample);
                 SampleCache.RemoveAt(i--);
             }
         }

@@ -232,7 +232,8 @@ namespace osu.Audio
         }
 
         /// <summary>
-        /// Rewinds the music to the start and stops it, ready to be played.
+        /// Rewinds the music to the start and pauses it there, ready to be played; the sounds queued for the
+        /// last play are dropped.
         /// </summary>
         internal static void ResetMp3()
         {
@@ -240,8 +241,9 @@ namespace osu.Audio
                 return;
 
             AudioTrack.Reset();
-            paused = false;
+            paused = true;
             Time = 0;
+            SampleCache.Clear();
         }
 
         internal static void FreeMusic()
@@ -294,6 +296,7 @@ namespace osu.Audio
         internal static void Stop()
         {
             ResetMp3();
+            paused = false;
         }
 
         /// <summary>

@@ -50,13 +50,14 @@ namespace osu.GameplayElements.HitObjects
         internal static void PlaySound(HitObjectSoundType soundType)
         {
             int volume = AudioEngine.VolumeSample;
-            AudioEngine.PlaySample(@"normal-hitnormal", volume);
+            string set = AudioEngine.CurrentSampleSet.ToString().ToLowerInvariant();
+            AudioEngine.PlaySample(set + @"-hitnormal", volume);
             if ((soundType & HitObjectSoundType.Whistle) > 0)
-                AudioEngine.PlaySample(@"normal-hitwhistle", volume);
+                AudioEngine.PlaySample(set + @"-hitwhistle", volume);
             if ((soundType & HitObjectSoundType.Finish) > 0)
-                AudioEngine.PlaySample(@"normal-hitfinish", volume);
+                AudioEngine.PlaySample(set + @"-hitfinish", volume);
             if ((soundType & HitObjectSoundType.Clap) > 0)
-                AudioEngine.PlaySample(@"normal-hitclap", volume);
+                AudioEngine.PlaySample(set + @"-hitclap", volume);
         }
 
         internal virtual void StopSound()
