@@ -27,6 +27,7 @@ using osu.Input;
 using osu.IPC;
 using osu.Online;
 using osu.Online.Drawable;
+using osu.Overlays.Drawable;
 using osu.PluginSupport;
 using RetroGecko.PluginSdk;
 
@@ -167,6 +168,7 @@ namespace osu
             fadeSprite.VectorScale = new Vector2(10000, 10000);
             fadeSprite.CurrentAlpha = 0;
             spriteManagerOverlayHighest.Add(fadeSprite);
+            Status = new StatusOverlay();
 
             InputManager.Initialize(host.Window.Form);
             AudioEngine.Initialize();
@@ -174,6 +176,9 @@ namespace osu
             IPCServer.AcceptConnections();
             MTIPCServer.Start();
             BanchoClient.Initialize();
+
+            PluginLoader = new PluginLoader(new OsuGameInterface(this));
+            PluginLoader.InitializePlugins();
 
         }
 
@@ -222,6 +227,7 @@ namespace osu
             spriteManager.Update();
             spriteManagerOverlay.Update();
             spriteManagerOverlayHighest.Update();
+            Status.Update(gameTime);
 
             PluginLoader?.Update();
         }
@@ -239,6 +245,7 @@ namespace osu
             spriteManager.Draw();
             spriteManagerOverlay.Draw();
             ActiveDialog?.Draw();
+            Status.Draw();
             spriteManagerOverlayHighest.Draw();
         }
 
@@ -352,6 +359,8 @@ namespace osu
                     return new GameModes.Edit.Editor(this);
                 case OsuModes.Play:
                     return new GameModes.Play.Player(this);
+                case OsuModes.Rank:
+                    return new GameModes.Ranking.Ranking(this);
                 case OsuModes.Options:
                     return new GameModes.Menus.Options(this);
             }

@@ -72,12 +72,12 @@ namespace osu.GameModes.Ranking
             ScoreManager.NewScore(score, false);
         }
 
-        void GameBase_OnKeyPressed(object sender, Keys k)
+        bool GameBase_OnKeyPressed(object sender, Keys k)
         {
             if (k == Keys.Escape)
                 GameBase.Instance.ChangeMode(GameStates.SelectPlay);
             if (k == Keys.A)
-                GameBase.ShowMessage("GameTime:" + GameBase.Time + " StartTime:" + startTime);
+                NotificationManager.ShowMessage("GameTime:" + GameBase.Time + " StartTime:" + startTime);
 
             if (recording)
             {
@@ -87,7 +87,7 @@ namespace osu.GameModes.Ranking
                     CloseRecord();
                 else
                 {
-                    if (k.ToString().Length > 1) return;
+                    if (k.ToString().Length > 1) return false;
                     if (osu.Input.InputManager.keyboard.IsKeyDown(Keys.RightShift) ||
                         osu.Input.InputManager.keyboard.IsKeyDown(Keys.LeftShift))
                         recordingEntry.Text += k.ToString();
@@ -100,6 +100,7 @@ namespace osu.GameModes.Ranking
                 if ((k == Keys.Space || k == Keys.Enter))
                     Progress(false);
             }
+            return false;
         }
 
         protected override void Dispose(bool disposing)
@@ -111,7 +112,7 @@ namespace osu.GameModes.Ranking
 
             if (GameBase.spriteManager != null)
             {
-                if (GameBase.spriteManager.spriteList.Contains(s_white))
+                if (GameBase.spriteManager.SpriteList.Contains(s_white))
                     GameBase.spriteManager.Remove(s_white);
                 GameBase.spriteManager.RemoveTagged("ranking");
                 spriteManager.Dispose();
@@ -432,7 +433,7 @@ namespace osu.GameModes.Ranking
             }
 
 
-            s_white = new pSprite(GameBase.White, FieldTypes.WindowNone, OriginTypes.TopLeft, ClockTypes.Game,
+            s_white = new pSprite(GameBase.WhitePixel, FieldTypes.WindowNone, OriginTypes.TopLeft, ClockTypes.Game,
                                     Vector2.Zero, 1f, false, Color.TransparentWhite);
             s_white.UseVectorScale = true;
             s_white.VectorScale = new Vector2(GameBase.WindowWidth, GameBase.WindowHeight);
@@ -637,7 +638,7 @@ namespace osu.GameModes.Ranking
                 //force display the sprites immediately.
                 forceDisplay = true;
                 startTime = GameBase.Time - 3900;
-                foreach (pSprite p in spriteManager.spriteList)
+                foreach (pSprite p in spriteManager.SpriteList)
                 {
                     foreach (Transformation t in p.Transformations)
                     {
@@ -653,7 +654,7 @@ namespace osu.GameModes.Ranking
                         t.Time2 = startTime - 100;
                     }
                 }
-                if (GameBase.spriteManager.spriteList.Contains(s_white))
+                if (GameBase.spriteManager.SpriteList.Contains(s_white))
                     GameBase.spriteManager.Remove(s_white);
 
                 return;

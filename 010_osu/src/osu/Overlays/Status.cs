@@ -1,3 +1,4 @@
+using System;
 using osu.Overlays.Drawable;
 
 namespace osu.Overlays

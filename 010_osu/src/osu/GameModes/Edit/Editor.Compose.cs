@@ -7,11 +7,13 @@
 using System.Collections.Generic;
 using System.IO;
 using Microsoft.Xna.Framework;
+using osu.GameModes.Edit.Extensions;
 using osu.GameModes.Edit.Modes;
 using osu.GameplayElements;
 using osu.GameplayElements.Beatmaps;
 using osu.GameplayElements.Events;
 using osu.GameplayElements.HitObjects;
+using RetroGecko.PluginSdk.Editor;
 
 namespace osu.GameModes.Edit
 {
@@ -46,6 +48,7 @@ namespace osu.GameModes.Edit
         {
             hitObjectManager = new HitObjectManager(true);
             Compose = new EditorModeCompose(this);
+            EditorExtensions.Initialize();
             LoadFile(false);
         }
 
@@ -72,6 +75,7 @@ namespace osu.GameModes.Edit
                         if (int.TryParse(time.Trim(), out int bookmark))
                             HitObjectManager.Bookmarks.Add(bookmark);
             Dirty = reload;
+            EditorExtensions.FireEvent(EditorEvent.MapLoaded);
         }
 
         /// <summary>
@@ -102,6 +106,7 @@ namespace osu.GameModes.Edit
             }
             File.WriteAllLines(beatmap.FilenameFull, lines);
             Dirty = false;
+            EditorExtensions.FireEvent(EditorEvent.MapSaved);
         }
 
         /// <summary>
@@ -137,6 +142,7 @@ namespace osu.GameModes.Edit
         private void changed()
         {
             Dirty = true;
+            EditorExtensions.FireEvent(EditorEvent.Changed);
         }
 
         internal void SelectSingle(HitObject h)

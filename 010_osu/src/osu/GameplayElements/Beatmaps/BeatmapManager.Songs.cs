@@ -20,6 +20,11 @@ namespace osu.GameplayElements.Beatmaps
         public static List<Beatmap> Beatmaps => BeatmapAvailable;
 
         /// <summary>
+        /// The folders whose beatmaps are new or changed in the last scan.
+        /// </summary>
+        internal static readonly List<string> ChangedFolders = new List<string>();
+
+        /// <summary>
         /// How many of the available entries are audio only, with no beatmap to play.
         /// </summary>
         internal static int TotalAudioOnly => BeatmapAvailable.Count(b => !b.BeatmapPresent);
@@ -46,8 +51,10 @@ namespace osu.GameplayElements.Beatmaps
             Directory.CreateDirectory(songs);
             lastScan = scanSignature();
             string currentChecksum = Current?.BeatmapChecksum;
+            HashSet<string> known = new HashSet<string>(BeatmapAvailable.Select(b => b.BeatmapChecksum).Where(c => c != null));
 
             BeatmapAvailable.Clear();
+            ChangedFolders.Clear();
             foreach (string folder in new[] { songs }.Concat(Directory.GetDirectories(songs, @"*", SearchOption.AllDirectories)))
             {
                 string[] osuFiles = Directory.GetFiles(folder, @"*.osu");
@@ -63,6 +70,8 @@ namespace osu.GameplayElements.Beatmaps
                         continue;
                     }
                     BeatmapAvailable.Add(b);
+                    if (!known.Contains(b.BeatmapChecksum) && !ChangedFolders.Contains(folder))
+                        ChangedFolders.Add(folder);
                 }
 
                 if (osuFiles.Length > 0)

@@ -5,8 +5,11 @@
 using System.Collections.Generic;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
+using osu.GameModes.Play;
+using osu.GameplayElements.Scoring;
 using osu.Graphics.Skinning;
 using osu.Graphics.Sprites;
+using osu_common;
 
 namespace osu.GameplayElements.Beatmaps
 {
@@ -54,6 +57,20 @@ namespace osu.GameplayElements.Beatmaps
             SpriteCollection.Add(background);
             SpriteCollection.Add(new pText(title, 14, Vector2.Zero, Vector2.Zero, 0.51F, true, Color.White, false) { OriginPosition = new Vector2(-20, 14) });
             SpriteCollection.Add(new pText(detail, 11, Vector2.Zero, Vector2.Zero, 0.51F, true, Color.White, false) { OriginPosition = new Vector2(-20, -2) });
+        }
+
+        /// <summary>
+        /// Shows the star rating a difficulty job worked out for the current mode and mods beside the difficulty's name.
+        /// </summary>
+        internal void RefreshStars()
+        {
+            if (Beatmap == null)
+                return;
+
+            Dictionary<Mods, double> ratings = Player.Mode == PlayModes.Taiko ? Beatmap.ModsToTaikoDifficultyStars
+                : Player.Mode == PlayModes.CatchTheBeat ? Beatmap.ModsToCatchDifficultyStars : Beatmap.ModsToOsuDifficultyStars;
+            if (ratings.TryGetValue(ModManager.ModStatus & ModManager.ModsApplicableForDifficulty, out double stars) && stars >= 0)
+                ((pText)SpriteCollection[2]).Text = Beatmap.Version + " (" + stars.ToString("0.00", GameBase.nfi) + " stars)";
         }
 
         internal void Show()

@@ -14,8 +14,8 @@ namespace osu.Graphics.Sprites
     {
         internal SpriteFont Font;
 
-        internal pSprite(SpriteFont font, string text, FieldTypes field, OriginTypes origin, ClockTypes clock, Vector2 startPosition, float depth, bool alwaysDraw, Color colour)
-            : this((pTexture)null, field, origin, clock, startPosition, depth, alwaysDraw, colour)
+        internal pSprite(SpriteFont font, string text, FieldTypes field, OriginTypes origin, ClockTypes clock, Vector2 startPosition, float depth, bool alwaysDraw, Color colour, object tag = null)
+            : this((pTexture)null, field, origin, clock, startPosition, depth, alwaysDraw, colour, tag)
         {
             Font = font;
             Text = text;
