@@ -363,6 +363,9 @@ namespace osu
                     return new GameModes.Ranking.Ranking(this);
                 case OsuModes.Options:
                     return new GameModes.Menus.Options(this);
+                case OsuModes.SelectPlay:
+                case OsuModes.SelectEdit:
+                    return new GameModes.SongSelection(this);
             }
 
             return null;

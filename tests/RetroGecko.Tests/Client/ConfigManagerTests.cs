@@ -8,6 +8,7 @@ using Vector2 = System.Numerics.Vector2;
 
 namespace RetroGecko.Tests.Client;
 
+[Collection("Client statics")]
 public class ConfigManagerTests : IDisposable
 {
     private readonly string path = Path.Combine(Path.GetTempPath(), "osu!.test-" + Guid.NewGuid().ToString("N") + ".cfg");

@@ -4,6 +4,7 @@ using osu.Graphics.Sprites;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework;
 using osu.GameplayElements.Scoring;
+using osu_common;
 
 namespace osu.GameModes
 {
@@ -116,14 +117,14 @@ namespace osu.GameModes
 
         private void SetMods()
         {
-            UpdateModIconStatus(modNoFail, ModManager.CheckActive(Mods.NoFail));
-            UpdateModIconStatus(modEasy, ModManager.CheckActive(Mods.Easy));
-            UpdateModIconStatus(modNoVideo, ModManager.CheckActive(Mods.NoVideo));
-            UpdateModIconStatus(modHidden, ModManager.CheckActive(Mods.Hidden));
-            UpdateModIconStatus(modSuddenDeath, ModManager.CheckActive(Mods.SuddenDeath));
-            UpdateModIconStatus(modDoubleTime, ModManager.CheckActive(Mods.DoubleTime));
-            UpdateModIconStatus(modHardRock, ModManager.CheckActive(Mods.HardRock));
-            UpdateModIconStatus(modRelax, ModManager.CheckActive(Mods.Relax));
+            UpdateModIconStatus(modNoFail, ModManager.CheckActive(ModManager.ModStatus, Mods.NoFail));
+            UpdateModIconStatus(modEasy, ModManager.CheckActive(ModManager.ModStatus, Mods.Easy));
+            UpdateModIconStatus(modNoVideo, ModManager.CheckActive(ModManager.ModStatus, Mods.NoVideo));
+            UpdateModIconStatus(modHidden, ModManager.CheckActive(ModManager.ModStatus, Mods.Hidden));
+            UpdateModIconStatus(modSuddenDeath, ModManager.CheckActive(ModManager.ModStatus, Mods.SuddenDeath));
+            UpdateModIconStatus(modDoubleTime, ModManager.CheckActive(ModManager.ModStatus, Mods.DoubleTime));
+            UpdateModIconStatus(modHardRock, ModManager.CheckActive(ModManager.ModStatus, Mods.HardRock));
+            UpdateModIconStatus(modRelax, ModManager.CheckActive(ModManager.ModStatus, Mods.Relax));
 
             UpdateMultiplier();
         }
@@ -165,7 +166,7 @@ namespace osu.GameModes
 
         private void UpdateMultiplier()
         {
-            double m = ModManager.ScoreMultiplier();
+            double m = ModManager.ScoreMultiplier(ModManager.ModStatus);
             modMultiplier.Text = String.Format("Score Multiplier: {0:0.00}x", m);
 
             if (m > 1)

@@ -24,6 +24,8 @@ using osu.Input.Handlers;
 using osu.Online.Social;
 using osu_common;
 using osu.Localisation;
+using NotificationManager = osu.Graphics.Notifications.NotificationManager;
+using Zallevan.Engine.Graphics.Font;
 
 namespace osu.GameModes
 {
@@ -361,7 +363,7 @@ namespace osu.GameModes
                 pText segmentTextBorder = new pText(s.Replace('_', ' '), 12, new Vector2(segmentPos.X - 37, segmentPos.Y - 5),
                                                   new Vector2(length, 0), tabDepth + 0.1F, true, Color.White, false);
                 segmentTextBorder.TextBold = true;
-                segmentTextBorder.TextAlignment = Alignment.Centre;
+                segmentTextBorder.TextAlignment = TextAlignment.Centre;
                 sprites[1] = segmentTextBorder;
                 spriteManager.Add(segmentTextBorder);
 
@@ -444,14 +446,14 @@ namespace osu.GameModes
 
             keyHoverIndex = hoverIndex;
 
-            pSprite bgVert = new pSprite(GameBase.White, FieldTypes.Window, OriginTypes.TopLeft, ClockTypes.Game, new Vector2(0, 0), 0.7F, true, new Color(0, 0, 0));
+            pSprite bgVert = new pSprite(GameBase.WhitePixel, FieldTypes.Window, OriginTypes.TopLeft, ClockTypes.Game, new Vector2(0, 0), 0.7F, true, new Color(0, 0, 0));
             bgVert.VectorScale = new Vector2(1024, 83);
             bgVert.UseVectorScale = true;
             bgVert.HoverEffect = new Transformation();
             bgVert.IsClickable = true;
             spriteManager.Add(bgVert);
 
-            bgVert = new pSprite(GameBase.White, FieldTypes.Window, OriginTypes.TopLeft, ClockTypes.Game, new Vector2(0, 426), 0.7F, true, new Color(0, 0, 0));
+            bgVert = new pSprite(GameBase.WhitePixel, FieldTypes.Window, OriginTypes.TopLeft, ClockTypes.Game, new Vector2(0, 426), 0.7F, true, new Color(0, 0, 0));
             bgVert.VectorScale = new Vector2(1024, 87);
             bgVert.UseVectorScale = true;
             bgVert.HoverEffect = new Transformation();
@@ -531,7 +533,7 @@ namespace osu.GameModes
                 if (!GameBase.FavouritesA.Contains(b.BeatmapChecksum))
                     GameBase.FavouritesA.Add(b.BeatmapChecksum);
 
-            GameBase.ShowMessage("Added " + BeatmapManager.Current.SortTitle + " to Favourites A", Color.LimeGreen,
+            NotificationManager.ShowMessage("Added " + BeatmapManager.Current.SortTitle + " to Favourites A", Color.LimeGreen,
                                  3000);
 
             if (buttonOptionsVisible) buttonOptions_OnClick(null, null);
@@ -545,7 +547,7 @@ namespace osu.GameModes
                 if (!GameBase.FavouritesB.Contains(b.BeatmapChecksum))
                     GameBase.FavouritesB.Add(b.BeatmapChecksum);
 
-            GameBase.ShowMessage("Added " + BeatmapManager.Current.SortTitle + " to Favourites B", Color.LimeGreen,
+            NotificationManager.ShowMessage("Added " + BeatmapManager.Current.SortTitle + " to Favourites B", Color.LimeGreen,
                                  3000);
 
             if (buttonOptionsVisible) buttonOptions_OnClick(null, null);
@@ -561,7 +563,7 @@ namespace osu.GameModes
                     if (GameBase.FavouritesA.Contains(b.BeatmapChecksum)) GameBase.FavouritesA.Remove(b.BeatmapChecksum);
 
                 if (buttonOptionsVisible) buttonOptions_OnClick(null, null);
-                GameBase.ShowMessage("Removed " + BeatmapManager.Current.SortTitle + " from Favourites A",
+                NotificationManager.ShowMessage("Removed " + BeatmapManager.Current.SortTitle + " from Favourites A",
                                      Color.OrangeRed, 3000);
                 LoadTree(TreeSortMode.FavouritesA);
             }
@@ -574,7 +576,7 @@ namespace osu.GameModes
                     if (GameBase.FavouritesB.Contains(b.BeatmapChecksum)) GameBase.FavouritesB.Remove(b.BeatmapChecksum);
 
                 LoadTree(TreeSortMode.FavouritesB);
-                GameBase.ShowMessage("Removed " + BeatmapManager.Current.SortTitle + " from Favourites B",
+                NotificationManager.ShowMessage("Removed " + BeatmapManager.Current.SortTitle + " from Favourites B",
                                      Color.OrangeRed, 3000);
                 if (buttonOptionsVisible) buttonOptions_OnClick(null, null);
             }
@@ -588,7 +590,7 @@ namespace osu.GameModes
                     AudioEngine.FreeMusic();
                     Directory.Delete(BeatmapManager.Current.ContainingFolder, true);
                     
-                    GameBase.ShowMessage("Deleted " + BeatmapManager.Current.DisplayTitle + " from disk!", Color.Red, 3000);
+                    NotificationManager.ShowMessage("Deleted " + BeatmapManager.Current.DisplayTitle + " from disk!", Color.Red, 3000);
                     
                     BeatmapManager.BeatmapAvailable.RemoveAll(b => b.ContainingFolder == tfolder);
                     CheckHasPlayable();
@@ -613,7 +615,7 @@ namespace osu.GameModes
         void optionClearUnplayed(object sender, EventArgs e)
         {
             GameBase.NewFiles.Clear();
-            GameBase.ShowMessage("Cleared all songs from unplayed list.", Color.SkyBlue, 3000);
+            NotificationManager.ShowMessage("Cleared all songs from unplayed list.", Color.SkyBlue, 3000);
             LoadTree(BeatmapTreeManager.CurrentSortMode);
         }
 
@@ -756,7 +758,7 @@ namespace osu.GameModes
             UpdateList(true);
         }
 
-        void GameBase_OnMouseWheelUp(object sender, EventArgs e)
+        bool GameBase_OnMouseWheelUp(object sender, EventArgs e)
         {
             for (int i = openLevel - 1; i >= 0; i--)
                 if (BeatmapTreeManager.MenuItems[i].Level == 0 && BeatmapTreeManager.MenuItems[i].ChildrenHidden &&
@@ -764,11 +766,12 @@ namespace osu.GameModes
                 {
                     hoverIndex = i;
                     HoverLoad();
-                    return;
+                    return false;
                 }
+            return false;
         }
 
-        void GameBase_OnMouseWheelDown(object sender, EventArgs e)
+        bool GameBase_OnMouseWheelDown(object sender, EventArgs e)
         {
             for (int i = openLevel + 1; i < BeatmapTreeManager.MenuItems.Count; i++)
                 if (BeatmapTreeManager.MenuItems[i].Level == 0 && BeatmapTreeManager.MenuItems[i].ChildrenHidden &&
@@ -776,8 +779,9 @@ namespace osu.GameModes
                 {
                     hoverIndex = i;
                     HoverLoad();
-                    return;
+                    return false;
                 }
+            return false;
         }
 
         void rankRefresh_OnClick(object sender, EventArgs e)
@@ -823,7 +827,7 @@ namespace osu.GameModes
             GameBase.Instance.ChangeMode(GameStates.Menu);
         }
 
-        void GameBase_OnKeyRepeat(object sender, Key k, bool first)
+        bool GameBase_OnKeyRepeat(object sender, Key k, bool first)
         {
             //move up list on up key
             if (k == Key.Up)
@@ -910,6 +914,8 @@ namespace osu.GameModes
             if (k == Key.F5)
                 if (first)
                     Refresh();
+
+            return false;
         }
 
         void StartRoulette()
@@ -929,8 +935,7 @@ namespace osu.GameModes
         {
             forceRefresh = true;
             GameStates state = GameBase.GameState;
-            GameBase.GameState = GameStates.Menu;
-            GameBase.Instance.ChangeMode(state);
+            GameBase.Instance.ChangeMode(state, true);
         }
 
         void Current_OnGotOnlineScores(object sender)
@@ -1156,7 +1161,7 @@ namespace osu.GameModes
                             hoverIndex = i;
                             hoverChangeDelay = 0;
 
-                            if (GameBase.ActualIsActive)
+                            if (GameBase.IsActive)
                                 AudioEngine.PlaySample(AudioEngine.s_MenuClick);
                         }
                     }
@@ -1220,7 +1225,7 @@ namespace osu.GameModes
             else
                 hoverProgress = 0;
 
-            if (hoverTime > 1000 && hoverIndex != hoverLastLoaded1 && hoverIndex<BeatmapTreeManager.MenuItems.Count && BeatmapTreeManager.MenuItems[hoverIndex].Level == 1 && GameBase.ActualIsActive && badMouseLocation)
+            if (hoverTime > 1000 && hoverIndex != hoverLastLoaded1 && hoverIndex<BeatmapTreeManager.MenuItems.Count && BeatmapTreeManager.MenuItems[hoverIndex].Level == 1 && GameBase.IsActive && badMouseLocation)
             {
                 if (!hoverLoaded && keyHoldCache == 0)
                     HoverLoad();
@@ -1418,7 +1423,7 @@ namespace osu.GameModes
                     ShowScores();
 
                     pSprite p =
-                        new pSprite(GameBase.White, FieldTypes.WindowNone, OriginTypes.TopLeft, ClockTypes.Game,
+                        new pSprite(GameBase.WhitePixel, FieldTypes.WindowNone, OriginTypes.TopLeft, ClockTypes.Game,
                                     Vector2.Zero, 1, false, new Color(255, 255, 255, 120));
                     p.UseVectorScale = true;
                     p.VectorScale = new Vector2(GameBase.WindowWidth, GameBase.WindowHeight);
@@ -1851,7 +1856,7 @@ namespace osu.GameModes
             {
                 checkButton.IsClickable = true;
                 checkButton.FadeIn(100);
-                GameBase.ShowMessage("An update could not be downloaded at this time.");
+                NotificationManager.ShowMessage("An update could not be downloaded at this time.");
                 if (checkButton.Tag != null)
                     ((pSprite) checkButton.Tag).Transformations[0] =
                         ((pSprite) checkButton.Tag).Transformations[0].CloneReverse();

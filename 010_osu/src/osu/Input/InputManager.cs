@@ -65,6 +65,7 @@ namespace osu.Input
             window = form;
             form.KeyDown += (sender, e) => keyEvent(e.KeyCode, true);
             form.KeyUp += (sender, e) => keyEvent(e.KeyCode, false);
+            form.KeyPress += (sender, e) => textEvent(e.KeyChar);
             form.MouseMove += (sender, e) =>
             {
                 windowMouse = new Vector2(e.X, e.Y);

@@ -69,7 +69,9 @@ public class PluginLoaderTests : IDisposable
         TextWriter console = Console.Out;
         StringWriter output = new StringWriter();
         Console.SetOut(output);
+        // as GameBase.Initialize does at start
         PluginLoader loader = new PluginLoader(new OsuGameInterface(GameBase.Instance));
+        typeof(GameBase).GetProperty(nameof(GameBase.PluginLoader)).SetValue(GameBase.Instance, loader);
         try
         {
             loader.InitializePlugins();
@@ -88,6 +90,7 @@ public class PluginLoaderTests : IDisposable
         Assert.Contains("RetroGecko Example plugin loaded!", notices);
         Assert.Contains("Mode changed! Options", notices);
         loader.Dispose();
+        typeof(GameBase).GetProperty(nameof(GameBase.PluginLoader)).SetValue(GameBase.Instance, null);
     }
 
     [Fact]

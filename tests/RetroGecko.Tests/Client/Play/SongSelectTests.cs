@@ -1,0 +1,74 @@
+using System;
+using System.IO;
+using System.Linq;
+using Microsoft.Xna.Framework;
+using osu;
+using osu.GameModes;
+using osu.GameplayElements.Beatmaps;
+using osu.Input;
+using Xunit;
+
+namespace RetroGecko.Tests.Client.Play;
+
+[Collection("Client statics")]
+public class SongSelectTests : IDisposable
+{
+    private readonly string oldDirectory = Environment.CurrentDirectory;
+    private readonly string root = Path.Combine(Path.GetTempPath(), "rg-select-" + Guid.NewGuid().ToString("N"));
+    private readonly SongSelection select;
+
+    public SongSelectTests()
+    {
+        Directory.CreateDirectory(root);
+        Environment.CurrentDirectory = root;
+        writeSong("a", "Alpha Song", "Mapper A");
+        writeSong("b", "Beta Tune", "Mapper B");
+        BeatmapManager.BeatmapAvailable.Clear();
+        BeatmapManager.Current = null;
+        if (GameBase.Instance == null)
+            new GameBase(null);
+        GameBase.Mode = OsuModes.SelectPlay;
+        GameBase.FadeState = FadeStates.Idle;
+        InputManager.TextBox.Clear();
+        select = new SongSelection(GameBase.Instance);
+        select.Initialize();
+    }
+
+    public void Dispose()
+    {
+        select.Dispose();
+        InputManager.FullTextFinished();
+        BeatmapManager.BeatmapAvailable.Clear();
+        BeatmapManager.Current = null;
+        GameBase.Mode = OsuModes.Unknown;
+        Environment.CurrentDirectory = oldDirectory;
+        Directory.Delete(root, true);
+    }
+
+    private static void writeSong(string folder, string title, string creator)
+    {
+        string dir = Path.Combine(BeatmapManager.SongsDirectory, folder);
+        Directory.CreateDirectory(dir);
+        File.WriteAllBytes(Path.Combine(dir, "audio.wav"), new byte[0]);
+        File.WriteAllText(Path.Combine(dir, "map.osu"), "osu file format v14\n\n[General]\nAudioFilename: audio.wav\n\n[Metadata]\nTitle:" + title +
+            "\nArtist:Someone\nCreator:" + creator + "\nVersion:Normal\n\n[TimingPoints]\n0,500,4,1,0,100,1,0\n\n[HitObjects]\n100,100,1000,1,0\n");
+    }
+
+    private string[] shown() => BeatmapTreeManager.MenuItems.Where(i => i.Beatmap != null && !i.SearchHidden).Select(i => i.Beatmap.Title).OrderBy(t => t).ToArray();
+
+    private void type(string text)
+    {
+        InputManager.TextBox.Text = text;
+        select.Update(new GameTime());
+    }
+
+    [Fact]
+    public void SearchByTitleShowsOnlyMatchesAndEmptySearchShowsAll()
+    {
+        type("beta");
+        Assert.Equal(new[] { "Beta Tune" }, shown());
+
+        type("");
+        Assert.Equal(new[] { "Alpha Song", "Beta Tune" }, shown());
+    }
+}
