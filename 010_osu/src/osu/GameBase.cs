@@ -168,6 +168,7 @@ namespace osu
             fadeSprite.VectorScale = new Vector2(10000, 10000);
             fadeSprite.CurrentAlpha = 0;
             spriteManagerOverlayHighest.Add(fadeSprite);
+
             Status = new StatusOverlay();
 
             InputManager.Initialize(host.Window.Form);
@@ -179,7 +180,6 @@ namespace osu
 
             PluginLoader = new PluginLoader(new OsuGameInterface(this));
             PluginLoader.InitializePlugins();
-
         }
 
         private void tick()
