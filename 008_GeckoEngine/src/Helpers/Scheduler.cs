@@ -148,4 +148,9 @@ public sealed class Scheduler
         _timedTasks.AddInPlace(del);
         return del;
     }
+
+    /// <summary>
+    /// The client's name for <see cref="Add(Action, int, bool)"/>.
+    /// </summary>
+    public ScheduledDelegate AddDelayed(Action task, int timeUntilRun, bool repeat = false) => Add(task, timeUntilRun, repeat);
 }

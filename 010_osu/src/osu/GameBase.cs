@@ -170,6 +170,7 @@ namespace osu
             spriteManagerOverlayHighest.Add(fadeSprite);
 
             Status = new StatusOverlay();
+            createOnScreenLog();
 
             InputManager.Initialize(host.Window.Form);
             AudioEngine.Initialize();
@@ -228,6 +229,7 @@ namespace osu
             spriteManagerOverlay.Update();
             spriteManagerOverlayHighest.Update();
             Status.Update(gameTime);
+            OnScreenLog.Update();
 
             PluginLoader?.Update();
         }
@@ -247,6 +249,7 @@ namespace osu
             ActiveDialog?.Draw();
             Status.Draw();
             spriteManagerOverlayHighest.Draw();
+            OnScreenLog.Draw();
         }
 
         private void updateFade()
@@ -396,11 +399,23 @@ namespace osu
         }
 
         /// <summary>
-        /// Asks the player to log in; the login screen joins with online play.
+        /// Puts the login screen in place of the running screen at once; it goes back to the menu when closed.
         /// </summary>
         public static void ShowLogin()
         {
-            NotificationManager.ShowMessage("Please log in to enable online facilities.", Color.Orange, 5000);
+            Scheduler.Add(() =>
+            {
+                if (RunningGameMode != null)
+                {
+                    Instance.Components.Remove(RunningGameMode);
+                    RunningGameMode.Dispose();
+                }
+
+                LastMode = Mode;
+                Mode = OsuModes.Unknown;
+                RunningGameMode = new GameModes.Online.OnlineLogin(Instance);
+                Instance.Components.Add(RunningGameMode);
+            });
         }
 
         private void ChangeModeFromFile(string filename)

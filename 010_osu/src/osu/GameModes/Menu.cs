@@ -246,6 +246,15 @@ namespace osu.GameModes
             GameBase.LoadComplete();
         }
 
+        /// <summary>
+        /// The menu's background, for screens that show it behind themselves.
+        /// </summary>
+        internal static pSprite LoadMenuBackground()
+        {
+            return new pSprite(GameBase.content.Load<Texture2D>(@"menu-background"), FieldTypes.Window, OriginTypes.Centre, ClockTypes.Game,
+                new Vector2(320, 240), 0f, true, Color.White);
+        }
+
         void GameBase_FadeInComplete(object sender, EventArgs e)
         {
             if (firstLoad && ConfigManager.sUsername.Length == 0)

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using osu.Graphics;
 using osu.Graphics.Sprites;
 using Zallevan.Engine.Graphics.Sprites;
@@ -70,8 +71,8 @@ internal class DrawableLogLine
             (currentPadding + Padding),
             1f, true, Color.White)
         {
-            Field = Fields.Native,
-            Origin = Origins.TopLeft,
+            Field = FieldTypes.Native,
+            Origin = OriginTypes.TopLeft,
             TextRenderSpecific = true,
             BackgroundColour = bgColor,
             TextAa = false,

@@ -1,5 +1,6 @@
 using System;
 using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using NotEnoughLogs;
 using osu.Configuration;
@@ -11,6 +12,7 @@ using osu.Input.Handlers;
 using osu.Localisation;
 using osu.Online;
 using osu_common.Helpers;
+using Zallevan.Engine.Graphics.Font;
 
 namespace osu.GameModes.Online
 {
@@ -69,7 +71,7 @@ namespace osu.GameModes.Online
 
         public override void Initialize()
         {
-            _menuBackground = GameModes.Menus.Menu.LoadMenuBackground();
+            _menuBackground = GameModes.Menu.LoadMenuBackground();
             _menuBackground.StartColour = Color.Gray;
             _spriteManagerBackground.Add(_menuBackground);
 
@@ -168,7 +170,7 @@ namespace osu.GameModes.Online
             base.Draw(gameTime);
         }
 
-        private void KeyboardHandler_OnKeyPressed(object sender, Keys k)
+        private bool KeyboardHandler_OnKeyPressed(object sender, Keys k)
         {
             switch (k)
             {
@@ -183,6 +185,8 @@ namespace osu.GameModes.Online
                     Close();
                     break;
             }
+
+            return false;
         }
         
         private void BanchoClient_LoginResult(object sender, EventArgs e)
@@ -249,7 +253,7 @@ namespace osu.GameModes.Online
 
             bool shift = KeyboardHandler.IsKeyDown(Keys.LeftShift) || KeyboardHandler.IsKeyDown(Keys.RightShift);
 
-            _focusOrder[_focusedIndex].Blur(true);
+            _focusOrder[_focusedIndex].Blur();
             _focusedIndex += shift ? -1 : 1;
 
             if (_focusedIndex < 0)
@@ -263,7 +267,7 @@ namespace osu.GameModes.Online
         private void UpdateFields()
         {
             _buttonOk.Enabled = ButtonsEnabled && _username.Text.Length > 0 && _password.Text.Length > 0;
-            _buttonLogout.Text.Text = LocalisationManager.GetString(BanchoClient.Connected
+            _buttonLogout.Text = LocalisationManager.GetString(BanchoClient.Connected
                 ? OsuString.Options_LogOut
                 : OsuString.ButtonTemplates_Exit);
             
