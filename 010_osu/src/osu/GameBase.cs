@@ -327,9 +327,13 @@ namespace osu
 
         private void switchMode(OsuModes mode)
         {
+            // Screens read the mode they are entered in while they are built.
+            OsuModes previous = Mode;
+            Mode = mode;
             DrawableGameComponent next = createMode(mode);
             if (next == null)
             {
+                Mode = previous;
                 NotificationManager.ShowMessage($"{mode} is not available.", Color.OrangeRed, 3000);
                 FadeState = FadeStates.In;
                 return;
@@ -341,8 +345,7 @@ namespace osu
                 RunningGameMode.Dispose();
             }
 
-            LastMode = Mode;
-            Mode = mode;
+            LastMode = previous;
             AudioEngine.Update(); // the music stops for the new screen before it loads, unless it is to continue
             RunningGameMode = next;
             FadeState = FadeStates.WaitingLoad;

@@ -28,7 +28,9 @@ public class StartTests : IDisposable
     private Process start(string argument = null)
     {
         string exe = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "osu.exe");
-        ProcessStartInfo info = new ProcessStartInfo("mono", argument == null ? $"\"{exe}\"" : $"\"{exe}\" \"{argument}\"")
+        // Each start gets a display of its own, as a user's program would, apart from this test run's windows.
+        string command = argument == null ? $"mono \"{exe}\"" : $"mono \"{exe}\" \"{argument}\"";
+        ProcessStartInfo info = new ProcessStartInfo("xvfb-run", $"-a -s \"-screen 0 1024x768x24\" {command}")
         {
             WorkingDirectory = userFolder,
             UseShellExecute = false
