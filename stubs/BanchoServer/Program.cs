@@ -1,5 +1,5 @@
 // Stand-in for the bancho server: listens on 127.0.0.1 for the client's TCP connector (port 10000)
-// and WebSocket connector (port 80, the config's ws://127.0.0.1), or the ports given as arguments.
+// and WebSocket connector (port 13381, the config's ws://127.0.0.1:13381), or the ports given as arguments.
 using System;
 using System.IO;
 using System.Net;
@@ -17,7 +17,7 @@ namespace BanchoServer
         public static void Main(string[] args)
         {
             int tcpPort = args.Length > 0 ? int.Parse(args[0]) : 10000;
-            int wsPort = args.Length > 1 ? int.Parse(args[1]) : 80;
+            int wsPort = args.Length > 1 ? int.Parse(args[1]) : 13381;
 
             Server server = new Server();
             Start(server, tcpPort, wsPort);
@@ -60,8 +60,17 @@ namespace BanchoServer
                 string[] login = { readLine(stream), readLine(stream), readLine(stream) };
                 session = server.Login(login[0], login[1], data =>
                 {
+                    // A client that has just gone is logged out by its own reader; what is sent to it meanwhile is dropped.
                     lock (writeLock)
-                        stream.Write(data, 0, data.Length);
+                    {
+                        try
+                        {
+                            stream.Write(data, 0, data.Length);
+                        }
+                        catch (Exception e) when (e is IOException || e is ObjectDisposedException)
+                        {
+                        }
+                    }
                 }, client.Close);
                 if (session == null)
                     return;

@@ -15,6 +15,11 @@ namespace BanchoServer
 {
     public class Server
     {
+        /// <summary>
+        /// A play's replay lines go to the channel of this name; they reach those who watch the sender.
+        /// </summary>
+        private const string SPECTATOR_CHANNEL = "#spectator";
+
         private readonly Dictionary<string, string> passwords = new Dictionary<string, string>();
         private readonly Dictionary<string, int> userIds = new Dictionary<string, int>();
         private readonly List<Session> sessions = new List<Session>();
@@ -118,7 +123,10 @@ namespace BanchoServer
                         break;
                     case RequestType.Osu_SendIrcMessage:
                         bMessage message = new bMessage(sr) { sender = session.Name };
-                        broadcast(sessions.Where(s => s != session && s.Channels.Contains(message.target)), RequestType.Bancho_SendMessage, message);
+                        if (message.target == SPECTATOR_CHANNEL)
+                            broadcast(sessions.Where(s => s.Spectating == session), RequestType.Bancho_SendMessage, message);
+                        else
+                            broadcast(sessions.Where(s => s != session && s.Channels.Contains(message.target)), RequestType.Bancho_SendMessage, message);
                         break;
                     case RequestType.Osu_SendIrcMessagePrivate:
                         bMessage privateMessage = new bMessage(sr) { sender = session.Name };

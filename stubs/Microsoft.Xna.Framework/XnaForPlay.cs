@@ -51,7 +51,7 @@ namespace Microsoft.Xna.Framework.Graphics
         public EffectParameter this[string name] => parameters.TryGetValue(name, out EffectParameter p) ? p : parameters[name] = new EffectParameter();
     }
 
-    public class EffectTechniqueCollection
+    public partial class EffectTechniqueCollection
     {
         private readonly Dictionary<string, EffectTechnique> techniques = new Dictionary<string, EffectTechnique>();
 
@@ -88,7 +88,7 @@ namespace Microsoft.Xna.Framework.Graphics
         }
     }
 
-    public class VertexBuffer : GraphicsResource
+    public partial class VertexBuffer : GraphicsResource
     {
         private object data;
 

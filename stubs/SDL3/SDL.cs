@@ -5,7 +5,7 @@ using System.Collections.Generic;
 
 namespace SDL3
 {
-    public static unsafe class SDL
+    public static unsafe partial class SDL
     {
         public enum SDL_LogPriority
         {

@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.Security.Cryptography;
 using System.Text;
 
@@ -5,6 +6,10 @@ namespace osu_common.Helpers
 {
     public static class CryptoHelper
     {
+        public static readonly MD5 md5Hasher = MD5.Create();
+        public static readonly Encoding utf8Encoding = Encoding.UTF8;
+        public static readonly NumberFormatInfo nfi = CultureInfo.InvariantCulture.NumberFormat;
+
         /// <summary>
         /// The MD5 hash of the string's UTF-8 bytes, as 32 lower-case hex digits.
         /// </summary>

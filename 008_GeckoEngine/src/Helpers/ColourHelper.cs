@@ -5,7 +5,7 @@ using System.Runtime.CompilerServices;
 
 namespace GeckoEngine.Helpers;
 
-public static class ColourHelper
+public static partial class ColourHelper
 {
     [MethodImpl((MethodImplOptions)512)] // AggressiveOptimization
     public static unsafe void BgraToRgba(byte* dPtr, int length)

@@ -6,7 +6,6 @@ using System.Windows.Forms;
 
 namespace Blackjack
 {
-    [DesignerGenerated()]
     public partial class frmBlackJack : Form
     {
         [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]

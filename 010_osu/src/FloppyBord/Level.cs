@@ -2,7 +2,6 @@ using Microsoft.Xna.Framework;
 using osu.Audio;
 using osu.Graphics.Primitives;
 using osu.Graphics.Sprites;
-using osu.Graphics.Textures;
 using osu.Helpers;
 using osu_common.Bancho;
 using osu.GameModes.Play.Rulesets.GaldaRexClicker;

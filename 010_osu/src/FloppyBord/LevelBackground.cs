@@ -3,7 +3,6 @@ using osu;
 using osu.Configuration;
 using osu.Graphics.Primitives;
 using osu.Graphics.Sprites;
-using osu.Graphics.Textures;
 using osu_common.Bancho;
 
 namespace FloppyBord

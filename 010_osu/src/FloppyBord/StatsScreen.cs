@@ -32,25 +32,25 @@ namespace FloppyBord
         public StatsScreen(FloppyBord game)
         {
             this.game = game;
-            boardTexture = SkinManager.Load("floppybord-panel-stats", true, false, true, osu_common.SkinSource.All);
+            boardTexture = SkinManager.Load("floppybord-panel-stats", true, false, true, SkinSource.All);
 
             for (int i = 0; i < 10; i++)
             {
-                digitTextures[i] = SkinManager.Load($"floppybord-number-{i}-small", true, false, true, osu_common.SkinSource.All);
+                digitTextures[i] = SkinManager.Load($"floppybord-number-{i}-small", true, false, true, SkinSource.All);
             }
 
             boardSprite = new pSprite(boardTexture, FieldTypes.Native, OriginTypes.Custom, ClockTypes.Game, Vector2.Zero, 0.61f, true, Color.White);
             boardSprite.OriginPosition = new Vector2(boardTexture.Width / 2f, boardTexture.Height / 2f);
             boardSprite.CurrentAlpha = 0;
 
-            menuButtonSprite = new pSprite(SkinManager.Load("floppybord-button-menu-small", true, false, true, osu_common.SkinSource.All), FieldTypes.Native, OriginTypes.Custom, ClockTypes.Game, Vector2.Zero, 0.64f, true, Color.White);
+            menuButtonSprite = new pSprite(SkinManager.Load("floppybord-button-menu-small", true, false, true, SkinSource.All), FieldTypes.Native, OriginTypes.Custom, ClockTypes.Game, Vector2.Zero, 0.64f, true, Color.White);
             menuButtonSprite.OriginPosition = new Vector2(menuButtonSprite.Texture.Width / 2f, menuButtonSprite.Texture.Height / 2f);
             menuButtonSprite.CurrentAlpha = 0;
             menuButtonSprite.IsClickable = true;
             menuButtonSprite.OnClick += MenuButtonSprite_OnClick;
             menuButtonSprite.HoverEffect = new Transformation(TransformationType.Scale, FloppyBord.DisplayScale, FloppyBord.DisplayScale * 1.05f, 0, 80, EasingTypes.Out);
 
-            retryButtonSprite = new pSprite(SkinManager.Load("floppybord-button-retry-small", true, false, true, osu_common.SkinSource.All), FieldTypes.Native, OriginTypes.Custom, ClockTypes.Game, Vector2.Zero, 0.64f, true, Color.White);
+            retryButtonSprite = new pSprite(SkinManager.Load("floppybord-button-retry-small", true, false, true, SkinSource.All), FieldTypes.Native, OriginTypes.Custom, ClockTypes.Game, Vector2.Zero, 0.64f, true, Color.White);
             retryButtonSprite.OriginPosition = new Vector2(retryButtonSprite.Texture.Width / 2f, retryButtonSprite.Texture.Height / 2f);
             retryButtonSprite.CurrentAlpha = 0;
             retryButtonSprite.IsClickable = true;

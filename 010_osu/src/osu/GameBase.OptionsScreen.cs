@@ -12,6 +12,28 @@ namespace osu
         internal static int frameCounter;
 
         /// <summary>
+        /// Set when the frame timing changes, so the next frame is not held back by the old limit.
+        /// </summary>
+        internal static bool FirstUpdate;
+
+        /// <summary>
+        /// Shows or hides the frame counter in the corner, keeping the setting.
+        /// </summary>
+        internal static void ToggleFpsDisplay()
+        {
+            ConfigManager.sFpsCounter.Value = !ConfigManager.sFpsCounter;
+            if (ConfigManager.sFpsCounter)
+            {
+                spriteManagerOverlay.Add(fpsDisplay);
+                fpsDisplay.Text = "Calculating...";
+                fpsElapsedTime = TimeSpan.Zero;
+                frameCounter = 0;
+            }
+            else
+                spriteManagerOverlay.Remove(fpsDisplay);
+        }
+
+        /// <summary>
         /// Saves the settings and starts the client again, so settings read at start take effect.
         /// </summary>
         internal static void Restart()

@@ -155,6 +155,7 @@ namespace osu
             base.Initialize();
 
             ConfigManager.LoadConfig();
+            GameModes.Play.Rulesets.GaldaRexClicker.GaldaRexDatabase.Initialize();
 
             graphics = Graphics;
             content = new ResourceContentManager(Services, Resource1.ResourceManager);
@@ -174,10 +175,14 @@ namespace osu
 
             InputManager.Initialize(host.Window.Form);
             AudioEngine.Initialize();
+            GameplayElements.Beatmaps.BeatmapManager.ProcessBeatmaps();
 
             IPCServer.AcceptConnections();
             MTIPCServer.Start();
             BanchoClient.Initialize();
+            Online.Social.ChatEngine.Initialize();
+            initializeGeckoNet();
+            initializeDiscord();
 
             PluginLoader = new PluginLoader(new OsuGameInterface(this));
             PluginLoader.InitializePlugins();
@@ -230,6 +235,8 @@ namespace osu
             spriteManagerOverlayHighest.Update();
             Status.Update(gameTime);
             OnScreenLog.Update();
+            Online.Social.ChatEngine.Update();
+            updateGeckoNet();
 
             PluginLoader?.Update();
         }
@@ -245,6 +252,7 @@ namespace osu
             base.Draw(gameTime);
 
             spriteManager.Draw();
+            Online.GeckoNet.MultiCursorsManager.Draw();
             spriteManagerOverlay.Draw();
             ActiveDialog?.Draw();
             Status.Draw();
@@ -369,9 +377,31 @@ namespace osu
                     return new GameModes.Ranking.Ranking(this);
                 case OsuModes.Options:
                     return new GameModes.Menus.Options(this);
+                case OsuModes.OptionsSkin:
+                    return new GameModes.Options.OptionsSkin(this);
+                case OsuModes.OptionsOffsetWizard:
+                    return new GameModes.Options.OptionsOffsetWizard(this);
                 case OsuModes.SelectPlay:
                 case OsuModes.SelectEdit:
                     return new GameModes.SongSelection(this);
+                case OsuModes.Special:
+                    return new GameModes.Menus.Special(this);
+                case OsuModes.BejeweledModeSelector:
+                    return new GameModes.Play.Rulesets.Bejeweled.BejeweledModeSelector(this);
+                case OsuModes.BejeweledGameComponent:
+                    return new GameModes.Play.Rulesets.Bejeweled.BejeweledGameComponent(this, PendingBejeweledMode);
+                case OsuModes.BejeweledLeaderboard:
+                    return new GameModes.Play.Rulesets.Bejeweled.BejeweledLeaderboard(this);
+                case OsuModes.GaldaRexClicker:
+                    return new GameModes.Play.Rulesets.GaldaRexClicker.GaldaRexClicker(this);
+                case OsuModes.GaldaRexClickerLeaderboard:
+                    return new GameModes.Play.Rulesets.GaldaRexClicker.GaldaRexClickerLeaderboard(this);
+                case OsuModes.Blackjack:
+                    return new GameModes.Play.Rulesets.Blackjack.Blackjack2026(this);
+                case OsuModes.Lobby:
+                    return new GameModes.Online.Lobby(this);
+                case OsuModes.MatchSetup:
+                    return new GameModes.Online.MatchSetup(this);
             }
 
             return null;
@@ -432,8 +462,10 @@ namespace osu
         {
             PluginLoader?.WriteConfiguration(ConfigManager.Configuration);
             ConfigManager.SaveConfig();
+            GameModes.Play.Rulesets.GaldaRexClicker.GaldaRexDatabase.DatabaseSerialize();
             PluginLoader?.Dispose();
             IPCServer.StopAcceptingConnections();
+            Discord?.Dispose();
         }
     }
 }

@@ -185,7 +185,7 @@ namespace osu
                                 ret.Write(Process.GetCurrentProcess().MainWindowTitle);
                                 break;
                             case MTIPC.IpcCommon.MessageType.NewBeatSnapDivisor:
-                                ret.Write(Editor.Instance.beatSnapDivisor);
+                                ret.Write(Editor.beatSnapDivisor);
                                 break;
                             case MTIPC.IpcCommon.MessageType.GetTime:
                                 // Time is cast to int before Offset is added, so the reply is a

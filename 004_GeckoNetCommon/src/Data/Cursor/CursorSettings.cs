@@ -12,4 +12,5 @@ public enum CursorSettings : byte
     Centre = 16,
 
     HasMiddle = 32,
+    ShowMiddle = HasMiddle,
 }

@@ -5,4 +5,7 @@ public enum SharedPositionType : byte
     Cursor,
     Miss,
     Smoke,
+
+    Position = Cursor,
+    MouseButton0 = Cursor,
 }

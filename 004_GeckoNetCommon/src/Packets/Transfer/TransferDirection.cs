@@ -8,4 +8,5 @@ public enum TransferDirection : byte
     Push, // user is pushing file to host (i.e. user is uploading)
 
     Download = Push, // host downloads
+    Upload = Push, // user uploads
 }

@@ -11,4 +11,5 @@ public enum TransferType : byte
     File = BeatmapPackage,
     Screenshot = BeatmapFile,
     Log = SkinPackage,
+    CustomAsset = SkinCursor,
 }

@@ -11,7 +11,7 @@ namespace osu.Audio
         internal double beatLength;
         internal int timeSignature = 4;
         internal SampleSet sampleSet = SampleSet.Normal;
-        internal int customSamples;
+        internal CustomSampleSet customSamples;
         internal int volume = 100;
         internal bool timingChange = true;
         internal bool kiaiMode;
@@ -26,7 +26,7 @@ namespace osu.Audio
             this.beatLength = beatLength;
             this.timeSignature = timeSignature;
             this.sampleSet = sampleSet;
-            this.customSamples = customSamples;
+            this.customSamples = (CustomSampleSet)customSamples;
             this.volume = volume;
             this.timingChange = timingChange;
             this.kiaiMode = kiaiMode;
@@ -36,7 +36,7 @@ namespace osu.Audio
         /// What an inherited point multiplies the beat length by for slider speed (1 for a timing change), kept
         /// between 0.1 and 10: -50 halves it, doubling the speed.
         /// </summary>
-        internal double bpmMultiplier => beatLength >= 0 ? 1 : System.Math.Min(10, System.Math.Max(0.1, -beatLength / 100));
+        internal float bpmMultiplier => beatLength >= 0 ? 1 : (float)System.Math.Min(10, System.Math.Max(0.1, -beatLength / 100));
 
         internal ControlPoint Clone()
         {

@@ -7,6 +7,6 @@ namespace osu.Configuration
 {
     internal static partial class ConfigManager
     {
-        internal static Slider.CurveTypes sSliderCurveType = Slider.CurveTypes.Bezier;
+        internal static CurveTypes sSliderCurveType = CurveTypes.Bezier;
     }
 }

@@ -61,7 +61,7 @@ namespace osu.Configuration
         internal static BindableString sTouchCalibration = string.Empty;
         internal static BindableString sUsername = string.Empty;
 
-        internal static Bindable<EditorRecorderFormat> sEditorRecorderFormat = EditorRecorderFormat.Mp4;
+        internal static Bindable<ScreenRecordController.EditorRecorderFormat> sEditorRecorderFormat = ScreenRecordController.EditorRecorderFormat.Mp4;
         internal static Bindable<FrameSync> sFrameSync = FrameSync.Limit120;
         internal static Bindable<UpdateRate> sUpdateRate = UpdateRate.Unlimited;
 
@@ -175,7 +175,7 @@ namespace osu.Configuration
         internal static string sSkin = "Default";
         internal static string sTextEditor = "notepad.exe";
         internal static string sWebHost = "http://127.0.0.1";
-        internal static string sWebSocketBanchoHost = "ws://127.0.0.1";
+        internal static string sWebSocketBanchoHost = "ws://127.0.0.1:13381";
 
         internal static Vector2 gTabletAreaPosition;
         internal static Vector2 gTabletAreaSize;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
 using Microsoft.Xna.Framework;
-using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using osu.GameModes.Play;
@@ -12,17 +11,17 @@ using osu.Graphics.Skinning;
 using osu.GameplayElements.Events;
 using osu.GameplayElements.Scoring;
 using osu.GameplayElements.HitObjects;
-using osu.GameplayElements.Timing;
 using osu.Graphics.UserInterface;
 using Un4seen.Bass;
+using osu.GameplayElements;
+using ButtonState = Microsoft.Xna.Framework.Input.ButtonState;
+using Keys = Microsoft.Xna.Framework.Input.Keys;
 using osu.Helpers;
 using osu.Input;
 using osu.Audio;
 using osu.Graphics.Renderers;
 using osu.Graphics.Primitives;
-using osu.Database;
 using osu.Configuration;
-using osu.Input.Sources;
 using osu.Graphics.Sprites;
 using osu_common;
 
@@ -36,7 +35,7 @@ namespace osu.GameModes.Edit
         {
             base.Update(gameTime);
 
-            if (MouseHandler.mouseLeft == ButtonState.Released && sliderUpdatePending)
+            if (MouseManager.mouseLeft == ButtonState.Released && sliderUpdatePending)
             {
                 sliderUpdatePending = false;
                 HitObjectManager.UpdateStaticVars(true, true);
@@ -155,7 +154,7 @@ namespace osu.GameModes.Edit
 			}
             #endregion
             
-            List<pSprite> spritesInTimeline = timelineManager.spriteList.FindAll(
+            List<pSprite> spritesInTimeline = timelineManager.SpriteList.FindAll(
                 delegate(pSprite s)
                 {
                     return s.Tag != null;
@@ -470,9 +469,9 @@ namespace osu.GameModes.Edit
                     
                     if ((h.Type & HitObjectType.Slider) > 0 && h.IsVisible)
                     {
-                        foreach (Line l in ((Slider)h).sliderCurveSmoothLines)
+                        foreach (Vector2 l in ((Slider)h).sliderCurveSmoothLines)
                         {
-                            if (Vector2.Distance(GameBase.DisplayToGamefield(cursorPos), l.p1) < HitObjectManager.HitObjectRadius)
+                            if (Vector2.Distance(GameBase.DisplayToGamefield(cursorPos), l) < HitObjectManager.HitObjectRadius)
                             {
                                 newHoveredObject = h;
                                 break;
@@ -522,16 +521,16 @@ namespace osu.GameModes.Edit
                 // If Changing the End field
                 if (candidate && (newHoveredObject.Type & HitObjectType.Normal) == 0 && Math.Abs(InputManager.CursorPoint.X - TimeToTimelinePos(newHoveredObject.EndTime)) < 6)
                 {
-                    MouseHandler.ChangeCursor(Cursors.SizeWE);
+                    MouseManager.ChangeCursor(Cursors.SizeWE);
                     hoveredResizeMode = true;
                 }
                 else if (InGamefield && CurrentMenu == Menus.Compose && CurrentComposeTool != ComposeTools.Select)
                 {
-                    MouseHandler.ChangeCursor(Cursors.Cross);
+                    MouseManager.ChangeCursor(Cursors.Cross);
                 }
                 else
                 {
-                    MouseHandler.ChangeCursor();
+                    MouseManager.ChangeCursor();
                     hoveredResizeMode = false;
                 }
 
@@ -572,7 +571,7 @@ namespace osu.GameModes.Edit
                                 snapY = (int)hoveredObject.Position2.Y;
                             }
                         }
-                        mouseCircle = new HitCircle(snapX, snapY, AudioEngine.Time - 1, soundAdditionStatus[SoundAdditions.NewCombo]);
+                        mouseCircle = HitObjectManager.HitFactory.CreateHitCircle(new Vector2(snapX, snapY), AudioEngine.Time - 1, soundAdditionStatus[SoundAdditions.NewCombo], soundAdditionSoundType, 0);
                         mouseCircle.IsHit = true;
                         mouseCircle.Sounded = true;
                         HitObjectManager.Add(mouseCircle, false);
@@ -608,8 +607,8 @@ namespace osu.GameModes.Edit
                         foreach (HitObject h in selectedObjects)
                         {
                             allnew &= (h.Type & HitObjectType.NewCombo) > 0;
-                            allwhistle &= (h.SoundType & SoundEffects.Whistle) > 0;
-                            allfinish &= (h.SoundType & SoundEffects.Finish) > 0;
+                            allwhistle &= (h.SoundType & HitObjectSoundType.Whistle) > 0;
+                            allfinish &= (h.SoundType & HitObjectSoundType.Finish) > 0;
 
                         }
 

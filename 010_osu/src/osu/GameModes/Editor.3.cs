@@ -6,12 +6,10 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Input;
-using Microsoft.Xna.Framework.Storage;
 
 using osu.Helpers;
 using osu.Input;
 using osu.Audio;
-using osu.Shared;
 using osu.Graphics.Sprites;
 using osu.GameplayElements.HitObjects;
 using osu.GameplayElements.Beatmaps;
@@ -21,10 +19,12 @@ using osu.GameModes.Edit;
 using System.Windows.Forms;
 using osu.GameplayElements.Scoring;
 using osu.GameplayElements.Events;
-using Microsoft.Xna.Framework.Graphics.PackedVector;
 using osu.Graphics.Notifications;
 using Vector2=Microsoft.Xna.Framework.Vector2;
 using osu.Graphics;
+using osu.Graphics.Primitives;
+using osu.Graphics.Skinning;
+using MessageBoxIcon = System.Windows.Forms.MessageBoxIcon;
 
 #endregion Using Statements
 
@@ -192,7 +192,7 @@ namespace osu.GameModes.Edit
                     break;
                 case Menus.Timing:
                     //TimingPoints
-                    foreach (TimingPoint t in AudioEngine.TimingPoints)
+                    foreach (ControlPoint t in AudioEngine.TimingPoints)
                     {
                         if (t.offset >= TimelineLeftBound && t.offset <= TimelineRightBound)
                         {
@@ -236,6 +236,7 @@ namespace osu.GameModes.Edit
         public override void Draw(GameTime gameTime)
         {
             base.Draw(gameTime);
+            aiMod?.Draw();
             if (CurrentMenu == Menus.Timing)
             {
                 Byte beat0Bright = 0;
@@ -342,7 +343,7 @@ namespace osu.GameModes.Edit
 
             if (CurrentMenu == Menus.Timing)
             {
-                List<Graphics.Line> period = new List<Graphics.Line>();
+                List<Line> period = new List<Line>();
                 Color kBar = new Color((byte)250, (byte)250, (byte)250, (byte)140);
                 Color kBar2 = new Color((byte)50, (byte)50, (byte)50, (byte)140);
 
@@ -356,7 +357,7 @@ namespace osu.GameModes.Edit
 
                 linep = beatmapStart - (new Vector2(size / 2f, 0));
                 linep2 = beatmapStart + new Vector2(size / 2f, 0);
-                period.Add(new osu.Graphics.Line(GameBase.WindowRatioApply(linep), GameBase.WindowRatioApply(linep2)));
+                period.Add(new Line(GameBase.WindowRatioApply(linep), GameBase.WindowRatioApply(linep2)));
 
                 GameBase.lineManager.Draw(period, HitObjectManager.HitObjectRadius, kBar, 0, "Standard");
                 period.Clear();
@@ -367,7 +368,7 @@ namespace osu.GameModes.Edit
                 Vector2 tick = linep;
                 while (tick.X <= beatmapStart.X + size / 2f)
                 {
-                    period.Add(new osu.Graphics.Line(GameBase.WindowRatioApply(tick), GameBase.WindowRatioApply(tick)));
+                    period.Add(new Line(GameBase.WindowRatioApply(tick), GameBase.WindowRatioApply(tick)));
                     tick += linep2;
                 }
 
@@ -388,7 +389,7 @@ namespace osu.GameModes.Edit
 
                 linep += (new Vector2((float)mod, 0));
 
-                period.Add(new osu.Graphics.Line(GameBase.WindowRatioApply(linep), GameBase.WindowRatioApply(linep)));
+                period.Add(new Line(GameBase.WindowRatioApply(linep), GameBase.WindowRatioApply(linep)));
                 GameBase.lineManager.Draw(period, HitObjectManager.HitObjectRadius, kBar2, 0, "Standard");
             }
             #endregion
@@ -508,13 +509,13 @@ namespace osu.GameModes.Edit
                 if (result == DialogResult.Cancel)
                 {
                     beatDivisorSlider.KillCapture();
-                    beatDivisorSlider.SetValue(4);
+                    beatDivisorSlider.SetValue(4, true);
                     return;
                 }
                 else
                 {
                     beatDivisorSlider.KillCapture();
-                    beatDivisorSlider.SetValue(8);
+                    beatDivisorSlider.SetValue(8, true);
                     SnapDivisorAlerted = true;
                 }
             }
@@ -524,7 +525,7 @@ namespace osu.GameModes.Edit
             GameBase.EditorControl.BeatSnapDivisorChanged(div);
             if (!altPressed)
             {
-                beatDivisorSlider.SetValue((float)div);
+                beatDivisorSlider.SetValue((float)div, true);
                 beatDivisorText.Text = "1/" + div;
             }
         }
@@ -533,7 +534,7 @@ namespace osu.GameModes.Edit
         {
             altSpacingFactor = f;
             if (altPressed) {
-                beatDivisorSlider.SetValue((float)f);
+                beatDivisorSlider.SetValue((float)f, true);
                 beatDivisorText.Text = String.Format("{0:0.0}x", altSpacingFactor);
             }
         }

@@ -6,13 +6,10 @@ using osu.Graphics.Primitives;
 using System.Web;
 using System.Media;
 using System.ComponentModel.Design;
-using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Content;
-using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework;
-using Microsoft.Xna.Framework.Storage;
 using osu.Graphics;
 using osu.Graphics.Sprites;
 using osu.Graphics.Renderers;
@@ -24,11 +21,11 @@ using osu.Graphics.Notifications;
 using osu.Configuration;
 using osu.GameplayElements;
 using osu.Audio;
+using osu.GameModes.Edit.Components;
 using System.Security.Cryptography;
 using osu.Input;
 using osu.Input.Handlers;
 using System.Security.Cryptography.X509Certificates;
-using osu.UserInterface;
 
 namespace osu.GameModes.Edit
 {
@@ -54,7 +51,7 @@ namespace osu.GameModes.Edit
 
             for (int i = start; i < end; i++)
             {
-                TimingPoint pt = AudioEngine.TimingPoints[i];
+                ControlPoint pt = AudioEngine.TimingPoints[i];
                 double moment = pt.offset;
 
                 if (i == 0)

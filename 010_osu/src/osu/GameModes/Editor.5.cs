@@ -7,7 +7,6 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using osu.Graphics.UserInterface;
 using osu.GameModes.Edit;
-using osu.GameModes.Edit.Actions;
 using osu.Online;
 using osu.Input;
 using osu.Graphics;

@@ -462,7 +462,7 @@ namespace osu.GameModes.Edit
 
             foreach (HitObject h in selectedObjects)
             {
-                HitObject hc = h.Clone();
+                HitObject hc = h.Clone(HitObjectManager);
                 copyingObjects.Add(hc);
             }
         }
@@ -493,7 +493,7 @@ namespace osu.GameModes.Edit
 
             foreach (HitObject h1 in copyingObjects)
             {
-                HitObject h = h1.Clone();
+                HitObject h = h1.Clone(HitObjectManager);
                 h.ModifyTime(h.StartTime + offset);
                 HitObjectManager.hitObjects.RemoveAll(o => o.StartTime == h.StartTime);  //Remove any object which would have been overwritten (not the best place for this..)
                 HitObjectManager.Add(h);
@@ -572,7 +572,7 @@ namespace osu.GameModes.Edit
            
             foreach (HitObject h in selectedObjects)
             {
-                HitObject c = h.Clone();
+                HitObject c = h.Clone(HitObjectManager);
                 c.ModifyTime(latestEndTime + (h.StartTime - firstStartTime));
 
                 workingSelection.Add(c);
@@ -815,7 +815,7 @@ namespace osu.GameModes.Edit
         enum ComposeTools
         {
             Select,
-            Circle,
+            Normal,
             Slider,
             Spinner,
             Finisher,

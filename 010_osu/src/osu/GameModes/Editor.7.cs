@@ -8,15 +8,17 @@ using osu.GameplayElements;
 using osu.GameplayElements.HitObjects;
 using osu.GameplayElements.Events;
 using osu.Audio;
+using osu.GameModes.Edit.Components;
 using osu.Input;
 using osu.Graphics.Sprites;
 using osu.Graphics.Skinning;
 using osu.Configuration;
 using osu.Online;
+using osu.Online.Social;
+using osu.Graphics.Primitives;
 using osu.Graphics;
 using osu.Graphics.UserInterface;
 using osu.Graphics.Notifications;
-using osu.Support;
 
 namespace osu.GameModes.Edit
 {
@@ -92,7 +94,7 @@ namespace osu.GameModes.Edit
 
             if (CurrentMenu != Menus.Timing)
             {
-                foreach (TimingPoint t in AudioEngine.TimingPoints)
+                foreach (ControlPoint t in AudioEngine.TimingPoints)
                 {
                     if (t.offset >= TimelineLeftBound && t.offset <= TimelineRightBound)
                     {
@@ -218,10 +220,10 @@ namespace osu.GameModes.Edit
         }
 
 
-        private void GameBase_OnMouseWheelUp(object sender, EventArgs e)
+        private bool GameBase_OnMouseWheelUp(object sender, EventArgs e)
         {
             if (ChatEngine.IsVisible)
-                return;
+                return false;
             if (controlPressed && altPressed)
             {
                 switch (CurrentMenu)
@@ -246,12 +248,13 @@ namespace osu.GameModes.Edit
             {
                 SeekLeft(ShiftPressed ? 4 : 1);
             }
+            return false;
         }
 
-        private void GameBase_OnMouseWheelDown(object sender, EventArgs e)
+        private bool GameBase_OnMouseWheelDown(object sender, EventArgs e)
         {
             if (ChatEngine.IsVisible)
-                return;
+                return false;
             if (controlPressed && altPressed)
             {
                 switch (CurrentMenu)
@@ -276,6 +279,7 @@ namespace osu.GameModes.Edit
             {
                 SeekRight(ShiftPressed ? 4 : 1);
             }
+            return false;
         }
 
         private static void SeekLeft(int rate)
@@ -319,7 +323,7 @@ namespace osu.GameModes.Edit
         }
 
 
-        private void Game1_OnKeyRepeat(object sender, Keys k, bool first)
+        private bool Game1_OnKeyRepeat(object sender, Keys k, bool first)
         {
             if (!controlPressed)
             {
@@ -357,9 +361,10 @@ namespace osu.GameModes.Edit
                         break;
                 }
             }
+            return false;
         }
 
-        private void Game1_OnKeyPressed(object sender, Keys k)
+        private bool Game1_OnKeyPressed(object sender, Keys k)
         {
             if (altPressed)
             {
@@ -367,17 +372,17 @@ namespace osu.GameModes.Edit
                 {
                     case Keys.S:
                         Submit();
-                        return;
+                        return true;
                     case Keys.P:
                         testLevel();
-                        return;
+                        return true;
                     case Keys.B:
                         bookmarkDelete_OnClick(null, null);
-                        return;
+                        return true;
                     case Keys.T:
                         float f = AudioEngine.calculateBpm();
                         AudioEngine.beatLength = 60000d / (int)f;
-                        return;
+                        return true;
                 }
             }
 
@@ -387,37 +392,37 @@ namespace osu.GameModes.Edit
                 {
                     case Keys.P:
                         TimingAdd();
-                        return;
+                        return true;
                     case Keys.I:
                         TimingDelete();
-                        return;
+                        return true;
                     case Keys.B:
                         bookmarkAdd_OnClick(null, null);
-                        return;
+                        return true;
                     case Keys.N:
                         Clear();
-                        return;
+                        return true;
                     case Keys.S:
                         SaveFile();
-                        return;
+                        return true;
                     case Keys.O:
                         Open();
-                        return;
+                        return true;
                     case Keys.L:
                         LoadFile();
-                        return;
+                        return true;
                     case Keys.D1:
                         ChangeGridSize(GridSizes.Tiny);
-                        return;
+                        return true;
                     case Keys.D2:
                         ChangeGridSize(GridSizes.Small);
-                        return;
+                        return true;
                     case Keys.D3:
                         ChangeGridSize(GridSizes.Medium);
-                        return;
+                        return true;
                     case Keys.D4:
                         ChangeGridSize(GridSizes.Large);
-                        return;
+                        return true;
                 }
             }
 
@@ -427,22 +432,22 @@ namespace osu.GameModes.Edit
                 {
                     case Keys.D1:
                         ChangeSnapDivisor(1);
-                        return;
+                        return true;
                     case Keys.D2:
                         ChangeSnapDivisor(2);
-                        return;
+                        return true;
                     case Keys.D3:
                         ChangeSnapDivisor(3);
-                        return;
+                        return true;
                     case Keys.D4:
                         ChangeSnapDivisor(4);
-                        return;
+                        return true;
                     case Keys.D6:
                         ChangeSnapDivisor(6);
-                        return;
+                        return true;
                     case Keys.D8:
                         ChangeSnapDivisor(8);
-                        return;
+                        return true;
                 }
             }
 
@@ -630,6 +635,7 @@ namespace osu.GameModes.Edit
                     }
                     break;
             }
+            return false;
         }
 
         internal void testLevel()

@@ -9,7 +9,6 @@ using osu.Graphics.Sprites;
 using osu.Graphics;
 using osu.GameplayElements.HitObjects;
 using osu.Graphics.UserInterface;
-using Microsoft.Xna.Framework.Audio;
 using osu.Configuration;
 using osu.Audio;
 using Microsoft.Xna.Framework.Input;
@@ -23,6 +22,11 @@ using ICSharpCode.SharpZipLib.Zip;
 using osu.Graphics.Notifications;
 using osu.GameplayElements;
 using osu.GameplayElements.Beatmaps;
+using osu.Graphics.Primitives;
+using osu.Input.Handlers;
+using osu.Online.Social;
+using osu.GameModes.Play;
+using MessageBoxIcon = System.Windows.Forms.MessageBoxIcon;
 
 namespace osu.GameModes.Edit
 {
@@ -101,7 +105,7 @@ namespace osu.GameModes.Edit
             ModManager.Reset();
             Player.currentScore = null;
             GameBase.ShowMenu(this);
-            MouseHandler.WindowsMouse(true);
+            MouseManager.WindowsMouse(true);
 
             if (BeatmapManager.Current.Title.Length == 0)
             {
@@ -118,7 +122,7 @@ namespace osu.GameModes.Edit
             timelineManager = new SpriteManager();
 
             CreateMenus();
-            if (osu.GameplayElements.HitObjects.HitObjectManager.hitObjects.Count > 0)
+            if (HitObjectManager.hitObjects.Count > 0)
                 ChangeComposeTool(ComposeTools.Select);
             else
                 ChangeComposeTool(ComposeTools.Normal);
@@ -132,15 +136,15 @@ namespace osu.GameModes.Edit
             lineManager.Init(GameBase.graphics.GraphicsDevice, content);
             base.Initialize();
 
-            MouseHandler.OnClick += new EventHandler(Game1_OnClick);
-            MouseHandler.OnDoubleClick += new EventHandler(Game1_OnDoubleClick);
-            MouseHandler.OnDrag += new EventHandler(Game1_OnDrag);
-            KeyboardHandler.OnKeyPressed += new KeyboardHandler.KeyEventHandler(Game1_OnKeyPressed);
-            KeyboardHandler.OnKeyRepeat += new KeyboardHandler.RepeatKeyEventHandler(Game1_OnKeyRepeat);
-            MouseHandler.OnClickRepeat += new System.EventHandler(GameBase_OnClickRepeat);
-            MouseHandler.OnEndDrag += new EventHandler(Game1_OnEndDrag);
-            MouseHandler.OnMouseWheelDown += new EventHandler(GameBase_OnMouseWheelDown);
-            MouseHandler.OnMouseWheelUp += new EventHandler(GameBase_OnMouseWheelUp);
+            MouseManager.OnClick += new EventHandler(Game1_OnClick);
+            MouseManager.OnDoubleClick += new EventHandler(Game1_OnDoubleClick);
+            MouseManager.OnDrag += Game1_OnDrag;
+            KeyboardHandler.OnKeyPressed += Game1_OnKeyPressed;
+            KeyboardHandler.OnKeyRepeat += Game1_OnKeyRepeat;
+            MouseManager.OnClickRepeat += new System.EventHandler(GameBase_OnClickRepeat);
+            MouseManager.OnEndDrag += new EventHandler(Game1_OnEndDrag);
+            MouseManager.OnMouseWheelDown += GameBase_OnMouseWheelDown;
+            MouseManager.OnMouseWheelUp += GameBase_OnMouseWheelUp;
 
             AudioEngine.SetVolumeMusic(100);
             s_metronomeHigh = Un4seen.Bass.Bass.BASS_SampleGetChannel(AudioEngine.s_MetronomeHigh, false);
@@ -161,30 +165,31 @@ namespace osu.GameModes.Edit
         protected override void Dispose(bool disposing)
         {
             GameBase.HideMenu();
-            MouseHandler.WindowsMouse(false);
+            MouseManager.WindowsMouse(false);
             GameBase.ResizeGamefield(512);
-            MouseHandler.ChangeCursor();
+            MouseManager.ChangeCursor();
             content.Unload();
             ConfigManager.sBeatSnapDivisor = beatSnapDivisor;
             ConfigManager.sGridSize = gridSize;
             ConfigManager.sSliderCurveType = SliderCurveType;
             ConfigManager.sDistanceSpacing = altSpacingFactor;
             GameBase.Game.Components.Remove(beatDivisorSlider);
-            MouseHandler.OnClick -= new EventHandler(Game1_OnClick);
-            MouseHandler.OnDoubleClick -= new EventHandler(Game1_OnDoubleClick);
-            MouseHandler.OnDrag -= new EventHandler(Game1_OnDrag);
-            KeyboardHandler.OnKeyPressed -= new KeyboardHandler.KeyEventHandler(Game1_OnKeyPressed);
-            KeyboardHandler.OnKeyRepeat -= new KeyboardHandler.RepeatKeyEventHandler(Game1_OnKeyRepeat);
-            MouseHandler.OnEndDrag -= new EventHandler(Game1_OnEndDrag);
-            MouseHandler.OnClickRepeat -= new EventHandler(GameBase_OnClickRepeat);
-            MouseHandler.OnMouseWheelDown -= new EventHandler(GameBase_OnMouseWheelDown);
-            MouseHandler.OnMouseWheelUp -= new EventHandler(GameBase_OnMouseWheelUp);
+            MouseManager.OnClick -= new EventHandler(Game1_OnClick);
+            MouseManager.OnDoubleClick -= new EventHandler(Game1_OnDoubleClick);
+            MouseManager.OnDrag -= Game1_OnDrag;
+            KeyboardHandler.OnKeyPressed -= Game1_OnKeyPressed;
+            KeyboardHandler.OnKeyRepeat -= Game1_OnKeyRepeat;
+            MouseManager.OnEndDrag -= new EventHandler(Game1_OnEndDrag);
+            MouseManager.OnClickRepeat -= new EventHandler(GameBase_OnClickRepeat);
+            MouseManager.OnMouseWheelDown -= GameBase_OnMouseWheelDown;
+            MouseManager.OnMouseWheelUp -= GameBase_OnMouseWheelUp;
+            aiMod?.Close();
             if (uiManager != null)
                 uiManager.Dispose();
             if (eventManager != null)
                 eventManager.Dispose();
             if (HitObjectManager != null)
-                osu.GameplayElements.HitObjects.HitObjectManager.Dispose();
+                HitObjectManager.Dispose();
             base.Dispose(disposing);
         }
 
@@ -202,7 +207,7 @@ namespace osu.GameModes.Edit
             DeleteUnnecessaryFiles();
             if (result == DialogResult.OK)
             {
-                ZipConstants.DefaultCodePage = 932;
+                ZipStrings.CodePage = 932;
                 FastZip zip = new FastZip();
                 zip.CreateZip(saveDialog.FileName, BeatmapManager.Current.ContainingFolder, false, "[^z]+$");
                 MessageBox.Show("Package created!", "osu!", MessageBoxButtons.OK);
@@ -301,7 +306,7 @@ namespace osu.GameModes.Edit
         SpriteManager uiManager;
         Menus CurrentMenu;
         ComposeTools CurrentComposeTool;
-        osu.GameplayElements.HitObjects.Slider.CurveTypes SliderCurveType;
+        osu.GameplayElements.HitObjects.CurveTypes SliderCurveType;
         LeftControlset CurrentLeftControlset;
         int timelineDrag1 = 0;
         int timelineDrag2 = 0;

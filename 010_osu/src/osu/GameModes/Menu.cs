@@ -17,7 +17,7 @@ using osu.Online.Social;
 
 namespace osu.GameModes
 {
-    internal class Menu : DrawableGameComponent
+    internal partial class Menu : DrawableGameComponent
     {
         internal static bool firstLoad = true;
 
@@ -25,7 +25,7 @@ namespace osu.GameModes
 
         pSprite s_Edit;
         pSprite s_Exit;
-        pSprite s_MenuBackground;
+        internal static pSprite s_MenuBackground;
         pSprite s_Options;
         pSprite s_Osu;
         pSprite s_Osu2;
@@ -156,6 +156,7 @@ namespace osu.GameModes
                 new Vector2(320, 240), 0f, true, Color.White);
 
             spriteManager.Add(s_MenuBackground);
+            BackgroundChanged?.Invoke(this, EventArgs.Empty);
 
             pSprite copyright = new pSprite(content.Load<Texture2D>(@"menu-copyright"), FieldTypes.Window, OriginTypes.TopLeft, ClockTypes.Game,
                 new Vector2(225, 460), 0.1f, true, Color.White);

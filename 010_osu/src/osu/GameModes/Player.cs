@@ -23,6 +23,7 @@ using osu.Graphics.Skinning;
 using osu.Input.Handlers;
 using osu.Online.Social;
 using osu_common;
+using osu_common.Bancho.Objects;
 
 #endregion
 
@@ -88,13 +89,13 @@ namespace osu.GameModes.Play
 
         private ContentManager content;
         private int currentFrame;
-        private EventManager eventManager;
+        internal EventManager eventManager;
         private int failFreq;
         private Effect fire;
         private EffectParameter fireHeight;
         private EffectParameter fireTime;
         private int frame;
-        private HitObjectManager hitObjectManager;
+        internal HitObjectManager hitObjectManager;
         private static HitObjectManager HitObjectManager => Instance.hitObjectManager;
         internal double HpDropRate;
 
@@ -116,7 +117,7 @@ namespace osu.GameModes.Play
         internal static Score currentScore;
         private static double displayHp;
         internal static int hitCombo;
-        private double currentHp;
+        internal double currentHp;
         private double currentHpUncapped;
         private int displayCombo;
         private pSprite s_hitCombo;
@@ -136,6 +137,7 @@ namespace osu.GameModes.Play
         internal List<Vector2> HpChart;
         private pSprite overlayFF;
         private bool Passed;
+        private bool autoplay;
         private string prevProgressSprite;
         private int Recoveries;
         private bool Recovering;
@@ -146,7 +148,7 @@ namespace osu.GameModes.Play
         private pSprite s_score;
         private pSprite s_scoreBar;
         private pSprite s_scoreBg;
-        private pSprite s_scoreKi;
+        internal pSprite s_scoreKi;
         private pSprite s_scoreS;
         private pSprite spectatorList;
         private pText testInfo;
@@ -232,7 +234,11 @@ namespace osu.GameModes.Play
             kiDanger2 = SkinManager.Load(@"scorebar-kidanger2");
 
             HpChart = new List<Vector2>();
-            hitObjectManager = new HitObjectManager(false);
+            Ruleset = CreateRuleset();
+            hitObjectManager = Ruleset.CreateHitObjectManager();
+            Ruleset.ComboCounter = Ruleset.CreateComboCounter();
+            Ruleset.HpBar = new Components.HpBar(HitObjectManager.spriteManager);
+            Ruleset.Initialize();
             HitObjectManager.ForcedHit += hitObjectManager_ForcedHit;
 
             ResetScore();
@@ -252,6 +258,13 @@ namespace osu.GameModes.Play
                 NotificationManager.ShowMessage(@"Beatmap or audio could not be loaded successfully.");
                 denied = true;
                 return;
+            }
+
+            if (ModManager.CheckActive(currentScore.enabledMods, Mods.Autoplay) && !InputManager.ReplayMode)
+            {
+                autoplay = InputManager.ReplayMode = true;
+                InputManager.ReplayScore = currentScore;
+                Ruleset.CreateAutoplayReplay();
             }
 
             if ((InputManager.ReplayMode && !InputManager.ReplayStreaming && InputManager.ReplayScore.replay.Count == 0))
@@ -700,6 +713,12 @@ namespace osu.GameModes.Play
 
             ResetScore();
 
+            if (autoplay)
+            {
+                InputManager.ReplayScore = currentScore;
+                Ruleset.CreateAutoplayReplay();
+            }
+
             if (InputManager.ReplayStreamingStart > 0 && InputManager.ReplayMode)
             {
                 currentScore = InputManager.ReplayScore;
@@ -728,8 +747,8 @@ namespace osu.GameModes.Play
             {
                 ChatEngine.SendNowPlaying();
 
-                currentScore.replay.Add(new ReplayFrame(0, new Vector2(-500, -500), ButtonState.Released, ButtonState.Released));
-                currentScore.replay.Add(new ReplayFrame(skipBoundary-1, new Vector2(-500, -500), ButtonState.Released, ButtonState.Released));
+                currentScore.replay.Add(new bReplayFrame(0, -500, -500, pButtonState.None));
+                currentScore.replay.Add(new bReplayFrame(skipBoundary-1, -500, -500, pButtonState.None));
 
                 spectatorList = new pSprite(GameBase.NormalFont, "", FieldTypes.Window, OriginTypes.CentreLeft, ClockTypes.Game, new Vector2(0, 60), 1, true, Color.White);
                 spectatorList.CurrentScale = 0.8f;
@@ -811,6 +830,7 @@ namespace osu.GameModes.Play
         private void ResetScore()
         {
             currentScore = new Score(BeatmapManager.Current.BeatmapChecksum, ConfigManager.sUsername,0, 0);
+            PPCounter.Reset();
 
             if (InputManager.ReplayMode)
             {
@@ -829,6 +849,7 @@ namespace osu.GameModes.Play
             displayHp = 1;
             hitObjectManager.CurrentComboBad = 0;
             hitObjectManager.CurrentComboKatu = 0;
+            currentScore.Processor = CreateScoreProcessor(currentScore, Mode, hitObjectManager.hitObjects);
             scoreChecksum = CalcScoreChecksum();
             Passing = true;
         }
@@ -1038,6 +1059,7 @@ namespace osu.GameModes.Play
             MouseManager.OnMouseWheelUp -= GameBase_OnMouseWheelUp;
             KeyboardHandler.OnKeyRepeat -= GameBase_OnKeyRepeat;
             Relaxing = false;
+            Mode = chosenMode;
             HitObjectManager.ForcedHit -= hitObjectManager_ForcedHit;
 
             if (hitObjectManager != null)
@@ -1084,6 +1106,7 @@ namespace osu.GameModes.Play
         public override void Update(GameTime gameTime)
         {
             if (denied) return;
+            PPCounter.Update(currentScore, hitObjectManager);
             if (AudioEngine.Time >= skipBoundary && skip != null && skip.IsVisible)
                 skip.FadeOut(100);
             if (prevProgressSprite != makeProgressString())
@@ -1227,7 +1250,7 @@ namespace osu.GameModes.Play
                 }
                 if (!drained && !Recovering && (AudioEngine.AudioState == AudioEngine.AudioStates.Stopped || AudioEngine.Time > HitObjectManager.hitObjects[HitObjectManager.hitObjects.Count - 1].EndTime + 200))
                 {
-                    if (InputManager.ReplayMode || (currentScore.totalScore > 0 && (GameBase.TestMode || currentScore.count300 + currentScore.count100 + currentScore.count50 + currentScore.countMiss == HitObjectManager.hitObjects.Count)))
+                    if (InputManager.ReplayMode || (currentScore.totalScore > 0 && (GameBase.TestMode || HitObjectManager.hitObjects.TrueForAll(h => h.IsHit))))
                     {
                         Passed = true;
 
@@ -1425,6 +1448,7 @@ namespace osu.GameModes.Play
 
             s_scoreBar.DrawWidth = (int)(s_scoreBar.Width * (displayHp / 200f));
 
+            OnUpdate?.Invoke();
             hitObjectManager.Update();
 
                 if (!InputManager.ReplayMode && AudioEngine.Time >= skipBoundary)
@@ -1638,6 +1662,7 @@ namespace osu.GameModes.Play
             HitObjectManager.Draw();
             spriteManager.Draw();
             spriteManagerAdd.Draw();
+            PPCounter.Draw();
             
             base.Draw(gameTime);
         }
@@ -1786,6 +1811,7 @@ namespace osu.GameModes.Play
             Vector2 gFPos = GameBase.DisplayToGamefield(InputManager.CursorPosition);
 
             HitObject h = HitObjectManager.FindCircleAt(gFPos.X, gFPos.Y, true);
+            OnClick?.Invoke(h);
 
             if (h != null)
             {
@@ -1866,7 +1892,7 @@ namespace osu.GameModes.Play
                 new ReplayFrame(AudioEngine.Time, GameBase.DisplayToGamefield(InputManager.CursorPosition),
                                 InputManager.leftButton,
                                 InputManager.rightButton);
-            currentScore.replay.Add(f);
+            currentScore.replay.Add(new bReplayFrame(f.time, f.position.X, f.position.Y, Score.pMouseCreate(f.left, f.right)));
             if (firstReplayPush)
             {
                 StreamSyncPoint = AudioEngine.Time;
@@ -2017,9 +2043,12 @@ namespace osu.GameModes.Play
                     break;
 
                 case IncreaseScoreType.Ignore:
+                case IncreaseScoreType.FruitTickTinyMiss:
                     return;
 
                 case IncreaseScoreType.SliderTick:
+                case IncreaseScoreType.FruitTick:
+                case IncreaseScoreType.FruitTickTiny:
                     displayPoints = 10;
                     pointsToIncFloat = NormalHealthMultiplier * SliderTickHp;
                     break;
@@ -2078,6 +2107,7 @@ namespace osu.GameModes.Play
             currentHpUncapped += pointsToIncFloat;
 
             currentScore.totalScore += displayPoints;
+            AddScoreChange(currentScore, value, increaseCombo);
             scoreChecksum = CalcScoreChecksum();
         }
 

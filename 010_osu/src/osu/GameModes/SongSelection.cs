@@ -523,6 +523,7 @@ namespace osu.GameModes
         {
             spriteManager.IgnoreHover = false;
             dialog = null;
+            BeatmapManager.ScheduleStarRatings();
         }
 
         void optionAddFavouriteA(object sender, EventArgs e)
@@ -756,6 +757,7 @@ namespace osu.GameModes
 
             firstMove = true;
             UpdateList(true);
+            BeatmapManager.ScheduleStarRatings();
         }
 
         bool GameBase_OnMouseWheelUp(object sender, EventArgs e)
@@ -947,6 +949,7 @@ namespace osu.GameModes
         protected override void Dispose(bool disposing)
         {
             KeyboardHandler.OnKeyRepeat -= GameBase_OnKeyRepeat;
+            InputManager.FullTextFinished();
             MouseManager.OnMouseWheelDown -= GameBase_OnMouseWheelDown;
             MouseManager.OnMouseWheelUp -= GameBase_OnMouseWheelUp;
             MouseManager.OnClick -= GameBase_OnClick;

@@ -5,9 +5,12 @@
  */
 using System.Collections.Generic;
 using System.Globalization;
+using System.IO;
 using System.Text;
 using Microsoft.Xna.Framework;
+using osu.Audio;
 using osu.GameplayElements.HitObjects;
+using osu.GameplayElements.Scoring;
 
 namespace osu.GameplayElements
 {
@@ -16,11 +19,119 @@ namespace osu.GameplayElements
         internal static List<int> Bookmarks = new List<int>();
 
         /// <summary>
+        /// The editor plays the objects' sounds as they pass, except on the timing screen.
+        /// </summary>
+        internal bool AutoPlay;
+
+        /// <summary>
+        /// The play field size of a circle's sprite.
+        /// </summary>
+        internal float GamefieldSpriteRes => HitObjectRadius * 2;
+
+        /// <summary>
+        /// The distance a slider's ball covers between two ticks.
+        /// </summary>
+        internal double SliderScoringPointDistance => 100 * Beatmap.DifficultySliderMultiplier / Beatmap.DifficultySliderTickRate;
+
+        internal HitFactory HitFactory => hitFactory;
+
+        /// <summary>
+        /// Works out the circle size and timing windows again from the beatmap's difficulty.
+        /// </summary>
+        internal void UpdateStaticVars(bool updateSliders = false, bool updateStacking = false)
+        {
+            UpdateVariables(ModManager.ModStatus);
+            if (updateSliders)
+                UpdateSliders();
+        }
+
+        /// <summary>
+        /// Lays every slider out again, after its timing or the slider velocity changed.
+        /// </summary>
+        internal void UpdateSliders()
+        {
+            foreach (HitObject h in hitObjects)
+                if (h is Slider s)
+                    s.ForceUpdate();
+        }
+
+        /// <summary>
+        /// The visible object whose head or slider path lies within radius of the play field point.
+        /// </summary>
+        internal HitObject FindObjectAt(float x, float y, float radius)
+        {
+            Vector2 point = new Vector2(x, y);
+            for (int i = hitObjects.Count - 1; i >= 0; i--)
+            {
+                HitObject h = hitObjects[i];
+                if (!h.IsVisible)
+                    continue;
+                if (Vector2.Distance(h.Position, point) < radius)
+                    return h;
+                if (h is Slider s && s.sliderCurveSmoothLines.Exists(p => Vector2.Distance(p, point) < radius))
+                    return h;
+            }
+            return null;
+        }
+
+        /// <summary>
+        /// The visible circle or slider head within radius of the point; unjudgedOnly skips judged ones.
+        /// </summary>
+        internal HitObject FindCircleAt(float x, float y, bool unjudgedOnly, bool visibleOnly, float radius)
+        {
+            Vector2 point = new Vector2(x, y);
+            return hitObjects.Find(h => !(h is Spinner) && (!visibleOnly || h.IsVisible) && (!unjudgedOnly || !h.IsHit) &&
+                Vector2.Distance(h.Position, point) < radius);
+        }
+
+        internal void Clear()
+        {
+            foreach (HitObject h in hitObjects.ToArray())
+                Remove(h, false);
+        }
+
+        /// <summary>
+        /// Writes the beatmap's file with these hit objects and the bookmarks in place of its own.
+        /// </summary>
+        internal bool SaveFile(bool forTest, bool silent, bool newFile)
+        {
+            List<string> lines = new List<string>();
+            bool inHitObjects = false;
+            foreach (string line in File.ReadAllLines(Beatmap.FilenameFull))
+            {
+                string trimmed = line.Trim();
+                if (trimmed.StartsWith(@"[") && trimmed.EndsWith(@"]"))
+                    inHitObjects = trimmed == @"[HitObjects]" || trimmed == @"[TimingPoints]";
+                else if (inHitObjects)
+                    continue;
+                lines.Add(trimmed.StartsWith(@"Bookmarks:") ? @"Bookmarks: " + string.Join(@",", Bookmarks) : line);
+                if (trimmed == @"[HitObjects]")
+                    foreach (HitObject h in hitObjects)
+                        lines.Add(ToOsuLine(h));
+                if (trimmed == @"[TimingPoints]")
+                {
+                    foreach (ControlPoint p in Beatmap.ControlPoints)
+                        lines.Add(string.Format(CultureInfo.InvariantCulture, @"{0},{1},{2},{3},{4},{5},{6},{7}", p.offset, p.beatLength, p.timeSignature,
+                            (int)p.sampleSet, (int)p.customSamples, p.volume, p.timingChange ? 1 : 0, p.effectFlags));
+                    lines.Add(string.Empty);
+                }
+            }
+            if (!lines.Contains(@"[HitObjects]"))
+            {
+                lines.Add(@"[HitObjects]");
+                foreach (HitObject h in hitObjects)
+                    lines.Add(ToOsuLine(h));
+            }
+            File.WriteAllLines(Beatmap.FilenameFull, lines);
+            return true;
+        }
+
+        /// <summary>
         /// How far each object of a stack is drawn from the one below it.
         /// </summary>
         internal static float StackOffset => HitObjectRadius / 10;
 
-        internal void Add(HitObject h, bool sort, bool addSprites = false)
+        internal void Add(HitObject h, bool sort = true, bool addSprites = true)
         {
             hitObjects.Add(h);
             if (addSprites)

@@ -82,12 +82,17 @@ namespace osu.GameplayElements
             foreach (HitObject h in hitObjects)
                 spriteManager.RemoveRange(h.Sprites);
             hitObjects.Clear();
+            ComboColoursReset();
             if (sections.TryGetValue(@"HitObjects", out List<string> lines))
                 foreach (string line in lines)
                 {
                     HitObject h = ParseHitObject(line);
-                    if (h != null)
-                        hitObjects.Add(h);
+                    if (h is Slider s)
+                        AddSlider(s);
+                    else if (h is Spinner sp)
+                        AddSpinner(sp);
+                    else if (h != null)
+                        Add(h);
                 }
             hitObjects.Sort((a, b) => a.StartTime.CompareTo(b.StartTime));
 
@@ -100,6 +105,7 @@ namespace osu.GameplayElements
                 h.LastInCombo = i == hitObjects.Count - 1 || hitObjects[i + 1].NewCombo;
                 spriteManager.AddRange(h.Sprites);
             }
+            PostProcessing();
         }
 
         /// <summary>
@@ -269,12 +275,12 @@ namespace osu.GameplayElements
         /// The first unjudged circle, or slider with its head unclicked, near the time whose head lies under
         /// the gamefield point x,y.
         /// </summary>
-        internal HitObject FindCircleAt(float x, float y, bool unjudgedOnly)
+        internal virtual HitObject FindCircleAt(float x, float y, bool unjudgedOnly)
         {
             Vector2 point = new Vector2(x, y);
             return hitObjectsMinimal.Find(h =>
                 (!unjudgedOnly || !(h is Slider s ? s.sliderStartCircle.IsHit : h.IsHit)) && !(h is Spinner) &&
-                Vector2.Distance(h.Position, point) <= HitObjectRadius);
+                h.HitTest(point, true, HitObjectRadius));
         }
 
         internal void Draw()

@@ -16,25 +16,20 @@ using osu.Audio;
 using osu.GameplayElements.Beatmaps;
 using Un4seen.Bass;
 using osu.Helpers;
-using osu.GameplayElements.StatisticEvents;
 using osu.Graphics.Renderers;
 using osu.Graphics.Sprites;
-using osu.GameModes.SongSelection;
 using osu.Input.Handlers;
 using osu.Graphics.Skinning;
 using osu.Online;
 using osu.Input;
-using osu.Input.Bindings;
-using osu.UserInterface;
 using osu_common.Helpers;
-using osu.Input.Sets;
 using osu.GameModes.Play;
 
 namespace osu.GameplayElements
 {
-    public class HitObjectManagerFruits : HitObjectManager
+    public partial class HitObjectManagerFruits : HitObjectManager
     {
-        internal HitObjectManagerFruits()
+        internal HitObjectManagerFruits(bool withSpriteManager = true)
             : base()
         {
         }

@@ -1,12 +1,15 @@
 /*
  * What a judgement is worth. A hit's value divided by 25 is its combo bonus weight (Hit300 variants 12,
  * Hit100 4, Hit50 2; ticks, repeats and spins none); values above zero keep the combo going, Miss (zero)
- * and below break it. The m, k and g variants end a combo: mu, katu and geki.
+ * and below break it. The m, k and g variants end a combo: mu, katu and geki (GekiAddition turns a 300
+ * into its geki). Fruit ticks are the droplets of the fruits mode; tiny ones and their misses leave combo
+ * and health alone.
  */
 namespace osu.GameplayElements
 {
     public enum IncreaseScoreType
     {
+        FruitTickTinyMiss = -4,
         Ignore = -3,
         MissHpOnlyNoCombo = -2,
         MissHpOnly = -1,
@@ -16,6 +19,9 @@ namespace osu.GameplayElements
         SpinnerSpin = 3,
         SpinnerSpinPoints = 4,
         SpinnerBonus = 5,
+        FruitTick = 6,
+        FruitTickTiny = 7,
+        GekiAddition = 3,
         Hit50 = 50,
         Hit50m,
         Hit50k,

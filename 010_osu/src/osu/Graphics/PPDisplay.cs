@@ -7,7 +7,6 @@
  */
 using System;
 using osu.Configuration;
-using osu.GameModes.Play.Rulesets.Mania;
 using osu.Graphics.Sprites;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
@@ -66,52 +65,49 @@ namespace osu.Graphics
 
             PPCounterPosition position = ConfigManager.sPPCounterPosition.Value;
 
-            Fields field;
-            Origins origin;
+            FieldTypes field;
+            OriginTypes origin;
             Vector2 localPosition;
 
-            // Offsets are measured from the chosen corner, so the same 10 px horizontal inset
-            // works on either side.
+            // The standard 640x480 field snaps to the chosen corner, with a 10 px horizontal inset
+            // on either side.
             switch (position)
             {
                 case PPCounterPosition.TopLeft:
-                    field = Fields.TopLeft;
-                    origin = Origins.TopLeft;
+                    field = FieldTypes.StandardSnapTopLeft;
+                    origin = OriginTypes.TopLeft;
                     localPosition = new Vector2(10, 40);
                     break;
                 case PPCounterPosition.BottomRight:
-                    field = Fields.BottomRight;
-                    origin = Origins.BottomRight;
-                    localPosition = new Vector2(10, 60);
+                    field = FieldTypes.StandardSnapBottomRight;
+                    origin = OriginTypes.BottomRight;
+                    localPosition = new Vector2(640 - 10, 480 - 60);
                     break;
                 case PPCounterPosition.BottomLeft:
-                    field = Fields.BottomLeft;
-                    origin = Origins.BottomLeft;
-                    localPosition = new Vector2(10, 60);
+                    field = FieldTypes.StandardSnapBottom;
+                    origin = OriginTypes.BottomLeft;
+                    localPosition = new Vector2(10, 480 - 60);
                     break;
                 default: // TopRight
-                    field = Fields.TopRight;
-                    origin = Origins.TopRight;
-                    localPosition = new Vector2(10, 80);
+                    field = FieldTypes.StandardSnapRight;
+                    origin = OriginTypes.TopRight;
+                    localPosition = new Vector2(640 - 10, 80);
                     break;
             }
 
             ppText = new pSpriteText(
                 "0pp",
                 "score",
-                1F,
+                1,
                 field,
                 origin,
-                Clocks.Game,
+                ClockTypes.Game,
                 localPosition,
                 0.95F,
                 true,
-                Color.White,
-                true,
-                osu.Graphics.Skinning.SkinSource.Osu
+                Color.White
             );
 
-            ppText.TextConstantSpacing = true;
             ppText.Scale = scale;
             spriteManager.Add(ppText);
         }

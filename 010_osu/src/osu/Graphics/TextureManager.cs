@@ -8,7 +8,7 @@ using osu.Graphics.Skinning;
 
 namespace osu.Graphics
 {
-    internal static class TextureManager
+    internal static partial class TextureManager
     {
         private static readonly Dictionary<string, pTexture> loaded = new Dictionary<string, pTexture>();
         private static pTexture placeholder;

@@ -2,7 +2,7 @@ using System.IO;
 
 namespace osu.Helpers
 {
-    internal static class GeneralHelper
+    internal static partial class GeneralHelper
     {
         /// <summary>
         /// A path with the platform's separator throughout.

@@ -5,7 +5,7 @@ using System;
 
 namespace osu.Helpers
 {
-    internal static class OsuMathHelper
+    internal static partial class OsuMathHelper
     {
         /// <summary>
         /// The value, raised to min or lowered to max when it lies outside them.

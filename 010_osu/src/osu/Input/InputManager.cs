@@ -3,7 +3,7 @@
  * registered input drivers (a tablet, a plug-in's device) are polled, and the active driver of highest
  * priority takes the cursor, the buttons or the wheel from the window's mouse. Key presses, repeats and
  * releases then reach KeyboardHandler's events in the order they happened, and the cursor and buttons
- * reach MouseManager. In ReplayMode the game's cursor and buttons are left to the replay.
+ * reach MouseManager. In ReplayMode the game's cursor and buttons follow the replay (InputManager.Play).
  */
 using System;
 using System.Collections.Generic;
@@ -171,6 +171,7 @@ namespace osu.Input
                     bool repeat = PressedKeys.Contains(e.Key);
                     if (!repeat)
                         PressedKeys.Add(e.Key);
+                    keysPressedThisFrame.Add(e.Key);
                     keyboard.AddPressedKey((int)e.Key);
 
                     if (!HandleInput)
@@ -196,6 +197,7 @@ namespace osu.Input
             // A press and release between two frames still counts as pressed for one frame.
             bool left = windowLeft || windowLeftClicked;
             bool right = windowRight || windowRightClicked;
+            UpdateButtonKeys(ref left, ref right);
             int wheel = windowWheel;
             windowLeftClicked = windowRightClicked = false;
             windowWheel = 0;
@@ -233,9 +235,11 @@ namespace osu.Input
                 leftButtonLastBool = leftButton == ButtonState.Pressed;
                 rightButtonLastBool = rightButton == ButtonState.Pressed;
                 CursorPosition = cursor;
-                leftButton = left ? ButtonState.Pressed : ButtonState.Released;
-                rightButton = right ? ButtonState.Pressed : ButtonState.Released;
+                leftButton = left && !(MouseButtonInstantRelease && MouseManager.MouseLeft == ButtonState.Pressed) ? ButtonState.Pressed : ButtonState.Released;
+                rightButton = right && !(MouseButtonInstantRelease && MouseManager.MouseRight == ButtonState.Pressed) ? ButtonState.Pressed : ButtonState.Released;
             }
+            else
+                UpdateReplay(ref left, ref right);
 
             MouseManager.Update(cursor, windowMouseInside || hasCursor, left ? ButtonState.Pressed : ButtonState.Released,
                 right ? ButtonState.Pressed : ButtonState.Released, wheel, HandleInput);

@@ -49,11 +49,13 @@ namespace osu.Input
             {
                 dragging = false;
                 OnClick?.Invoke(null, EventArgs.Empty);
+                editorClick();
             }
             else if (MouseDown)
             {
                 dragging = true;
                 invoke(OnDrag);
+                editorHeld();
             }
             else if (wasDown)
             {

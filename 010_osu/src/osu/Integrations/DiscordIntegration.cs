@@ -4,6 +4,7 @@ using Zallevan.Engine.Logging;
 using osu.GameModes.Play;
 using osu.GameplayElements.Beatmaps;
 using osu_common;
+using osu.Constants;
 
 namespace osu.Integrations;
 

@@ -96,7 +96,9 @@ public class BackgroundDifficultyCalculationJob : IDisposable
                     ? map.ModsToTaikoDifficultyStars
                     : _mode == OsuMode.CatchTheBeat
                         ? map.ModsToCatchDifficultyStars
-                        : throw new ArgumentOutOfRangeException());
+                        : _mode == OsuMode.OsuMania
+                            ? map.ModsToManiaDifficultyStars
+                            : throw new ArgumentOutOfRangeException());
 
             if (dictionary.TryGetValue(_mods, out var stars) && stars != -1)
             {
@@ -184,6 +186,8 @@ public static class DifficultyCalculator
             Name = "Difficulty Calculation Job Runner"
         };
 
+        // Set before the runner starts, so that jobs scheduled meanwhile do not start a second one.
+        _jobsBeingProcessed = true;
         thread.Start();
     }
 

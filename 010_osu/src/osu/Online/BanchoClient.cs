@@ -9,6 +9,8 @@ using Microsoft.Xna.Framework.Graphics;
 using osu.Configuration;
 using osu.Constants;
 using osu.GameModes.Online;
+using osu.GameplayElements.Beatmaps;
+using osu.GameplayElements.Scoring;
 using osu.Graphics.Notifications;
 using osu.Online.Drawable;
 using osu.Online.Social;
@@ -147,7 +149,7 @@ internal static class BanchoClient
     }
 
     /// <summary>
-    /// Tells the server what the player is doing now, judged from the current screen.
+    /// Tells the server what the player is doing now, judged from the current screen, and on which beatmap.
     /// </summary>
     internal static void UpdateStatus()
     {
@@ -174,7 +176,10 @@ internal static class BanchoClient
     internal static void UpdateStatus(bStatus status)
     {
         GameBase.User.Status.status = status;
+        GameBase.User.Status.beatmapChecksum = BeatmapManager.Current?.BeatmapChecksum ?? string.Empty;
+        GameBase.User.Status.currentMods = ModManager.ModStatus;
         SendRequest(RequestType.Osu_SendUserStatus, GameBase.User.Status);
+        GameBase.Discord?.UpdateStatus(GameModes.Play.Player.Mode, status, BeatmapManager.Current?.DisplayTitleFull ?? string.Empty);
     }
 
     /// <summary>
@@ -353,16 +358,17 @@ internal static class BanchoClient
                 break;
             case RequestType.Bancho_MatchNew:
             case RequestType.Bancho_MatchUpdate:
-                Lobby.HandleMatchUpdate(new ClientSideMatch(payload));
+                Lobby.IncomingMatch(new ClientSideMatch(payload));
                 break;
             case RequestType.Bancho_MatchDisband:
-                Lobby.HandleMatchDisband(new bInt(sr).number);
+                Lobby.DisbandedMatch(new bInt(sr).number);
                 break;
             case RequestType.Bancho_MatchJoinSuccess:
-                Lobby.HandleJoinSuccess(new ClientSideMatch(payload));
+                MatchSetup.Match = new ClientSideMatch(payload);
+                Lobby.OnJoinSuccess();
                 break;
             case RequestType.Bancho_MatchJoinFail:
-                Lobby.HandleJoinFail();
+                Lobby.OnJoinFail();
                 break;
         }
     }

@@ -43,7 +43,13 @@ namespace osu.Online
         internal DiscordStatusManager()
         {
             client = new DiscordRpcClient("274824198668496896");
-            client.RegisterUriScheme(null, OsuMain.FullPath);
+            try
+            {
+                client.RegisterUriScheme(null, OsuMain.FullPath);
+            }
+            catch
+            {
+            }
             client.OnReady += ready;
             client.OnClose += disconnected;
             client.OnError += error;
@@ -253,7 +259,6 @@ namespace osu.Online
                 if (match == null)
                 {
                     presence.Party = null;
-                    presence.Secrets.MatchSecret = encryptString(@"idle_" + (BanchoClient.Connected ? GameBase.User.Id.ToString() : Guid.Empty.ToString()));
                     presence.Secrets.JoinSecret = null;
                 }
                 else
@@ -265,7 +270,6 @@ namespace osu.Online
                     presence.Party.Size = match.slotUsedCount;
                     presence.Party.ID = hashString(match.matchId.ToString());
 
-                    presence.Secrets.MatchSecret = encryptString("match_" + match.matchId.ToString());
                     presence.Secrets.JoinSecret = hashString($"{match.matchId}|{match.gamePassword?.Replace("|", string.Empty)}");
 
                     presence.Details = truncate(match.beatmapName);

@@ -11,16 +11,14 @@ using osu.Graphics.UserInterface;
 using osu.Graphics.Notifications;
 using osu.Configuration;
 using osu.Online.Drawable;
+using osu.Online.Social;
 using osu.Graphics.Sprites;
 using osu.Graphics;
 using osu.Graphics.Skinning;
 using osu.GameplayElements;
 using osu.GameplayElements.Scoring;
 using osu.Helpers;
-using osu.Platform;
 using osu.Input;
-using osu.GameplayElements.Replays;
-using ManagedBass;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework;
 using osu.Audio;
@@ -105,7 +103,7 @@ namespace osu.Online
             {
                 // Only users flagged as using GeckoNet get this option; the packet carries only
                 // their id.
-                us.AddOption("Ring Bell", Color.Yellow, (_, _) => GameBase.Instance.GeckoNet.Send(new GeckoNet.Common.Packets.Bell.ClientRingBell { UserId = User.Id }));
+                us.AddOption("Ring Bell", Color.Yellow, (_, _) => GameBase.Instance.GeckoNet.Send(new global::GeckoNet.Common.Packets.Bell.ClientRingBell { UserId = User.Id }));
             }
             // Cancel is given no action of its own.
             us.AddOption("Cancel", Color.Gray, null);

@@ -1,8 +1,14 @@
+/*
+ * The video formats of the editor's screen recorder.
+ */
 namespace osu.ReplayRendering
 {
-    public enum EditorRecorderFormat
+    internal static partial class ScreenRecordController
     {
-        Mp4,
-        Avif
+        public enum EditorRecorderFormat
+        {
+            Mp4,
+            Avif
+        }
     }
 }

@@ -1,4 +1,4 @@
-using osu.GameModes.Play.Rulesets;
+using osu.GameplayElements;
 
 namespace osu.ReplayRendering
 {

@@ -7,7 +7,6 @@ using osu_common.Helpers;
 using osu.Audio;
 using osu.Configuration;
 using osu.Graphics.Notifications;
-using osu.GameModes.Play.Rulesets.Standard;
 using osu.GameplayElements.Scoring;
 using osu.GameplayElements.Beatmaps;
 using osu.Input;

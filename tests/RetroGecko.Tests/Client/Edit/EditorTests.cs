@@ -1,13 +1,28 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.IO.Pipes;
 using System.Linq;
+using System.Reflection;
 using Microsoft.Xna.Framework;
+using osu;
 using osu.GameModes.Edit;
+using osu.GameModes.Edit.Extensions;
 using osu.GameplayElements;
 using osu.GameplayElements.Beatmaps;
 using osu.GameplayElements.HitObjects;
 using osu.GameplayElements.HitObjects.Osu;
+using osu.Input;
+using osu.Input.Handlers;
+using ButtonState = Microsoft.Xna.Framework.Input.ButtonState;
+using RetroGecko.PluginSdk;
+using RetroGecko.PluginSdk.Editor;
+using RetroGecko.PluginSdk.Gui;
+using osu.PluginSupport;
+using osu.GameModes.Edit.Extensions.Builtin.MapInformation;
+using osu.GameModes.Edit.Extensions.Builtin.StrainDisplay;
 using Xunit;
+using Keys = Microsoft.Xna.Framework.Input.Keys;
 
 namespace RetroGecko.Tests.Client.Edit;
 
@@ -46,63 +61,156 @@ SliderMultiplier:1.4
         Directory.CreateDirectory(root);
         File.WriteAllText(Path.Combine(root, "map.osu"), Map);
         BeatmapManager.Current = new Beatmap { ContainingFolder = root, Filename = "map.osu" };
-        editor = new Editor(new Game());
+        if (GameBase.Instance == null)
+            new GameBase(null);
+        if (GameBase.graphics == null)
+            GameBase.graphics = (GraphicsDeviceManager)typeof(GeckoEngine.GeckoGame).GetProperty("Graphics", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(GameBase.Instance);
+        GameBase.FadeState = FadeStates.Idle;
+        editor = new Editor(GameBase.Instance);
+        GameBase.RunningGameMode = editor;
+        editor.Initialize();
     }
 
     public void Dispose()
     {
+        editor.Dispose();
+        GameBase.RunningGameMode = null;
         BeatmapManager.Current = null;
         Directory.Delete(root, true);
     }
 
-    private string[] Objects() => editor.hitObjectManager.hitObjects.Select(h => $"{h.GetType().Name}@{h.StartTime}:{h.Position.X},{h.Position.Y}").ToArray();
+    private HitObjectManager manager => editor.hitObjectManager;
+
+    private string[] Objects() => manager.hitObjects.Select(h => $"{h.GetType().Name}@{h.StartTime}:{h.Position.X},{h.Position.Y}").ToArray();
 
     [Fact]
-    public void PlacingACircleIsUndoneAndRedone()
+    public void OpensTheMapAndBuildsItsTimelineEachFrame()
     {
         Assert.Equal(new[] { "HitCircleOsu@1000:100,100", "SliderOsu@2000:100,200" }, Objects());
+        Assert.Equal(new[] { 500 }, HitObjectManager.Bookmarks);
 
-        editor.UndoPush();
-        editor.hitObjectManager.Add(editor.hitObjectManager.ParseHitObject("300,300,1500,1,0"), true, true);
-        Assert.Equal(new[] { "HitCircleOsu@1000:100,100", "HitCircleOsu@1500:300,300", "SliderOsu@2000:100,200" }, Objects());
-        Assert.True(editor.Dirty);
-
-        editor.Undo();
-        Assert.Equal(new[] { "HitCircleOsu@1000:100,100", "SliderOsu@2000:100,200" }, Objects());
-        editor.Redo();
-        Assert.Equal(new[] { "HitCircleOsu@1000:100,100", "HitCircleOsu@1500:300,300", "SliderOsu@2000:100,200" }, Objects());
-        editor.Redo();
-        Assert.Equal(3, Objects().Length);
+        editor.Update(new GameTime());
+        Assert.NotEmpty(manager.spriteManager.SpriteList);
     }
 
     [Fact]
-    public void MovingASliderAndDeletingACircleAreUndoneStepByStep()
+    public void ComposeStepsAreUndoneAndRedoneOneByOne()
     {
-        SliderOsu slider = (SliderOsu)editor.hitObjectManager.hitObjects[1];
-        editor.UndoPush();
-        slider.SetBasePosition(new Vector2(150, 250), false);
-        Assert.Equal(new Vector2(290, 250), slider.sliderCurvePoints[1]);
+        string[] start = Objects();
 
         editor.UndoPush();
-        editor.hitObjectManager.Remove(editor.hitObjectManager.hitObjects[0], true);
-        Assert.Equal(new[] { "SliderOsu@2000:150,250" }, Objects());
+        manager.Add(manager.HitFactory.CreateHitCircle(new Vector2(300, 300), 1500, false, HitObjectSoundType.Normal, 0), true, true);
+        string[] placedCircle = Objects();
+
+        editor.UndoPush();
+        Slider slider = manager.HitFactory.CreateSlider(new Vector2(50, 50), 2500, false, HitObjectSoundType.Normal, CurveTypes.Bezier, 1, 0,
+            new List<Vector2> { new Vector2(50, 50), new Vector2(50, 50) }, null, 0);
+        manager.Add(slider, true, true);
+        slider.PlacePointNext(new Vector2(150, 50));
+        Assert.Equal(100, slider.sliderLength, 3);
+        string[] placedSlider = Objects();
+
+        editor.UndoPush();
+        manager.hitObjects[0].ModifyPosition(new Vector2(200, 120));
+        string[] moved = Objects();
+        Assert.Equal("HitCircleOsu@1000:200,120", moved[0]);
+
+        editor.SelectSingle(manager.hitObjects[1]);
+        editor.DeleteSelection();
+        string[] deleted = Objects();
+        Assert.Equal(placedSlider.Length - 1, deleted.Length);
+
+        string[][] steps = { start, placedCircle, placedSlider, moved, deleted };
+        for (int i = steps.Length - 2; i >= 0; i--)
+        {
+            editor.Undo();
+            Assert.Equal(steps[i], Objects());
+        }
+        for (int i = 1; i < steps.Length; i++)
+        {
+            editor.Redo();
+            Assert.Equal(steps[i], Objects());
+        }
+    }
+
+    /// <summary>
+    /// The mouse as the game's input hands it on, at a play field point, then one editor frame.
+    /// </summary>
+    private void mouse(float x, float y, bool down)
+    {
+        Vector2 window = GameBase.GamefieldToDisplay(new Vector2(x, y));
+        InputManager.CursorPosition = window;
+        MouseManager.Update(window, true, down ? ButtonState.Pressed : ButtonState.Released, ButtonState.Released, 0, true);
+        editor.Update(new GameTime());
+    }
+
+    [Fact]
+    public void AClickPlacesACircleAndADragMovesItAsOneStep()
+    {
+        KeyboardHandler.DoKeyPressed(Keys.D2);
+        mouse(304, 304, false);
+        mouse(304, 304, true);
+        mouse(304, 304, false);
+        Assert.Contains(manager.hitObjects, h => h.Position == new Vector2(304, 304) && !h.IsHit);
+
+        KeyboardHandler.DoKeyPressed(Keys.D1);
+        mouse(304, 304, false);
+        mouse(304, 304, true);
+        mouse(304, 304, true);
+        mouse(400, 304, true);
+        mouse(400, 304, false);
+        Assert.Contains(manager.hitObjects, h => h.Position == new Vector2(400, 304));
 
         editor.Undo();
-        Assert.Equal(new[] { "HitCircleOsu@1000:100,100", "SliderOsu@2000:150,250" }, Objects());
+        Assert.Contains(manager.hitObjects, h => h.Position == new Vector2(304, 304));
         editor.Undo();
-        Assert.Equal(new[] { "HitCircleOsu@1000:100,100", "SliderOsu@2000:100,200" }, Objects());
-        Assert.Equal(new Vector2(240, 200), ((Slider)editor.hitObjectManager.hitObjects[1]).sliderCurvePoints[1]);
+        Assert.Equal(2, manager.hitObjects.Count);
+    }
 
+    [Fact]
+    public void AClickThatMovesNothingLeavesNoUndoStep()
+    {
+        editor.UndoPush();
+        manager.Add(manager.ParseHitObject("304,304,1500,1,0"), true, true);
+        KeyboardHandler.DoKeyPressed(Keys.D1);
+        mouse(304, 304, false);
+        mouse(304, 304, true);
+        mouse(304, 304, true);
+        mouse(304, 304, false);
+
+        editor.Undo();
+        Assert.Equal(2, manager.hitObjects.Count);
+    }
+
+    [Fact]
+    public void ANewStepAfterUndoClearsRedo()
+    {
+        editor.UndoPush();
+        manager.hitObjects[0].ModifyPosition(new Vector2(300, 300));
+        editor.Undo();
+        Assert.Equal(new Vector2(100, 100), manager.hitObjects[0].Position);
+
+        editor.UndoPush();
+        manager.Remove(manager.hitObjects[1], true);
         editor.Redo();
-        editor.Redo();
-        Assert.Equal(new[] { "SliderOsu@2000:150,250" }, Objects());
+        Assert.Equal(new[] { "HitCircleOsu@1000:100,100" }, Objects());
+    }
+
+    [Fact]
+    public void MovingASliderInTimeMovesItsEndAndTicks()
+    {
+        Slider slider = (Slider)manager.hitObjects[1];
+        int length = slider.EndTime - slider.StartTime;
+        slider.ModifyTime(3000);
+        Assert.Equal(3000 + length, slider.EndTime);
+        Assert.All(slider.sliderScoreTimingPoints, t => Assert.InRange(t, 3000, 3000 + length));
     }
 
     [Fact]
     public void SavedFileReadsBackWithTheChange()
     {
         editor.UndoPush();
-        editor.hitObjectManager.Add(editor.hitObjectManager.ParseHitObject("300,300,1500,1,8"), true, true);
+        manager.Add(manager.ParseHitObject("300,300,1500,1,8"), true, true);
         HitObjectManager.Bookmarks.Add(1200);
         editor.SaveFile();
         Assert.False(editor.Dirty);
@@ -116,5 +224,105 @@ SliderMultiplier:1.4
 
         editor.LoadFile();
         Assert.Equal(new[] { 500, 1200 }, HitObjectManager.Bookmarks);
+    }
+
+    [Fact]
+    public void EscapeLeavesForTheEditorsSongList()
+    {
+        KeyboardHandler.DoKeyPressed(Keys.Escape);
+        GameBase.Scheduler.Update();
+        Assert.Equal(FadeStates.Out, GameBase.FadeState);
+    }
+
+    [Fact]
+    public void EditorPluginsAndExtensionsReceiveEventsAndOpenTheirWindows()
+    {
+        OsuGameInterface game = new OsuGameInterface(GameBase.Instance);
+        RecordingPlugin plugin = new RecordingPlugin(game);
+        game.RegisterEditorPlugin(plugin);
+        try
+        {
+            editor.LoadFile();
+            editor.SaveFile();
+            Assert.Equal(new[] { EditorEvent.Changed, EditorEvent.MapLoaded, EditorEvent.MapSaved }.Select(e => (int)e), plugin.Events.Select(e => (int)e));
+
+            EditorExtensions.Extensions.Last().OpenExtensionWindow();
+            Assert.True(plugin.Opened);
+            Assert.NotNull(EditorExtensions.Extensions.OfType<MapInformationExtension>().Single().OpenExtensionWindow());
+            Assert.NotNull(EditorExtensions.Extensions.OfType<StrainDisplayExtension>().Single().OpenExtensionWindow());
+        }
+        finally
+        {
+            EditorExtensions.Extensions.RemoveAll(e => e is PluginEditorExtension);
+        }
+    }
+
+    /// <summary>
+    /// Mono has no message-mode pipes, so the server's own handler answers over a byte-mode pipe here.
+    /// </summary>
+    private BinaryReader askMtipc(NamedPipeServerStream server, NamedPipeClientStream client, MTIPC.IpcCommon.MessageType type)
+    {
+        typeof(MTIPCServer).GetField("server", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, server);
+        ((Queue<byte[]>)typeof(MTIPCServer).GetField("msgQueue", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Enqueue(BitConverter.GetBytes((int)type));
+        MTIPCServer.HandleQueuedMessages();
+        byte[] buffer = new byte[4096];
+        int count = client.Read(buffer, 0, buffer.Length);
+        return new BinaryReader(new MemoryStream(buffer, 0, count));
+    }
+
+    [Fact]
+    public void MtipcAnswersWithTheOpenBeatmap()
+    {
+        string name = "rg-mtipc-" + Guid.NewGuid().ToString("N");
+        using NamedPipeServerStream server = new NamedPipeServerStream(name, PipeDirection.InOut, 1, PipeTransmissionMode.Byte, PipeOptions.Asynchronous);
+        using NamedPipeClientStream client = new NamedPipeClientStream(".", name, PipeDirection.InOut);
+        IAsyncResult wait = server.BeginWaitForConnection(null, null);
+        client.Connect(1000);
+        server.EndWaitForConnection(wait);
+        try
+        {
+            BinaryReader beatmap = askMtipc(server, client, MTIPC.IpcCommon.MessageType.ReadBeatmap);
+            Assert.Equal(1.4, beatmap.ReadDouble(), 3);
+
+            BinaryReader bookmarks = askMtipc(server, client, MTIPC.IpcCommon.MessageType.ReadBookmarks);
+            Assert.Equal(1, bookmarks.ReadInt32());
+            Assert.Equal(500, bookmarks.ReadInt32());
+
+            BinaryReader timing = askMtipc(server, client, MTIPC.IpcCommon.MessageType.ReadControlPoints);
+            Assert.Equal(1, timing.ReadInt32());
+            Assert.Equal(500, timing.ReadDouble());
+
+            BinaryReader objects = askMtipc(server, client, MTIPC.IpcCommon.MessageType.ReadObjects);
+            Assert.Equal(2, objects.ReadInt32());
+            Assert.Equal(0, objects.ReadDouble());
+            Assert.Equal(1000, objects.ReadInt32());
+
+            BinaryReader time = askMtipc(server, client, MTIPC.IpcCommon.MessageType.EditorTime);
+            Assert.Equal(osu.Audio.AudioEngine.Time + osu.Audio.AudioEngine.Offset, time.ReadInt32());
+        }
+        finally
+        {
+            typeof(MTIPCServer).GetField("server", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+        }
+    }
+
+    private class RecordingPlugin : EditorPlugin
+    {
+        internal readonly List<EditorEvent> Events = new List<EditorEvent>();
+        internal bool Opened;
+
+        public RecordingPlugin(IGameInterface game) : base(game)
+        {
+        }
+
+        public override string ExtensionName => "Recorder";
+
+        public override void HandleEvent(EditorEvent type) => Events.Add(type);
+
+        public override PluginWindow OpenExtensionWindow()
+        {
+            Opened = true;
+            return null;
+        }
     }
 }

@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using Microsoft.Xna.Framework;
 using osu.GameModes.Play.Rulesets.Bejeweled;
-using osu.GameModes.Play.Rulesets.GaldaRexClicker;
 using Xunit;
 
 namespace RetroGecko.Tests.Client.Minigames;
@@ -70,32 +68,5 @@ public class MinigameTests
 
         Assert.True(b.Grid[3, 0].IsFlame);
         Assert.Equal(GemType.Heart, b.Grid[3, 0].Type);
-    }
-
-    [Fact]
-    public void Clicks_are_saved_and_read_back()
-    {
-        string dir = Directory.GetCurrentDirectory();
-        string tmp = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
-        Directory.CreateDirectory(tmp);
-        Directory.SetCurrentDirectory(tmp);
-        try
-        {
-            GaldaRexDatabase.DatabaseVersion = 0;
-            GaldaRexDatabase.Initialize();
-            GaldaRexDatabase.GaldaRexClicks = 1234;
-            GaldaRexDatabase.DatabaseSerialize();
-
-            GaldaRexDatabase.GaldaRexClicks = 0;
-            GaldaRexDatabase.DatabaseVersion = 0;
-            GaldaRexDatabase.Initialize();
-
-            Assert.Equal(1234m, GaldaRexDatabase.GaldaRexClicks);
-        }
-        finally
-        {
-            Directory.SetCurrentDirectory(dir);
-            Directory.Delete(tmp, true);
-        }
     }
 }

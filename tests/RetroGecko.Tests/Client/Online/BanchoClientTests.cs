@@ -1,13 +1,20 @@
 using System;
 using System.IO;
+using System.IO.Compression;
 using System.Net.Sockets;
 using System.Security.Cryptography;
 using System.Text;
 using System.Threading;
 using osu;
 using osu.Configuration;
+using osu.GameModes.Online;
+using osu.GameModes.Play;
+using osu.GameplayElements.Beatmaps;
+using osu.Input;
 using osu.Online;
 using osu.Online.Social;
+using osu_common;
+using osu_common.Bancho;
 using osu_common.Bancho.Objects;
 using osu_common.Bancho.Requests;
 using osu_common.Helpers;
@@ -42,6 +49,7 @@ public class BanchoClientTests : IDisposable
     {
         BanchoClient.LoginResult -= onLoginResult;
         BanchoClient.DisconnectImmediately();
+        GameBase.FadeState = FadeStates.Idle;
     }
 
     private void onLoginResult(object sender, EventArgs e) => loginResult = (bool)sender;
@@ -100,42 +108,192 @@ public class BanchoClientTests : IDisposable
     {
         Assert.True(login("dave", "pw"));
 
-        using TcpClient other = new TcpClient("127.0.0.1", 10000);
-        NetworkStream stream = other.GetStream();
-        byte[] hello = Encoding.UTF8.GetBytes("erin\n" + md5("pw") + "\nb1\n");
-        stream.Write(hello, 0, hello.Length);
-
+        using RawClient other = new RawClient("erin");
         waitFor(() => UsersManager.GetUserByName("erin")?.Connected == true);
 
-        MemoryStream ms = new MemoryStream();
-        SerializationWriter sw = new SerializationWriter(ms);
-        MemoryStream payload = new MemoryStream();
-        new bMessage(null, "dave", "hi dave").WriteToStream(new SerializationWriter(payload));
-        sw.Write((ushort)RequestType.Osu_SendIrcMessagePrivate);
-        sw.Write(false);
-        sw.Write((int)payload.Length);
-        sw.Write(payload.ToArray());
-        stream.Write(ms.ToArray(), 0, (int)ms.Length);
-
+        other.Send(RequestType.Osu_SendIrcMessagePrivate, new bMessage(null, "dave", "hi dave"));
         waitFor(() => ChatEngine.channels.Find(c => c.Name == "erin")?.messageBuffer.Count == 1);
 
+        // A line this long goes out gzipped over TCP.
+        string line = "hello #osu " + new string('o', 200);
         Channel osuChannel = ChatEngine.channels.Find(c => c.Name == "#osu");
-        ChatEngine.SendMessage(osuChannel, "hello #osu");
+        ChatEngine.SendMessage(osuChannel, line);
 
-        SerializationReader sr = new SerializationReader(stream);
-        stream.ReadTimeout = 5000;
-        while (true)
+        bMessage received = new bMessage(other.Read(RequestType.Bancho_SendMessage));
+        Assert.Equal("dave", received.sender);
+        Assert.Equal(line, received.message);
+    }
+
+    [Fact]
+    public void OneReadHandsOnEveryPacketItHoldsPlainOrGzipped()
+    {
+        MemoryStream ms = new MemoryStream();
+        SerializationWriter sw = new SerializationWriter(ms);
+        foreach (bool gzip in new[] { false, true })
         {
-            RequestType type = (RequestType)sr.ReadUInt16();
-            sr.ReadBoolean();
-            byte[] data = sr.ReadBytes(sr.ReadInt32());
-            if (type != RequestType.Bancho_SendMessage)
-                continue;
-
-            bMessage received = new bMessage(new SerializationReader(new MemoryStream(data)));
-            Assert.Equal("dave", received.sender);
-            Assert.Equal("hello #osu", received.message);
-            break;
+            MemoryStream payload = new MemoryStream();
+            new bMessage("zed", "#packets", gzip ? "second" : "first").WriteToStream(new SerializationWriter(payload));
+            byte[] data = payload.ToArray();
+            if (gzip)
+            {
+                MemoryStream compressed = new MemoryStream();
+                using (GZipStream stream = new GZipStream(compressed, CompressionMode.Compress))
+                    stream.Write(data, 0, data.Length);
+                data = compressed.ToArray();
+            }
+            sw.Write((ushort)RequestType.Bancho_SendMessage);
+            sw.Write(gzip);
+            sw.Write(data.Length);
+            sw.Write(data);
         }
+        ms.Position = 0;
+
+        BanchoClient.ProcessRawPacket(ms);
+
+        Assert.Equal(new[] { "first", "second" }, ChatEngine.channels.Find(c => c.Name == "#packets").messageBuffer.ConvertAll(m => m.Content));
+    }
+
+    [Fact]
+    public void MatchIsCreatedJoinedAndLeftByTwoClients()
+    {
+        Assert.True(login("hank", "pw"));
+        Lobby.JoinLobby();
+
+        using RawClient other = new RawClient("ivy");
+        other.Send(RequestType.Osu_LobbyJoin, null);
+        waitFor(() => UsersManager.GetUserByName("ivy")?.Connected == true);
+
+        Lobby.CreateMatch(new ClientSideMatch(MatchTypes.Standard, MatchScoringTypes.Score, MatchTeamTypes.HeadToHead, PlayModes.Osu,
+            "hank's game", string.Empty, 8, "song", "sum", 0, Mods.None, GameBase.User.Id));
+        waitFor(() => MatchSetup.Match != null);
+        Assert.Equal(LobbyStatus.Setup, Lobby.Status);
+        int matchId = MatchSetup.Match.matchId;
+
+        bMatch listed = new bMatch(other.Read(RequestType.Bancho_MatchNew, RequestType.Bancho_MatchUpdate));
+        Assert.Equal(matchId, listed.matchId);
+        other.Send(RequestType.Osu_MatchJoin, new bMatchJoin(matchId, string.Empty));
+        waitFor(() => MatchSetup.Match.slotUsedCount == 2);
+        Assert.Equal("ivy", MatchSetup.Match.UserSlots[1].Name);
+
+        other.Send(RequestType.Osu_MatchPart, null);
+        waitFor(() => MatchSetup.Match.slotUsedCount == 1);
+
+        Lobby.LeaveMatch();
+        Assert.Null(MatchSetup.Match);
+        waitFor(() => !Lobby.Matches.Exists(m => m.matchId == matchId));
+        Lobby.PartLobby();
+    }
+
+    [Fact]
+    public void WatchedPlaysReplayLinesBecomeTheReplayShown()
+    {
+        Assert.True(login("kim", "pw"));
+        using RawClient other = new RawClient("lou");
+        other.Send(RequestType.Osu_SendUserStatus, new bStatusUpdate { status = bStatus.Playing, beatmapChecksum = "watched-map" });
+        waitFor(() => UsersManager.GetUserByName("lou")?.Status.beatmapChecksum == "watched-map");
+        Beatmap beatmap = new Beatmap { BeatmapChecksum = "watched-map" };
+        BeatmapManager.BeatmapAvailable.Add(beatmap);
+
+        try
+        {
+            StreamingManager.StartSpectating(UsersManager.GetUserByName("lou"));
+            Assert.Equal(GameBase.User.Id, new bInt(other.Read(RequestType.Bancho_SpectatorJoined)).number);
+
+            // Lines before the first sync have no song time to count from.
+            other.Send(RequestType.Osu_SendIrcMessage, new bMessage(null, ChatEngine.ChannelReplay, "5|1|1|0,"));
+            other.Send(RequestType.Osu_SendIrcMessage, new bMessage(null, ChatEngine.ChannelReplay, "SYNC|2000"));
+            other.Send(RequestType.Osu_SendIrcMessage, new bMessage(null, ChatEngine.ChannelReplay, "16|10.5|20|1,20|30|40|0,"));
+            waitFor(() => InputManager.ReplayScore?.replay.Count == 2);
+
+            Assert.Same(beatmap, BeatmapManager.Current);
+            Assert.True(InputManager.ReplayMode && InputManager.ReplayStreaming);
+            Assert.Equal(2000, InputManager.ReplayStreamingStart);
+            bReplayFrame first = InputManager.ReplayScore.replay[0];
+            Assert.Equal(2016, first.time);
+            Assert.Equal(10.5f, first.mouseX);
+            Assert.Equal(20f, first.mouseY);
+            Assert.Equal(pButtonState.Left1, first.buttonState);
+            Assert.Equal(2036, InputManager.ReplayScore.replay[1].time);
+
+            other.Send(RequestType.Osu_SendIrcMessage, new bMessage(null, ChatEngine.ChannelReplay, "END"));
+            waitFor(() => !InputManager.ReplayStreaming);
+        }
+        finally
+        {
+            StreamingManager.StopSpectating(false);
+            BeatmapManager.BeatmapAvailable.Remove(beatmap);
+            BeatmapManager.Current = null;
+            InputManager.ReplayMode = false;
+            InputManager.ReplayScore = null;
+        }
+    }
+
+    [Fact]
+    public void APlayersReplayLinesReachOnlyThoseWhoWatchIt()
+    {
+        Assert.True(login("max", "pw"));
+        using RawClient watcher = new RawClient("nina");
+        using RawClient bystander = new RawClient("otto");
+        bystander.Send(RequestType.Osu_ChannelJoin, new bString(ChatEngine.ChannelReplay));
+        waitFor(() => UsersManager.GetUserByName("otto")?.Connected == true);
+
+        watcher.Send(RequestType.Osu_StartSpectating, new bInt(GameBase.User.Id));
+        waitFor(() => ChatEngine.StreamMyReplay);
+        Assert.True(Player.queueSync);
+
+        ChatEngine.SendMessageRaw(ChatEngine.ChannelReplay, "SYNC|0");
+        bMessage line = new bMessage(watcher.Read(RequestType.Bancho_SendMessage));
+        Assert.Equal("max", line.sender);
+        Assert.Equal("SYNC|0", line.message);
+        Assert.Throws<IOException>(() => bystander.Read(RequestType.Bancho_SendMessage));
+        Player.queueSync = false;
+    }
+
+    /// <summary>
+    /// A second client speaking the packets over a plain socket.
+    /// </summary>
+    private class RawClient : IDisposable
+    {
+        private readonly TcpClient client = new TcpClient("127.0.0.1", 10000);
+        private readonly NetworkStream stream;
+
+        public RawClient(string name)
+        {
+            stream = client.GetStream();
+            stream.ReadTimeout = 2000;
+            byte[] hello = Encoding.UTF8.GetBytes(name + "\n" + md5("pw") + "\nb1\n");
+            stream.Write(hello, 0, hello.Length);
+        }
+
+        public void Send(RequestType type, bSerializable obj)
+        {
+            MemoryStream payload = new MemoryStream();
+            obj?.WriteToStream(new SerializationWriter(payload));
+            MemoryStream ms = new MemoryStream();
+            SerializationWriter sw = new SerializationWriter(ms);
+            sw.Write((ushort)type);
+            sw.Write(false);
+            sw.Write((int)payload.Length);
+            sw.Write(payload.ToArray());
+            stream.Write(ms.ToArray(), 0, (int)ms.Length);
+        }
+
+        /// <summary>
+        /// Skips packets up to the first of the given types and answers its payload.
+        /// </summary>
+        public SerializationReader Read(params RequestType[] types)
+        {
+            SerializationReader sr = new SerializationReader(stream);
+            while (true)
+            {
+                RequestType type = (RequestType)sr.ReadUInt16();
+                sr.ReadBoolean();
+                byte[] data = sr.ReadBytes(sr.ReadInt32());
+                if (Array.IndexOf(types, type) >= 0)
+                    return new SerializationReader(new MemoryStream(data));
+            }
+        }
+
+        public void Dispose() => client.Close();
     }
 }

@@ -1,10 +1,15 @@
 using System;
 using System.IO;
 using Microsoft.Xna.Framework;
+using osu;
 using osu.Configuration;
+using osu.GameModes.Options;
 using osu.Graphics.Sprites;
 using osu.Graphics.UserInterface;
+using osu.Input;
+using osu.Input.Handlers;
 using Xunit;
+using Keys = Microsoft.Xna.Framework.Input.Keys;
 
 namespace RetroGecko.Tests.Client.Options;
 
@@ -37,5 +42,61 @@ public class OptionsTests : IDisposable
 
         Assert.Equal(ProgressBarPosition.TopRight, ConfigManager.sProgressBarPosition);
         Assert.False(dropdown.SetSelected("missing", false));
+    }
+
+    [Fact]
+    public void ReboundKeyIsTheBindingsKeyAfterARestart()
+    {
+        OptionsBindKey dialog = new OptionsBindKey((sender, e) => BindingManager.Set(Bindings.VolumeIncrease, (Keys)sender), "Binding: VolumeIncrease");
+
+        Assert.True(dialog.HandleKey(Keys.W));
+        ConfigManager.SaveConfig();
+        ConfigManager.Configuration.Clear();
+        ConfigManager.LoadConfig();
+
+        Assert.Equal(Keys.W, BindingManager.For(Bindings.VolumeIncrease));
+        Assert.Equal(Bindings.VolumeIncrease, BindingManager.CheckKey(Keys.W));
+        Assert.Equal(Keys.Down, BindingManager.For(Bindings.VolumeDecrease));
+    }
+
+    [Fact]
+    public void EscapeCancelsRebindingAndGroupHeadingsBindNoKey()
+    {
+        bool bound = false;
+        OptionsBindKey dialog = new OptionsBindKey((sender, e) => bound = true, "Binding: VolumeIncrease");
+
+        Assert.False(dialog.HandleKey(Keys.Escape));
+        Assert.False(bound);
+        Assert.Equal(Bindings.None, BindingManager.CheckKey(Keys.F12));
+        Assert.StartsWith("_", BindingManager.BindingNames[(int)Bindings._Mania]);
+    }
+
+    [Fact]
+    public void WiimoteIsRefusedWhereNoneIsPaired()
+    {
+        Assert.False(InputManager.RegisterDriver(new WiimoteHandler()));
+        Assert.Null(InputManager.DriverOfType<WiimoteHandler>());
+    }
+
+    [Fact]
+    public void OptionsScreenOpensWithTheTabClasses()
+    {
+        if (GameBase.Instance == null)
+            new GameBase(null);
+
+        osu.GameModes.Menus.Options options = new osu.GameModes.Menus.Options(GameBase.Instance);
+        try
+        {
+            options.Update(new GameTime());
+            ConfigManager.sOffset = 25;
+            ConfigManager.SaveConfig();
+            ConfigManager.sOffset = 0;
+            ConfigManager.LoadConfig();
+            Assert.Equal(25, ConfigManager.sOffset);
+        }
+        finally
+        {
+            options.Dispose();
+        }
     }
 }

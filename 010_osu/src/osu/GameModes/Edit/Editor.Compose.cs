@@ -1,12 +1,20 @@
 /*
- * The part of the editor that its newer code and outside tools reach: the open editor (Instance), its
- * hit objects and events, the compose mode with the selection, the beat snap divisor, and loading,
- * saving, undo and redo. Undo keeps UndoState steps; every step pushed, undone or redone counts as a
- * change.
+ * The part of the editor that its screens call and do not hold: the open editor (Instance), its hit
+ * objects and events, the compose mode that outside tools read the selection through, loading,
+ * saving, undo and redo, the mouse handlers that place, select and move objects, placing and ending
+ * sliders and spinners, timing points, and leaving the editor. Undo keeps UndoState steps; every
+ * step pushed, undone or redone counts as a change.
  */
+using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Windows.Forms;
 using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Input;
+using osu.Audio;
+using osu.Graphics.Notifications;
+using osu.Input;
+using osu.Graphics.Sprites;
 using osu.GameModes.Edit.Extensions;
 using osu.GameModes.Edit.Modes;
 using osu.GameplayElements;
@@ -26,8 +34,9 @@ namespace osu.GameModes.Edit
 
         internal HitObjectManager hitObjectManager;
         internal EventManager eventManager;
-        internal EditorModeCompose Compose;
-        internal int beatSnapDivisor = 4;
+        private EditorModeCompose compose;
+        internal EditorModeCompose Compose => compose ?? (compose = new EditorModeCompose(this));
+        internal static int beatSnapDivisor = 4;
 
         /// <summary>
         /// Whether the beatmap has changes that are not saved.
@@ -37,20 +46,28 @@ namespace osu.GameModes.Edit
         List<UndoState> HistoryBackward = new List<UndoState>();
         Stack<UndoState> HistoryForward = new Stack<UndoState>();
 
-        internal HitObjectManager HitObjectManager
+        /// <summary>
+        /// The hit objects of the editor on screen.
+        /// </summary>
+        internal static HitObjectManager HitObjectManager
         {
-            get { return hitObjectManager; }
-            set { hitObjectManager = value; }
+            get { return Instance?.hitObjectManager; }
+            set { Instance.hitObjectManager = value; }
         }
 
-        internal Editor(Game game)
-            : base(game)
-        {
-            hitObjectManager = new HitObjectManager(true);
-            Compose = new EditorModeCompose(this);
-            EditorExtensions.Initialize();
-            LoadFile(false);
-        }
+        internal List<HitObject> SelectedObjects => selectedObjects;
+        internal HitObject HoveredObject => hoveredObject;
+        internal Slider SliderPlacementCircle => sliderPlacementCircle;
+
+        /// <summary>
+        /// The undo step taken when a drag began; it is kept once the drag changes something.
+        /// </summary>
+        private UndoState dragUndo;
+
+        /// <summary>
+        /// What the last press took hold of, for the drag that follows it.
+        /// </summary>
+        private DragCapture clickCapture;
 
         /// <summary>
         /// Reads the current beatmap into the editor. A reload of the open beatmap can be undone.
@@ -63,8 +80,9 @@ namespace osu.GameModes.Edit
             {
                 HistoryBackward.Clear();
                 HistoryForward.Clear();
+                EditorExtensions.Initialize();
             }
-            Compose.SelectNone();
+            SelectNone();
             hitObjectManager.Beatmap = BeatmapManager.Current;
             hitObjectManager.LoadFile();
             eventManager = hitObjectManager.eventManager;
@@ -83,28 +101,8 @@ namespace osu.GameModes.Edit
         /// </summary>
         internal void SaveFile()
         {
-            Beatmap beatmap = hitObjectManager.Beatmap;
-            List<string> lines = new List<string>();
-            bool inHitObjects = false;
-            foreach (string line in File.ReadAllLines(beatmap.FilenameFull))
-            {
-                string trimmed = line.Trim();
-                if (trimmed.StartsWith(@"[") && trimmed.EndsWith(@"]"))
-                    inHitObjects = trimmed == @"[HitObjects]";
-                else if (inHitObjects)
-                    continue;
-                lines.Add(trimmed.StartsWith(@"Bookmarks:") ? @"Bookmarks: " + string.Join(@",", HitObjectManager.Bookmarks) : line);
-                if (trimmed == @"[HitObjects]")
-                    foreach (HitObject h in hitObjectManager.hitObjects)
-                        lines.Add(HitObjectManager.ToOsuLine(h));
-            }
-            if (!lines.Contains(@"[HitObjects]"))
-            {
-                lines.Add(@"[HitObjects]");
-                foreach (HitObject h in hitObjectManager.hitObjects)
-                    lines.Add(HitObjectManager.ToOsuLine(h));
-            }
-            File.WriteAllLines(beatmap.FilenameFull, lines);
+            removeMouseCircle();
+            hitObjectManager.SaveFile(false, false, false);
             Dirty = false;
             EditorExtensions.FireEvent(EditorEvent.MapSaved);
         }
@@ -114,6 +112,7 @@ namespace osu.GameModes.Edit
         /// </summary>
         internal void UndoPush()
         {
+            removeMouseCircle();
             HistoryBackward.Add(new UndoState(this));
             HistoryForward.Clear();
             changed();
@@ -123,6 +122,7 @@ namespace osu.GameModes.Edit
         {
             if (HistoryBackward.Count == 0)
                 return;
+            removeMouseCircle();
             HistoryForward.Push(new UndoState(this));
             UndoState state = HistoryBackward[HistoryBackward.Count - 1];
             HistoryBackward.RemoveAt(HistoryBackward.Count - 1);
@@ -134,9 +134,21 @@ namespace osu.GameModes.Edit
         {
             if (HistoryForward.Count == 0)
                 return;
+            removeMouseCircle();
             HistoryBackward.Add(new UndoState(this));
             HistoryForward.Pop().Restore(this);
             changed();
+        }
+
+        /// <summary>
+        /// The circle that follows the cursor is no part of the beatmap: it leaves before the beatmap is kept.
+        /// </summary>
+        private void removeMouseCircle()
+        {
+            if (mouseCircle == null)
+                return;
+            hitObjectManager.Remove(mouseCircle, false);
+            mouseCircle = null;
         }
 
         private void changed()
@@ -145,10 +157,374 @@ namespace osu.GameModes.Edit
             EditorExtensions.FireEvent(EditorEvent.Changed);
         }
 
+        /// <summary>
+        /// The editor's screens, picked from its top menu or F1-F3.
+        /// </summary>
+        internal enum Menus
+        {
+            Compose,
+            Design,
+            Timing,
+            Help
+        }
+
+        /// <summary>
+        /// The toggles at the right of the compose screen; each is a bit, so that a screen can show several.
+        /// </summary>
+        [Flags]
+        internal enum SoundAdditions
+        {
+            None = 0,
+            NewCombo = 1,
+            Whistle = 2,
+            Finish = 4,
+            GridSnap = 8,
+            DistSnap = 16
+        }
+
+        /// <summary>
+        /// The four beat lamps of the timing screen.
+        /// </summary>
+        enum Beats
+        {
+            Beat0,
+            Beat1,
+            Beat2,
+            Beat3
+        }
+
+        /// <summary>
+        /// The set of controls on the left of the screen.
+        /// </summary>
+        enum LeftControlset
+        {
+            None,
+            ComposeTools
+        }
+
+        /// <summary>
+        /// What a drag that began with the mouse held moves.
+        /// </summary>
+        enum DragCapture
+        {
+            None,
+            Gamefield,
+            Timeline,
+            Seekbar,
+            SeekbarFollow
+        }
+
         internal void SelectSingle(HitObject h)
         {
-            Compose.SelectNone();
-            Compose.Select(h);
+            SelectNone();
+            Select(h);
+        }
+
+        internal void HistoryClear()
+        {
+            HistoryBackward.Clear();
+            HistoryForward.Clear();
+        }
+
+        /// <summary>
+        /// The current time, snapped to the beat divisor.
+        /// </summary>
+        int GetCurrentSnappedTime()
+        {
+            return beatSnapValue(AudioEngine.Time);
+        }
+
+        internal void ChangeSliderCurve(CurveTypes type)
+        {
+            SliderCurveType = type;
+            GameBase.EditorControl.SliderCurveTypeChanged(type);
+        }
+
+        /// <summary>
+        /// A press of a mouse button. On the seekbar it seeks; on the timeline it picks the object there;
+        /// on the play field the compose tool acts: select (and begin a move), place a circle, begin a
+        /// slider or add a point to the one being placed, begin or end a spinner. The right button ends a
+        /// placement.
+        /// </summary>
+        void Game1_OnClick(object sender, EventArgs e)
+        {
+            Vector2 cursor = InputManager.CursorPosition;
+            bool right = MouseManager.MouseRight == Microsoft.Xna.Framework.Input.ButtonState.Pressed;
+            IsDragModified = false;
+            dragUndo = null;
+            clickCapture = DragCapture.None;
+
+            if (seekbarRectangle.Contains(InputManager.CursorPoint))
+            {
+                DragCaptured = clickCapture = DragCapture.SeekbarFollow;
+                return;
+            }
+
+            if (CurrentMenu != Menus.Compose)
+                return;
+
+            if (InTimeline)
+            {
+                DragCaptured = clickCapture = DragCapture.Timeline;
+                if (hoveredObject != null)
+                {
+                    if (!hoveredObject.Selected)
+                    {
+                        if (!controlPressed)
+                            SelectNone();
+                        Select(hoveredObject);
+                    }
+                    dragStartTimeOffset = TimelinePosToTime(InputManager.CursorPoint.X) - hoveredObject.StartTime;
+                    dragUndo = new UndoState(this);
+                }
+                return;
+            }
+
+            if (!InGamefield)
+                return;
+
+            if (right)
+            {
+                if (sliderPlacementCircle != null)
+                    SliderPlacementEnd();
+                else if (spinnerPlacementCircle != null)
+                    SpinnerPlacementEnd();
+                return;
+            }
+
+            DragCaptured = clickCapture = DragCapture.Gamefield;
+            Vector2 snapped = new Vector2(snapX, snapY);
+
+            switch (CurrentComposeTool)
+            {
+                case ComposeTools.Select:
+                    if (hoveredObject != null)
+                    {
+                        if (!hoveredObject.Selected)
+                        {
+                            if (!controlPressed)
+                                SelectNone();
+                            Select(hoveredObject);
+                        }
+                        dragStartPosOffset = GameBase.DisplayToGamefield(cursor) - hoveredObject.Position;
+                        dragUndo = new UndoState(this);
+                    }
+                    else if (!controlPressed)
+                        SelectNone();
+                    break;
+                case ComposeTools.Normal:
+                    if (mouseCircle == null)
+                        break;
+                    HitObject circle = mouseCircle;
+                    UndoPush();
+                    circle.IsHit = false;
+                    circle.Sounded = false;
+                    circle.ModifyTime(GetCurrentSnappedTime());
+                    HitObjectManager.Add(circle, true, true);
+                    break;
+                case ComposeTools.Slider:
+                    if (sliderPlacementCircle == null)
+                    {
+                        if (mouseCircle != null)
+                        {
+                            HitObjectManager.Remove(mouseCircle, false);
+                            mouseCircle = null;
+                        }
+                        UndoPush();
+                        sliderPlacementCircle = HitObjectManager.HitFactory.CreateSlider(snapped, GetCurrentSnappedTime(), soundAdditionStatus[SoundAdditions.NewCombo],
+                            soundAdditionSoundType, SliderCurveType, 1, 0, new List<Vector2> { snapped, snapped }, null, 0);
+                        HitObjectManager.Add(sliderPlacementCircle, true, true);
+                    }
+                    else
+                        sliderPlacementCircle.sliderCurvePoints.Add(snapped);
+                    break;
+                case ComposeTools.Spinner:
+                    if (spinnerPlacementCircle == null)
+                    {
+                        if (mouseCircle != null)
+                        {
+                            HitObjectManager.Remove(mouseCircle, false);
+                            mouseCircle = null;
+                        }
+                        UndoPush();
+                        int time = GetCurrentSnappedTime();
+                        spinnerPlacementCircle = HitObjectManager.HitFactory.CreateSpinner(time, time + (int)AudioEngine.beatLength, soundAdditionSoundType);
+                        HitObjectManager.Add(spinnerPlacementCircle, true, true);
+                    }
+                    else
+                        SpinnerPlacementEnd();
+                    break;
+            }
+        }
+
+        /// <summary>
+        /// A second click ends the slider being placed.
+        /// </summary>
+        void Game1_OnDoubleClick(object sender, EventArgs e)
+        {
+            SliderPlacementEnd();
+        }
+
+        /// <summary>
+        /// The drag goes on with what the press took hold of.
+        /// </summary>
+        bool Game1_OnDrag(object sender, EventArgs e)
+        {
+            if (!IsDragging)
+                DragCaptured = clickCapture;
+            IsDragging = true;
+            return false;
+        }
+
+        /// <summary>
+        /// A drag that moved objects in time or place becomes one undo step.
+        /// </summary>
+        void Game1_OnEndDrag(object sender, EventArgs e)
+        {
+            IsDragging = false;
+            if (IsDragModified)
+            {
+                if (dragUndo != null)
+                {
+                    HistoryBackward.Add(dragUndo);
+                    HistoryForward.Clear();
+                    changed();
+                }
+                HitObjectManager.Sort(true);
+                sliderUpdatePending = true;
+            }
+            dragUndo = null;
+            IsDragModified = false;
+            DragCaptured = DragCapture.None;
+        }
+
+        /// <summary>
+        /// Holding the button on a repeating control (the seek arrows) clicks it again.
+        /// </summary>
+        void GameBase_OnClickRepeat(object sender, EventArgs e)
+        {
+            pSprite hovered = uiManager.CurrentHoverSprite;
+            if (hovered != null && hovered.IsClickRepeatable)
+                hovered.Click();
+        }
+
+        /// <summary>
+        /// Ends the slider being placed; one that has no length is dropped.
+        /// </summary>
+        void SliderPlacementEnd()
+        {
+            if (sliderPlacementCircle == null)
+                return;
+            Slider s = sliderPlacementCircle;
+            sliderPlacementCircle = null;
+            if (s.sliderLength <= 0 || s.sliderCurvePoints.Count < 2)
+                HitObjectManager.Remove(s, true);
+            else
+            {
+                s.IsHit = false;
+                HitObjectManager.Sort(true);
+            }
+        }
+
+        /// <summary>
+        /// Ends the spinner being placed at its current end; one that ends before it begins is dropped.
+        /// </summary>
+        void SpinnerPlacementEnd()
+        {
+            if (spinnerPlacementCircle == null)
+                return;
+            Spinner s = spinnerPlacementCircle;
+            spinnerPlacementCircle = null;
+            if (s.EndTime <= s.StartTime)
+                HitObjectManager.Remove(s, true);
+            else
+                HitObjectManager.Sort(true);
+        }
+
+        /// <summary>
+        /// Adds a timing section at the current time with the tapped beat length (or that of the section in force).
+        /// </summary>
+        internal void TimingAdd()
+        {
+            double length = AudioEngine.beatLength > 0 ? AudioEngine.beatLength : AudioEngine.beatLengthAt(AudioEngine.Time);
+            AudioEngine.TimingPoints.Add(new ControlPoint(AudioEngine.Time, length > 0 ? length : 500, (int)AudioEngine.timeSignature, AudioEngine.CurrentSampleSet, 0, 100, true, false));
+            AudioEngine.TimingPoints.Sort((a, b) => a.offset.CompareTo(b.offset));
+            HitObjectManager.UpdateSliders();
+            changed();
+        }
+
+        /// <summary>
+        /// Removes the timing section in force.
+        /// </summary>
+        internal void TimingDelete()
+        {
+            int active = AudioEngine.activeTimingPoint;
+            if (active < 0)
+                return;
+            AudioEngine.TimingPoints.RemoveAt(active);
+            HitObjectManager.UpdateSliders();
+            changed();
+        }
+
+        /// <summary>
+        /// Forgets the tapped beat, so tapping starts afresh.
+        /// </summary>
+        internal void TimingReset()
+        {
+            AudioEngine.beatLength = 0;
+            lastBeat = 0;
+        }
+
+        /// <summary>
+        /// Saves and sends the beatmap to the beatmap server, which this client has no connection to.
+        /// </summary>
+        internal void Submit()
+        {
+            SaveFile();
+            NotificationManager.ShowMessage(@"Beatmap submission needs the beatmap server, which is not available.");
+        }
+
+        /// <summary>
+        /// The song setup: the beatmap's metadata and difficulty, changed in place.
+        /// </summary>
+        internal void ShowSongSetup()
+        {
+            GameBase.MenuActive = true;
+            using (Form form = new Form { Text = @"Song Setup", Width = 400, Height = 500 })
+            {
+                form.Controls.Add(new PropertyGrid { Dock = DockStyle.Fill, SelectedObject = BeatmapManager.Current });
+                form.ShowDialog(GameBase.Form);
+            }
+            GameBase.MenuActive = false;
+            HitObjectManager.UpdateStaticVars(true);
+            changed();
+        }
+
+        /// <summary>
+        /// Leaves the editor for the beatmap list to open another.
+        /// </summary>
+        internal void Open()
+        {
+            Exit();
+        }
+
+        /// <summary>
+        /// Leaves the editor for the editor's beatmap list, offering to save unsaved changes first.
+        /// </summary>
+        internal void Exit()
+        {
+            if (Dirty)
+            {
+                switch (MessageBox.Show(@"Save changes before leaving the editor?", @"osu!", MessageBoxButtons.YesNoCancel, System.Windows.Forms.MessageBoxIcon.Question))
+                {
+                    case DialogResult.Yes:
+                        SaveFile();
+                        break;
+                    case DialogResult.Cancel:
+                        return;
+                }
+            }
+            GameBase.ChangeMode(OsuModes.SelectEdit);
         }
     }
 }

@@ -20,6 +20,9 @@ using osu_common;
 using osu.GameplayElements.Beatmaps;
 using osu.Configuration;
 using osu.GameModes.Play;
+using osu.GameModes.Options;
+using osu.GameModes.Options.Tabs;
+using GeckoEngine;
 #endregion
 
 namespace osu.GameModes.Menus
@@ -68,6 +71,12 @@ namespace osu.GameModes.Menus
 
         int topHeight;
 
+        /// <summary>
+        /// The tabs that are classes of their own; Graphics, Audio and Input take the place of the sections built below.
+        /// </summary>
+        OptionsTab[] tabs;
+        OptionsTab activeTab;
+
         internal Options(Game game)
             : base(game)
         {
@@ -100,12 +109,17 @@ namespace osu.GameModes.Menus
             pText pt = new pText("osu! " + osu.Constants.General.BUILD_NAME, 10, new Vector2(640, 0), 0.99F, true, Color.White) { OriginType = OriginTypes.TopRight }; spriteManager.Add(pt);
 
             pTabCollection tabMenu = new pTabCollection(spriteManager, 10, new Vector2(230, 52), 0.9F, true) { TabColour = Color.Tomato };
-            tabMenu.Add("Graphics", spriteManagerGraphics);
-            tabMenu.Add("Audio", spriteManagerAudio);
-            tabMenu.Add("Input", spriteManagerInput);
+            tabs = new OptionsTab[] { new GraphicsTab(game), new AudioTab(game), new InputTab(game), new TabletTab((GeckoGame)game), new XRTab(game) };
+            foreach (OptionsTab tab in tabs)
+                tab.InitializeTab();
+            tabMenu.Add(tabs[0].Name, tabs[0].SpriteManager);
+            tabMenu.Add(tabs[1].Name, tabs[1].SpriteManager);
+            tabMenu.Add(tabs[2].Name, tabs[2].SpriteManager);
             tabMenu.Add("Online", spriteManagerOnline);
+            tabMenu.Add(tabs[3].Name, tabs[3].SpriteManager);
+            tabMenu.Add(tabs[4].Name, tabs[4].SpriteManager);
             tabMenu.OnTabChanged += new System.EventHandler(pt_OnTabChanged);
-            tabMenu.SetSelected(spriteManagerGraphics);
+            tabMenu.SetSelected(tabs[0].SpriteManager);
             
             pAnimation back = new pAnimation(SkinManager.LoadAll(@"menu-back"), FieldTypes.Window, OriginTypes.TopLeft, ClockTypes.Game, new Vector2(0, 480), 0.80F, true, new Color(255, 255, 255, 153));
             back.SetFramerateFromSkin();
@@ -477,8 +491,10 @@ namespace osu.GameModes.Menus
                 spriteManagerActive.Draw();
             }
 
+            activeTab?.OnLeaving();
             spriteManagerActive = (SpriteManager)sender;
             spriteManagerActive.Alpha = 1;
+            activeTab = Array.Find(tabs, t => t.SpriteManager == spriteManagerActive);
 
 
         }
@@ -648,6 +664,8 @@ namespace osu.GameModes.Menus
             spriteManagerAudio.Dispose();
             spriteManagerGraphics.Dispose();
             spriteManagerInput.Dispose();
+            foreach (OptionsTab tab in tabs)
+                tab.Dispose();
 
             base.Dispose(disposing);
         }
@@ -658,12 +676,6 @@ namespace osu.GameModes.Menus
         {
             if (GameBase.FadeState == FadeStates.Idle)
             {
-                AudioEngine.SetVolumeUniversal((int)masterVolume.current);
-                AudioEngine.SetVolumeEffect((int)effectVolume.current);
-                AudioEngine.SetVolumeMusic((int)musicVolume.current);
-
-                ConfigManager.sOffset = (int)audioOffset.current;
-                ConfigManager.sMouseSpeed = Math.Round(mouseSpeed.current, 1);
                 ConfigManager.sComboFireHeight = (int)comboFireHeight.current;
 
                 if (skinPending > 1)
@@ -728,6 +740,7 @@ namespace osu.GameModes.Menus
 
                 }
             }
+            activeTab?.Update(gameTime);
             base.Update(gameTime);
         }
 
@@ -742,7 +755,10 @@ namespace osu.GameModes.Menus
             base.Draw(gameTime);
 
             spriteManager.Draw();
-            spriteManagerActive.Draw();
+            if (activeTab != null)
+                activeTab.Draw(gameTime);
+            else
+                spriteManagerActive.Draw();
 
             if (comboFireHeight.Visible && comboFireHeight.hovering && ConfigManager.sComboFire)
                 fireRender.Draw((float)BeatmapManager.MapDifficultyRange(ConfigManager.sComboFireHeight, 0.05, 0.3, 0.8), PlayModes.Osu);

@@ -1,5 +1,7 @@
 using System;
+using System.Linq;
 using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using osu.Graphics.Renderers;
 using osu.Graphics.Sprites;
@@ -54,7 +56,7 @@ namespace osu.GameModes.Online
 
         public override void Initialize()
         {
-            _menuBackground = GameModes.Menus.Menu.LoadMenuBackground();
+            _menuBackground = GameModes.Menu.LoadMenuBackground();
             _menuBackground.StartColour = Color.Gray;
             _spriteManagerBackground.Add(_menuBackground);
 
@@ -220,8 +222,8 @@ namespace osu.GameModes.Online
                 _height += messageText.MeasureText().Y + height_padding;
             }
             
-            _area.spriteManager.Add(sourceText);
-            _area.spriteManager.Add(messageText);
+            _area.SpriteManager.Add(sourceText);
+            _area.SpriteManager.Add(messageText);
             UpdateBounds();
 
             return messageText;
@@ -266,7 +268,7 @@ namespace osu.GameModes.Online
             _ => throw new System.ArgumentOutOfRangeException(nameof(source), source, null)
         };
 
-        private void KeyboardHandler_OnKeyPressed(object sender, Keys k)
+        private bool KeyboardHandler_OnKeyPressed(object sender, Keys k)
         {
             switch (k)
             {
@@ -279,6 +281,7 @@ namespace osu.GameModes.Online
                     break;
             }
 
+            return false;
         }
 
         public override void Update(GameTime gameTime)

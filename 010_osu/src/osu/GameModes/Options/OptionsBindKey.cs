@@ -4,13 +4,13 @@ using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using osu.Graphics.Primitives;
 using osu.Graphics.Sprites;
-using osu.Graphics.Transformations;
 using osu.Graphics.UserInterface;
 using osu.Input;
+using Zallevan.Engine.Graphics.Font;
 
 namespace osu.GameModes.Options
 {
-    public class OptionsBindKey : pDialog
+    internal class OptionsBindKey : pDialog
     {
         private EventHandler callback;
         string bindstring;
@@ -28,14 +28,14 @@ namespace osu.GameModes.Options
             passedText.TextShadow = true;
             passedText.TextBold = true;
             passedText.TextBounds = new Vector2(1024,0);
-            passedText.TextAlignment = osu.Graphics.Renderers.TextAlignment.Centre;
+            passedText.TextAlignment = TextAlignment.Centre;
             passedText.OriginType = OriginTypes.Centre;
             SpriteCollection.Add(passedText);
 
             passedText = new pText("Press a key to change the binding..\nHit 'esc' to cancel.", 40, new Vector2(GameBase.WindowWidthScaled / 2, 240), 1, true, Color.White);
             passedText.TextShadow = true;
             passedText.TextBounds = new Vector2(1024, 0);
-            passedText.TextAlignment = osu.Graphics.Renderers.TextAlignment.Centre;
+            passedText.TextAlignment = TextAlignment.Centre;
             passedText.OriginType = OriginTypes.Centre;
             SpriteCollection.Add(passedText);
 
@@ -47,9 +47,9 @@ namespace osu.GameModes.Options
             base.Dispose(disposing);
         }
 
-        internal override bool HandleKey(Keys k)
+        public override bool HandleKey(Keys k)
         {
-            if (base.HandleKey(k)) return false;
+            if (!base.HandleKey(k)) return false;
             callback(k, null);
             Close();
             return true;

@@ -6,11 +6,11 @@ using osu.Graphics;
 using osu.Graphics.Primitives;
 using osu.Graphics.Renderers;
 using osu.Graphics.Sprites;
-using osu.Graphics.Transformations;
 using osu.Graphics.UserInterface;
 using osu.GameModes.Edit;
 using osu.Helpers;
 using osu.Input;
+using Zallevan.Engine.Graphics.Font;
 
 namespace osu.GameModes.Options
 {
@@ -23,7 +23,7 @@ namespace osu.GameModes.Options
             RefreshDisplay();            
         }
 
-        internal void Disable() { pa.spriteManager.Alpha = 0; }
+        internal void Disable() { pa.SpriteManager.Alpha = 0; }
 
         void RefreshDisplay()
         {
@@ -40,13 +40,13 @@ namespace osu.GameModes.Options
                     name = name.Substring(1);
 
                 pText t = new pText(name, isCategory ? 16 : 14, new Vector2(5, (space-1) * 17), new Vector2(402, 17), isCategory ? 0.97F : 0.98F, true, Color.White);
-                pa.spriteManager.Add(t);
+                pa.SpriteManager.Add(t);
                 t.BackgroundColour = Color.Black;
 
                 if (isCategory)
                 {
                     t.TextColour = Color.YellowGreen;
-                    t.TextAlignment = osu.Graphics.Renderers.TextAlignment.Centre;
+                    t.TextAlignment = TextAlignment.Centre;
                 }
                 else
                 {
@@ -67,14 +67,14 @@ namespace osu.GameModes.Options
                                          GameBase.ShowDialog(k);
                                      };
 
-                    t.TextAlignment = osu.Graphics.Renderers.TextAlignment.LeftFixed;
+                    t.TextAlignment = TextAlignment.LeftFixed;
 
                     pText t2 = new pText(BindingManager.NiceName((Bindings)space), 12, new Vector2(305, (space-1) * 17 + 2), new Vector2(100, 15), 1, true, Color.Gold);
                     t2.BackgroundColour = new Color(0, 0, 0, 160);
                     t2.BorderWidth = 2;
                     t2.BorderColour = Color.LightGray;
-                    t2.TextAlignment = osu.Graphics.Renderers.TextAlignment.Centre;
-                    pa.spriteManager.Add(t2);
+                    t2.TextAlignment = TextAlignment.Centre;
+                    pa.SpriteManager.Add(t2);
                 }
 
             }
@@ -84,7 +84,7 @@ namespace osu.GameModes.Options
 
         internal void Draw()
         {
-            pa.spriteManager.Alpha = 1;
+            pa.SpriteManager.Alpha = 1;
             pa.Draw();
         }
 

@@ -13,7 +13,6 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using osu.Audio;
-using osu.GameModes.Menu;
 using osu.GameModes.Select;
 using osu.Graphics.Notifications;
 using osu.GameplayElements.Beatmaps;
@@ -28,6 +27,8 @@ using osu.Online;
 using osu.Graphics.UserInterface;
 using osu.Configuration;
 using osu.Helpers;
+using osu.Input;
+using Zallevan.Engine.Graphics.Font;
 
 namespace osu.GameModes.Options
 {
@@ -98,8 +99,9 @@ namespace osu.GameModes.Options
         public override void Initialize()
         {
             KeyboardHandler.OnKeyRepeat += GameBase_OnKeyRepeat;
-            MouseHandler.OnMouseWheelDown += MouseHandler_OnMouseWheelDown;
-            MouseHandler.OnMouseWheelUp += MouseHandler_OnMouseWheelUp;
+            MouseManager.OnMouseWheelDown += MouseHandler_OnMouseWheelDown;
+            MouseManager.OnMouseWheelUp += MouseHandler_OnMouseWheelUp;
+            BeatmapManager.NewBeatmapInfo += BeatmapManager_NewBeatmapInfo;
 
             spriteManager = new SpriteManager();
 
@@ -184,9 +186,10 @@ namespace osu.GameModes.Options
             GameBase.ChangeMode(GameBase.Mode, true);
         }
 
-        void MouseHandler_OnMouseWheelUp(object sender, EventArgs e)
+        bool MouseHandler_OnMouseWheelUp(object sender, EventArgs e)
         {
             ChangeOffset(1);
+            return true;
         }
 
         /// <summary>
@@ -200,9 +203,10 @@ namespace osu.GameModes.Options
             text.FlashColour(Color.White, 200);
         }
 
-        void MouseHandler_OnMouseWheelDown(object sender, EventArgs e)
+        bool MouseHandler_OnMouseWheelDown(object sender, EventArgs e)
         {
             ChangeOffset(-1);
+            return true;
         }
 
         /// <summary>
@@ -259,7 +263,7 @@ namespace osu.GameModes.Options
         /// Fires for the first press and for each repeat while held; Shift makes each step 5
         /// instead of 1.
         /// </summary>
-        void GameBase_OnKeyRepeat(object sender, Microsoft.Xna.Framework.Input.Keys k, bool first)
+        bool GameBase_OnKeyRepeat(object sender, Microsoft.Xna.Framework.Input.Keys k, bool first)
         {
             switch (k)
             {
@@ -280,7 +284,10 @@ namespace osu.GameModes.Options
                         ChangeOffset(-1);
 
                     break;
+                default:
+                    return false;
             }
+            return true;
         }
 
         /// <summary>
@@ -317,8 +324,8 @@ namespace osu.GameModes.Options
         protected override void Dispose(bool disposing)
         {
             KeyboardHandler.OnKeyRepeat -= GameBase_OnKeyRepeat;
-            MouseHandler.OnMouseWheelDown -= MouseHandler_OnMouseWheelDown;
-            MouseHandler.OnMouseWheelUp -= MouseHandler_OnMouseWheelUp;
+            MouseManager.OnMouseWheelDown -= MouseHandler_OnMouseWheelDown;
+            MouseManager.OnMouseWheelUp -= MouseHandler_OnMouseWheelUp;
             BeatmapManager.NewBeatmapInfo -= BeatmapManager_NewBeatmapInfo;
 
             if (OriginalBeatmap != null)

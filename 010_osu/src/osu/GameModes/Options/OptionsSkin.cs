@@ -18,6 +18,7 @@ namespace osu.GameModes.Options
     using Microsoft.Xna.Framework.Graphics;
     using Microsoft.Xna.Framework.Input;
     using osu_common;
+    using Zallevan.Engine.Graphics.Font;
 
     public class OptionsSkin : DrawableGameComponent 
     {
@@ -30,6 +31,19 @@ namespace osu.GameModes.Options
         private int page;
         private List<Skin> Skins;
         private bool wasNoVideo;
+
+        public OptionsSkin(Game game)
+            : base(game)
+        {
+            KeyboardHandler.OnKeyPressed += GameBase_OnKeyPressed;
+
+            wasNoVideo = ModManager.ModNoVideo;
+            ModManager.ModNoVideo = true;
+
+            Skins = SkinManager.SkinNames().ConvertAll(SkinManager.ReadSkin);
+            hitObjectManager = new HitObjectManagerOsu();
+            Reload(true);
+        }
 
         private void Reload(bool loadNewSkin)
         {
@@ -64,11 +78,11 @@ namespace osu.GameModes.Options
             spriteManager.Add(back);
 
             pButton getButton = new pButton("Get more skins", new Vector2(xOffset, 400), new Vector2(200, 30), 1.0f, Color.White, delegate { GameBase.ChangeMode(OsuModes.UpdateSkin); });
-            getButton.Text.StartColour = Color.Black;
+            getButton.TextColour = Color.Black;
             spriteManager.Add(getButton.SpriteCollection);
 
             getButton = new pButton("Random Beatmap", new Vector2(xOffset, 440), new Vector2(200, 30), 1.0f, Color.White, newSong);
-            getButton.Text.StartColour = Color.Black;
+            getButton.TextColour = Color.Black;
             spriteManager.Add(getButton.SpriteCollection);
 
             int textOffset = 10;
@@ -283,10 +297,11 @@ namespace osu.GameModes.Options
             GameBase.ChangeModeInstant(OsuModes.Options);
         }
 
-        private static void GameBase_OnKeyPressed(object sender, Keys k)
+        private static bool GameBase_OnKeyPressed(object sender, Keys k)
         {
             if (k == Keys.Q || k == Keys.Escape)
                 back_OnClick(null, null);
+            return k == Keys.Q || k == Keys.Escape;
         }
 
         protected override void Dispose(bool disposing)

@@ -8,7 +8,6 @@ using osu.Localisation;
 using osu.Graphics;
 using osu.GameplayElements.Scoring;
 using osu.GameplayElements.Events;
-using osu.Time;
 using Microsoft.Xna.Framework.Input;
 using osu.Graphics.Notifications;
 using osu.Helpers;

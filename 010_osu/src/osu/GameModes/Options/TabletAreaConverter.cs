@@ -4,7 +4,6 @@ using System.Numerics;
 using GeckoEngine.Gui.Components;
 using GeckoEngine.Input.Drivers.Tablet;
 using GeckoEngine.Input.Drivers.Tablet.Conversion;
-using GeckoEngine.Input.Drivers.Tablet.OpenTabletDriver;
 using osu.Configuration;
 using osu.Gui.Components;
 using osu.GameModes.Options.Tabs;

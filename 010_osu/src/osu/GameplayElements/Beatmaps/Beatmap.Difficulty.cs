@@ -3,6 +3,7 @@
  */
 using osu.GameplayElements.Beatmaps.Difficulty;
 using osu.GameplayElements.Beatmaps.Difficulty.Rulesets.Osu;
+using osu.GameplayElements.Beatmaps.Difficulty.Rulesets.Taiko;
 using osu_common;
 
 namespace osu.GameplayElements.Beatmaps
@@ -15,6 +16,8 @@ namespace osu.GameplayElements.Beatmaps
             {
                 case PlayModes.Osu:
                     return new OsuDifficultyCalculator(this);
+                case PlayModes.Taiko:
+                    return new TaikoDifficultyCalculator(this);
                 default:
                     return null;
             }

@@ -60,15 +60,14 @@ namespace osu.GameplayElements.Beatmaps
         }
 
         /// <summary>
-        /// Shows the star rating a difficulty job worked out for the current mode and mods beside the difficulty's name.
+        /// Shows the star rating a difficulty job worked out for the mode the map is played in and the current mods beside the difficulty's name.
         /// </summary>
         internal void RefreshStars()
         {
             if (Beatmap == null)
                 return;
 
-            Dictionary<Mods, double> ratings = Player.Mode == PlayModes.Taiko ? Beatmap.ModsToTaikoDifficultyStars
-                : Player.Mode == PlayModes.CatchTheBeat ? Beatmap.ModsToCatchDifficultyStars : Beatmap.ModsToOsuDifficultyStars;
+            Dictionary<Mods, double> ratings = Beatmap.ModsToDifficultyStars(Beatmap.AppropriateMode);
             if (ratings.TryGetValue(ModManager.ModStatus & ModManager.ModsApplicableForDifficulty, out double stars) && stars >= 0)
                 ((pText)SpriteCollection[2]).Text = Beatmap.Version + " (" + stars.ToString("0.00", GameBase.nfi) + " stars)";
         }

@@ -14,7 +14,7 @@ using osu.Graphics.Sprites;
 
 namespace osu.GameplayElements.Events
 {
-    internal class EventManager : IDisposable
+    internal partial class EventManager : IDisposable
     {
         internal static bool BreakMode;
         internal static EventBreak BreakCurrent;
@@ -39,6 +39,7 @@ namespace osu.GameplayElements.Events
         {
             BreakMode = false;
             BreakCurrent = null;
+            UserDimLevel = Configuration.ConfigManager.gDimLevel;
             foreach (string line in lines)
             {
                 string[] parts = line.Split(',');

@@ -6,7 +6,7 @@ using osu.Audio;
 
 namespace osu.GameplayElements.HitObjects
 {
-    public class HitCircle : HitObject
+    public partial class HitCircle : HitObject
     {
         internal HitCircle(Vector2 startPosition, int startTime, bool newCombo, HitObjectSoundType soundType, int comboOffset = 0)
         {

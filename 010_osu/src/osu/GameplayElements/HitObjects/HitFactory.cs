@@ -8,7 +8,7 @@ namespace osu.GameplayElements.HitObjects
 {
     public abstract class HitFactory
     {
-        protected readonly HitObjectManager hitObjectManager;
+        protected internal HitObjectManager hitObjectManager;
 
         protected HitFactory(HitObjectManager hitObjectManager)
         {

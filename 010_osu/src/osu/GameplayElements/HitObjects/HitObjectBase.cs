@@ -13,12 +13,16 @@ namespace osu.GameplayElements.HitObjects
         internal Vector2 Position;
         internal HitObjectType Type;
         internal HitObjectSoundType SoundType;
-        internal int ComboNumber;
+        internal virtual int ComboNumber { get; set; }
         internal int ComboOffset;
         internal int StackCount;
         internal bool LastInCombo;
 
-        internal bool NewCombo => (Type & HitObjectType.NewCombo) > 0;
+        internal bool NewCombo
+        {
+            get { return (Type & HitObjectType.NewCombo) > 0; }
+            set { Type = value ? Type | HitObjectType.NewCombo : Type & ~HitObjectType.NewCombo; }
+        }
 
         internal int Length => EndTime - StartTime;
 

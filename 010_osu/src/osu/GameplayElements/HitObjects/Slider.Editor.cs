@@ -2,6 +2,7 @@
  * The editor's view of a slider: its repeat count, curve length and per-edge sample lists, and moving it
  * with its curve.
  */
+using System;
 using System.Collections.Generic;
 using Microsoft.Xna.Framework;
 using osu.Audio;
@@ -30,6 +31,83 @@ namespace osu.GameplayElements.HitObjects
             for (int i = 0; i < sliderCurveSmoothLines.Count; i++)
                 sliderCurveSmoothLines[i] += offset;
             base.SetBasePosition(position, snap);
+        }
+
+        /// <summary>
+        /// Works out the path, its length and the times again from the curve points, and builds the
+        /// sprites anew. A sliderLength of 0 takes the curve's own length; a curve of no length stays 0.
+        /// </summary>
+        internal void ForceUpdate()
+        {
+            sliderRepeatPoints.Clear();
+            sliderScoreTimingPoints.Clear();
+            CalculatePath(sliderLength);
+            if (sliderCurveSmoothLines.Count < 2)
+                sliderLength = 0;
+            CalculateTimes();
+            if (!(this is Osu.SliderOsu) || hitObjectManager == null)
+                return;
+            Slider fresh = hitObjectManager.ParseHitObject(HitObjectManager.ToOsuLine(this)) as Slider;
+            if (fresh == null)
+                return;
+            hitObjectManager.spriteManager.RemoveRange(Sprites);
+            Sprites.Clear();
+            Sprites.AddRange(fresh.Sprites);
+            sliderStartCircle = fresh.sliderStartCircle;
+            if (hitObjectManager.hitObjects.Contains(this))
+                hitObjectManager.spriteManager.AddRange(Sprites);
+        }
+
+        internal override void ModifyTime(int time)
+        {
+            base.ModifyTime(time);
+            ForceUpdate();
+        }
+
+        internal override void ModifyPosition(Vector2 position)
+        {
+            base.ModifyPosition(position);
+            ForceUpdate();
+        }
+
+        /// <summary>
+        /// Sets the number of passes so that the slider ends nearest the time given, at least one.
+        /// </summary>
+        internal void AdjustRepeats(int time)
+        {
+            if (SpanDuration <= 0)
+                return;
+            int count = Math.Max(1, (int)Math.Round((time - StartTime) / SpanDuration));
+            if (count == SegmentCount)
+                return;
+            SegmentCount = count;
+            ForceUpdate();
+        }
+
+        /// <summary>
+        /// While a slider is placed: the passes that fit up to the time, at least one.
+        /// </summary>
+        internal void AdjustRepeats2(int time)
+        {
+            if (SpanDuration <= 0)
+                return;
+            int count = Math.Max(1, (int)((time - StartTime) / SpanDuration) + 1);
+            if (count == SegmentCount)
+                return;
+            SegmentCount = count;
+            ForceUpdate();
+        }
+
+        /// <summary>
+        /// While a slider is placed, its last point follows the cursor.
+        /// </summary>
+        internal void PlacePointNext(Vector2 point)
+        {
+            if (sliderCurvePoints[sliderCurvePoints.Count - 1] == point)
+                return;
+            sliderCurvePoints[sliderCurvePoints.Count - 1] = point;
+            sliderLength = 0;
+            ForceUpdate();
         }
     }
 }

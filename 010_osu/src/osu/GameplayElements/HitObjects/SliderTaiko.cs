@@ -28,12 +28,11 @@ namespace osu.GameplayElements.HitObjects
         internal override bool StartIsHit { get { return true; } }
 
         internal override Vector2 EndPosition { get { return Position; }
-            set { }
         }
 
         internal override int ComboNumber { get { return -1; } set { base.ComboNumber = -1; } }
 
-        public SliderTaiko(Vector2 startPosition, int startTime, bool newCombo, HitObjectSoundType soundType, Slider.CurveTypes curveType)
+        public SliderTaiko(Vector2 startPosition, int startTime, bool newCombo, HitObjectSoundType soundType, CurveTypes curveType)
             : base(startPosition, startTime, newCombo, soundType, curveType)
         { }
 
@@ -52,14 +51,14 @@ namespace osu.GameplayElements.HitObjects
             base.SetColour(new Color(252,184,6));
         }
 
-        internal override int Hit()
+        internal override IncreaseScoreType CheckEnd()
         {
             IsHit = true;
 
             if (hitCount > (EndTime - StartTime) / 800)
-                return 301;
+                return IncreaseScoreType.Hit300;
 
-            return -1;
+            return IncreaseScoreType.Ignore;
         }
         
 
@@ -181,7 +180,7 @@ namespace osu.GameplayElements.HitObjects
         {
             if (IsHit) return IncreaseScoreType.Ignore;
 
-            if (MouseHandler.gameClickRegistered && AudioEngine.Time >= StartTime)
+            if (MouseManager.gameClickRegistered && ButtonHeld && AudioEngine.Time >= StartTime)
             {
                 hitCount++;
                 counter.Text = hitCount.ToString();

@@ -10,7 +10,7 @@ using osu.GameplayElements.Beatmaps;
 
 namespace osu.GameplayElements.HitObjects
 {
-    public class Spinner : HitObject
+    public partial class Spinner : HitObject
     {
         internal static readonly Vector2 Centre = new Vector2(256, 192);
 

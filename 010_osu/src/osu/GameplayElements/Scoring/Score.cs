@@ -9,6 +9,7 @@ using System;
 using System.Collections.Generic;
 using Microsoft.Xna.Framework;
 using osu_common;
+using osu_common.Bancho.Objects;
 
 namespace osu.GameplayElements.Scoring
 {
@@ -31,7 +32,7 @@ namespace osu.GameplayElements.Scoring
         internal bool perfect;
         internal bool isOnline;
         internal List<Vector2> hpGraph = new List<Vector2>();
-        internal List<ReplayFrame> replay = new List<ReplayFrame>();
+        internal List<bReplayFrame> replay = new List<bReplayFrame>();
         internal List<bool> scoringSectionResults = new List<bool>();
 
         internal Score(string fileChecksum, string playerName, int totalScore, int maxCombo)

@@ -12,6 +12,7 @@ using osu.Configuration;
 using osu.Input;
 using osu.Audio;
 using VoidDelegate = osu_common.Helpers.VoidDelegate;
+using TextAlignment = Zallevan.Engine.Graphics.Font.TextAlignment;
 
 namespace osu.Graphics.Notifications
 {

@@ -7,7 +7,7 @@ using Microsoft.Xna.Framework.Graphics;
 
 namespace osu.Graphics.Primitives
 {
-    public class Line
+    public partial class Line
     {
         public Vector2 p1;
         public Vector2 p2;

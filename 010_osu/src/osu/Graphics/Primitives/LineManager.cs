@@ -9,7 +9,7 @@ using PrimitiveType = OpenTK.Graphics.OpenGL.PrimitiveType;
 
 namespace osu.Graphics.Primitives
 {
-    internal class LineManager
+    internal partial class LineManager
     {
         internal void Draw(List<Line> lines, float width, Color colour, float depth, string technique, bool useLineColours)
         {

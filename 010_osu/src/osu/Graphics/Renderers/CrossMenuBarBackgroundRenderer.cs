@@ -3,6 +3,8 @@ using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework;
 using OpenTK.Graphics.OpenGL;
 using osu.Helpers;
+using GeckoEngine.Helpers;
+using osu.GameModes;
 using osu.GameModes.Menus;
 using osu.Graphics.Notifications;
 using osu.Graphics.Skinning;
@@ -11,6 +13,7 @@ using osu.Graphics.DirectX11;
 using osu.Graphics.DirectX11.MojoShader;
 using osu.Configuration;
 using exception = System.Exception;
+using PrimitiveType = Microsoft.Xna.Framework.Graphics.PrimitiveType;
 
 namespace osu.Graphics.Renderers
 {
@@ -559,7 +562,7 @@ void main()
             GL.Disable(EnableCap.DepthTest);
             GL.Disable(EnableCap.CullFace);
             GL.Enable(EnableCap.Blend);
-            GlControl.SetBlend(BlendingFactor.SrcAlpha, BlendingFactor.OneMinusSrcAlpha);
+            GlControl.SetBlend(BlendingFactorSrc.SrcAlpha, BlendingFactorDest.OneMinusSrcAlpha);
             GlControl.Texturing = false;
 
             GlControl.BindBuffer(BufferTarget.ArrayBuffer, vbo);
@@ -612,7 +615,7 @@ void main()
             }
 
             GL.Enable(EnableCap.Blend);
-            GlControl.SetBlend(BlendingFactor.SrcAlpha, BlendingFactor.OneMinusSrcAlpha);
+            GlControl.SetBlend(BlendingFactorSrc.SrcAlpha, BlendingFactorDest.OneMinusSrcAlpha);
             GlControl.Texturing = false;
 
             float W = GameBase.WindowWidth;
@@ -676,7 +679,7 @@ void main()
             int SEGMENTS = (int)OsuMathHelper.Clamp(W / 4f, SEGMENTS_MIN, SEGMENTS_MAX);
             float step = W / SEGMENTS;
 
-            GlControl.SetBlend(BlendingFactor.SrcAlpha, BlendingFactor.OneMinusSrcAlpha);
+            GlControl.SetBlend(BlendingFactorSrc.SrcAlpha, BlendingFactorDest.OneMinusSrcAlpha);
             GL.Begin(BeginMode.QuadStrip);
 
             for (int i = 0; i <= SEGMENTS; i++)
@@ -706,7 +709,7 @@ void main()
 
             GL.End();
 
-            GlControl.SetBlend(BlendingFactor.One, BlendingFactor.One);
+            GlControl.SetBlend(BlendingFactorSrc.One, BlendingFactorDest.One);
             Color white = Color.White;
             GL.Begin(BeginMode.QuadStrip);
             for (int i = 0; i <= SEGMENTS; i++)
@@ -738,7 +741,7 @@ void main()
             }
             GL.End();
 
-            GlControl.SetBlend(BlendingFactor.SrcAlpha, BlendingFactor.OneMinusSrcAlpha);
+            GlControl.SetBlend(BlendingFactorSrc.SrcAlpha, BlendingFactorDest.OneMinusSrcAlpha);
         }
 
         private static bool _dx11ColoursPrimed;

@@ -8,10 +8,11 @@ using Microsoft.Xna.Framework.Graphics;
 using osu.Helpers;
 using Color = Microsoft.Xna.Framework.Graphics.Color;
 using Rectangle = System.Drawing.Rectangle;
+using TextAlignment = Zallevan.Engine.Graphics.Font.TextAlignment;
 
 namespace osu.Graphics.Renderers
 {
-    public static class NativeText
+    public static partial class NativeText
     {
         private static readonly Brush blackBrush = System.Drawing.Brushes.Black;
         private static float dpiRatio = 0;

@@ -1,7 +1,7 @@
 /*
  * A depth-ordered list of sprites that is updated and drawn as one layer. Each update brings the
  * sprites to their clocks' time (dropping the ones that are finished), finds the topmost clickable
- * sprite under the mouse, moves the hover to it and hands it a new click. A click goes to the
+ * sprite under the mouse (the lowest HoverPriority first), moves the hover to it and hands it a new click. A click goes to the
  * first manager whose sprite takes it; a sprite that catches clicks universally takes it anyway.
  * Drawing runs back to front (Depth 0 first), through GL, with the manager's Alpha.
  */
@@ -139,15 +139,13 @@ namespace osu.Graphics.Sprites
                 for (int i = visibleSprites.Count - 1; i >= 0; i--)
                 {
                     pSprite sprite = visibleSprites[i];
-                    if (sprite.IsClickable && sprite.HitTest(MouseManager.MousePosition, this) && inVisibleArea(MouseManager.MousePosition))
-                    {
+                    if ((hovered == null || sprite.HoverPriority < hovered.HoverPriority) && sprite.IsClickable && sprite.HitTest(MouseManager.MousePosition, this) && inVisibleArea(MouseManager.MousePosition))
                         hovered = sprite;
-                        break;
-                    }
                 }
             }
 
             CurrentHoverSprite = hovered;
+            bool confirmed = hovered != null && (!hovered.ClickRequiresConfirmation || hovered.Hovering);
 
             foreach (pSprite sprite in SpriteList.ToArray())
                 if (sprite.Hovering && sprite != hovered)
@@ -160,7 +158,7 @@ namespace osu.Graphics.Sprites
                 return;
             handledClicks = clickCount;
 
-            if (HandleMouseClicks && hovered != null && (ClickHandledSprite == null || hovered.CatchUniversal))
+            if (HandleMouseClicks && confirmed && (ClickHandledSprite == null || hovered.CatchUniversal))
             {
                 ClickHandledSprite = hovered;
                 hovered.Click();

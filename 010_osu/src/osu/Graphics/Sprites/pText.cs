@@ -145,7 +145,7 @@ namespace osu.Graphics.Sprites
         /// <summary>
         /// The renderer's face whose family is the given name; Tahoma for any other name.
         /// </summary>
-        private static ZallevanFontFace toFontFace(string name)
+        internal static ZallevanFontFace toFontFace(string name)
         {
             foreach (ZallevanFontFace face in Enum.GetValues(typeof(ZallevanFontFace)))
                 if (ZallevanFont.GetFontFace(face) == name)
@@ -153,10 +153,15 @@ namespace osu.Graphics.Sprites
             return ZallevanFontFace.TahomaRegular;
         }
 
+        /// <summary>
+        /// Renders again when needed; a texture rendered by a direct refreshTexture call is taken up too.
+        /// </summary>
         private void refreshIfChanged()
         {
             if (TextChanged || renderingResolution != GameBase.WindowHeight)
                 Texture = refreshTexture();
+            else if (Texture != localTexture)
+                Texture = localTexture;
         }
 
         /// <summary>

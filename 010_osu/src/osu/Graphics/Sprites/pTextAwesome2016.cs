@@ -9,6 +9,7 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using osu.Graphics.Renderers;
 using osu.Helpers;
+using ShadowType = Zallevan.Engine.Graphics.Font.FontShadowType;
 
 namespace osu.Graphics.Sprites
 {

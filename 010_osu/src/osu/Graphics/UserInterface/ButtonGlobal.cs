@@ -2,9 +2,7 @@ using Microsoft.Xna.Framework;
 using osu.Configuration;
 using osu.Graphics.Skinning;
 using osu_common.Helpers;
-using osu.GameModes.Edit.AiMod;
 using osu.Graphics.Primitives;
-using osuTK.Input;
 using Microsoft.Xna.Framework.Graphics;
 
 namespace osu.Graphics.UserInterface

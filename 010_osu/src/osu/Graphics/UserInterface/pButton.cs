@@ -13,7 +13,7 @@ using GeckoEngine.Helpers;
 
 namespace osu.Graphics.UserInterface
 {
-    internal class pButton
+    internal partial class pButton
     {
         internal enum ButtonStyle
         {

@@ -5,11 +5,9 @@ using osu.Graphics.Primitives;
 using osu.Graphics.Skinning;
 using osu.Graphics.Sprites;
 using osu_common.Helpers;
-using osuTK.Input;
 using System.Linq;
 using osu.Configuration;
 using osu.Constants;
-using osu.GameModes.Edit.AiMod;
 
 namespace osu.Graphics.UserInterface
 {

@@ -20,6 +20,8 @@ using osu_common.Helpers;
 using osu.Helpers;
 using osu.Graphics.Renderers;
 using osu.Configuration;
+using GeckoEngine.Helpers;
+using Zallevan.Engine.Graphics.Font;
 
 namespace osu.Graphics.UserInterface
 {
@@ -356,19 +358,17 @@ namespace osu.Graphics.UserInterface
             // the rounded component pairs swap with reverse because the list runs the other way.
             if (OptionsSprites.Count > 0)
             {
+                pText first = OptionsSprites[0];
+                pText last = OptionsSprites[OptionsSprites.Count - 2];
                 if (reverse)
                 {
-                    OptionsSprites[0].CornerBounds.X = 5;
-                    OptionsSprites[0].CornerBounds.Y = 5;
-                    OptionsSprites[OptionsSprites.Count - 2].CornerBounds.Z = 5;
-                    OptionsSprites[OptionsSprites.Count - 2].CornerBounds.W = 5;
+                    first.CornerBounds = new Vector4(5, 5, first.CornerBounds.Z, first.CornerBounds.W);
+                    last.CornerBounds = new Vector4(last.CornerBounds.X, last.CornerBounds.Y, 5, 5);
                 }
                 else
                 {
-                    OptionsSprites[0].CornerBounds.Z = 5;
-                    OptionsSprites[0].CornerBounds.W = 5;
-                    OptionsSprites[OptionsSprites.Count - 2].CornerBounds.X = 5;
-                    OptionsSprites[OptionsSprites.Count - 2].CornerBounds.Y = 5;
+                    first.CornerBounds = new Vector4(first.CornerBounds.X, first.CornerBounds.Y, 5, 5);
+                    last.CornerBounds = new Vector4(5, 5, last.CornerBounds.Z, last.CornerBounds.W);
                 }
             }
 
@@ -674,7 +674,7 @@ namespace osu.Graphics.UserInterface
             if (sprite != null)
             {
                 if (sprite.Tag is Color)
-                    sprite.BackgroundColour = ColourHelper.Darken(sprite.BackgroundColour);
+                    sprite.BackgroundColour = ColourHelper.Darken(sprite.BackgroundColour, 0.2f);
                 else if (sprite == (pText)spriteMainBox)
                     sprite.BackgroundColour = new Color((byte)0, (byte)0, (byte)0, (byte)128);
                 else
@@ -694,7 +694,7 @@ namespace osu.Graphics.UserInterface
             if (sprite != null)
             {
                 if (sprite.Tag is Color)
-                    sprite.BackgroundColour = ColourHelper.Lighten(sprite.BackgroundColour);
+                    sprite.BackgroundColour = ColourHelper.Lighten(sprite.BackgroundColour, 0.25f);
                 else
                     sprite.BackgroundColour = HighlightColour;
 

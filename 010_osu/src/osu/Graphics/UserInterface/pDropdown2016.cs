@@ -5,6 +5,7 @@ using osu.Constants;
 using osu.Graphics.Sprites;
 using osu.Graphics.Renderers;
 using osu.Graphics.Skinning;
+using Zallevan.Engine.Graphics.Font;
 
 namespace osu.Graphics.UserInterface
 {

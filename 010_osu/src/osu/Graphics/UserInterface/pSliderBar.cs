@@ -15,7 +15,7 @@ using Keys = Microsoft.Xna.Framework.Input.Keys;
 
 namespace osu.Graphics.UserInterface
 {
-    internal class pSliderBar
+    internal partial class pSliderBar
     {
         internal enum SliderColorScheme
         {

@@ -46,6 +46,13 @@ namespace osu.Graphics.UserInterface
             tabText = new pText(name, 12, position, new Vector2(76, 12), depth + 0.0001F, true, Color.White, false)
                           {TextBold = true, OriginType = OriginTypes.Centre, TextAlignment = TextAlignment.Centre};
 
+            // Where the skin has no tab image (a blank placeholder), the caption takes the click.
+            if (tabBackground.IsClickable && tabBackground.DrawWidth <= 1)
+            {
+                tabText.IsClickable = true;
+                tabText.OnClick += tab_OnClick;
+            }
+
             SpriteCollection.Add(tabBackground);
             SpriteCollection.Add(tabText);
         }

@@ -49,7 +49,7 @@ namespace osu.Graphics.UserInterface
 
         internal pTab SelectedTab => selectedTab;
 
-        internal pTab Add(string name, object tag)
+        internal pTab Add(string name, object tag, bool selected = false)
         {
             int index = Tabs.Count;
             Vector2 tabPosition = position + new Vector2(index % tabsPerRow * (TAB_WIDTH + spacing), -(index / tabsPerRow) * ROW_HEIGHT);
@@ -58,6 +58,8 @@ namespace osu.Graphics.UserInterface
             tab.OnClick += delegate { select(tab, false); };
             Tabs.Add(tab);
             spriteManager.Add(tab.SpriteCollection);
+            if (selected)
+                select(tab, true);
             return tab;
         }
 

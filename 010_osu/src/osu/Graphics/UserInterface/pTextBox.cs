@@ -2,7 +2,7 @@
  * A one-line text field: a box showing the text, edited through its InputControl. A click on the
  * box gives it the keyboard focus (one box has it at a time) and a click elsewhere takes it away.
  * While focused it takes the keys KeyboardHandler reports: they edit the text, Enter commits it
- * and Escape gives up the focus. An edit past LengthLimit (0 for none) is undone. Edits are
+ * (and goes on to the screen when nothing listens for the commit) and Escape gives up the focus. An edit past LengthLimit (0 for none) is undone. Edits are
  * reported through OnChange, Enter through OnCommit and OnEnterPressed.
  */
 using System;
@@ -157,7 +157,7 @@ namespace osu.Graphics.UserInterface
                 case Keys.Enter:
                     OnCommit?.Invoke(this, true);
                     OnEnterPressed?.Invoke(this);
-                    return true;
+                    return OnCommit != null || OnEnterPressed != null;
                 case Keys.Escape:
                     Blur();
                     return true;

@@ -24,6 +24,7 @@ using GeckoNet.Common.Packets.Transfer;
 using GeckoNet.Common.Transfer;
 using MessagePack;
 using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Graphics;
 using osu.Audio;
 using osu.Extensions;
 using osu.Graphics.Notifications;
@@ -62,7 +63,7 @@ namespace osu.Online.GeckoNet
         public GeckoNetClient(string host)
         {
             _host = host;
-            IPAddress address = Dns.GetHostAddresses(host, AddressFamily.InterNetwork).FirstOrDefault();
+            IPAddress address = Dns.GetHostAddresses(host).FirstOrDefault(a => a.AddressFamily == AddressFamily.InterNetwork);
             _address = address ?? throw new Exception($"The host {host} could not be resolved to an IP address.");
 
             TransferManager = new TransferManager(this)
@@ -184,7 +185,7 @@ namespace osu.Online.GeckoNet
                     while (size - stream.Position > 0)
                     {
                         IPacket packet = MessagePackSerializer.Deserialize<IPacket>(stream);
-                        HandlePacket(packet);
+                        GameBase.Scheduler.Add(() => HandlePacket(packet), true);
                     }
                 }
                 catch(SocketException) { }

@@ -1,4 +1,6 @@
 using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Graphics;
+using osu.Graphics.Skinning;
 using osu.Extensions;
 using osu.Graphics;
 using osu.Graphics.Sprites;
@@ -7,7 +9,6 @@ using System.Collections.Generic;
 using GeckoEngine;
 using GeckoNet.Common.Data.Cursor;
 using osu_common;
-using RetroGecko.PluginSdk.Api;
 using ClockTypes = osu.Graphics.Sprites.ClockTypes;
 using FieldTypes = osu.Graphics.Sprites.FieldTypes;
 using OriginTypes = osu.Graphics.Sprites.OriginTypes;

@@ -1,5 +1,8 @@
 #nullable enable
 
+using System;
+using System.Collections.Generic;
+using System.IO;
 using GeckoEngine;
 using osu.Graphics;
 using osu.Graphics.Sprites;
@@ -10,6 +13,8 @@ using GeckoNet.Common.Packets.Cursor;
 using GeckoNet.Common.Packets.Transfer;
 using GeckoNet.Common.Transfer;
 using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Graphics;
+using osu.Input;
 using osu.Audio;
 using osu.Configuration;
 using osu.GameModes.Online;
@@ -120,8 +125,8 @@ public static class MultiCursorsManager
 
     public static void UpdateCursorPosition()
     {
-        if (!GameBase.SixtyFramesPerSecondFrame || !MouseHandler.mouseInWindow ||
-            !GameBase.Instance.IsActive)
+        if (!GameBase.SixtyFramesPerSecondFrame || !MouseManager.MouseInWindow ||
+            !GameBase.IsActive)
             return;
 
         var pos = IsGameplay ? GetPlayfieldPos() : GetMenuPos();
@@ -135,7 +140,7 @@ public static class MultiCursorsManager
 
     private static ClientSharedPosition GetMenuPos()
     {
-        var pos = MouseHandler.MousePosition / GameBase.WindowRatio;
+        var pos = MouseManager.MousePosition / GameBase.WindowRatio;
 
         return new ClientSharedPosition
         {
@@ -147,7 +152,7 @@ public static class MultiCursorsManager
 
     private static ClientSharedPosition GetPlayfieldPos()
     {
-        var playfieldPos = GameBase.DisplayToGamefield(MouseHandler.MousePosition);
+        var playfieldPos = GameBase.DisplayToGamefield(MouseManager.MousePosition);
 
         return new ClientSharedPosition
         {
@@ -229,9 +234,10 @@ public static class MultiCursorsManager
         {
             var fileData = File.ReadAllBytes(cursor);
             GameBase.Instance.GeckoNet?.TransferManager.RequestTransfer(fileData,
-                transferType: TransferType.Cursor,
+                type: TransferType.Cursor,
                 direction: TransferDirection.Upload,
-                filename: filename);
+                filename: filename,
+                targetUserId: null);
         });
     }
 

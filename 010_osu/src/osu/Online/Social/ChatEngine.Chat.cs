@@ -47,6 +47,12 @@ namespace osu.Online.Social
         /// </summary>
         internal static void HandleMessage(bMessage message)
         {
+            if (message.target == ChannelReplay)
+            {
+                GameBase.Scheduler.Add(() => StreamingManager.HandleReplayLine(message.sender, message.message));
+                return;
+            }
+
             bool isPrivate = !message.target.StartsWith("#");
             Channel channel = AddChannel(new Channel(isPrivate ? message.sender : message.target));
 

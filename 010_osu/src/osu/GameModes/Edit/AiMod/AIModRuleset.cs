@@ -4,16 +4,16 @@
  */
 using osu.GameModes.Edit.AIMod.Reports;
 
-namespace osu.GameModes.Edit.AIMod
+namespace osu.GameModes.Edit.AiMod
 {
-    internal abstract class AIModRuleset
+    internal abstract class AiModRuleset
     {
         protected readonly Editor editor;
         internal System.Collections.Generic.List<AIReport> Reports;
 
         protected abstract void runAllRules();
 
-        internal AIModRuleset(Editor editor)
+        internal AiModRuleset(Editor editor)
         {
             this.editor = editor;
 

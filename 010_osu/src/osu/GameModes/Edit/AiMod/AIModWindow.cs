@@ -6,7 +6,8 @@
  * the internal Close really closes it.
  */
 using osu_common.Helpers;
-using osu.GameModes.Edit.AIMod.Rulesets;
+using osu.GameModes.Edit.AiMod;
+using osu.GameModes.Edit.AiMod.Rulesets;
 using osu.Graphics;
 using System.Collections.Generic;
 using System.ComponentModel;

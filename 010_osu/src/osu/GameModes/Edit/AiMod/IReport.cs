@@ -3,7 +3,7 @@
  */
 using osu.GameplayElements.HitObjects;
 
-namespace osu.GameModes.Edit.AIMod
+namespace osu.GameModes.Edit.AiMod
 {
     internal enum Severity {
         Info,

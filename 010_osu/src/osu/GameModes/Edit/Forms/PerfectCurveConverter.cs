@@ -6,12 +6,14 @@ using System.Linq;
 using System.Threading;
 using System.Windows.Forms;
 using Microsoft.Xna.Framework;
+using osu.GameplayElements.HitObjects;
 using osu.GameplayElements.HitObjects.Osu;
 using System.ComponentModel;
 using osu.Configuration;
 using osu.Graphics.Notifications;
 using Color = System.Drawing.Color;
 using Point = System.Drawing.Point;
+using MessageBoxIcon = System.Windows.Forms.MessageBoxIcon;
 
 namespace osu.GameModes.Edit.Forms
 {

@@ -1,20 +1,21 @@
 /*
- * The compose mode of the editor: the selected objects, the object under the cursor and the slider being
- * placed. Object positions are compared by their distance on the gamefield.
+ * The compose mode of the editor as its newer code and outside tools see it: the editor's selected
+ * objects, the object under the cursor and the slider being placed. Object positions are compared by
+ * their distance on the gamefield.
  */
 using System.Collections.Generic;
 using Microsoft.Xna.Framework;
 using osu.GameplayElements.HitObjects;
-using osu.GameplayElements.HitObjects.Osu;
 
 namespace osu.GameModes.Edit.Modes
 {
     internal class EditorModeCompose
     {
         protected readonly Editor editor;
-        internal List<HitObject> selectedObjects = new List<HitObject>();
-        internal HitObject hoveredObject;
-        internal SliderOsu sliderPlacementCircle;
+
+        internal List<HitObject> selectedObjects => editor.SelectedObjects;
+        internal HitObject hoveredObject => editor.HoveredObject;
+        internal Slider sliderPlacementCircle => editor.SliderPlacementCircle;
 
         public EditorModeCompose(Editor e)
         {
@@ -28,17 +29,12 @@ namespace osu.GameModes.Edit.Modes
 
         internal void Select(HitObject h)
         {
-            if (selectedObjects.Contains(h))
-                return;
-            selectedObjects.Add(h);
-            h.Selected = true;
+            editor.Select(h);
         }
 
         internal void SelectNone()
         {
-            foreach (HitObject h in selectedObjects)
-                h.Selected = false;
-            selectedObjects.Clear();
+            editor.SelectNone();
         }
     }
 }

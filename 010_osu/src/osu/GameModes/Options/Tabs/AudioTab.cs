@@ -1,6 +1,7 @@
 using osu.Graphics.Sprites;
 using osu.Graphics.UserInterface;
 using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Graphics;
 
 using osu.Localisation;
 using osu.Audio;

@@ -18,7 +18,7 @@ using osu.GameplayElements.Beatmaps;
 using osu.GameModes.Play.Components;
 using SDL3;
 using OSystem = System.OperatingSystem;
-using Color = Microsoft.Xna.Framework.Color;
+using Color = Microsoft.Xna.Framework.Graphics.Color;
 
 namespace osu.GameModes.Options.Tabs
 {
@@ -148,7 +148,7 @@ namespace osu.GameModes.Options.Tabs
             };
             backendDropdown.AddOption("OpenGL", GraphicsBackend.OpenGL);
             backendDropdown.AddOption("Vulkan", GraphicsBackend.Vulkan);
-            if (OSystem.IsWindows())
+            if (Environment.OSVersion.Platform == PlatformID.Win32NT)
             {
                 backendDropdown.AddOption("D3D11", GraphicsBackend.D3D11);
             }
@@ -215,11 +215,11 @@ namespace osu.GameModes.Options.Tabs
             pSprite psSkin = new pText("Skin", 24, new Vector2(480, y - 16), Vector2.Zero, 1, true, Color.White, true) { OriginType = OriginTypes.Centre };
             SpriteManager.Add(psSkin);
 
-            psSkin = new pSprite(TextureManager.Load("hit300g", true, false, true, SkinSource.All), FieldTypes.StandardSnapCentre, OriginTypes.Centre, ClockTypes.Game,
+            psSkin = new pSprite(SkinManager.Load("hit300g", true, false, true, SkinSource.All), FieldTypes.StandardSnapCentre, OriginTypes.Centre, ClockTypes.Game,
                 new Vector2(400, y - 16), 0.3f, true, Color.White) { CurrentScale = 0.8f };
             SpriteManager.Add(psSkin);
 
-            psSkin = new pSprite(TextureManager.Load("hit100k", true, false, true, SkinSource.All), FieldTypes.StandardSnapCentre, OriginTypes.Centre, ClockTypes.Game,
+            psSkin = new pSprite(SkinManager.Load("hit100k", true, false, true, SkinSource.All), FieldTypes.StandardSnapCentre, OriginTypes.Centre, ClockTypes.Game,
                 new Vector2(560, y - 16), 0.3f, true, Color.White) { CurrentScale = 0.8f };
             SpriteManager.Add(psSkin);
 
@@ -228,7 +228,7 @@ namespace osu.GameModes.Options.Tabs
                 new Vector2(480, y), Vector2.Zero, 1, true, Color.Black, false) { OriginType = OriginTypes.Centre };
             SpriteManager.Add(skinText);
 
-            psSkin = new pSprite(TextureManager.Load("menu-button-background", true, false, true, SkinSource.All), FieldTypes.StandardSnapCentre,
+            psSkin = new pSprite(SkinManager.Load("menu-button-background", true, false, true, SkinSource.All), FieldTypes.StandardSnapCentre,
                 OriginTypes.Centre, ClockTypes.Game, new Vector2(480, y), 0.8f, true, Color.White);
             psSkin.OnClick += changeSkin_OnClick;
             psSkin.CurrentScale = 0.7f;
@@ -236,6 +236,12 @@ namespace osu.GameModes.Options.Tabs
             psSkin.IsClickable = true;
             psSkin.HoverEffect = new Transformation(TransformationType.Scale, 0.7f, 1, 0, 200);
             SpriteManager.Add(psSkin);
+            if (psSkin.DrawWidth <= 1)
+            {
+                // The skin has no button image (a blank placeholder): the skin's name takes the click.
+                skinText.IsClickable = true;
+                skinText.OnClick += changeSkin_OnClick;
+            }
 
             // RIGHT COLUMN
 
@@ -325,7 +331,7 @@ namespace osu.GameModes.Options.Tabs
                 ConfigManager.sScreenshotFormat = (ImageFileFormat)sender;
             };
 
-            screenshotFormat.AddOption(LocalisationManager.GetString(OsuString.Options_Graphics_Screenshot1), (int)ImageFileFormat.Jpeg);
+            screenshotFormat.AddOption(LocalisationManager.GetString(OsuString.Options_Graphics_Screenshot1), (int)ImageFileFormat.Jpg);
             screenshotFormat.AddOption(LocalisationManager.GetString(OsuString.Options_Graphics_Screenshot2), (int)ImageFileFormat.Png);
             screenshotFormat.SetSelected((int)ConfigManager.sScreenshotFormat, true);
 

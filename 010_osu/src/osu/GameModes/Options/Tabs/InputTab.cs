@@ -1,8 +1,8 @@
 using System;
 using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using osu.Configuration;
-using osu.GameModes.Select;
 using osu.Graphics;
 using osu.Graphics.Renderers;
 using osu.Graphics.Sprites;
@@ -135,7 +135,7 @@ namespace osu.GameModes.Options.Tabs
 
         public override void Update(GameTime gameTime)
         {
-            bindingList.Update(gameTime);
+            bindingList.Update();
 
             if (GameBase.FadeState == FadeStates.Idle)
                 ConfigManager.sMouseSpeed = Math.Round(mouseSpeed.current, 1);

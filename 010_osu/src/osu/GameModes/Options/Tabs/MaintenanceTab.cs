@@ -1,8 +1,8 @@
 using System.Threading.Tasks;
 using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Graphics;
 using osu.Configuration;
 using osu.GameModes.Play;
-using osu.GameModes.Select;
 using osu.Graphics;
 using osu.Graphics.Notifications;
 using osu.Helpers;

@@ -4,6 +4,7 @@ using GeckoEngine.Gui.Components;
 using GeckoEngine.Gui.Enums;
 using GeckoEngine.Input.Drivers.Tablet;
 using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Graphics;
 using osu.Configuration;
 using osu.Graphics;
 using osu.Graphics.Notifications;

@@ -19,7 +19,7 @@ namespace osu.GameModes.Play.Rulesets
         private pSprite taikoInnerLeft, taikoInnerRight, taikoOuterLeft, taikoOuterRight;
         private List<pSprite> flyingCircles = new List<pSprite>();
 
-        public RulesetTaiko(Player player)
+        internal RulesetTaiko(Player player)
             : base(player)
         {
             player.OnUpdate += Update;
@@ -165,7 +165,7 @@ namespace osu.GameModes.Play.Rulesets
 
         internal override ComboCounter CreateComboCounter()
         {
-            return new ComboCounterTaiko(player);
+            return new ComboCounterTaiko(HitObjectManager.spriteManager);
         }
     }
 }

@@ -171,7 +171,7 @@ namespace osu.GameplayElements.Beatmaps.Calculation
             }
         }
 
-        internal static unsafe IntPtr BuildDifficultyAttrs(Beatmap b, PlayModes mode, uint mods, bool lazer)
+        internal static unsafe IntPtr BuildDifficultyAttrs(Beatmap b, PlayModes mode, uint mods, bool lazerRules)
         {
             var bytes = b.GetFileBytes(b.Filename);
             if (bytes == null) return IntPtr.Zero;
@@ -191,7 +191,7 @@ namespace osu.GameplayElements.Beatmaps.Calculation
                     return IntPtr.Zero;
                 }
 
-                return rosu_pp_calc_difficulty_attrs(map, mods, lazer);
+                return rosu_pp_calc_difficulty_attrs(map, mods, lazerRules);
             }
             finally
             {
@@ -204,10 +204,10 @@ namespace osu.GameplayElements.Beatmaps.Calculation
             return rosu_pp_attrs_max_combo(attrs);
         }
 
-        internal static double CalcPPFromAttrs(IntPtr attrs, uint mods, bool lazer,
-            uint passed, uint combo, uint n300, uint n100, uint n50, uint nMiss, uint nKatu, uint nGeki)
+        internal static double CalcPPFromAttrs(IntPtr attrs, uint mods, bool lazerRules,
+            uint totalHits, uint maxCombo, uint count300, uint count100, uint count50, uint countMiss, uint countKatu, uint countGeki)
         {
-            return rosu_pp_calc_pp_from_attrs(attrs, mods, lazer, passed, combo, n300, n100, n50, nMiss, nKatu, nGeki);
+            return rosu_pp_calc_pp_from_attrs(attrs, mods, lazerRules, totalHits, maxCombo, count300, count100, count50, countMiss, countKatu, countGeki);
         }
 
         internal static void FreeDifficultyAttrs(IntPtr attrs)
@@ -243,16 +243,16 @@ namespace osu.GameplayElements.Beatmaps.Calculation
                 uint passed;
                 if (mode == PlayModes.OsuMania)
                 {
-                    passed = (uint)score.count300 + (uint)score.count100 + score.count50 + score.countMiss + score.countKatu + score.countGeki;
+                    passed = (uint)(score.count300 + score.count100 + score.count50 + score.countMiss + score.countKatu + score.countGeki);
                 }
                 else
                 {
-                    passed = (uint)score.count300 + (uint)score.count100 + score.count50 + score.countMiss;
+                    passed = (uint)(score.count300 + score.count100 + score.count50 + score.countMiss);
                 }
                 if (passed == 0) return 0.0;
 
                 return CalcPPFromAttrs(attrs, mods, lazer, passed,
-                    maxCombo, score.count300, score.count100, score.count50, score.countMiss, score.countKatu, score.countGeki);
+                    maxCombo, (uint)score.count300, (uint)score.count100, (uint)score.count50, (uint)score.countMiss, (uint)score.countKatu, (uint)score.countGeki);
             }
             finally
             {

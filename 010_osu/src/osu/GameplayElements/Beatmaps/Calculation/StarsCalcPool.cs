@@ -29,7 +29,8 @@ namespace osu.GameplayElements.Beatmaps.Calculation
         internal StarsCalcPool()
         {
             MaxJobCount = Environment.ProcessorCount;
-            PowerLineStatus powerMode = SystemInformation.PowerStatus.PowerLineStatus;
+            // WinForms reads the power status on Windows alone; elsewhere it is unknown.
+            PowerLineStatus powerMode = Environment.OSVersion.Platform == PlatformID.Win32NT ? SystemInformation.PowerStatus.PowerLineStatus : PowerLineStatus.Unknown;
             UsingBatteryPower = powerMode == PowerLineStatus.Offline;
             if(UsingBatteryPower)
                 MaxJobCount /= 2; //Real senpai will run it on high performance anyway

@@ -21,19 +21,29 @@ namespace osu.GameplayElements.Scoring.Processors
         {
             get
             {
-                switch (HitValue & ~IncreaseScoreType.IsBonus)
+                switch (HitValue)
                 {
-                    case IncreaseScoreType.Hit10:
+                    case IncreaseScoreType.SliderTick:
+                    case IncreaseScoreType.FruitTick:
+                    case IncreaseScoreType.FruitTickTiny:
                         return 10;
-                    case IncreaseScoreType.Hit30:
-                    case IncreaseScoreType.Default:
+                    case IncreaseScoreType.SliderRepeat:
                         return 30;
                     case IncreaseScoreType.Hit50:
+                    case IncreaseScoreType.Hit50m:
+                    case IncreaseScoreType.Hit50k:
+                    case IncreaseScoreType.Hit50g:
                         return 50;
                     case IncreaseScoreType.Hit100:
-                    case IncreaseScoreType.GekiDefault:
+                    case IncreaseScoreType.Hit100m:
+                    case IncreaseScoreType.Hit100k:
+                    case IncreaseScoreType.Hit100g:
+                    case IncreaseScoreType.SpinnerSpinPoints:
                         return 100;
                     case IncreaseScoreType.Hit300:
+                    case IncreaseScoreType.Hit300m:
+                    case IncreaseScoreType.Hit300k:
+                    case IncreaseScoreType.SpinnerBonus:
                         return 300;
                     case IncreaseScoreType.Hit300g:
                         return 500;

@@ -27,7 +27,7 @@ namespace osu.GameplayElements.Scoring.Processors
             if (Changes.Count > 0 && storeStatistics)
             {
                 MaximumCombo = Changes.Last().ComboAtHit;
-                MaximumAccurateHits = Changes.Count(c => (c.HitValue & HitResult.Perfect) > 0);
+                MaximumAccurateHits = Changes.Count(c => c.HitValue >= IncreaseScoreType.Hit300);
                 ComboPortionMaximum = ComboPortion;
             }
 
@@ -44,7 +44,7 @@ namespace osu.GameplayElements.Scoring.Processors
 
             if (change.ComboIncrease)
             {
-                if (change.HitValue > HitResult.Miss)
+                if (change.HitValue > IncreaseScoreType.Miss)
                     change.ComboAtHit++;
                 else
                     change.ComboAtHit = 0;
@@ -57,7 +57,7 @@ namespace osu.GameplayElements.Scoring.Processors
 
         protected virtual void AddScoreChange(ScoreChange change)
         {
-            if ((change.HitValue & (HitResult.Hit300Bonus | HitResult.Hit100Bonus)) > 0)
+            if (change.HitValue == IncreaseScoreType.SpinnerSpinPoints || change.HitValue == IncreaseScoreType.SpinnerBonus)
                 BonusPortion += change.BaseHitValue;
             else
                 ComboPortion += change.BaseHitValue * (1 + change.ComboAtHit / 10.0);

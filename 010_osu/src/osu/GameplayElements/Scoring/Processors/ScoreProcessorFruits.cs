@@ -6,6 +6,10 @@ namespace osu.GameplayElements.Scoring.Processors
 {
     sealed class ScoreProcessorFruits : ScoreProcessor
     {
+        private double fruitTinyScale;
+        private int fruitTinyHitsMaximum;
+        private int fruitTinyHits;
+
         public ScoreProcessorFruits(Score score)
             : base(score)
         { }
@@ -27,7 +31,7 @@ namespace osu.GameplayElements.Scoring.Processors
 
         internal override void Reset(bool storeStatistics = false)
         {
-            int numTinyScoreChanges = Changes.Count(c => (c.HitValue & HitResults.Tiny) > 0);
+            int numTinyScoreChanges = Changes.Count(c => c.HitValue == IncreaseScoreType.FruitTickTiny);
             bool hadChanges = Changes.Count > 0;
 
             base.Reset(storeStatistics);
@@ -47,9 +51,9 @@ namespace osu.GameplayElements.Scoring.Processors
 
         protected override void AddScoreChange(ScoreChange change)
         {
-            if ((change.HitValue & HitResults.Tiny) > 0)
+            if (change.HitValue == IncreaseScoreType.FruitTickTiny)
                 ++fruitTinyHits;
-            else if ((change.HitValue & (HitResults.Miss | HitResults.SliderTick)) > 0)
+            else if (change.HitValue == IncreaseScoreType.FruitTick || change.HitValue == IncreaseScoreType.SpinnerBonus)
                 BonusPortion += change.BaseHitValue;
             else
                 ComboPortion += change.BaseHitValue * Math.Min(Math.Max(0.5, Math.Log(change.ComboAtHit, 4.0)), Math.Log(200.0, 4.0));

@@ -18,7 +18,7 @@ using osu_common;
 
 namespace osu.GameModes.Edit.AiMod.Rulesets
 {
-    public class AIErrors : AiModRuleset
+    internal class AIErrors : AiModRuleset
     {
         private const float ERROR_FACTOR = 0.05f;
         private const float MIN_SNAPPING_FACTOR = 0.01f;

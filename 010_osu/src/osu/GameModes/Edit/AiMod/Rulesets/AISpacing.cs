@@ -17,7 +17,7 @@ using osu_common;
 
 namespace osu.GameModes.Edit.AiMod.Rulesets
 {
-    public class AISpacing : AiModRuleset
+    internal class AISpacing : AiModRuleset
     {
         private const float ERROR_FACTOR = 0.05f;
         private const float MIN_SPACING_FACTOR = 0.01f;

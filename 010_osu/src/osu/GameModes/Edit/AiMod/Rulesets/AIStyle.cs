@@ -15,7 +15,7 @@ using osu.GameplayElements.Beatmaps;
 
 namespace osu.GameModes.Edit.AiMod.Rulesets
 {
-    public class AIStyle : AiModRuleset
+    internal class AIStyle : AiModRuleset
     {
         public AIStyle(Editor editor)
             : base(editor) { }

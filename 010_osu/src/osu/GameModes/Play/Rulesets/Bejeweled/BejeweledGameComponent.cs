@@ -12,7 +12,9 @@ using osu.Graphics.Skinning;
 using osu.Graphics.Sprites;
 using osu.GameModes.Menus;
 using osu.Helpers;
+using GeckoEngine.Helpers;
 using osu.Input;
+using osu.Localisation;
 using osu.Input.Handlers;
 using osu.Online;
 using osu_common;
@@ -215,10 +217,10 @@ namespace osu.GameModes.Play.Rulesets.Bejeweled
                 gemTextures = new pTexture[]
                 {
               SkinManager.Load("options-GaldaRex", SkinSource.Osu),
-              SkinManager.Load((stdExists ? "mode-osu-small" : ConfigManager.sSkinStyle == SkinStyle.Old || ConfigManager.sPreferOldGraphics ? "mode-osu-small" : "mode2013-osu-small"), SkinSource.All),
-              SkinManager.Load((flzExists ? "mode-fruits-small" : ConfigManager.sSkinStyle == SkinStyle.Old || ConfigManager.sPreferOldGraphics ? "mode-fruits-small" : "mode2013-fruits-small"), SkinSource.All),
-              SkinManager.Load((tkoExists ? "mode-taiko-small" : ConfigManager.sSkinStyle == SkinStyle.Old || ConfigManager.sPreferOldGraphics ? "mode-taiko-small" : "mode2013-taiko-small"), SkinSource.All),
-              SkinManager.Load((mnaExists ? "mode-mania-small" : ConfigManager.sSkinStyle == SkinStyle.Old || ConfigManager.sPreferOldGraphics ? "mode-mania-small" : "mode2013-mania-small"), SkinSource.All),
+              SkinManager.Load((stdExists ? "mode-osu-small" : ConfigManager.sSkinStyle == SkinSource.Stable2008 || ConfigManager.sPreferOldGraphics ? "mode-osu-small" : "mode2013-osu-small"), SkinSource.All),
+              SkinManager.Load((flzExists ? "mode-fruits-small" : ConfigManager.sSkinStyle == SkinSource.Stable2008 || ConfigManager.sPreferOldGraphics ? "mode-fruits-small" : "mode2013-fruits-small"), SkinSource.All),
+              SkinManager.Load((tkoExists ? "mode-taiko-small" : ConfigManager.sSkinStyle == SkinSource.Stable2008 || ConfigManager.sPreferOldGraphics ? "mode-taiko-small" : "mode2013-taiko-small"), SkinSource.All),
+              SkinManager.Load((mnaExists ? "mode-mania-small" : ConfigManager.sSkinStyle == SkinSource.Stable2008 || ConfigManager.sPreferOldGraphics ? "mode-mania-small" : "mode2013-mania-small"), SkinSource.All),
               SkinManager.Load("selection-ranked", SkinSource.Osu),
               SkinManager.Load("scorebar-kidanger", SkinSource.All)
                 };
@@ -241,10 +243,10 @@ namespace osu.GameModes.Play.Rulesets.Bejeweled
                 gemTextures = new pTexture[]
                 {
               SkinManager.Load("options-GaldaRex", SkinSource.Osu),
-              SkinManager.Load(ConfigManager.sSkinStyle == SkinStyle.Old || ConfigManager.sPreferOldGraphics ? "mode-osu-small" : "mode2013-osu-small", SkinSource.Osu),
-              SkinManager.Load(ConfigManager.sSkinStyle == SkinStyle.Old || ConfigManager.sPreferOldGraphics ? "mode-fruits-small" : "mode2013-fruits-small", SkinSource.Osu),
-              SkinManager.Load(ConfigManager.sSkinStyle == SkinStyle.Old || ConfigManager.sPreferOldGraphics ? "mode-taiko-small" : "mode2013-taiko-small", SkinSource.Osu),
-              SkinManager.Load(ConfigManager.sSkinStyle == SkinStyle.Old || ConfigManager.sPreferOldGraphics ? "mode-mania-small" : "mode2013-mania-small", SkinSource.Osu),
+              SkinManager.Load(ConfigManager.sSkinStyle == SkinSource.Stable2008 || ConfigManager.sPreferOldGraphics ? "mode-osu-small" : "mode2013-osu-small", SkinSource.Osu),
+              SkinManager.Load(ConfigManager.sSkinStyle == SkinSource.Stable2008 || ConfigManager.sPreferOldGraphics ? "mode-fruits-small" : "mode2013-fruits-small", SkinSource.Osu),
+              SkinManager.Load(ConfigManager.sSkinStyle == SkinSource.Stable2008 || ConfigManager.sPreferOldGraphics ? "mode-taiko-small" : "mode2013-taiko-small", SkinSource.Osu),
+              SkinManager.Load(ConfigManager.sSkinStyle == SkinSource.Stable2008 || ConfigManager.sPreferOldGraphics ? "mode-mania-small" : "mode2013-mania-small", SkinSource.Osu),
               SkinManager.Load("selection-ranked", SkinSource.Osu),
               SkinManager.Load("scorebar-kidanger", SkinSource.Osu)
                 };

@@ -15,6 +15,7 @@ using osu.Input.Handlers;
 using osu.Online;
 using osu_common.Helpers;
 using osu.Input;
+using osu.Localisation;
 using osu.GameplayElements.Events;
 using System.ComponentModel;
 using System.Threading;

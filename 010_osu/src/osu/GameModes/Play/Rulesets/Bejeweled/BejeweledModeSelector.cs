@@ -15,6 +15,7 @@ using osu.GameModes.Menus;
 using osu.Audio;
 using osu.Configuration;
 using osu.Input;
+using osu.Localisation;
 using osu.Graphics.Renderers;
 using osu_common.Helpers;
 

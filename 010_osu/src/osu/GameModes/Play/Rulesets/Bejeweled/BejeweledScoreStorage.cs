@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using Newtonsoft.Json;
 using osu_common.Helpers;
+using osu.Helpers;
 
 namespace osu.GameModes.Play.Rulesets.Bejeweled
 {

@@ -5,10 +5,8 @@ using osu.Graphics;
 using osu.Graphics.Renderers;
 using osu.Graphics.Skinning;
 using osu.Graphics.Sprites;
-using osu.Graphics.Transitions;
 using osu.Graphics.UserInterface;
 using osu.Input.Handlers;
-using osu.Input.Sets;
 using osu_common;
 using osu_common.Libraries.NetLib;
 using System;
@@ -81,7 +79,7 @@ namespace osu.GameModes.Play.Rulesets.Blackjack
 
             backgroundTexture = SkinManager.Load("special-background");
 
-            if (backgroundTexture == null || backgroundTexture.isDisposed)
+            if (backgroundTexture == null || backgroundTexture.IsDisposed)
             {
                 backgroundTexture = SkinManager.Load("menu-background", SkinSource.Osu);
             }

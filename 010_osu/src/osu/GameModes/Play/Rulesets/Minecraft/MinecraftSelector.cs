@@ -173,7 +173,7 @@ namespace osu.GameModes.Play.Rulesets.Minecraft
             pTexture _background = SkinManager.Load(@"special-background", SkinSource.All);
 
             bool dark = true;
-            if (_background == null || _background.isDisposed)
+            if (_background == null || _background.IsDisposed)
             {
                 _background = SkinManager.Load(@"menu-background", SkinSource.Osu);
                 dark = false;

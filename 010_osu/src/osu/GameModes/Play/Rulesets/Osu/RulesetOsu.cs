@@ -48,7 +48,7 @@ namespace osu.GameModes.Play.Rulesets.Osu
                     if (hitObjectManager.currentHitObjectIndex +1 < hitObjectManager.hitObjectsCount &&
                         Math.Abs(hitObjectManager.hitObjects[hitObjectManager.currentHitObjectIndex + 1].StartTime - AudioEngine.Time) <= 3000)
                         MouseIdleTime = 0;
-                    else if (Vector2.Distance(MouseHandler.MousePosition, MouseLastPosition) < 3 && !InputManager.leftCond && !InputManager.rightCond)
+                    else if (Vector2.Distance(MouseManager.MousePosition, MouseLastPosition) < 3 && !InputManager.leftCond && !InputManager.rightCond)
                         MouseIdleTime += GameBase.ElapsedMilliseconds;
                     else
                         MouseIdleTime = 0;
@@ -56,14 +56,14 @@ namespace osu.GameModes.Play.Rulesets.Osu
                 else
                     MouseIdleTime = 0;
 
-                MouseLastPosition = MouseHandler.MousePosition;
+                MouseLastPosition = MouseManager.MousePosition;
                 // The cursor hides once it has been idle for more than 3000 ms, and never during
                 // replay playback.
                 return MouseIdleTime > 3000 && !InputManager.ReplayMode;
             }
         }
 
-        public RulesetOsu(Player player)
+        internal RulesetOsu(Player player)
             : base(player)
         {
         }
@@ -117,8 +117,8 @@ namespace osu.GameModes.Play.Rulesets.Osu
             {
                 // Takes away the window offset and scale, clamps the cursor to 0..640 horizontally
                 // and 0..480 vertically, then adds back the scaled X offset.
-                Vector2 mousePos = new Vector2(Math.Max(0, Math.Min(640, (InputManager.s_Cursor.CurrentPosition.X - GameBase.WindowOffsetX) / GameBase.WindowRatio)) + GameBase.WindowOffsetXScaled,
-                    Math.Max(0, Math.Min(480, InputManager.s_Cursor.CurrentPosition.Y / GameBase.WindowRatio)));
+                Vector2 mousePos = new Vector2(Math.Max(0, Math.Min(640, (InputManager.cursor.CurrentPosition.X - GameBase.WindowOffsetX) / GameBase.WindowRatio)) + GameBase.WindowOffsetXScaled,
+                    Math.Max(0, Math.Min(480, InputManager.cursor.CurrentPosition.Y / GameBase.WindowRatio)));
                 // Moves the spotlight towards the cursor with an eased tween over 120 rather than
                 // jumping straight to it.
                 s_Flashlight.CurrentPosition = SpriteManager.TweenValues(s_Flashlight.CurrentPosition, mousePos, (float)GameBase.ElapsedMilliseconds, 0, 120, EasingTypes.In);

@@ -51,7 +51,9 @@ namespace osu.GameplayElements.Beatmaps.Difficulty.Skills
             }
 
             currentStrain *= strainDecay(current.DeltaTime);
-            currentStrain += StrainValueOf(current) * SkillMultiplier;
+            // A skill may work on the decayed strain itself while it values the object (taiko reading does).
+            double value = StrainValueOf(current) * SkillMultiplier;
+            currentStrain += value;
             currentSectionPeak = Math.Max(currentStrain, currentSectionPeak);
             lastTime = current.StartTime;
 

@@ -73,7 +73,7 @@ namespace osu.GameplayElements.Beatmaps.Difficulty.Rulesets.Catch
             return attributes.StarRating;
         }
 
-        protected override Skills.Skill[] CreateSkills(Mods mods) => new Skill[] { new Movement(mods) };
+        protected override Skill[] CreateSkills(Mods mods) => new Skill[] { new Movement(mods, CatchDifficultyHitObject.NormalizedHitObjectRadius, TimeRate) };
 
         protected override DifficultyAttributes CreateDifficultyAttributes(Skill[] skills)
         {

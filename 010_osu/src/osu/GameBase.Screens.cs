@@ -1,0 +1,19 @@
+namespace osu
+{
+    public partial class GameBase
+    {
+        /// <summary>
+        /// The look of the frame counter.
+        /// </summary>
+        internal enum fpsStyles
+        {
+            Classic,
+            Mid2014
+        }
+
+        /// <summary>
+        /// The client runs as a tournament spectator client.
+        /// </summary>
+        internal static bool Tournament;
+    }
+}

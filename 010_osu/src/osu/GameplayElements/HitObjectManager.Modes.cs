@@ -1,0 +1,64 @@
+/*
+ * What the managers of the other play modes build on: the skin's combo colours, the loader's steps a
+ * mode may take its own way (a slider or spinner may stand as several objects of that mode, and the loaded
+ * objects may be processed once more), and the report of a judgement a mode makes itself.
+ */
+using System.Collections.Generic;
+using Microsoft.Xna.Framework.Graphics;
+using osu.GameplayElements.Events;
+using osu.GameplayElements.HitObjects;
+using osu.GameplayElements.Scoring;
+
+namespace osu.GameplayElements
+{
+    public partial class HitObjectManager
+    {
+        internal static List<Color> ComboColours = new List<Color>();
+
+        /// <summary>
+        /// Fills ComboColours for a mode whose objects take their colour from it.
+        /// </summary>
+        internal virtual void ComboColoursReset()
+        {
+        }
+
+        internal void Add(HitObject h)
+        {
+            hitObjects.Add(h);
+        }
+
+        protected virtual void AddSlider(Slider s)
+        {
+            Add(s);
+        }
+
+        protected virtual void AddSpinner(Spinner s)
+        {
+            Add(s);
+        }
+
+        protected virtual void PostProcessing()
+        {
+        }
+
+        internal virtual void UpdateVariables(bool redrawSliders, bool lazy)
+        {
+            UpdateVariables(ModManager.ModStatus);
+        }
+
+        /// <summary>
+        /// Reports a judgement the mode made on h, with the combo-end sound ("g", "b" or none); objects that
+        /// count for no combo leave it alone.
+        /// </summary>
+        protected void OnHit(IncreaseScoreType value, string comboBonus, HitObject h)
+        {
+            h.scoreValue = value;
+            ForcedHit?.Invoke(value, h.CountCombo, comboBonus);
+            if (value > 0)
+            {
+                EventManager.InvokeOnHitObjectHit(h);
+                EventManager.InvokeOnHitSound(h.SoundType);
+            }
+        }
+    }
+}

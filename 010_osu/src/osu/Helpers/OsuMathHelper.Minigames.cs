@@ -1,0 +1,10 @@
+namespace osu.Helpers
+{
+    internal static partial class OsuMathHelper
+    {
+        /// <summary>
+        /// The value the fraction t of the way from a to b.
+        /// </summary>
+        internal static float Lerp(float a, float b, float t) => a + (b - a) * t;
+    }
+}

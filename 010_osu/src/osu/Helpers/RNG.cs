@@ -1,0 +1,16 @@
+using System;
+
+namespace osu.Helpers
+{
+    /// <summary>
+    /// The game's shared random numbers.
+    /// </summary>
+    internal static class RNG
+    {
+        private static readonly Random random = new Random();
+
+        internal static float NextSingle() => (float)random.NextDouble();
+
+        internal static float NextSingle(float min, float max) => min + NextSingle() * (max - min);
+    }
+}

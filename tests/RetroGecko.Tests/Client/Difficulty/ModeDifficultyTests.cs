@@ -1,0 +1,110 @@
+using System;
+using System.IO;
+using System.Text;
+using System.Threading;
+using osu.GameplayElements.Beatmaps;
+using osu.GameplayElements.Scoring;
+using osu_common;
+using Xunit;
+
+namespace RetroGecko.Tests.Client.Difficulty;
+
+[Collection("Client statics")]
+public class ModeDifficultyTests : IDisposable
+{
+    private readonly string oldDirectory = Environment.CurrentDirectory;
+    private readonly string root = Path.Combine(Path.GetTempPath(), "rg-modes-difficulty-" + Guid.NewGuid().ToString("N"));
+
+    public ModeDifficultyTests()
+    {
+        Directory.CreateDirectory(root);
+        Environment.CurrentDirectory = root;
+        ModManager.ModStatus = Mods.None;
+    }
+
+    public void Dispose()
+    {
+        BeatmapManager.BeatmapAvailable.Clear();
+        BeatmapManager.Current = null;
+        Environment.CurrentDirectory = oldDirectory;
+        Directory.Delete(root, true);
+    }
+
+    /// <summary>
+    /// A small map of the mode at 180 BPM: notes on the beat across the field, then a stream of 1/4s with
+    /// don/kat (whistle, clap) changes, and a slider at the end.
+    /// </summary>
+    internal static Beatmap WriteMap(PlayModes mode, string version = "Hard")
+    {
+        StringBuilder map = new StringBuilder($@"osu file format v14
+
+[General]
+AudioFilename: audio.mp3
+Mode: {(int)mode}
+
+[Metadata]
+Title:Modes
+Artist:Someone
+Creator:Mapper
+Version:{version}
+
+[Difficulty]
+HPDrainRate:5
+CircleSize:4
+OverallDifficulty:7
+ApproachRate:8
+SliderMultiplier:1.6
+SliderTickRate:1
+
+[TimingPoints]
+0,333.333,4,1,0,100,1,0
+
+[HitObjects]
+");
+        int time = 1000;
+        for (int i = 0; i < 24; i++, time += 333)
+            map.AppendLine($"{64 + i % 4 * 128},192,{time},{(i % 4 == 0 ? 5 : 1)},{(i % 3 == 0 ? 2 : 0)}");
+        for (int i = 0; i < 32; i++, time += 83)
+            map.AppendLine($"{64 + (i * 5) % 4 * 128},192,{time},1,{(i % 4 < 2 ? 0 : 8)}");
+        map.AppendLine($"100,300,{time + 250},6,0,B|250:200|400:300,2,300");
+
+        string dir = Path.Combine(BeatmapManager.SongsDirectory, mode.ToString());
+        Directory.CreateDirectory(dir);
+        File.WriteAllText(Path.Combine(dir, "map.osu"), map.ToString());
+        BeatmapManager.ProcessBeatmaps();
+        return BeatmapManager.BeatmapAvailable.Find(b => b.PlayMode == mode);
+    }
+
+    [Theory]
+    [InlineData(PlayModes.Taiko)]
+    public void StarRatingOfEachModeRisesWithTheClockRate(PlayModes mode)
+    {
+        Beatmap beatmap = WriteMap(mode);
+        double stars(Mods mods)
+        {
+            using (var calculator = beatmap.CreateDifficultyCalculator(mode))
+                return calculator.GetDifficulty(mods, null, null);
+        }
+
+        double normal = stars(Mods.None);
+
+        Assert.True(normal > 0);
+        Assert.True(stars(Mods.DoubleTime) > normal);
+        Assert.True(stars(Mods.HalfTime) < normal);
+    }
+
+    [Fact]
+    public void SongSelectAsksForEachMapsStarsInTheModeItIsPlayedIn()
+    {
+        Beatmap taiko = WriteMap(PlayModes.Taiko);
+        ModManager.ModStatus = Mods.DoubleTime;
+
+        BeatmapManager.ScheduleStarRatings();
+
+        double stars = -1;
+        for (int i = 0; i < 600 && !taiko.ModsToTaikoDifficultyStars.TryGetValue(Mods.DoubleTime, out stars); i++)
+            Thread.Sleep(50);
+        Assert.True(stars > 0);
+        Assert.Empty(taiko.ModsToOsuDifficultyStars);
+    }
+}

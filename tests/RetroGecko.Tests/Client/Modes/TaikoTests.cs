@@ -1,0 +1,193 @@
+using System;
+using System.IO;
+using System.Threading;
+using System.Windows.Forms;
+using Microsoft.Xna.Framework;
+using osu;
+using osu.Audio;
+using osu.GameModes.Play;
+using osu.GameplayElements;
+using osu.GameplayElements.Beatmaps;
+using osu.GameplayElements.HitObjects;
+using osu.GameplayElements.Scoring;
+using osu.GameplayElements.Scoring.Processors;
+using osu.Graphics.Sprites;
+using osu.Input;
+using osu_common;
+using Xunit;
+
+namespace RetroGecko.Tests.Client.Modes;
+
+/// <summary>
+/// The drum mode as a user plays it: a taiko map through the player with the bound keys (the first and
+/// third for a don, the second and fourth for a kat) to its results, and failed with no input; and the
+/// drum rule that the wrong key misses.
+/// </summary>
+[Collection("Client statics")]
+public class TaikoTests : IDisposable
+{
+    private sealed class Window : Form
+    {
+        internal void Key(Keys key)
+        {
+            OnKeyDown(new KeyEventArgs(key));
+            OnKeyUp(new KeyEventArgs(key));
+        }
+    }
+
+    // A don, a kat (whistle), a don, a kat (clap) and a one-beat drum roll.
+    private const string taikoMap = "osu file format v14\n\n[General]\nAudioFilename: audio.wav\nAudioLeadIn: 0\nMode: 1\n\n" +
+        "[Metadata]\nTitle:Drums\nArtist:Someone\nCreator:Tester\nVersion:Taiko\n\n" +
+        "[Difficulty]\nHPDrainRate:5\nCircleSize:5\nOverallDifficulty:2\nApproachRate:5\nSliderMultiplier:1.4\nSliderTickRate:1\n\n" +
+        "[TimingPoints]\n0,500,4,1,0,100,1,0\n\n" +
+        "[HitObjects]\n256,192,600,5,0\n256,192,1100,1,2\n256,192,1600,1,0\n256,192,2100,1,8\n256,192,2600,2,0,L|356:192,1,140\n";
+
+    private readonly string oldDirectory = Environment.CurrentDirectory;
+    private readonly string root = Path.Combine(Path.GetTempPath(), "rg-taiko-" + Guid.NewGuid().ToString("N"));
+    private readonly Window window = new Window();
+    private Player player;
+
+    public TaikoTests()
+    {
+        Directory.CreateDirectory(root);
+        Environment.CurrentDirectory = root;
+        if (GameBase.Instance == null)
+            new GameBase(null);
+        GameBase.spriteManager ??= new SpriteManager();
+        GameBase.spriteManagerOverlay ??= new SpriteManager();
+        GameBase.spriteManagerOverlayHighest ??= new SpriteManager();
+        GameBase.graphics ??= (GraphicsDeviceManager)GameBase.Instance.Services.GetService(typeof(IGraphicsDeviceManager));
+        InputManager.Initialize(window);
+        InputManager.HandleInput = true;
+        InputManager.ReplayMode = false;
+        GameBase.Mode = OsuModes.Play;
+        GameBase.FadeState = FadeStates.Idle;
+        GameBase.Scheduler.Update();
+        AudioEngine.Update();
+        AudioEngine.SetPlaybackRate(1);
+        ModManager.ModStatus = Mods.None;
+    }
+
+    public void Dispose()
+    {
+        player?.Dispose();
+        GameBase.Scheduler.Update();
+        GameBase.FadeState = FadeStates.Idle;
+        GameBase.Mode = OsuModes.Unknown;
+        ModManager.Reset();
+        Player.Mode = PlayModes.Osu;
+        InputManager.ReplayMode = false;
+        InputManager.MouseButtonInstantRelease = false;
+        AudioEngine.FreeMusic();
+        BeatmapManager.BeatmapAvailable.Clear();
+        BeatmapManager.Current = null;
+        window.Dispose();
+        Environment.CurrentDirectory = oldDirectory;
+        Directory.Delete(root, true);
+    }
+
+    private static void load(string folder, string map)
+    {
+        string dir = Path.Combine(BeatmapManager.SongsDirectory, folder);
+        Directory.CreateDirectory(dir);
+        File.WriteAllBytes(Path.Combine(dir, "audio.wav"), AudioTests.Wav(6));
+        File.WriteAllText(Path.Combine(dir, "map.osu"), map);
+        BeatmapManager.ProcessBeatmaps();
+        BeatmapManager.Current = Assert.Single(BeatmapManager.BeatmapAvailable);
+    }
+
+    /// <summary>
+    /// Starts the player on the current map and runs frames as the game loop does until it asks for another
+    /// screen; press is asked each frame for a key to press now.
+    /// </summary>
+    private void play(Func<int, Keys> press)
+    {
+        player = new Player(GameBase.Instance);
+        player.Initialize();
+        GameBase.FadeState = FadeStates.Idle;
+        DateTime until = DateTime.Now.AddMilliseconds(15000);
+        while (GameBase.FadeState != FadeStates.Out && DateTime.Now < until)
+        {
+            AudioEngine.Update();
+            Keys key = press(AudioEngine.Time);
+            if (key != Keys.None)
+                window.Key(key);
+            InputManager.UpdateFrame();
+            player.Update(new GameTime());
+            GameBase.Scheduler.Update();
+            Thread.Sleep(5);
+        }
+    }
+
+    [Fact]
+    public void TaikoMapPlaysWithTheDrumKeysToItsResultsWithAScoreFromTheStandardProcessor()
+    {
+        load("taiko", taikoMap);
+        int[] times = { 600, 1100, 1600, 2100, 2650, 2800 };
+        Keys[] keys = { Keys.Z, Keys.X, Keys.C, Keys.V, Keys.Z, Keys.C };
+        int next = 0;
+        play(time =>
+        {
+            if (next >= times.Length || time < times[next])
+                return Keys.None;
+            return keys[next++];
+        });
+
+        Score score = Player.currentScore;
+        Assert.Equal(FadeStates.Out, GameBase.FadeState);
+        Assert.Equal(PlayModes.Taiko, Player.Mode);
+        Assert.True(score.pass);
+        Assert.Equal(0, score.countMiss);
+        // Four drum hits and the roll, whose two hits were enough for its 300.
+        Assert.Equal(5, score.count300 + score.count100 + score.count50);
+        Assert.IsType<ScoreProcessorOsu>(score.Processor);
+        // A perfect play is worth a million; each hit on the roll earns 100 more.
+        Assert.Equal(1000200, score.Processor.TotalScore);
+        Assert.Equal(score.Processor.TotalScore, score.totalScore);
+    }
+
+    [Fact]
+    public void TaikoMapFailsWithNoInput()
+    {
+        string many = taikoMap;
+        for (int t = 3200; t < 5600; t += 150)
+            many += "256,192," + t + ",1,0\n";
+        load("taiko", many);
+
+        play(time => Keys.None);
+
+        Assert.True(Player.Failed);
+        Assert.Equal(0, Player.currentScore.count300);
+    }
+
+    [Fact]
+    public void TaikoDrumHitsGoByTimeAndTheWrongKeyIsAMiss()
+    {
+        load("taiko", taikoMap);
+        HitObjectManager hom = new HitObjectManager(new HitFactoryTaiko());
+        hom.LoadFile();
+        Assert.IsType<HitCircleTaiko>(hom.hitObjects[0]);
+        Assert.IsType<SliderTaiko>(hom.hitObjects[4]);
+
+        IncreaseScoreType hitWith(Keys key, int time)
+        {
+            AudioEngine.Time = time;
+            hom.Update();
+            window.Key(key);
+            InputManager.UpdateFrame();
+            // Wherever the cursor is, the drum hit due now is the one struck.
+            HitObject h = hom.FindCircleAt(500, 0, true);
+            IncreaseScoreType result = h == null ? IncreaseScoreType.Ignore : hom.Hit(h);
+            InputManager.UpdateFrame();
+            return result;
+        }
+
+        // A don struck with a kat key, a kat with a don key: both misses.
+        Assert.Equal(IncreaseScoreType.Miss, hitWith(Keys.X, 600));
+        Assert.Equal(IncreaseScoreType.Miss, hitWith(Keys.C, 1100));
+        // Right keys: a don with the third key, a kat with the fourth; nothing is due far from a hit's time.
+        Assert.Equal(IncreaseScoreType.Hit300, hitWith(Keys.C, 1600));
+        Assert.Equal(IncreaseScoreType.Ignore, hitWith(Keys.V, 1800));
+        Assert.Equal(IncreaseScoreType.Hit100, hitWith(Keys.V, 2100 + HitObjectManager.hitWindow300 + 10));
+    }
+}

@@ -1,0 +1,169 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Drawing.Imaging;
+using System.IO;
+using System.IO.Compression;
+using System.Reflection;
+using osu;
+using osu.Configuration;
+using osu.GameModes.Options;
+using osu.GameModes.Options.Tabs;
+using osu.GameplayElements.Beatmaps;
+using osu.GameplayElements.Events;
+using osu.Graphics.Skinning;
+using osu.Graphics.Sprites;
+using osu.Graphics.UserInterface;
+using osu.Input;
+using Xunit;
+using Keys = Microsoft.Xna.Framework.Input.Keys;
+
+namespace RetroGecko.Tests.Client.Options;
+
+[Collection("Client statics")]
+public class OptionsScreensTests : IDisposable
+{
+    private readonly string userPath = Path.Combine(Path.GetTempPath(), "options2-" + Guid.NewGuid().ToString("N"));
+    private readonly string previousDirectory = Environment.CurrentDirectory;
+
+    public OptionsScreensTests()
+    {
+        if (GameBase.Instance == null)
+            new GameBase(null);
+
+        Directory.CreateDirectory(userPath);
+        Environment.CurrentDirectory = userPath;
+        ConfigManager.ConfigFilePath = Path.Combine(userPath, "osu!.test.cfg");
+        ConfigManager.Configuration.Clear();
+        ConfigManager.ConfigurationInt.Clear();
+    }
+
+    public void Dispose()
+    {
+        ConfigManager.sSkin = "Default";
+        SkinManager.LoadSkin(true);
+        Environment.CurrentDirectory = previousDirectory;
+        Directory.Delete(userPath, true);
+    }
+
+    private static T field<T>(object owner, string name) =>
+        (T)owner.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(owner);
+
+    [Fact]
+    public void SkinPickedInTheSkinScreenLoadsItsImages()
+    {
+        string folder = Path.Combine(userPath, "Skins", "Blue");
+        Directory.CreateDirectory(folder);
+        File.WriteAllText(Path.Combine(folder, "skin.ini"), "[General]\nName: Blue Skin\nAuthor: someone\n");
+        using (Bitmap bitmap = new Bitmap(16, 8))
+            bitmap.Save(Path.Combine(folder, "menu-button-background.png"), ImageFormat.Png);
+
+        OptionsSkin picker = new OptionsSkin(GameBase.Instance);
+        try
+        {
+            pSprite entry = field<SpriteManager>(picker, "spriteManager").SpriteList.Find(s => Equals(s.Tag, "Blue"));
+            entry.Click();
+
+            Assert.Equal("Blue", ConfigManager.sSkin);
+            Assert.Equal("Blue Skin", SkinManager.Current.SkinName);
+            Assert.Equal(16, SkinManager.Load("menu-button-background").Width);
+        }
+        finally
+        {
+            picker.Dispose();
+        }
+    }
+
+    [Fact]
+    public void DimLevelFromTheGraphicsTabIsSavedAndDimsTheBackground()
+    {
+        GraphicsTab tab = new GraphicsTab(GameBase.Instance);
+        tab.InitializeTab();
+        try
+        {
+            field<pSliderBar>(tab, "backgroundDim").SetValue(70, false);
+            ConfigManager.SaveConfig();
+            ConfigManager.gDimLevel = 0;
+            ConfigManager.LoadConfig();
+
+            Assert.Equal(70, (int)ConfigManager.gDimLevel);
+            new EventManager(new Beatmap(), new List<string>()).Dispose();
+            Assert.Equal(70, EventManager.UserDimLevel);
+        }
+        finally
+        {
+            tab.Dispose();
+        }
+    }
+
+    [Fact]
+    public void OutOfRangeDimIsClampedAndAnUnreadableEntryIsRefused()
+    {
+        GraphicsTab tab = new GraphicsTab(GameBase.Instance);
+        tab.InitializeTab();
+        try
+        {
+            field<pSliderBar>(tab, "backgroundDim").SetValue(250, false);
+            Assert.Equal(100, (int)ConfigManager.gDimLevel);
+
+            ConfigManager.SaveConfig();
+            File.WriteAllText(ConfigManager.ConfigFilePath, "gDimLevel = \nsOffset = lots\n");
+            ConfigManager.sOffset = 12;
+            ConfigManager.LoadConfig();
+            Assert.Equal(100, (int)ConfigManager.gDimLevel);
+            Assert.Equal(12, ConfigManager.sOffset);
+        }
+        finally
+        {
+            tab.Dispose();
+        }
+    }
+
+    [Fact]
+    public void PlayButtonsAreBoundThroughTheBindingList()
+    {
+        Keys previous = ConfigManager.sKeyboardBind3;
+        try
+        {
+            BindingManager.Set(Bindings.Main2, Keys.Q);
+            ConfigManager.sKeyboardBind3 = Keys.C;
+            ConfigManager.LoadConfig();
+
+            Assert.Equal(Keys.Q, ConfigManager.sKeyboardBind3);
+            Assert.Equal(Bindings.Main2, BindingManager.CheckKey(Keys.Q));
+            Assert.StartsWith("_", BindingManager.BindingNames[(int)Bindings._Buttons]);
+        }
+        finally
+        {
+            ConfigManager.sKeyboardBind3 = previous;
+        }
+    }
+
+    [Fact]
+    public void DownloadedPackageIsImportedIntoTheSongList()
+    {
+        string songs = BeatmapManager.SongsDirectory;
+        Directory.CreateDirectory(songs);
+        using (ZipArchive zip = ZipFile.Open(Path.Combine(songs, "tutorial.osz"), ZipArchiveMode.Create))
+        using (StreamWriter writer = new StreamWriter(zip.CreateEntry("tutorial.osu").Open()))
+            writer.Write("osu file format v14\n\n[General]\nAudioFilename: audio.mp3\n\n[Metadata]\nTitle:Tutorial\n\n[TimingPoints]\n0,500,4,1,0,100,1,0\n\n[HitObjects]\n100,100,1000,1,0\n");
+        File.WriteAllText(Path.Combine(songs, "broken.osz"), "not a package");
+
+        bool told = false;
+        EventHandler tell = (s, e) => told = true;
+        BeatmapManager.NewBeatmapInfo += tell;
+        try
+        {
+            BeatmapImport.ForceRun();
+        }
+        finally
+        {
+            BeatmapManager.NewBeatmapInfo -= tell;
+        }
+
+        Assert.True(told);
+        Assert.False(File.Exists(Path.Combine(songs, "tutorial.osz")));
+        Assert.True(File.Exists(Path.Combine(songs, "broken.osz")));
+        Assert.Contains(BeatmapManager.Beatmaps, b => b.Title == "Tutorial");
+    }
+}

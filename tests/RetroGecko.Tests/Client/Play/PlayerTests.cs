@@ -1,0 +1,213 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
+using Microsoft.Xna.Framework;
+using osu;
+using osu.Audio;
+using osu.GameModes.Play;
+using osu.GameplayElements;
+using osu.GameplayElements.Beatmaps;
+using osu.GameplayElements.HitObjects;
+using osu.GameplayElements.Scoring;
+using osu.Graphics.Sprites;
+using osu.Input;
+using osu_common;
+using osu_common.Bancho.Objects;
+using Xunit;
+using ButtonState = Microsoft.Xna.Framework.Input.ButtonState;
+
+namespace RetroGecko.Tests.Client.Play;
+
+/// <summary>
+/// The player as a user meets it: the Autoplay mod plays the beatmap to its results, Escape pauses and the
+/// pause menu's back button leaves for song select, and a replay's frames drive the cursor and buttons.
+/// </summary>
+[Collection("Client statics")]
+public class PlayerTests : IDisposable
+{
+    private sealed class Window : Form
+    {
+        internal void Key(Keys key)
+        {
+            OnKeyDown(new KeyEventArgs(key));
+            OnKeyUp(new KeyEventArgs(key));
+        }
+
+        internal void Mouse(int x, int y, bool down)
+        {
+            MouseEventArgs e = new MouseEventArgs(MouseButtons.Left, 1, x, y, 0);
+            OnMouseMove(e);
+            if (down)
+                OnMouseDown(e);
+            else
+                OnMouseUp(e);
+        }
+    }
+
+    // Three circles in one combo, a slider with one tick, and a circle starting a new combo.
+    private const string map = "osu file format v14\n\n[General]\nAudioFilename: audio.wav\nAudioLeadIn: 0\n\n" +
+        "[Metadata]\nTitle:Auto\nArtist:Someone\nCreator:Tester\nVersion:Normal\n\n" +
+        "[Difficulty]\nHPDrainRate:5\nCircleSize:4\nOverallDifficulty:2\nApproachRate:5\nSliderMultiplier:1.4\nSliderTickRate:1\n\n" +
+        "[TimingPoints]\n0,500,4,1,0,100,1,0\n\n" +
+        "[HitObjects]\n100,100,600,5,0\n200,100,900,1,0\n300,100,1200,1,0\n100,250,1500,6,0,L|300:250,1,200\n400,300,2500,5,0\n";
+
+    private readonly string oldDirectory = Environment.CurrentDirectory;
+    private readonly string root = Path.Combine(Path.GetTempPath(), "rg-player-" + Guid.NewGuid().ToString("N"));
+    private readonly Window window = new Window();
+    private Player player;
+
+    public PlayerTests()
+    {
+        Directory.CreateDirectory(root);
+        Environment.CurrentDirectory = root;
+        string dir = Path.Combine(BeatmapManager.SongsDirectory, "auto");
+        Directory.CreateDirectory(dir);
+        File.WriteAllBytes(Path.Combine(dir, "audio.wav"), AudioTests.Wav(6));
+        File.WriteAllText(Path.Combine(dir, "map.osu"), map);
+        BeatmapManager.ProcessBeatmaps();
+        BeatmapManager.Current = BeatmapManager.BeatmapAvailable.Find(b => b.Title == "Auto");
+
+        if (GameBase.Instance == null)
+            new GameBase(null);
+        GameBase.spriteManager ??= new SpriteManager();
+        GameBase.spriteManagerOverlay ??= new SpriteManager();
+        GameBase.spriteManagerOverlayHighest ??= new SpriteManager();
+        GameBase.graphics ??= (GraphicsDeviceManager)GameBase.Instance.Services.GetService(typeof(IGraphicsDeviceManager));
+        InputManager.Initialize(window);
+        InputManager.HandleInput = true;
+        InputManager.ReplayMode = false;
+        GameBase.Mode = OsuModes.Play;
+        GameBase.FadeState = FadeStates.Idle;
+        GameBase.Scheduler.Update();
+        AudioEngine.Update();
+        AudioEngine.SetPlaybackRate(1);
+    }
+
+    public void Dispose()
+    {
+        player?.Dispose();
+        GameBase.Scheduler.Update();
+        GameBase.FadeState = FadeStates.Idle;
+        GameBase.Mode = OsuModes.Unknown;
+        ModManager.Reset();
+        InputManager.ReplayMode = false;
+        AudioEngine.FreeMusic();
+        BeatmapManager.BeatmapAvailable.Clear();
+        BeatmapManager.Current = null;
+        window.Dispose();
+        Environment.CurrentDirectory = oldDirectory;
+        Directory.Delete(root, true);
+    }
+
+    private void start()
+    {
+        player = new Player(GameBase.Instance);
+        player.Initialize();
+        GameBase.FadeState = FadeStates.Idle;
+    }
+
+    /// <summary>
+    /// Runs frames as the game loop does until the player asks for another screen.
+    /// </summary>
+    private void playUntilModeChange(int timeoutMs)
+    {
+        DateTime until = DateTime.Now.AddMilliseconds(timeoutMs);
+        while (GameBase.FadeState != FadeStates.Out && DateTime.Now < until)
+        {
+            AudioEngine.Update();
+            InputManager.UpdateFrame();
+            player.Update(new GameTime());
+            GameBase.Scheduler.Update();
+            Thread.Sleep(5);
+        }
+    }
+
+    [Fact]
+    public void AutoplayPlaysTheBeatmapToItsResultsWithAFullComboAndAnSS()
+    {
+        ModManager.ModStatus = Mods.Autoplay;
+        start();
+
+        playUntilModeChange(15000);
+
+        Score score = Player.currentScore;
+        Assert.Equal(FadeStates.Out, GameBase.FadeState);
+        Assert.True(score.pass);
+        Assert.Same(score, InputManager.ReplayScore);
+        Assert.Equal(@"osu!", score.playerName);
+        Assert.Equal(5, score.count300);
+        Assert.Equal(0, score.count100 + score.count50 + score.countMiss);
+        // Five objects, the slider's head, tick and end: every one kept the combo.
+        Assert.Equal(8, score.maxCombo);
+        Assert.Equal(1f, score.accuracy);
+        Assert.Equal(Rankings.X, score.ranking);
+    }
+
+    [Fact]
+    public void EscapePausesAndThePauseMenusBackButtonLeavesForSongSelect()
+    {
+        start();
+        window.Key(Keys.Escape);
+        InputManager.UpdateFrame();
+        Assert.True(Player.Paused);
+
+        // The back button sits at 320,360 of the 640x480 field.
+        SpriteManager pauseLayer = (SpriteManager)typeof(Player).GetField("spriteManager", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+        GameBase.Time += 1000;
+        pauseLayer.Update();
+        window.Mouse((int)(320 * GameBase.WindowRatio), (int)(360 * GameBase.WindowRatio), true);
+        InputManager.UpdateFrame();
+        pauseLayer.Update();
+        window.Mouse(0, 0, false);
+        InputManager.UpdateFrame();
+        GameBase.Scheduler.Update();
+
+        Assert.Equal(FadeStates.Out, GameBase.FadeState);
+        Assert.Equal(GameStates.SelectPlay, pendingMode());
+    }
+
+    private static GameStates pendingMode()
+    {
+        OsuModes mode = (OsuModes)typeof(GameBase).GetField("pendingMode", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+        return (GameStates)Enum.Parse(typeof(GameStates), mode.ToString());
+    }
+
+    [Fact]
+    public void AReplayPressShorterThanAFrameStillClicksWhereItWasMadeAndHoldsForThatFrame()
+    {
+        List<string> clicks = new List<string>();
+        EventHandler click = (s, e) => clicks.Add(GameBase.DisplayToGamefield(InputManager.CursorPosition).ToString());
+        MouseManager.OnClick += click;
+        try
+        {
+            InputManager.ReplayMode = true;
+            InputManager.ReplayScore = new Score("x", "y", 0, 0);
+            InputManager.ReplayScore.replay = new List<bReplayFrame>
+            {
+                new bReplayFrame(-100000, 0, 0, pButtonState.None),
+                new bReplayFrame(AudioEngine.Time + 1, 100, 100, pButtonState.Left1),
+                new bReplayFrame(AudioEngine.Time + 2, 100, 100, pButtonState.None),
+                new bReplayFrame(AudioEngine.Time + 100000, 300, 100, pButtonState.None)
+            };
+            InputManager.ReplayFrame = 0;
+            AudioEngine.Time += 10;
+
+            InputManager.UpdateFrame();
+            Assert.Single(clicks);
+            Vector2 at = GameBase.DisplayToGamefield(InputManager.CursorPosition);
+            Assert.InRange(at.X, 99, 101);
+            Assert.Equal(ButtonState.Pressed, InputManager.leftButton);
+
+            InputManager.UpdateFrame();
+            Assert.Equal(ButtonState.Released, InputManager.leftButton);
+            Assert.Single(clicks);
+        }
+        finally
+        {
+            MouseManager.OnClick -= click;
+        }
+    }
+}
