@@ -1,3 +1,5 @@
+using System.Diagnostics;
+
 namespace osu
 {
     public partial class GameBase
@@ -15,5 +17,13 @@ namespace osu
         /// The client runs as a tournament spectator client.
         /// </summary>
         internal static bool Tournament;
+
+        /// <summary>
+        /// Starts a program with the given arguments.
+        /// </summary>
+        internal static void ProcessStart(string fileName, string arguments)
+        {
+            Process.Start(fileName, arguments);
+        }
     }
 }

@@ -52,7 +52,7 @@ namespace Microsoft.Xna.Framework.Graphics
         public EffectTechnique CurrentTechnique { get; set; }
     }
 
-    public class BasicEffect : Effect
+    public partial class BasicEffect : Effect
     {
         public BasicEffect(GraphicsDevice device) : base(device)
         {

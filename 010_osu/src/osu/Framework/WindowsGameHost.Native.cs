@@ -2,7 +2,7 @@
  * The native part of WindowsGameHost: the exit flag and the two user32 calls of its message loop.
  * Away from Windows (Mono's X11 WinForms) there is no user32; there PeekMessage lets WinForms
  * handle what is queued and answers whether the loop must hand control back (an exit was asked
- * for, or the window closed), and GetForegroundWindow answers with the active form.
+ * for, the window closed, or a modal dialog runs its own loop), and GetForegroundWindow answers with the active form.
  */
 using System;
 using System.Runtime.InteropServices;
@@ -43,7 +43,7 @@ namespace osu.Framework
                 return true;
 
             Application.DoEvents();
-            return Window.Form.IsDisposed;
+            return Window.Form.IsDisposed || Window.Form.OwnedForms.Length > 0 || !Window.Form.Enabled;
         }
 
         private static IntPtr GetForegroundWindow()

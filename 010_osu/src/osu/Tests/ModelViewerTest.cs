@@ -93,7 +93,7 @@ namespace osu.Tests
             var lblObj = new pText("OBJ:", 16, new Vector2(basePos.X, y), Vector2.Zero, 1f, true, Color.White, true);
             sm.Add(lblObj);
 
-            objDropdown = DropdownFactory.Create(DropdownStyle.StablePreferred, sm, "Choose .obj", new Vector2(basePos.X + 60, y + 1), 275, 0.99f, autoRedirect: false, expandDown: false);
+            objDropdown = DropdownFactory.Create(DropdownStyle.Stable, sm, "Choose .obj", new Vector2(basePos.X + 60, y + 1), 275, 0.99f, reverse: true);
             objDropdown.OnSelect += OnObjSelected;
 
             y += lineDY;
@@ -102,7 +102,7 @@ namespace osu.Tests
             var lblTex = new pText("Texture:", 16, new Vector2(basePos.X, y), Vector2.Zero, 1f, true, Color.White, true);
             sm.Add(lblTex);
 
-            texDropdown = DropdownFactory.Create(DropdownStyle.StablePreferred, sm, "Choose texture", new Vector2(basePos.X + 60, y + 1), 275, 0.99f, autoRedirect: false, expandDown: false);
+            texDropdown = DropdownFactory.Create(DropdownStyle.Stable, sm, "Choose texture", new Vector2(basePos.X + 60, y + 1), 275, 0.99f, reverse: true);
             texDropdown.OnSelect += OnTexSelected;
 
             y += lineDY;

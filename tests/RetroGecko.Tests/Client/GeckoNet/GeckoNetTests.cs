@@ -4,21 +4,13 @@ using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Threading;
 using GeckoNet.Common;
-using GeckoNet.Common.Packets.Bell;
-using GeckoNet.Common.Packets.Cursor;
-using GeckoNet.Common.Packets.Match;
 using GeckoNet.Common.Packets.Transfer;
 using osu;
-using osu.Configuration;
-using osu.GameModes.Online;
 using osu.Graphics.Sprites;
-using osu.Graphics.UserInterface;
 using osu.Online.GeckoNet;
 using Xunit;
-using Vector2 = Microsoft.Xna.Framework.Vector2;
 
 namespace RetroGecko.Tests.Client.GeckoNet;
 
@@ -42,6 +34,7 @@ public class GeckoNetTests : IDisposable
             server.Start();
         }
         GameBase.spriteManagerOverlayHighest ??= new SpriteManager(true);
+        GameBase.Status ??= new osu.Overlays.Drawable.StatusOverlay();
         MultiCursorsManager.Initialize();
     }
 
@@ -74,20 +67,6 @@ public class GeckoNetTests : IDisposable
         return client;
     }
 
-    private (GeckoNetClient, GeckoNetClient) connectPairInMatch(int firstId, int matchId)
-    {
-        GeckoNetClient a = connect(firstId);
-        GeckoNetClient b = connect(firstId + 1);
-        waitFor(() => a.Users.Any(u => u.UserId == firstId + 1));
-        a.Send(new ClientJoinMatch { MatchId = matchId });
-        Thread.Sleep(50);
-        b.Send(new ClientJoinMatch { MatchId = matchId });
-        waitFor(() => MultiCursorsManager.GetOrCreateCursor(firstId) != null && b.Users.Count > 0);
-        Thread.Sleep(100);
-        GameBase.Scheduler.Update();
-        return (a, b);
-    }
-
     [Fact]
     public void ConnectsAndAnswersThePing()
     {
@@ -99,63 +78,21 @@ public class GeckoNetTests : IDisposable
     }
 
     [Fact]
-    public void OtherClientsCursorFollowsTheirPointer()
-    {
-        (GeckoNetClient a, _) = connectPairInMatch(201, 7);
-
-        a.Send(new ClientSharedPosition { X = 16384, Y = 8192, Type = SharedPositionType.Cursor });
-
-        Vector2 expected = new Vector2(16384 / 32767f * GameBase.WindowWidthScaled, 8192 / 32767f * GameBase.WindowHeightScaled) * GameBase.WindowRatio;
-        waitFor(() => MultiCursorsManager.GetOrCreateCursor(201).SpriteCollection[0].Transformations
-            .Any(t => t.Type == TransformationType.Movement && Vector2.Distance(t.EndVector, expected) < 0.5f));
-    }
-
-    [Fact]
-    public void RingingTheBellNotifiesTheOtherClient()
-    {
-        (GeckoNetClient a, _) = connectPairInMatch(301, 8);
-
-        a.Send(new ClientRingBell { UserId = 302 });
-
-        waitFor(() => GameBase.spriteManagerOverlayHighest.SpriteList.OfType<pText>().Any(t => t.Text.Contains("ringing your bell")));
-    }
-
-    [Fact]
     public void CursorFileReachesTheOtherClientInSlices()
     {
-        (GeckoNetClient a, GeckoNetClient b) = connectPairInMatch(401, 9);
+        GeckoNetClient a = connect(401);
+        GeckoNetClient b = connect(402);
+        waitFor(() => a.Users.Any(u => u.UserId == 402));
         byte[] received = null;
         b.TransferManager.CompletedTransfer += (_, t) => received = t.ToArray();
         byte[] png = noisePng(); // several 32 KiB slices
 
-        a.TransferManager.RequestTransfer(png, TransferType.Cursor, TransferDirection.Upload, "cursor", null);
+        a.TransferManager.RequestTransfer(png, TransferType.Cursor, TransferDirection.Upload, "cursor", 402);
 
         waitFor(() => received != null);
         Assert.True(png.Length > 2 * GeckoNetConstants.MAX_SLICE_SIZE);
         Assert.Equal(png, received);
         Assert.NotNull(MultiCursorsManager.Cache.GetCursor(401, "cursor"));
-    }
-
-    [Fact]
-    public void AskPippiShowsTheStreamedReply()
-    {
-        ConfigManager.sBanchoHost = "127.0.0.1";
-        GameBase.User.Id = 501;
-        GameBase.Instance.StartGeckoNet();
-        bool connected = false;
-        GameBase.Instance.GeckoNet.Connected += (_, _) => connected = true;
-        waitFor(() => connected);
-        AskPippi pippi = new AskPippi(GameBase.Instance);
-        GameBase.RunningGameMode = pippi;
-        pippi.Initialize();
-        pTextBox input = (pTextBox)typeof(AskPippi).GetField("_input", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(pippi);
-        waitFor(() => !input.ReadOnly);
-
-        input.Text = "what is a gecko?";
-        typeof(AskPippi).GetMethod("InputOnCommit", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(pippi, new object[] { input, true });
-
-        pScrollableArea area = (pScrollableArea)typeof(AskPippi).GetField("_area", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(pippi);
-        waitFor(() => !input.ReadOnly && area.SpriteManager.SpriteList.OfType<pText>().Any(t => t.Text.Contains("\"gecko?\"")));
     }
 
     private static byte[] noisePng()

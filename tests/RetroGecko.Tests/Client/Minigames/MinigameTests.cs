@@ -1,7 +1,9 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using Microsoft.Xna.Framework;
 using osu.GameModes.Play.Rulesets.Bejeweled;
+using osu.GameModes.Play.Rulesets.GaldaRexWorld;
 using Xunit;
 
 namespace RetroGecko.Tests.Client.Minigames;
@@ -68,5 +70,30 @@ public class MinigameTests
 
         Assert.True(b.Grid[3, 0].IsFlame);
         Assert.Equal(GemType.Heart, b.Grid[3, 0].Type);
+    }
+
+    /// <summary>
+    /// The model viewer's OBJ loader: a quad face is fanned into two triangles; indices may count back from the end.
+    /// </summary>
+    [Fact]
+    public void An_obj_quad_loads_as_two_triangles_with_its_texture_coordinates_and_normals()
+    {
+        string path = Path.GetTempFileName();
+        try
+        {
+            File.WriteAllText(path, "# quad\nv 0 0 0\nv 1 0 0\nv 1 1 0\nv 0 1 0\nvt 0 0\nvt 1 1\nvn 0 0 1\nf 1/1/1 2/1/1 -2/2/-1 -1/2/1\n");
+
+            SimpleObjModel model = SimpleObjModel.Load(path);
+
+            Assert.Equal(6, model.Vertices.Length);
+            Assert.Equal(new[] { new Vector3(0, 0, 0), new Vector3(1, 0, 0), new Vector3(1, 1, 0), new Vector3(0, 0, 0), new Vector3(1, 1, 0), new Vector3(0, 1, 0) },
+                System.Array.ConvertAll(model.Vertices, v => v.Position));
+            Assert.Equal(new Vector2(1, 1), model.Vertices[2].TexCoord);
+            Assert.All(model.Vertices, v => Assert.Equal(new Vector3(0, 0, 1), v.Normal));
+        }
+        finally
+        {
+            File.Delete(path);
+        }
     }
 }

@@ -31,6 +31,9 @@ public class UserOptionsAndDiscordTests : IDisposable
     {
         if (GameBase.Instance == null)
             new GameBase(null);
+        GameBase.spriteManagerOverlay ??= new SpriteManager();
+        if (field<pTextBox>(typeof(ChatEngine), "input") == null)
+            ChatEngine.Initialize();
     }
 
     public void Dispose()
@@ -129,6 +132,7 @@ public class UserOptionsAndDiscordTests : IDisposable
         Thread.Sleep(1000);
 
         Assert.False(field<bool>(discord, "isReady"));
+        Assert.False(field<bool>(discord, "running"));
         RichPresence presence = field<RichPresence>(discord, "presence");
         Assert.Equal("Playing osu!taiko", presence.State);
         Assert.Equal("osu!taiko", presence.Assets.SmallImageText);
@@ -163,10 +167,25 @@ public class UserOptionsAndDiscordTests : IDisposable
         GameBase.Scheduler.Update();
         Assert.Equal(0, joins());
 
+        // Asked before bancho has logged in, the join waits for the connection.
+        BanchoClient.Connected = false;
         join.Invoke(discord, new object[] { null, message(secret) });
+        GameBase.Scheduler.Update();
+        Assert.Equal(0, joins());
+
+        BanchoClient.Connected = true;
+        Thread.Sleep(1100);
+        GameBase.Scheduler.Update();
         GameBase.Scheduler.Update();
         Assert.Equal(1, joins());
         lock (requests)
             requests.Clear();
+    }
+
+    [Fact]
+    public void TheHardwareIdKeepsItsFiveSegmentsWhereNoSourceAnswers()
+    {
+        osu.valvafen.HardwareCollector.Collect();
+        Assert.Matches("^([0-9a-f]{32}:){4}[0-9a-f]{32}$", osu.valvafen.HardwareCollector.GetHWID());
     }
 }

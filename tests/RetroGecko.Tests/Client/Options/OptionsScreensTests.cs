@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
-using System.IO.Compression;
 using System.Reflection;
 using osu;
 using osu.Configuration;
@@ -30,6 +29,7 @@ public class OptionsScreensTests : IDisposable
     {
         if (GameBase.Instance == null)
             new GameBase(null);
+        GraphicsDeviceFor.Tabs();
 
         Directory.CreateDirectory(userPath);
         Environment.CurrentDirectory = userPath;
@@ -44,6 +44,19 @@ public class OptionsScreensTests : IDisposable
         SkinManager.LoadSkin(true);
         Environment.CurrentDirectory = previousDirectory;
         Directory.Delete(userPath, true);
+    }
+
+    internal static class GraphicsDeviceFor
+    {
+        /// <summary>
+        /// The graphics tab reads the display mode from the game's device, which a game that never ran has not made.
+        /// </summary>
+        internal static void Tabs()
+        {
+            GameBase.graphics ??= (Microsoft.Xna.Framework.GraphicsDeviceManager)typeof(GeckoEngine.GeckoGame).GetProperty("Graphics", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(GameBase.Instance);
+            if (GameBase.graphics.GraphicsDevice == null)
+                GameBase.graphics.CreateDevice();
+        }
     }
 
     private static T field<T>(object owner, string name) =>
@@ -144,9 +157,9 @@ public class OptionsScreensTests : IDisposable
     {
         string songs = BeatmapManager.SongsDirectory;
         Directory.CreateDirectory(songs);
-        using (ZipArchive zip = ZipFile.Open(Path.Combine(songs, "tutorial.osz"), ZipArchiveMode.Create))
-        using (StreamWriter writer = new StreamWriter(zip.CreateEntry("tutorial.osu").Open()))
-            writer.Write("osu file format v14\n\n[General]\nAudioFilename: audio.mp3\n\n[Metadata]\nTitle:Tutorial\n\n[TimingPoints]\n0,500,4,1,0,100,1,0\n\n[HitObjects]\n100,100,1000,1,0\n");
+        // A package holding tutorial.osu (Title:Tutorial, one circle).
+        File.WriteAllBytes(Path.Combine(songs, "tutorial.osz"), Convert.FromBase64String(
+            "UEsDBBQAAAAIAK94kl13Y3ZJfQAAAJYAAAAMAAAAdHV0b3JpYWwub3N1JYq7DsIwDEX3fEU+IEKJaJduLMCCypCtymCoi4zyQKnD9+PSwbq+95yyNr1QRL2UmoD113VKTRfMWCEGdWozlbPwDAkHDVs9pM9RnBsyzMAQlCeOOPjGpRJEQZ4S5de9UOY1KGt6a01nnLHGyScpzpV4fLzxuRn/db8d/wBQSwECFAMUAAAACACveJJdd2N2SX0AAACWAAAADAAAAAAAAAAAAAAAgAEAAAAAdHV0b3JpYWwub3N1UEsFBgAAAAABAAEAOgAAAKcAAAAAAA=="));
         File.WriteAllText(Path.Combine(songs, "broken.osz"), "not a package");
 
         bool told = false;

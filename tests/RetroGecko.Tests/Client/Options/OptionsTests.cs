@@ -83,6 +83,7 @@ public class OptionsTests : IDisposable
     {
         if (GameBase.Instance == null)
             new GameBase(null);
+        OptionsScreensTests.GraphicsDeviceFor.Tabs();
 
         osu.GameModes.Menus.Options options = new osu.GameModes.Menus.Options(GameBase.Instance);
         try

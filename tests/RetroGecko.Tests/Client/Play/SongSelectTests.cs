@@ -71,4 +71,16 @@ public class SongSelectTests : IDisposable
         type("");
         Assert.Equal(new[] { "Alpha Song", "Beta Tune" }, shown());
     }
+
+    [Fact]
+    public void KeysTypedAfterSongSelectIsLeftDoNotReachTheNextSearch()
+    {
+        select.Update(new GameTime());
+        select.Dispose();
+
+        // A digit typed in the next screen (the editor's tool keys), as the window hands it on.
+        typeof(InputManager).GetMethod("textEvent", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).Invoke(null, new object[] { '1' });
+
+        Assert.Equal(string.Empty, InputManager.TextBox.Text);
+    }
 }

@@ -6,6 +6,9 @@ using System.Threading;
 using Microsoft.Xna.Framework;
 using osu;
 using osu.Configuration;
+using osu.GameModes.Options;
+using osu.GameModes.Options.Tabs;
+using osu.GameModes.Play.Components;
 using osu.Graphics.Sprites;
 using osu.Graphics.UserInterface;
 using osu.Input;
@@ -15,7 +18,7 @@ using ButtonState = Microsoft.Xna.Framework.Input.ButtonState;
 namespace RetroGecko.Tests.Client.Screens;
 
 /// <summary>
-/// The options screen's progress bar dropdown, as the screen builds it, on a 640x480 window.
+/// The progress bar dropdown of the options screen's graphics tab, as the screen builds it, on a 640x480 window.
 /// </summary>
 [Collection("Client statics")]
 public class DropdownTests : IDisposable
@@ -33,11 +36,16 @@ public class DropdownTests : IDisposable
         GameBase.WindowWidth = 640;
         GameBase.WindowHeight = 480;
         ConfigManager.ConfigFilePath = path;
-        ConfigManager.sProgressBarPosition = ProgressBarPosition.Off;
+        ConfigManager.sProgressBarType = ProgressBarTypes.Pie;
+        // The graphics tab reads the display mode from the game's device, which a game that never ran has not made.
+        GameBase.graphics ??= (GraphicsDeviceManager)typeof(GeckoEngine.GeckoGame).GetProperty("Graphics", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(GameBase.Instance);
+        if (GameBase.graphics.GraphicsDevice == null)
+            GameBase.graphics.CreateDevice();
 
         options = new osu.GameModes.Menus.Options(GameBase.Instance);
-        sm = (SpriteManager)field("spriteManagerGraphics");
-        dropdown = (pDropdown)field("progressBarDisplay");
+        OptionsTab graphics = ((OptionsTab[])field(options, "tabs")).OfType<GraphicsTab>().Single();
+        sm = graphics.SpriteManager;
+        dropdown = (pDropdown)field(graphics, "progressBarDisplay");
         mouse(Vector2.Zero, false);
     }
 
@@ -50,7 +58,7 @@ public class DropdownTests : IDisposable
         GameBase.WindowHeight = height;
     }
 
-    private object field(string name) => typeof(osu.GameModes.Menus.Options).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(options);
+    private static object field(object owner, string name) => owner.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner);
 
     private void mouse(Vector2 at, bool down)
     {
@@ -80,25 +88,28 @@ public class DropdownTests : IDisposable
         sm.Update();
     }
 
-    private pText option(string text) => dropdown.OptionsSprites.First(o => o.Text == text);
+    private pText option(ProgressBarTypes type) => dropdown.OptionsSprites.First(o => Equals(o.Tag, type));
 
     [Fact]
     public void ProgressBarDropdownOpensAndTakesTheChoice()
     {
-        Assert.Equal("Off", dropdown.spriteMainBox.Text);
-        Assert.True(option("Top-Right").Bypass);
+        Assert.Equal(option(ProgressBarTypes.Pie).Text, dropdown.spriteMainBox.Text);
+        Assert.True(option(ProgressBarTypes.TopRight).Bypass);
 
         click(dropdown.spriteMainBox);
         settle();
-        Assert.False(option("Top-Right").Bypass);
-        Assert.True(option("Top-Right").CurrentPosition.Y > dropdown.spriteMainBox.CurrentPosition.Y);
+        Assert.False(option(ProgressBarTypes.TopRight).Bypass);
+        Assert.True(option(ProgressBarTypes.TopRight).CurrentPosition.Y > dropdown.spriteMainBox.CurrentPosition.Y);
 
-        click(option("Top-Right"));
-        Assert.Equal(ProgressBarPosition.TopRight, ConfigManager.sProgressBarPosition);
-        Assert.Equal("Top-Right", dropdown.spriteMainBox.Text);
+        click(option(ProgressBarTypes.TopRight));
+        Assert.Equal(ProgressBarTypes.TopRight, ConfigManager.sProgressBarType);
+        Assert.Equal(option(ProgressBarTypes.TopRight).Text, dropdown.spriteMainBox.Text);
+        sm.Update();
+        Assert.NotNull(dropdown.spriteMainBox.Texture);
+        Assert.Same(dropdown.spriteMainBox.localTexture, dropdown.spriteMainBox.Texture);
 
         settle();
-        Assert.True(option("Top-Right").Bypass);
+        Assert.True(option(ProgressBarTypes.TopRight).Bypass);
     }
 
     [Fact]
@@ -112,7 +123,7 @@ public class DropdownTests : IDisposable
         mouse(new Vector2(5, 470), false);
         settle();
 
-        Assert.True(option("Bottom-Right").Bypass);
-        Assert.Equal(ProgressBarPosition.Off, ConfigManager.sProgressBarPosition);
+        Assert.True(option(ProgressBarTypes.BottomRight).Bypass);
+        Assert.Equal(ProgressBarTypes.Pie, ConfigManager.sProgressBarType);
     }
 }

@@ -158,4 +158,34 @@ public class SkinTests : IDisposable
         using (Bitmap bitmap = new Bitmap(Path.Combine(skinFolder, "kept.png")))
             Assert.Equal(new Size(3, 3), bitmap.Size);
     }
+
+    [Fact]
+    public void MaintenanceTabRunsTheHighQualityJobOnTheSkin()
+    {
+        image("button@2x.png", 40, 20);
+        select("[General]\nName: Blue\n");
+
+        GameBase.Status ??= new osu.Overlays.Drawable.StatusOverlay();
+        osu.GameModes.Options.Tabs.MaintenanceTab tab = new osu.GameModes.Options.Tabs.MaintenanceTab(GameBase.Instance);
+        tab.InitializeTab();
+        try
+        {
+            // The button's box: its caption sits at the centre of the 230x30 box.
+            var sprites = tab.SpriteManager.SpriteList;
+            var caption = sprites.Find(s => s.Text == "Generate @1x sprites from skin");
+            sprites.Find(s => s.IsClickable && s.StartPosition == caption.StartPosition - new Microsoft.Xna.Framework.Vector2(115, 15)).Click();
+
+            string written = Path.Combine(skinFolder, "button.png");
+            for (int i = 0; i < 400 && !File.Exists(written); i++)
+                Thread.Sleep(25);
+            Thread.Sleep(200);
+
+            using (Bitmap bitmap = new Bitmap(written))
+                Assert.Equal(new Size(20, 10), bitmap.Size);
+        }
+        finally
+        {
+            tab.Dispose();
+        }
+    }
 }

@@ -145,6 +145,26 @@ public class WidgetTests : IDisposable
     }
 
     [Fact]
+    public void EnterInABoxWhoseCommitNobodyTakesGoesOnToTheScreen()
+    {
+        pTextBox box = new pTextBox(string.Empty, 14, new Vector2(40, 300), 300, 1);
+        bool heard = false;
+        KeyboardHandler.KeyEventHandler screen = (s, k) => heard = k == Keys.Enter;
+        KeyboardHandler.OnKeyPressed += screen;
+        try
+        {
+            box.Focus(false);
+            KeyboardHandler.DoKeyPressed(Keys.Enter);
+            Assert.True(heard);
+        }
+        finally
+        {
+            KeyboardHandler.OnKeyPressed -= screen;
+            box.Dispose();
+        }
+    }
+
+    [Fact]
     public void PasswordBoxKeepsTextButShowsMask()
     {
         pTextBoxPassword box = new pTextBoxPassword(14, new Vector2(40, 300), 300, 1);

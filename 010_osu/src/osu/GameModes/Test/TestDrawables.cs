@@ -26,11 +26,13 @@ public class TestDrawables : DrawableGameComponent
         base.Dispose(disposing);
     }
 
-    private void KeyboardHandler_OnKeyPressed(object sender, Keys k)
+    private bool KeyboardHandler_OnKeyPressed(object sender, Keys k)
     {
         if (k == Keys.Escape)
         {
             GameBase.ChangeMode(OsuModes.Menu);
+            return true;
         }
+        return false;
     }
 }

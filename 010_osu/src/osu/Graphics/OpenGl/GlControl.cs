@@ -11,7 +11,7 @@ using OpenTK.Graphics.OpenGL;
 
 namespace osu.Graphics.OpenGl;
 
-internal static class GlControl
+internal static partial class GlControl
 {
     internal static readonly TextureTarget TextureTarget = TextureTarget.Texture2D;
 

@@ -65,13 +65,20 @@ namespace osu.Native.Bindings
 
         private static void Free(IntPtr handle)
         {
-            object o;
+            Beatmap beatmap;
             lock (handles)
-                if (handles.TryGetValue(handle.ToInt64(), out o))
-                    handles.Remove(handle.ToInt64());
+            {
+                if (!handles.TryGetValue(handle.ToInt64(), out object o))
+                    return;
+                handles.Remove(handle.ToInt64());
+                // The map's file stays while difficulty attributes made from it are still handed out.
+                beatmap = (o as Map)?.Beatmap ?? ((Attributes)o).Beatmap;
+                foreach (object other in handles.Values)
+                    if (((other as Map)?.Beatmap ?? ((Attributes)other).Beatmap) == beatmap)
+                        return;
+            }
 
-            if (o is Map map)
-                Directory.Delete(map.Beatmap.ContainingFolder, true);
+            Directory.Delete(beatmap.ContainingFolder, true);
         }
 
         /// <summary>
