@@ -10,6 +10,11 @@ namespace osu.GameplayElements
     {
         internal Mods ActiveMods;
 
+        /// <summary>
+        /// The editor's hit object managers that are not yet disposed, which the ranked-criteria checks read.
+        /// </summary>
+        internal static readonly System.Collections.Generic.List<HitObjectManager> Instances = new System.Collections.Generic.List<HitObjectManager>();
+
         internal int HitWindow300 => hitWindow300;
 
         internal void LoadFile(Mods mods)

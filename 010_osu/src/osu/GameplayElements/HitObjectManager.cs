@@ -54,6 +54,8 @@ namespace osu.GameplayElements
         internal HitObjectManager(bool editor = false)
         {
             hitFactory = CreateHitFactory();
+            if (editor)
+                Instances.Add(this);
         }
 
         internal int hitObjectsCount => hitObjects.Count;
@@ -292,6 +294,7 @@ namespace osu.GameplayElements
         {
             spriteManager.Dispose();
             eventManager?.Dispose();
+            Instances.Remove(this);
         }
     }
 }

@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Text;
 using System.Threading;
+using osu.GameModes.Edit.AiMod;
 using osu.GameplayElements.Beatmaps;
 using osu.GameplayElements.Scoring;
 using osu_common;
@@ -77,6 +78,7 @@ SliderTickRate:1
 
     [Theory]
     [InlineData(PlayModes.Taiko)]
+    [InlineData(PlayModes.CatchTheBeat)]
     public void StarRatingOfEachModeRisesWithTheClockRate(PlayModes mode)
     {
         Beatmap beatmap = WriteMap(mode);
@@ -91,6 +93,16 @@ SliderTickRate:1
         Assert.True(normal > 0);
         Assert.True(stars(Mods.DoubleTime) > normal);
         Assert.True(stars(Mods.HalfTime) < normal);
+    }
+
+    [Fact]
+    public void RankedCriteriaNameTheHardestDifficultyWhoseLimitsTheMapPasses()
+    {
+        // Circle size 8 passes Expert's limit of 7, so the spacing check (run in the editor) is not reached.
+        Beatmap beatmap = WriteMap(PlayModes.CatchTheBeat);
+        File.WriteAllText(beatmap.FilenameFull, File.ReadAllText(beatmap.FilenameFull).Replace("CircleSize:4", "CircleSize:8"));
+
+        Assert.Equal(BeatmapDifficulty.Expert, new BeatmapStarCalculator(beatmap, false).GetStars());
     }
 
     [Fact]

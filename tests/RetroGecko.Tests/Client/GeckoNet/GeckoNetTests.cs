@@ -6,9 +6,12 @@ using System.IO;
 using System.Linq;
 using System.Threading;
 using GeckoNet.Common;
+using GeckoNet.Common.Packets.Bell;
 using GeckoNet.Common.Packets.Transfer;
 using osu;
 using osu.Graphics.Sprites;
+using osu.Online;
+using osu.Online.Drawable;
 using osu.Online.GeckoNet;
 using Xunit;
 
@@ -93,6 +96,20 @@ public class GeckoNetTests : IDisposable
         Assert.True(png.Length > 2 * GeckoNetConstants.MAX_SLICE_SIZE);
         Assert.Equal(png, received);
         Assert.NotNull(MultiCursorsManager.Cache.GetCursor(401, "cursor"));
+    }
+
+    [Fact]
+    public void RungBellShowsTheNoticeOnTheOtherClient()
+    {
+        if (UsersManager.GetUserById(501, false) == null)
+            UsersManager.AddUser(new User { Id = 501, Name = "Ringer" });
+        GeckoNetClient a = connect(501);
+        connect(502);
+        waitFor(() => a.Users.Any(u => u.UserId == 502));
+
+        a.Send(new ClientRingBell { UserId = 502 });
+
+        waitFor(() => GameBase.spriteManagerOverlayHighest.GetTagged("notice").OfType<pText>().Any(t => t.Text == "Ringer is ringing your bell!"));
     }
 
     private static byte[] noisePng()

@@ -2,6 +2,7 @@
  * The managed star-rating calculator of a play mode for this beatmap; none for a mode without one.
  */
 using osu.GameplayElements.Beatmaps.Difficulty;
+using osu.GameplayElements.Beatmaps.Difficulty.Rulesets.Catch;
 using osu.GameplayElements.Beatmaps.Difficulty.Rulesets.Osu;
 using osu.GameplayElements.Beatmaps.Difficulty.Rulesets.Taiko;
 using osu_common;
@@ -18,6 +19,8 @@ namespace osu.GameplayElements.Beatmaps
                     return new OsuDifficultyCalculator(this);
                 case PlayModes.Taiko:
                     return new TaikoDifficultyCalculator(this);
+                case PlayModes.CatchTheBeat:
+                    return new CatchDifficultyCalculator(this);
                 default:
                     return null;
             }

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using osu.GameModes.Edit.AiMod;
 using osu_common;
 
 namespace osu.GameplayElements.Beatmaps
@@ -33,7 +34,7 @@ namespace osu.GameplayElements.Beatmaps
 
                 BeatmapManager.Current = Beatmap;
                 HitObjectManager = new HitObjectManagerOsu();
-                HitObjectManager.LoadFile(true);
+                HitObjectManager.LoadFile();
             }
 
             BeatmapDifficulty returnDifficulty = default(BeatmapDifficulty);

@@ -65,7 +65,7 @@ namespace osu.GameplayElements.Beatmaps
             }
 
 
-            int spacingReports = Editor.Instance.aiMod.Reports[AIModType.UnevenSpacing].Count;
+            int spacingReports = new GameModes.Edit.AiMod.Rulesets.AISpacing(Editor.Instance).Run().Count;
             if (spacingReports > minNumberOfSpacingInfringements)
             {
                 if (!bsc.CollectReports)

@@ -26,6 +26,11 @@ namespace osu.GameModes.Edit.AiMod
             this.corrected = corrected;
         }
 
+        internal AIReport(Severity severity, string information)
+            : this(-1, severity, information, 0, null)
+        {
+        }
+
         internal virtual void Draw()
         {
         }

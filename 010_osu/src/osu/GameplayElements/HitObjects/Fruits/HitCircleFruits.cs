@@ -24,6 +24,8 @@ namespace osu.GameplayElements.HitObjects.Fruits
         internal float DistanceToHyperDash = float.MaxValue;
         internal HitCircleFruits HyperDashTarget;
 
+        internal bool HyperDash => IsHyperDash();
+
         public HitCircleFruits(Vector2 startPosition, int startTime, bool newCombo, HitObjectSoundType soundType, string fruit)
             : base(new Vector2(startPosition.X, Catcher.Y), startTime, newCombo, soundType)
         {

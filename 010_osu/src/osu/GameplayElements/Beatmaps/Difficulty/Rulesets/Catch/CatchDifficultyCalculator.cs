@@ -95,7 +95,7 @@ namespace osu.GameplayElements.Beatmaps.Difficulty.Rulesets.Catch
             List<DifficultyHitObject> difficultyHitObjects = new List<DifficultyHitObject>(HitObjects.Count);
             HitObject lastHitObject = null;
 
-            float spawnDistance = 305f / GameBase.GameField.Ratio * HitObjectManager.SpriteRatio * 0.7f;
+            float spawnDistance = 305f / GameBase.GamefieldRatio * HitObjectManager.SpriteRatio * 0.7f;
             ((HitObjectManagerFruits)this.HitObjectManager).InitializeHyperDash(spawnDistance);
             scalingFactor = spawnDistance / 2;
 
