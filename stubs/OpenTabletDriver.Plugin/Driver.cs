@@ -1,5 +1,5 @@
-// Stand-in for OpenTabletDriver's driver: plain, as tablets are devices. Detect finds no tablet, so
-// no input device tree is ever listed and no report is raised.
+// Stand-in for OpenTabletDriver's driver: plain, as tablets are devices. Detect lists one stand-in
+// tablet (152 x 95 mm, 100 device units per millimetre) whose pen never reports.
 using System;
 using System.Collections.Generic;
 using Microsoft.Extensions.DependencyInjection;
@@ -49,8 +49,10 @@ namespace OpenTabletDriver
 
         public bool Detect()
         {
-            InputDevices = Array.Empty<InputDeviceTree>();
-            return false;
+            var digitizer = new DigitizerSpecifications { Width = 152, Height = 95, MaxX = 15200, MaxY = 9500 };
+            var properties = new TabletProperties { Name = "Stand-in tablet", Specifications = new TabletSpecifications { Digitizer = digitizer } };
+            InputDevices = new[] { new InputDeviceTree(properties, new List<InputDevice> { new InputDevice() }) };
+            return true;
         }
 
         public void Dispose()

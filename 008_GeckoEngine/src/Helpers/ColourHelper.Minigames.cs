@@ -24,6 +24,15 @@ public static partial class ColourHelper
         b = (int)(bd * 255.0);
     }
 
+    /// <summary>
+    /// A colour from hue, saturation and lightness, each from 0 to 1.
+    /// </summary>
+    public static Microsoft.Xna.Framework.Graphics.Color HSL2RGB(double h, double s, double l)
+    {
+        HlsToRgb(h * 360, l, s, out int r, out int g, out int b);
+        return new Microsoft.Xna.Framework.Graphics.Color((byte)r, (byte)g, (byte)b);
+    }
+
     private static double qqhToRgb(double q1, double q2, double hue)
     {
         if (hue > 360) hue -= 360;

@@ -58,7 +58,7 @@ namespace FloppyBord
 
         internal static Vector2 WorldToScreen(Vector2 world) => world * DisplayScale;
 
-        private static bool isDown(Keys key) => KeyboardHandler.IsKeyDown(key);
+        private static bool isDown(Keys key) => KeyboardHandler.IsKeyDown(key) || JoystickHandler.IsKeyDown(key);
 
         internal static bool KeyDown(Keys key) => isDown(key);
 

@@ -493,8 +493,8 @@ namespace FloppyBord
             deathFlashCheckbox.Enabled = true;
             deathFlashCheckbox.Show();
 
-            bodyHueSlider.Value = ConfigManager.sFloppyBordBodyHue;
-            beakHueSlider.Value = ConfigManager.sFloppyBordBeakHue;
+            bodyHueSlider.SetValue(ConfigManager.sFloppyBordBodyHue, true);
+            beakHueSlider.SetValue(ConfigManager.sFloppyBordBeakHue, true);
             UpdateCustomColourControlsVisibility();
 
             pipeModeLabel.CurrentAlpha = 1;

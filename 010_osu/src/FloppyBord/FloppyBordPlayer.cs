@@ -9,6 +9,7 @@ using osu.Graphics;
 using osu.Graphics.Skinning;
 using osu.Graphics.Sprites;
 using osu.Helpers;
+using ColourHelper = GeckoEngine.Helpers.ColourHelper;
 
 namespace FloppyBord
 {
@@ -231,7 +232,7 @@ namespace FloppyBord
             if (playSound)
                 AudioEngine.PlaySample("floppybord-wing");
             else
-                AudioEngine.PlaySample("floppybord-wing", (int)((int)AudioEngine.VolumeMaster * 0.75f));
+                AudioEngine.PlaySample("floppybord-wing", (int)(AudioEngine.VolumeUniversal * 0.75f));
         }
 
         public void Flap()

@@ -10,6 +10,7 @@ using osu.Graphics.Skinning;
 using osu.Graphics.Sprites;
 using osu.GameModes.Play.Rulesets.GaldaRexClicker;
 using osu_common;
+using ColourHelper = GeckoEngine.Helpers.ColourHelper;
 
 namespace FloppyBord
 {
@@ -769,8 +770,8 @@ namespace FloppyBord
 
                 if (colourMode == FloppyBord.BirdColourMode.Random)
                 {
-                    previewBodySprite.StartColour = osu.Helpers.ColourHelper.HSL2RGB(0.15, 0.85, 0.55);
-                    previewBeakSprite.StartColour = osu.Helpers.ColourHelper.HSL2RGB(0.08, 0.85, 0.55);
+                    previewBodySprite.StartColour = ColourHelper.HSL2RGB(0.15, 0.85, 0.55);
+                    previewBeakSprite.StartColour = ColourHelper.HSL2RGB(0.08, 0.85, 0.55);
                 }
                 else if (colourMode == FloppyBord.BirdColourMode.Rainbow)
                 {
@@ -779,13 +780,13 @@ namespace FloppyBord
                     if (beakHue >= 1)
                         beakHue -= 1;
 
-                    previewBodySprite.StartColour = osu.Helpers.ColourHelper.HSL2RGB(hue, 0.85, 0.55);
-                    previewBeakSprite.StartColour = osu.Helpers.ColourHelper.HSL2RGB(beakHue, 0.85, 0.55);
+                    previewBodySprite.StartColour = ColourHelper.HSL2RGB(hue, 0.85, 0.55);
+                    previewBeakSprite.StartColour = ColourHelper.HSL2RGB(beakHue, 0.85, 0.55);
                 }
                 else
                 {
-                    previewBodySprite.StartColour = osu.Helpers.ColourHelper.HSL2RGB(ConfigManager.sFloppyBordBodyHue, 0.85, 0.55);
-                    previewBeakSprite.StartColour = osu.Helpers.ColourHelper.HSL2RGB(ConfigManager.sFloppyBordBeakHue, 0.85, 0.55);
+                    previewBodySprite.StartColour = ColourHelper.HSL2RGB(ConfigManager.sFloppyBordBodyHue, 0.85, 0.55);
+                    previewBeakSprite.StartColour = ColourHelper.HSL2RGB(ConfigManager.sFloppyBordBeakHue, 0.85, 0.55);
                 }
             }
 

@@ -246,7 +246,7 @@ namespace FloppyBord
                 int titleCollectedCoins = obstacles[i].TryCollectCoin(player);
                 if (titleCollectedCoins > 0)
                 {
-                    AudioEngine.PlaySample("floppybord-coin-collect", (int)AudioEngine.VolumeMaster / 2);
+                    AudioEngine.PlaySample("floppybord-coin-collect", AudioEngine.VolumeUniversal / 2);
                 }
             }
 

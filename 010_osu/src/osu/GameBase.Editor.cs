@@ -1,5 +1,5 @@
 /*
- * What the editor needs of the game window: its menu bar (EditorControl) shown while it runs, the play
+ * What the editor needs of the game window: its menu bar (EditorControl) shown above the game while it runs, the play
  * field's place and size in window pixels with conversions both ways, and a batch for plain coloured
  * lines. The play field lies where gamefield sprites are drawn: 512x384 units, centred across the
  * standard field, with three quarters of the spare height above it.
@@ -40,15 +40,28 @@ namespace osu
 
         internal static int WindowVOffset => 0;
 
+        /// <summary>
+        /// Puts the editor's menu bar at the top of the window; the game is drawn below it.
+        /// </summary>
         internal static void ShowMenu(GameModes.Edit.Editor editor)
         {
             MenuVisible = true;
+            if (Form != null && !Form.Controls.Contains(EditorControl))
+                Form.Controls.Add(EditorControl);
+            EditorControl.Visible = true;
         }
 
         internal static void HideMenu()
         {
             MenuVisible = false;
+            if (EditorControl != null)
+                EditorControl.Visible = false;
         }
+
+        /// <summary>
+        /// The height of the window taken by the editor's menu bar.
+        /// </summary>
+        internal static int MenuHeight => MenuVisible && EditorControl != null ? EditorControl.Height : 0;
 
         /// <summary>
         /// The play field keeps the sprites' size; a width other than the default is kept for the grid only.

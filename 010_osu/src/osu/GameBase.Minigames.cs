@@ -27,6 +27,11 @@ namespace osu
         internal static BejeweledGameMode PendingBejeweledMode;
 
         /// <summary>
+        /// The player's osu!coins; nothing in the client gives any, so it stays null (the FloppyBord store then offers no exchange).
+        /// </summary>
+        internal static OsuCoins Coins;
+
+        /// <summary>
         /// Opens a web address or file with the program the system has for it.
         /// </summary>
         internal static void ProcessStart(string target)

@@ -190,7 +190,7 @@ namespace osu
 
         private void tick()
         {
-            double now = clock.Elapsed.TotalMilliseconds;
+            double now = nextTickTime();
             ElapsedMilliseconds = now - Time;
             Time = (int)now;
 
@@ -201,6 +201,7 @@ namespace osu
 
             GameTime time = new GameTime(TimeSpan.FromMilliseconds(now), TimeSpan.FromMilliseconds(ElapsedMilliseconds));
 
+            FastFrame = RenderingMode && ReplayRendering.ReplayRenderController.IncrementFrame();
             Update(time);
             TotalFramesRendered++;
 
@@ -208,8 +209,12 @@ namespace osu
                 return;
 
             GlControl.MakeCurrent();
-            Draw(time);
-            GlControl.SwapBuffers();
+            if (!FastFrame)
+                Draw(time);
+            ReplayRendering.ReplayRenderController.RenderFrameReady();
+            if (!FastFrame)
+                GlControl.SwapBuffers();
+            ReplayRendering.ReplayRenderController.TryStart();
         }
 
         protected override void Update(GameTime gameTime)
@@ -218,7 +223,7 @@ namespace osu
             if (size.Width > 0 && size.Height > 0)
             {
                 WindowWidth = size.Width;
-                WindowHeight = size.Height;
+                WindowHeight = size.Height - MenuHeight;
             }
 
             InputManager.UpdateFrame();

@@ -63,6 +63,8 @@ public class InputTests : IDisposable
 
     public InputTests()
     {
+        if (osu.GameBase.Instance == null)
+            new osu.GameBase(null); // the joystick handler looks for pads on the game's scheduler
         InputManager.Initialize(window);
         InputManager.HandleInput = true;
         KeyboardHandler.OnKeyPressed += pressed;

@@ -177,6 +177,7 @@ namespace osu.Audio
             if (AudioTrack == null)
                 return;
 
+            stepManualTime();
             AudioTrack.Update();
 
             // A track that has played to its end stops.

@@ -1264,6 +1264,8 @@ namespace osu.GameModes.Play
                         Failed = true;
                     }
 
+                    ReplayRendering.ReplayRenderController.MarkGameplayCompleteForRender();
+
                     if (hpBarVisible)
                     {
                         spriteManager.Remove(arrow1);

@@ -287,6 +287,8 @@ namespace osu.GameplayElements
 
         internal void Draw()
         {
+            foreach (HitObject h in hitObjectsMinimal)
+                h.Draw();
             spriteManager.Draw();
         }
 

@@ -9,6 +9,10 @@ namespace osu.Helpers
     {
         private static readonly Random random = new Random();
 
+        internal static int Next(int min, int max) => random.Next(min, max);
+
+        internal static double NextDouble() => random.NextDouble();
+
         internal static float NextSingle() => (float)random.NextDouble();
 
         internal static float NextSingle(float min, float max) => min + NextSingle() * (max - min);

@@ -1,9 +1,9 @@
 /*
  * Collects the game's input once a frame. The main window reports its keys and mouse as they happen; the
- * registered input drivers (a tablet, a plug-in's device) are polled, and the active driver of highest
- * priority takes the cursor, the buttons or the wheel from the window's mouse. Key presses, repeats and
- * releases then reach KeyboardHandler's events in the order they happened, and the cursor and buttons
- * reach MouseManager. In ReplayMode the game's cursor and buttons follow the replay (InputManager.Play).
+ * registered input drivers (a tablet or Wiimote ticked in the options, a plug-in's device) are polled, and
+ * the active driver of highest priority takes the cursor, the buttons or the wheel from the window's mouse.
+ * Key presses, repeats and releases then reach KeyboardHandler's events in the order they happened, and the
+ * cursor and buttons reach MouseManager. In ReplayMode the game's cursor and buttons follow the replay (InputManager.Play).
  */
 using System;
 using System.Collections.Generic;
@@ -12,6 +12,7 @@ using System.Windows.Forms;
 using GeckoEngine.Input;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
+using osu.Configuration;
 using osu.Input.Handlers;
 using ButtonState = Microsoft.Xna.Framework.Input.ButtonState;
 using Keys = Microsoft.Xna.Framework.Input.Keys;
@@ -68,7 +69,7 @@ namespace osu.Input
             form.KeyPress += (sender, e) => textEvent(e.KeyChar);
             form.MouseMove += (sender, e) =>
             {
-                windowMouse = new Vector2(e.X, e.Y);
+                windowMouse = new Vector2(e.X, e.Y - GameBase.MenuHeight);
                 windowMouseInside = true;
             };
             form.MouseLeave += (sender, e) => windowMouseInside = false;
@@ -78,6 +79,13 @@ namespace osu.Input
             form.Resize += (sender, e) => handlers.ForEach(h => h.OnResolutionChange());
 
             AddHandler(new KeyboardHandler());
+            AddHandler(new JoystickHandler());
+
+            // The devices ticked in the options are started again with the game.
+            if (ConfigManager.gTabletEnabled)
+                TabletHandler.InitialiseTablet();
+            if (ConfigManager.sWiimote)
+                RegisterDriver(new WiimoteHandler());
         }
 
         internal static void AddHandler(InputHandler handler)

@@ -12,6 +12,7 @@ using osu.GameplayElements.Beatmaps;
 using osu.Input;
 using osu.Online;
 using osu.GameModes.Play;
+using osu.Helpers;
 
 namespace osu.ReplayRendering
 {

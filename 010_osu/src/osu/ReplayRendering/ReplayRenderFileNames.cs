@@ -1,5 +1,5 @@
 /*
- * Where replay rendering writes: a Rendered folder beside the game holds the finished videos, and its
+ * Where replay rendering writes: the renderer folder beside the game holds the finished videos, and its
  * Temp folder the raw frames and audio of a render in progress, named after the render.
  */
 using System.IO;
@@ -9,7 +9,7 @@ namespace osu.ReplayRendering
 {
     internal static class ReplayRenderFileNames
     {
-        internal static string RendererDirectory => Directory.CreateDirectory(Path.Combine(Constants.General.exeDirectory, @"Rendered")).FullName;
+        internal static string RendererDirectory => Directory.CreateDirectory(Constants.General.rendererDirectory).FullName;
 
         private static string tempDirectory => Directory.CreateDirectory(Path.Combine(RendererDirectory, @"Temp")).FullName;
 

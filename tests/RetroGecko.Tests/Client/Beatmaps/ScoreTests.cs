@@ -79,10 +79,10 @@ public class ScoreTests : IDisposable
 
         Score low = play(10, 0, 0, 0);
         Score high = new Score("abc", "best", 5000, 20) { count300 = 20, pass = true, enabledMods = Mods.Hidden };
-        Assert.Equal(0, ScoreManager.NewScore(low, true));
+        Assert.Equal(1, ScoreManager.NewScore(low, true));
         Assert.Empty(map.Scores);
-        Assert.Equal(0, ScoreManager.NewScore(low, false));
-        Assert.Equal(0, ScoreManager.NewScore(high, false));
+        Assert.Equal(1, ScoreManager.NewScore(low, false));
+        Assert.Equal(1, ScoreManager.NewScore(high, false));
         Assert.Equal(-1, ScoreManager.NewScore(new Score("abc", "none", 0, 0), true));
 
         BeatmapManager.BeatmapAvailable.Clear();

@@ -4,6 +4,7 @@ using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Threading;
 using GeckoNet.Common;
 using GeckoNet.Common.Packets.Bell;
@@ -13,6 +14,12 @@ using osu.Graphics.Sprites;
 using osu.Online;
 using osu.Online.Drawable;
 using osu.Online.GeckoNet;
+using Microsoft.Xna.Framework.Content;
+using Microsoft.Xna.Framework.Input;
+using osu.Configuration;
+using osu.GameModes.Online;
+using osu.Graphics.UserInterface;
+using osu.Input.Handlers;
 using Xunit;
 
 namespace RetroGecko.Tests.Client.GeckoNet;
@@ -110,6 +117,53 @@ public class GeckoNetTests : IDisposable
         a.Send(new ClientRingBell { UserId = 502 });
 
         waitFor(() => GameBase.spriteManagerOverlayHighest.GetTagged("notice").OfType<pText>().Any(t => t.Text == "Ringer is ringing your bell!"));
+    }
+
+    [Fact]
+    public void ADisabledBellShowsNoNotice()
+    {
+        if (UsersManager.GetUserById(511, false) == null)
+            UsersManager.AddUser(new User { Id = 511, Name = "Quiet" });
+        GeckoNetClient a = connect(511);
+        connect(512);
+        waitFor(() => a.Users.Any(u => u.UserId == 512));
+        ConfigManager.sGeckoNetDisableBell = true;
+        try
+        {
+            a.Send(new ClientRingBell { UserId = 512 });
+            server.PingInterval = TimeSpan.FromMilliseconds(50);
+            int pongs = server.PongsReceived;
+            waitFor(() => server.PongsReceived >= pongs + 4); // pings sent after the bell were answered
+        }
+        finally
+        {
+            ConfigManager.sGeckoNetDisableBell = false;
+        }
+
+        Assert.DoesNotContain(GameBase.spriteManagerOverlayHighest.GetTagged("notice").OfType<pText>(), t => t.Text == "Quiet is ringing your bell!");
+    }
+
+    [Fact]
+    public void AskPippiStreamsTheReplyToTheTypedQuestion()
+    {
+        GameBase.User.Id = 601;
+        GameBase.content ??= new ResourceContentManager(GameBase.Instance.Services, Resource1.ResourceManager);
+        GameBase.Instance.StartGeckoNet();
+        bool connected = false;
+        GameBase.Instance.GeckoNet.Connected += (_, _) => connected = true;
+        waitFor(() => connected);
+        AskPippi pippi = new AskPippi(GameBase.Instance);
+        GameBase.RunningGameMode = pippi;
+        pippi.Initialize();
+        waitFor(() => pTextBox.Focused is { ReadOnly: false });
+        pTextBox input = pTextBox.Focused;
+
+        foreach (Keys k in new[] { Keys.H, Keys.E, Keys.L, Keys.L, Keys.O, Keys.Enter })
+            KeyboardHandler.DoKeyPressed(k);
+
+        var area = (pScrollableArea)typeof(AskPippi).GetField("_area", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(pippi);
+        waitFor(() => !input.ReadOnly && area.SpriteManager.SpriteList.OfType<pText>().Any(t => t.Text.StartsWith("You said 1 words, the longest being \"hello\".")));
+        pippi.Dispose();
     }
 
     private static byte[] noisePng()

@@ -3,7 +3,11 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
+using System.Linq;
 using System.Reflection;
+using System.Threading;
+using GeckoEngine.Input.Drivers.Tablet;
+using GeckoEngine.Input.Drivers.Tablet.Conversion;
 using osu;
 using osu.Configuration;
 using osu.GameModes.Options;
@@ -128,6 +132,47 @@ public class OptionsScreensTests : IDisposable
         }
         finally
         {
+            tab.Dispose();
+        }
+    }
+
+    [Fact]
+    public void TabletTabFindsTheTabletAndItsConverterStoresAWacomAreaInMillimetres()
+    {
+        TabletTab tab = new TabletTab(GameBase.Instance);
+        tab.InitializeTab();
+        try
+        {
+            tab.SpriteManager.SpriteList.OfType<pText>().First(t => t.Text == "Enable OpenTabletDriver").Click();
+            OpenTabletDriverDriver driver = InputManager.DriverOfType<OpenTabletDriverDriver>();
+            Assert.True(ConfigManager.gTabletEnabled);
+            Assert.True(SpinWait.SpinUntil(() => driver.InputArea != null, 5000));
+            // With no area saved, the whole digitizer is mapped.
+            Assert.Equal(152f, driver.InputArea.Width);
+
+            // The area a Wacom driver shows in device units, as typed into the converter window.
+            TabletAreaConverter converter = new TabletAreaConverter(GameBase.Instance);
+            foreach (var edge in new[] { ("_top", 2375f), ("_left", 3800f), ("_bottom", 7125f), ("_right", 11400f) })
+                typeof(TabletAreaConverter).GetField(edge.Item1, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(converter, edge.Item2);
+            typeof(TabletAreaConverter).GetMethod("Apply", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(converter, new object[] { driver,
+                AreaConversionHelper.Converters.Single(c => c.DriversUsedIn == "Wacom, VEIKK") });
+
+            Assert.Equal(new System.Numerics.Vector2(76, 47.5f), ConfigManager.gTabletAreaSize);
+            Assert.Equal(new System.Numerics.Vector2(76, 47.5f), ConfigManager.gTabletAreaPosition);
+            Assert.Equal(76f, driver.InputArea.Width);
+
+            // After a restart the ticked tablet is started again with its saved area.
+            InputManager.UnregisterDriver<OpenTabletDriverDriver>();
+            InputManager.Initialize(new System.Windows.Forms.Form());
+            driver = InputManager.DriverOfType<OpenTabletDriverDriver>();
+            Assert.True(SpinWait.SpinUntil(() => driver.InputArea != null, 5000));
+            Assert.Equal(76f, driver.InputArea.Width);
+        }
+        finally
+        {
+            InputManager.UnregisterDriver<OpenTabletDriverDriver>();
+            ConfigManager.gTabletEnabled = false;
+            ConfigManager.gTabletAreaSize = ConfigManager.gTabletAreaPosition = System.Numerics.Vector2.Zero;
             tab.Dispose();
         }
     }

@@ -109,7 +109,7 @@ namespace osu.GameModes.Menus
             pText pt = new pText("osu! " + osu.Constants.General.BUILD_NAME, 10, new Vector2(640, 0), 0.99F, true, Color.White) { OriginType = OriginTypes.TopRight }; spriteManager.Add(pt);
 
             pTabCollection tabMenu = new pTabCollection(spriteManager, 5, new Vector2(230, 52), 0.9F, true) { TabColour = Color.Tomato };
-            tabs = new OptionsTab[] { new GraphicsTab(game), new AudioTab(game), new InputTab(game), new TabletTab((GeckoGame)game), new XRTab(game), new MaintenanceTab(game) };
+            tabs = new OptionsTab[] { new GraphicsTab(game), new AudioTab(game), new InputTab(game), new TabletTab((GeckoGame)game), new XRTab(game), new MaintenanceTab(game), new GeckoNetTab(game) };
             foreach (OptionsTab tab in tabs)
                 tab.InitializeTab();
             tabMenu.Add(tabs[0].Name, tabs[0].SpriteManager);
@@ -119,6 +119,7 @@ namespace osu.GameModes.Menus
             tabMenu.Add(tabs[3].Name, tabs[3].SpriteManager);
             tabMenu.Add(tabs[4].Name, tabs[4].SpriteManager);
             tabMenu.Add(tabs[5].Name, tabs[5].SpriteManager);
+            tabMenu.Add(tabs[6].Name, tabs[6].SpriteManager);
             tabMenu.OnTabChanged += new System.EventHandler(pt_OnTabChanged);
             tabMenu.SetSelected(tabs[0].SpriteManager);
             

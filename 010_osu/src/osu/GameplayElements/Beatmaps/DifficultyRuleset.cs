@@ -65,7 +65,7 @@ namespace osu.GameplayElements.Beatmaps
             }
 
 
-            int spacingReports = new GameModes.Edit.AiMod.Rulesets.AISpacing(Editor.Instance).Run().Count;
+            int spacingReports = new GameModes.Edit.AiMod.Rulesets.AISpacing(Editor.Instance).Run(bsc.HitObjectManager.hitObjects).Count;
             if (spacingReports > minNumberOfSpacingInfringements)
             {
                 if (!bsc.CollectReports)

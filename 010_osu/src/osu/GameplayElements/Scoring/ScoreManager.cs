@@ -1,7 +1,8 @@
 /*
  * The local scores, kept on disk in scores.db under the user's path and listed under each beatmap's Scores,
- * best first. NewScore tells where a play would stand among its beatmap's scores (-1 when it would not
- * stand at all: no score, or not better than the last of a full list) and, unless only checking, keeps it.
+ * best first. NewScore tells the place a play would take among its beatmap's scores (1 for the best; -1 when
+ * it would not stand at all: no score, or not better than the last of a full list) and, unless only checking,
+ * keeps it.
  */
 using System;
 using System.Collections.Generic;
@@ -66,7 +67,7 @@ namespace osu.GameplayElements.Scoring
             if (position >= maxScoresPerBeatmap)
                 return -1;
             if (checkOnly)
-                return position;
+                return position + 1;
 
             list.Insert(position, score);
             if (list.Count > maxScoresPerBeatmap)
@@ -75,7 +76,7 @@ namespace osu.GameplayElements.Scoring
             if (b != null)
                 b.Scores = list;
             Save();
-            return position;
+            return position + 1;
         }
 
         private static List<Score> listFor(string checksum)

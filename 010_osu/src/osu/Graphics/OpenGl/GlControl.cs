@@ -122,8 +122,8 @@ internal static partial class GlControl
     /// </summary>
     internal static void ResetViewport(bool flip)
     {
-        // GL counts from the surface's bottom, and the window shows its top (see OsuGlControl.SurfaceHeight).
-        int bottom = (GameBase.GlControl?.SurfaceHeight ?? GameBase.WindowHeight) - GameBase.WindowHeight;
+        // GL counts from the surface's bottom, and the window shows its top (see OsuGlControl.SurfaceHeight), below the editor's menu bar when it shows.
+        int bottom = (GameBase.GlControl?.SurfaceHeight ?? GameBase.WindowHeight) - GameBase.WindowHeight - GameBase.MenuHeight;
         Viewport = new System.Drawing.Rectangle(0, bottom, GameBase.WindowWidth, GameBase.WindowHeight);
         Ortho = new System.Drawing.RectangleF(0, 0, GameBase.WindowWidth, GameBase.WindowHeight);
         ProjectionMatrix = flip

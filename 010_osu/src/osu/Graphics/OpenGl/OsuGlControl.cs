@@ -89,6 +89,15 @@ namespace osu.Graphics.OpenGl
             Context?.MakeCurrent(windowInfo);
         }
 
+        /// <summary>
+        /// Makes the context current unless it is already (or always, when forced).
+        /// </summary>
+        public void MakeCurrent(bool force)
+        {
+            if (force || Context?.IsCurrent == false)
+                MakeCurrent();
+        }
+
         public void SwapBuffers()
         {
             Context?.SwapBuffers();

@@ -13,10 +13,10 @@ namespace osu.Graphics.Renderers
 {
     internal interface ISliderRenderer : ILineRenderer, IDisposable
     {
-        void AssignColours(List<Color> colours, Color tag, Color @grey, Color border, float default_radius);
+        void AsssignColours(List<Color> colours, Color tag, Color @grey, Color border, float default_radius);
         void Draw(List<Line> lines, Line prev, float radius, Color colour, Color border_colour);
         /// <summary>
-        /// These overloads take an int colour_index in place of a Color; AssignColours is the only
+        /// These overloads take an int colour_index in place of a Color; AsssignColours is the only
         /// member here that supplies a colour list.
         /// </summary>
         void Draw(List<Line> lines, Line prev, float radius, int colour_index);

@@ -26,6 +26,7 @@ namespace osu.Graphics.UserInterface
         private readonly pText text;
         private bool isChecked;
         private bool enabled = true;
+        private readonly pCheckboxStyle? style;
 
         internal pCheckbox(SpriteManager spriteManager, string text, float scale, Vector2 position, float depth, bool isChecked)
         {
@@ -55,6 +56,21 @@ namespace osu.Graphics.UserInterface
         internal pCheckbox(SpriteManager spriteManager, string text, Vector2 position, float depth, bool isChecked)
             : this(spriteManager, text, 1, position, depth, isChecked)
         {
+        }
+
+        /// <summary>
+        /// A checkbox drawn with the style's checked and unchecked textures, colours, font and text offset.
+        /// </summary>
+        internal pCheckbox(SpriteManager spriteManager, string text, Vector2 position, float depth, bool isChecked, pCheckboxStyle style)
+            : this(spriteManager, text, 1, position, depth, isChecked)
+        {
+            this.style = style;
+            box.UseVectorScale = false;
+            this.text.Position = position + style.TextOffset;
+            this.text.CurrentColour = style.TextColor;
+            if (style.FontFace != null)
+                this.text.FontFace = style.FontFace;
+            updateBox();
         }
 
         internal pCheckbox(string text, Vector2 position, float depth, bool isChecked)
@@ -111,6 +127,21 @@ namespace osu.Graphics.UserInterface
                 p.FadeOut(100);
         }
 
+        internal void Hide(bool instant)
+        {
+            if (!instant)
+            {
+                Hide();
+                return;
+            }
+
+            foreach (pSprite p in SpriteCollection)
+            {
+                p.Transformations.Clear();
+                p.CurrentAlpha = 0;
+            }
+        }
+
         private void toggle(object sender, EventArgs e)
         {
             if (enabled)
@@ -121,6 +152,13 @@ namespace osu.Graphics.UserInterface
         {
             float alpha = box.CurrentAlpha;
             box.CurrentColour = isChecked ? colourChecked : colourUnchecked;
+            if (style is pCheckboxStyle s)
+            {
+                box.Texture = isChecked ? s.TextureChecked : s.TextureUnchecked;
+                box.CurrentScale = isChecked ? s.CheckedScaleFactor : s.UncheckedScaleFactor;
+                box.CurrentColour = s.BoxColor;
+                box.SpriteEffect = s.SpriteEffect;
+            }
             box.CurrentAlpha = alpha;
         }
     }

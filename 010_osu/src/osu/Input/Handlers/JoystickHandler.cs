@@ -82,7 +82,7 @@ namespace osu.Input.Handlers
 
         internal override void UpdateInput(bool isActive)
         {
-            if (!GameBase.Instance.IsActive) return;
+            if (!GameBase.IsActive) return;
 
             int connected = -1;
             int updated = -1;

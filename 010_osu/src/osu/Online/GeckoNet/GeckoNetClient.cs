@@ -26,6 +26,7 @@ using MessagePack;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using osu.Audio;
+using osu.Configuration;
 using osu.Extensions;
 using osu.Graphics.Notifications;
 using Socket = System.Net.Sockets.Socket;
@@ -335,6 +336,9 @@ namespace osu.Online.GeckoNet
                 }
                 case ServerBellRung bellRung:
                 {
+                    if (ConfigManager.sGeckoNetDisableBell)
+                        break;
+
                     if (GameBase.RunningGameMode is MatchSetup setup)
                     {
                         setup.RingBell(bellRung.Flip, bellRung.RingCount);

@@ -1,8 +1,11 @@
 /*
  * Base class for a set of editor checks. Subclasses add AIReport entries in runAllRules, and Run
- * clears, refills and returns the shared Reports list.
+ * clears, refills and returns the shared Reports list. The checks read hitObjects: the editor's, or
+ * the list Run is given (the ranked-criteria difficulty runs the spacing check outside the editor).
  */
+using System.Collections.Generic;
 using osu.GameModes.Edit.AIMod.Reports;
+using osu.GameplayElements.HitObjects;
 
 namespace osu.GameModes.Edit.AiMod
 {
@@ -10,6 +13,7 @@ namespace osu.GameModes.Edit.AiMod
     {
         protected readonly Editor editor;
         internal System.Collections.Generic.List<AIReport> Reports;
+        protected List<HitObject> hitObjects;
 
         protected abstract void runAllRules();
 
@@ -22,6 +26,12 @@ namespace osu.GameModes.Edit.AiMod
 
         internal System.Collections.Generic.List<AIReport> Run()
         {
+            return Run(editor.hitObjectManager.hitObjects);
+        }
+
+        internal List<AIReport> Run(List<HitObject> hitObjects)
+        {
+            this.hitObjects = hitObjects;
             // Without this, each run would repeat reports from earlier runs.
             Reports.Clear();
             runAllRules();

@@ -1,11 +1,14 @@
 /*
- * A slider of the standard mode on screen: its body is a row of placeholder dots along the path, its head
- * a slider start circle, and the follower ball moves along the path once per pass, which is also the
- * path autoplay follows.
+ * A slider of the standard mode on screen: its body is drawn along the path by the slider renderer the
+ * program picks for the back-end (ValbetraSliderRendererGL where GLSL runs), its head a slider start
+ * circle, and the follower ball moves along the path once per pass, which is also the path autoplay follows.
  */
 using System.Collections.Generic;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
+using osu.Graphics.OpenGl;
+using osu.Graphics.Primitives;
+using osu.Graphics.Renderers;
 using osu.Graphics.Sprites;
 
 namespace osu.GameplayElements.HitObjects.Osu
@@ -20,15 +23,6 @@ namespace osu.GameplayElements.HitObjects.Osu
             sliderStartCircle = new HitCircleSliderStart(Position, StartTime, newCombo, soundTypes != null && soundTypes.Count > 0 ? soundTypes[0] : soundType, comboOffset);
 
             float radius = HitObjectManager.HitObjectRadius;
-            for (double along = 0; along <= this.sliderLength; along += radius / 2)
-            {
-                pSprite dot = HitCircleOsu.CreateSprite(PositionAtLength(along), radius * 1.6f, StartTime, 0.62f);
-                dot.CurrentColour = new Color(160, 160, 160);
-                dot.CurrentAlpha = 0;
-                dot.Transformations.Add(new Transformation(TransformationType.Fade, 1, 0, EndTime, EndTime + 150));
-                Sprites.Add(dot);
-            }
-
             sliderFollower = HitCircleOsu.CreateSprite(Position, radius * 2, StartTime, 0.58f);
             sliderFollower.Transformations.Clear();
             sliderFollower.Transformations.Add(new Transformation(TransformationType.Fade, 1, 1, StartTime, EndTime));
@@ -46,6 +40,24 @@ namespace osu.GameplayElements.HitObjects.Osu
             }
             Sprites.Add(sliderFollower);
             Sprites.AddRange(sliderStartCircle.Sprites);
+        }
+
+        private static ISliderRenderer sliderRenderer;
+
+        /// <summary>
+        /// Draws the body in window pixels while the slider is on screen, below the hit object sprites.
+        /// </summary>
+        internal override void Draw()
+        {
+            if (!GameBase.OGL || !GlControl.SupportsGLSL || !IsVisible)
+                return;
+            sliderRenderer ??= new ValbetraSliderRendererGL();
+
+            List<Line> body = new List<Line>(sliderCurveSmoothLines.Count);
+            for (int i = 1; i < sliderCurveSmoothLines.Count; i++)
+                body.Add(new Line(GameBase.GamefieldToDisplay(sliderCurveSmoothLines[i - 1]), GameBase.GamefieldToDisplay(sliderCurveSmoothLines[i])));
+            sliderRenderer.Draw(body, null, HitObjectManager.HitObjectRadius * GameBase.GamefieldRatio, new Color(160, 160, 160), Color.White);
+            GlControl.ResetState();
         }
     }
 }

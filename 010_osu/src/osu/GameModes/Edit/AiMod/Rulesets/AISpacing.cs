@@ -39,7 +39,7 @@ namespace osu.GameModes.Edit.AiMod.Rulesets
             if (BeatmapManager.Current.PlayMode == PlayModes.Taiko)
                 return;
 
-            List<HitObject> h = editor.hitObjectManager.hitObjects;
+            List<HitObject> h = hitObjects;
 
             // Starting at zero makes the first usable pair the baseline.
             float lastSpacingFactor = 0;
