@@ -1,3 +1,4 @@
+using osu.GameModes.Edit.Records;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -589,9 +590,10 @@ namespace osu.GameModes.Edit
         {
             if (selectedObjects.Count == 0) return;
 
-            UndoPush();
+            ChangeManager.BeginAction(ChangeType.HitObject, ActionType.HitObject_Remove, selectedObjects);
             HitObjectManager.Remove(selectedObjects.ToArray());
             selectedObjects.Clear();
+            finishRecord();
         }
 
         internal void SelectAll()

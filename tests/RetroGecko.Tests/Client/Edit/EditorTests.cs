@@ -27,7 +27,7 @@ using Keys = Microsoft.Xna.Framework.Input.Keys;
 namespace RetroGecko.Tests.Client.Edit;
 
 [Collection("Client statics")]
-public class EditorTests : IDisposable
+public partial class EditorTests : IDisposable
 {
     private const string Map = @"osu file format v14
 

@@ -17,6 +17,7 @@ using osu.Input;
 using osu.Graphics.Sprites;
 using osu.GameModes.Edit.Extensions;
 using osu.GameModes.Edit.Modes;
+using osu.GameModes.Edit.Records;
 using osu.GameplayElements;
 using osu.GameplayElements.Beatmaps;
 using osu.GameplayElements.Events;
@@ -86,6 +87,8 @@ namespace osu.GameModes.Edit
             hitObjectManager.Beatmap = BeatmapManager.Current;
             hitObjectManager.LoadFile();
             eventManager = hitObjectManager.eventManager;
+            ChangeManager.RefreshManagers();
+            ChangeManager.HistoryClear();
             HitObjectManager.Bookmarks = new List<int>();
             foreach (string line in File.ReadAllLines(BeatmapManager.Current.FilenameFull))
                 if (line.StartsWith(@"Bookmarks:"))
@@ -123,6 +126,8 @@ namespace osu.GameModes.Edit
             if (HistoryBackward.Count == 0)
                 return;
             removeMouseCircle();
+            if (undoRecord())
+                return;
             HistoryForward.Push(new UndoState(this));
             UndoState state = HistoryBackward[HistoryBackward.Count - 1];
             HistoryBackward.RemoveAt(HistoryBackward.Count - 1);
@@ -135,6 +140,8 @@ namespace osu.GameModes.Edit
             if (HistoryForward.Count == 0)
                 return;
             removeMouseCircle();
+            if (redoRecord())
+                return;
             HistoryBackward.Add(new UndoState(this));
             HistoryForward.Pop().Restore(this);
             changed();
@@ -250,6 +257,7 @@ namespace osu.GameModes.Edit
         {
             Vector2 cursor = InputManager.CursorPosition;
             bool right = MouseManager.MouseRight == Microsoft.Xna.Framework.Input.ButtonState.Pressed;
+            finishRecord(IsDragModified);
             IsDragModified = false;
             dragUndo = null;
             clickCapture = DragCapture.None;
@@ -307,7 +315,8 @@ namespace osu.GameModes.Edit
                             Select(hoveredObject);
                         }
                         dragStartPosOffset = GameBase.DisplayToGamefield(cursor) - hoveredObject.Position;
-                        dragUndo = new UndoState(this);
+                        ChangeManager.BeginAction(ChangeType.HitObject, ActionType.Move, Modifier.WithObjects, null);
+                        ChangeManager.BackupData(selectedObjects, false);
                     }
                     else if (!controlPressed)
                         SelectNone();
@@ -316,11 +325,12 @@ namespace osu.GameModes.Edit
                     if (mouseCircle == null)
                         break;
                     HitObject circle = mouseCircle;
-                    UndoPush();
+                    removeMouseCircle();
                     circle.IsHit = false;
                     circle.Sounded = false;
                     circle.ModifyTime(GetCurrentSnappedTime());
                     HitObjectManager.Add(circle, true, true);
+                    recordAdd(circle);
                     break;
                 case ComposeTools.Slider:
                     if (sliderPlacementCircle == null)
@@ -330,10 +340,10 @@ namespace osu.GameModes.Edit
                             HitObjectManager.Remove(mouseCircle, false);
                             mouseCircle = null;
                         }
-                        UndoPush();
                         sliderPlacementCircle = HitObjectManager.HitFactory.CreateSlider(snapped, GetCurrentSnappedTime(), soundAdditionStatus[SoundAdditions.NewCombo],
                             soundAdditionSoundType, SliderCurveType, 1, 0, new List<Vector2> { snapped, snapped }, null, 0);
                         HitObjectManager.Add(sliderPlacementCircle, true, true);
+                        recordAdd(sliderPlacementCircle);
                     }
                     else
                         sliderPlacementCircle.sliderCurvePoints.Add(snapped);
@@ -346,10 +356,10 @@ namespace osu.GameModes.Edit
                             HitObjectManager.Remove(mouseCircle, false);
                             mouseCircle = null;
                         }
-                        UndoPush();
                         int time = GetCurrentSnappedTime();
                         spinnerPlacementCircle = HitObjectManager.HitFactory.CreateSpinner(time, time + (int)AudioEngine.beatLength, soundAdditionSoundType);
                         HitObjectManager.Add(spinnerPlacementCircle, true, true);
+                        recordAdd(spinnerPlacementCircle);
                     }
                     else
                         SpinnerPlacementEnd();
@@ -382,6 +392,7 @@ namespace osu.GameModes.Edit
         void Game1_OnEndDrag(object sender, EventArgs e)
         {
             IsDragging = false;
+            finishRecord(IsDragModified);
             if (IsDragModified)
             {
                 if (dragUndo != null)
@@ -447,7 +458,10 @@ namespace osu.GameModes.Edit
         internal void TimingAdd()
         {
             double length = AudioEngine.beatLength > 0 ? AudioEngine.beatLength : AudioEngine.beatLengthAt(AudioEngine.Time);
-            AudioEngine.TimingPoints.Add(new ControlPoint(AudioEngine.Time, length > 0 ? length : 500, (int)AudioEngine.timeSignature, AudioEngine.CurrentSampleSet, 0, 100, true, false));
+            ControlPoint point = new ControlPoint(AudioEngine.Time, length > 0 ? length : 500, (int)AudioEngine.timeSignature, AudioEngine.CurrentSampleSet, 0, 100, true, false);
+            ChangeManager.BeginAction(ChangeType.Timing, ActionType.Add, point);
+            AudioEngine.TimingPoints.Add(point);
+            finishRecord();
             AudioEngine.TimingPoints.Sort((a, b) => a.offset.CompareTo(b.offset));
             HitObjectManager.UpdateSliders();
             changed();
@@ -461,7 +475,9 @@ namespace osu.GameModes.Edit
             int active = AudioEngine.activeTimingPoint;
             if (active < 0)
                 return;
+            ChangeManager.BeginAction(ChangeType.Timing, ActionType.Remove, AudioEngine.TimingPoints[active]);
             AudioEngine.TimingPoints.RemoveAt(active);
+            finishRecord();
             HitObjectManager.UpdateSliders();
             changed();
         }

@@ -12,12 +12,14 @@ namespace osu.GameModes.Edit
     {
         private readonly List<string> hitObjects = new List<string>();
         private readonly List<int> bookmarks;
+        private readonly List<HitObject> instances;
 
         internal UndoState(Editor editor)
         {
             foreach (HitObject h in editor.hitObjectManager.hitObjects)
                 hitObjects.Add(HitObjectManager.ToOsuLine(h));
             bookmarks = new List<int>(HitObjectManager.Bookmarks);
+            instances = new List<HitObject>(editor.hitObjectManager.hitObjects);
         }
 
         internal void Restore(Editor editor)
@@ -26,9 +28,11 @@ namespace osu.GameModes.Edit
             editor.Compose.SelectNone();
             foreach (HitObject h in manager.hitObjects.ToArray())
                 manager.Remove(h, false);
-            foreach (string line in hitObjects)
+            for (int i = 0; i < hitObjects.Count; i++)
             {
-                HitObject h = manager.ParseHitObject(line);
+                // An object that stands unchanged comes back as itself, so the change records that hold it still find it.
+                string line = hitObjects[i];
+                HitObject h = HitObjectManager.ToOsuLine(instances[i]) == line ? instances[i] : manager.ParseHitObject(line);
                 if (h != null)
                     manager.Add(h, false, true);
             }

@@ -9,7 +9,7 @@ using osu.GameplayElements.HitObjects;
 
 namespace osu.GameModes.Edit.Modes
 {
-    internal class EditorModeCompose
+    internal partial class EditorModeCompose
     {
         protected readonly Editor editor;
 

@@ -27,13 +27,10 @@ using osu.GameplayElements.Beatmaps;
 
 using osu.GameplayElements;
 
-using osu.GameplayElements.Events.Storyboards.Objects.Primitives;
 using Newtonsoft.Json;
-using osu.Helpers.Forms;
 using osu.Graphics.UserInterface;
 using osu.GameplayElements.Events;
-using osu.GameplayElements.Events.Storyboards;
-using osu.GameplayElements.Events.Storyboards.Objects;
+using EditorModes = osu.GameModes.Edit.Editor.Menus;
 
 
 namespace osu.GameModes.Edit.Records
@@ -412,7 +409,7 @@ namespace osu.GameModes.Edit.Records
         /// Push the currently active record.
         /// </summary>
         /// <param name="action">Type of change</param>
-        internal void PushAction(ActionType action, osu.Helpers.Forms.Modifier modifier)
+        internal void PushAction(ActionType action, Modifier modifier)
         {
             PushAction(CurrentChangeType, action, modifier);
         }
@@ -422,7 +419,7 @@ namespace osu.GameModes.Edit.Records
         /// </summary>
         /// <param name="type">Type to push to</param>
         /// <param name="action">Type of change</param>
-        internal void PushAction(ChangeType type, ActionType action, osu.Helpers.Forms.Modifier modifier)
+        internal void PushAction(ChangeType type, ActionType action, Modifier modifier)
         {
             // Nothing is recorded while pushes are suppressed or while an undo or redo is applying
             // data.
@@ -457,9 +454,9 @@ namespace osu.GameModes.Edit.Records
         internal void BeginAction(ChangeType type, ActionType action, bool? bufferActions)
         {
             // Forwards with no modifier.
-            BeginAction(type, action, osu.Helpers.Forms.Modifier.None, bufferActions);
+            BeginAction(type, action, Modifier.None, bufferActions);
         }
-        internal void BeginAction(ChangeType type, ActionType action, osu.Helpers.Forms.Modifier mod, bool? bufferActions)
+        internal void BeginAction(ChangeType type, ActionType action, Modifier mod, bool? bufferActions)
         {
             // The step is opened or reused first, so the action lands in the record that
             // BeginAction made current.
@@ -572,7 +569,7 @@ namespace osu.GameModes.Edit.Records
             {
                 // Any failure is submitted as an error report and swallowed, leaving the history
                 // as far as the cleanup got.
-                osu.Helpers.ErrorSubmission.Submit(new osu.Helpers.OsuError(e) { Feedback = "Hit an error while finalising ChangeManager action." });
+                GameBase.Instance.ErrorSubmission.Submit(e, "Hit an error while finalising ChangeManager action.");
             }
         }
 
@@ -989,7 +986,7 @@ namespace osu.GameModes.Edit.Records
             catch(Exception e)
             {
                 // Exceptions are logged and swallowed; the flag reset below runs either way.
-                osu_common.Helpers.Logger.Error(e, "Encountered an exception.", osu_common.Helpers.LoggingTarget.Runtime);
+                osu_common.Helpers.Logger.Log("Encountered an exception. " + e, osu_common.Helpers.LoggingTarget.Runtime);
             }
 
             // Cleared outside the try, so a failed restore does not leave recording switched off.

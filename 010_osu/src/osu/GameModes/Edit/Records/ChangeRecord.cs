@@ -23,7 +23,7 @@ namespace osu.GameModes.Edit.Records
         private readonly List<ActionType> pushedTypes = new List<ActionType>();
         private Action currentAction;
 
-        protected void InitializeRecord(ChangeType type, ChangeManager manager)
+        private protected void InitializeRecord(ChangeType type, ChangeManager manager)
         {
             StoreType = type;
             ActiveManager = manager;

@@ -4,7 +4,7 @@
  * changed sliders are selected in selectedSliderIndexes. applyEditorChange makes the changed
  * objects the editor selection before running an edit.
  */
-using System;using System.Collections.Generic;using System.Text;using System.Drawing;using osu_common.Helpers;using osu.GameplayElements.HitObjects;using osu.GameplayElements.HitObjects.Osu;using osu.Graphics.Sprites;using osu.Graphics.Skinning;using osu.GameplayElements.Beatmaps;using osu.GameplayElements;using osu.Input.Handlers;using osu.Support;using osu.GameplayElements.Events;using System.Diagnostics;
+using System;using System.Collections.Generic;using System.Text;using System.Drawing;using osu_common.Helpers;using osu.GameplayElements.HitObjects;using osu.GameplayElements.HitObjects.Osu;using osu.Graphics.Sprites;using osu.Graphics.Skinning;using osu.GameplayElements.Beatmaps;using osu.GameplayElements;using osu.Input.Handlers;using osu.GameplayElements.Events;using System.Diagnostics;
 namespace osu.GameModes.Edit.Records
 {
     abstract class HitObjectAction : Action
@@ -15,7 +15,10 @@ namespace osu.GameModes.Edit.Records
         /// </summary>
         protected List<int> selectedSliderIndexes;
 
-        internal HitObjectAction(HitObjectRecord record, Action.Modifier mod) : base(record, mod) { }
+        protected List<Microsoft.Xna.Framework.Vector2> startPositions;
+        protected Microsoft.Xna.Framework.Vector2 firstPosition;
+
+        internal HitObjectAction(HitObjectRecord record, Modifier mod) : base(record, mod) { }
 
         internal delegate void ApplyBackup(HitObject h);
         internal void BackupData(ApplyBackup backup)

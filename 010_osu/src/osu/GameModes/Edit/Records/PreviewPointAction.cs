@@ -1,6 +1,4 @@
-using osu.GameModes.Edit.RecordFramework;
 using osu_common;
-using osu.Editing;
 
 namespace osu.GameModes.Edit.Records
 {

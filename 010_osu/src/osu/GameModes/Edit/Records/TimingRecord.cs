@@ -22,22 +22,12 @@ namespace osu.GameModes.Edit.Records
                     return new TimingRemoveAction(this, modifier);
                 case ActionType.TimingBeatLength:
                     return new TimingChangeBeatLengthAction(this, modifier);
-                case ActionType.TimingVelocity:
-                    return new TimingChangeVelocityAction(this, modifier);
-                case ActionType.TimingSampleRate:
-                    return new TimingChangeTickRateAction(this, modifier);
-                case ActionType.TimingMeter:
-                    return new TimingChangeSignatureAction(this, modifier);
-                case ActionType.HitSoundSampleType:
-                    return new TimingChangeSoundSampleAction(this, modifier);
                 case ActionType.TimingCustomSampleset:
                     return new TimingChangeCustomAction(this, modifier);
                 case ActionType.TimingKiai:
                     return new TimingChangeKiaiAction(this, modifier);
                 case ActionType.TimingVolume:
                     return new TimingChangeVolumeAction(this, modifier);
-                case ActionType.TimingEffect:
-                    return new TimingChangeEffectAction(this, modifier);
                 default:
                     throw new NotImplementedException();
             }

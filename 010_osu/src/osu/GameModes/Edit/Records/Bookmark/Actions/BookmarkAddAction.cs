@@ -4,6 +4,7 @@
  */
 using System;
 using System.Collections.Generic;
+using osu.GameplayElements;
 using osu.GameplayElements.Events;
 using osu_common;
 using osu_common.Helpers;
@@ -37,19 +38,19 @@ namespace osu.GameModes.Edit.Records.Bookmark.Actions
                 case State.Undo:
                     foreach (int i in addedObjects)
                     {
-                        ActiveManager.hitObjectManager.Bookmarks.Remove(i);
+                        HitObjectManager.Bookmarks.Remove(i);
                     }
                     break;
                 case State.Redo:
                     foreach (int i in addedObjects)
                     {
-                        ActiveManager.hitObjectManager.Bookmarks.Add(i);
+                        HitObjectManager.Bookmarks.Add(i);
                     }
                     break;
             }
             // Sorting after either path keeps bookmarks in order, wherever Add places the restored
             // times.
-            ActiveManager.hitObjectManager.Bookmarks.Sort();
+            HitObjectManager.Bookmarks.Sort();
         }
     }
 }

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using osu.GameplayElements;
 
 namespace osu.GameModes.Edit.Records.Bookmark.Actions
 {   
@@ -37,10 +38,10 @@ namespace osu.GameModes.Edit.Records.Bookmark.Actions
                     //undo remove is done with reInsert
                     foreach (int time in removedObjects)
                     {
-                        ActiveManager.hitObjectManager.Bookmarks.Add(time);
+                        HitObjectManager.Bookmarks.Add(time);
                     }
 
-                    ActiveManager.hitObjectManager.Bookmarks.Sort();
+                    HitObjectManager.Bookmarks.Sort();
 
                     break;
 
@@ -49,10 +50,10 @@ namespace osu.GameModes.Edit.Records.Bookmark.Actions
                     //redo remove is done with remove
                     foreach (int time in removedObjects)
                     {
-                        ActiveManager.hitObjectManager.Bookmarks.Remove(time);
+                        HitObjectManager.Bookmarks.Remove(time);
                     }
 
-                    ActiveManager.hitObjectManager.Bookmarks.Sort();
+                    HitObjectManager.Bookmarks.Sort();
 
                     break;
             }

@@ -8,8 +8,6 @@
  */
 using System.Collections.Generic;
 using Microsoft.Xna.Framework;
-using osu.GameModes.Edit.Core;
-using Action = osu.GameModes.Edit.Core.Action;
 using osu.GameplayElements.HitObjects;
 using osu.GameplayElements.HitObjects.Osu;
 using osu_common.Helpers;

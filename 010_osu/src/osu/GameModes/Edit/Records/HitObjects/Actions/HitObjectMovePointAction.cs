@@ -8,7 +8,6 @@ using System;
 using osu_common.Helpers;
 using osu.GameModes.Edit.Components;
 using osu.GameModes.Edit.Forms;
-using osu.UserInterface;
 
 namespace osu.GameModes.Edit.Records.HitObjects.Actions
 {

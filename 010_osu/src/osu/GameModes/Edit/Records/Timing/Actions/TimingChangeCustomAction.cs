@@ -12,7 +12,7 @@ namespace osu.GameModes.Edit.Records.Timing.Actions
 {
     internal sealed class TimingChangeCustomAction : TimingAction
     {
-        internal TimingChangeCustomAction(TimingRecord record, TimingRecord.Modifier mod)
+        internal TimingChangeCustomAction(TimingRecord record, Modifier mod)
             : base(record, mod)
         {
             Type = ActionType.TimingChangeCustom;
