@@ -66,7 +66,7 @@ namespace osu.Tests
 
             spriteManager = new SpriteManager(true);
 
-            if (Configuration.ConfigManager.sBackgroundImageSource != osu.GameModes.Menus.Menu.BackgroundImageSource.CrossMenuBar)
+            if (Configuration.ConfigManager.sBackgroundImageSource != osu.GameModes.Menu.BackgroundImageSource.CrossMenuBar)
             {
                 pSprite background = new pSprite(GameBase.WhitePixel, FieldTypes.Standard, OriginTypes.TopLeft, ClockTypes.Game, new Microsoft.Xna.Framework.Vector2(0, 0), 0.001f, true, Microsoft.Xna.Framework.Graphics.Color.Black)
                 {
@@ -77,9 +77,9 @@ namespace osu.Tests
                 };
                 spriteManager.Add(background);
 
-                osu.GameModes.Menus.Menu.BackgroundChanged += OnGlobalBackgroundChanged;
+                osu.GameModes.Menu.BackgroundChanged += OnGlobalBackgroundChanged;
                 
-                pSprite bg = osu.GameModes.Menus.Menu.MakeBackgroundSprite();
+                pSprite bg = osu.GameModes.Menu.MakeBackgroundSprite();
                 bg.StartColour = new Microsoft.Xna.Framework.Graphics.Color(80, 80, 80);
                 spriteManager.Add(bg);
             }
@@ -300,9 +300,9 @@ namespace osu.Tests
                 localBackground = null;
             }
             
-            if (osu.GameModes.Menus.Menu.s_MenuBackground != null && !osu.GameModes.Menus.Menu.s_MenuBackground.Disposable)
+            if (osu.GameModes.Menu.s_MenuBackground != null && !osu.GameModes.Menu.s_MenuBackground.Disposable)
             {
-                pSprite newBg = osu.GameModes.Menus.Menu.MakeBackgroundSprite();
+                pSprite newBg = osu.GameModes.Menu.MakeBackgroundSprite();
                 newBg.StartColour = new Microsoft.Xna.Framework.Graphics.Color(80, 80, 80);
                 localBackground = newBg;
                 spriteManager.Add(localBackground);
@@ -325,14 +325,14 @@ namespace osu.Tests
                 backButton.Dispose();
 
                 KeyboardHandler.OnKeyPressed -= GameBase_OnKeyPressed;
-                osu.GameModes.Menus.Menu.BackgroundChanged -= OnGlobalBackgroundChanged;
+                osu.GameModes.Menu.BackgroundChanged -= OnGlobalBackgroundChanged;
             }
             base.Dispose(disposing);
         }
 
         public override void Update()
         {
-            if (Configuration.ConfigManager.sBackgroundImageSource == osu.GameModes.Menus.Menu.BackgroundImageSource.CrossMenuBar)
+            if (Configuration.ConfigManager.sBackgroundImageSource == osu.GameModes.Menu.BackgroundImageSource.CrossMenuBar)
             {
                 osu.Graphics.Renderers.CrossMenuBarBackgroundRenderer.Update();
             }
@@ -349,7 +349,7 @@ namespace osu.Tests
 
         public override void Draw()
         {
-            if (Configuration.ConfigManager.sBackgroundImageSource == osu.GameModes.Menus.Menu.BackgroundImageSource.CrossMenuBar)
+            if (Configuration.ConfigManager.sBackgroundImageSource == osu.GameModes.Menu.BackgroundImageSource.CrossMenuBar)
             {
                 osu.Graphics.Renderers.CrossMenuBarBackgroundRenderer.Draw();
             }

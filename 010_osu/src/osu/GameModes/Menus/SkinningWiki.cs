@@ -618,7 +618,7 @@ namespace osu.GameModes.Menus
 
             AddSolid(contentArea.SpriteManager, new Vector2(imageBoxX, y + imageBoxY), new Vector2(imageBoxSize, imageBoxSize), Secondary, 1f, 0.45f);
 
-            pTexture texture = SkinManager.Load(block.ImageName, osu_common.SkinSource.Osu);
+            pTexture texture = SkinManager.Load(block.ImageName, SkinSource.Osu);
             float imageX = imageBoxX;
             float imageY = y + imageBoxY;
 

@@ -7,6 +7,7 @@ using osu.Graphics.Sprites;
 using osu.Graphics.UserInterface;
 using osu.Helpers;
 using osu.Online;
+using osu.Online.Social;
 using osu.Input.Handlers;
 
 namespace osu.GameModes.Select

@@ -1,7 +1,7 @@
 /*
  * Brings new files of the Songs folder into the song list: each beatmap package (.osz) there is unpacked
  * into a folder of its name and removed, then the folder is read again and NewBeatmapInfo tells the
- * screens. ForceFullRefresh asks for the song list to be rebuilt even when no package came.
+ * screens. ForceFullRefresh (or a full refresh asked of ForceRun) asks for the song list to be rebuilt even when no package came.
  */
 using System;
 using System.IO;
@@ -13,10 +13,10 @@ namespace osu.GameplayElements.Beatmaps
     {
         internal static bool ForceFullRefresh;
 
-        internal static void ForceRun()
+        internal static void ForceRun(bool fullRefresh = false)
         {
             Directory.CreateDirectory(BeatmapManager.SongsDirectory);
-            bool imported = ForceFullRefresh;
+            bool imported = ForceFullRefresh || fullRefresh;
             foreach (string package in Directory.GetFiles(BeatmapManager.SongsDirectory, @"*.osz"))
             {
                 try

@@ -2,8 +2,8 @@
  * A one-line text field: a box showing the text, edited through its InputControl. A click on the
  * box gives it the keyboard focus (one box has it at a time) and a click elsewhere takes it away.
  * While focused it takes the keys KeyboardHandler reports: they edit the text, Enter commits it
- * (and goes on to the screen when nothing listens for the commit) and Escape gives up the focus. An edit past LengthLimit (0 for none) is undone. Edits are
- * reported through OnChange, Enter through OnCommit and OnEnterPressed.
+ * (and goes on to the screen when nothing takes the commit) and Escape gives up the focus. An edit past LengthLimit (0 for none) is undone. Edits are
+ * reported through OnChange, Enter through OnCommit and OnEnterPressed (whose handler tells whether it took the key).
  */
 using System;
 using System.Collections.Generic;
@@ -18,7 +18,7 @@ namespace osu.Graphics.UserInterface
 {
     internal delegate void TextBoxDelegate(pTextBox sender, bool newText);
 
-    internal class pTextBox
+    internal partial class pTextBox
     {
         /// <summary>
         /// The box that has the keyboard focus, if one has.
@@ -35,7 +35,7 @@ namespace osu.Graphics.UserInterface
         internal event TextBoxDelegate OnChange;
         internal event TextBoxDelegate OnCommit;
         internal event TextBoxDelegate OnGotFocus;
-        internal event Action<pTextBox> OnEnterPressed;
+        internal event Func<pTextBox, bool> OnEnterPressed;
 
         private bool enabled = true;
         private string lastText;
@@ -99,7 +99,8 @@ namespace osu.Graphics.UserInterface
 
             InputControl.SelectionStart = selectAll ? 0 : InputControl.Text.Length;
             InputControl.SelectionLength = selectAll ? InputControl.Text.Length : 0;
-            Box.BorderColour = Color.Yellow;
+            Box.BorderColour = BorderFocused;
+            Box.BackgroundColour = BackgroundFocused;
 
             if (gained)
                 OnGotFocus?.Invoke(this, false);
@@ -112,6 +113,7 @@ namespace osu.Graphics.UserInterface
 
             Focused = null;
             Box.BorderColour = enabled ? Color.White : new Color(180, 180, 180);
+            Box.BackgroundColour = BackgroundUnfocused;
         }
 
         protected virtual void TextInputControl_OnNewText(object sender, EventArgs e)
@@ -156,8 +158,7 @@ namespace osu.Graphics.UserInterface
             {
                 case Keys.Enter:
                     OnCommit?.Invoke(this, true);
-                    OnEnterPressed?.Invoke(this);
-                    return OnCommit != null || OnEnterPressed != null;
+                    return (OnEnterPressed?.Invoke(this) ?? false) || OnCommit != null;
                 case Keys.Escape:
                     Blur();
                     return true;
