@@ -165,8 +165,9 @@ public class BanchoClientTests : IDisposable
 
         Lobby.CreateMatch(new ClientSideMatch(MatchTypes.Standard, MatchScoringTypes.Score, MatchTeamTypes.HeadToHead, PlayModes.Osu,
             "hank's game", string.Empty, 8, "song", "sum", 0, Mods.None, GameBase.User.Id));
-        waitFor(() => MatchSetup.Match != null);
-        Assert.Equal(LobbyStatus.Setup, Lobby.Status);
+        // The match is set on the receiving thread just before the status.
+        waitFor(() => Lobby.Status == LobbyStatus.Setup);
+        Assert.NotNull(MatchSetup.Match);
         int matchId = MatchSetup.Match.matchId;
 
         bMatch listed = new bMatch(other.Read(RequestType.Bancho_MatchNew, RequestType.Bancho_MatchUpdate));
