@@ -16,6 +16,7 @@ namespace Hexa.NET.ImGui
     public enum ImGuiWindowFlags
     {
         None = 0,
+        HorizontalScrollbar = 1 << 11,
         NoSavedSettings = 1 << 8,
     }
 

@@ -77,6 +77,7 @@ namespace Hexa.NET.ImGui
         public ImGuiConfigFlags ConfigFlags { get => _io.ConfigFlags; set => _io.ConfigFlags = value; }
         public Vector2 DisplaySize { get => _io.DisplaySize; set => _io.DisplaySize = value; }
         public float DeltaTime { get => _io.DeltaTime; set => _io.DeltaTime = value; }
+        public float Framerate => _io.DeltaTime > 0 ? 1f / _io.DeltaTime : 0f;
         public ImFontAtlasPtr Fonts => new ImFontAtlasPtr(_io.Fonts);
 
         // No window of the stand-in is ever under the pointer or focused for typing.

@@ -55,7 +55,7 @@ namespace Microsoft.Xna.Framework.Graphics
         Linear
     }
 
-    public class RenderState
+    public partial class RenderState
     {
         public bool DepthBufferEnable { get; set; } = true;
         public bool DepthBufferWriteEnable { get; set; } = true;

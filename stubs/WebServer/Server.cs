@@ -1,8 +1,18 @@
 // Stand-in for the game's web server: answers the paths the client requests from its web host
 // (ConfigManager.sWebHost) with the files kept in a data folder. "/d/<set id>" (and "/d/<set id>n", the
 // set without its video) is the beatmap set download: the package <data>/d/<set id>.osz.
+// "/web/osu-charts.php?u=<name>" lists <data>/charts.txt (id|name|ranked users|set ids) as the user sees it:
+// id|name|the user's place (0 when unranked)|set id:1 when <data>/passes.txt holds "user|set id", else 0.
+// "/p/changelog?current=<yyyyMMdd>&from=<yyyyMMdd>" (or "test=1" for all) answers the lines of <data>/changelog.txt
+// (date<TAB>type<TAB>author<TAB>text) dated from..current, under a line with their date.
+// "/infos" is the server's description for server select: <data>/infos.json.
+// POST "/web/osu-benchmark.php" (multipart u, p, s, f, r, c, h) appends the result to <data>/benchmarks.txt;
+// "/benchmarks/?page=<n>" lists those results as JSON, 50 a page (an empty list past the last page).
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
+using System.Text;
 using System.Net;
 using System.Text.RegularExpressions;
 using System.Threading;
@@ -42,7 +52,24 @@ namespace WebServer
 
                 using (HttpListenerResponse response = context.Response)
                 {
-                    string file = find(context.Request.Url.AbsolutePath);
+                    string path = context.Request.Url.AbsolutePath;
+                    if (path == "/web/osu-charts.php" || path == "/web/osu-benchmark.php" || path == "/p/changelog" || path == "/benchmarks/")
+                    {
+                        string answer = path == "/web/osu-charts.php" ? charts(context.Request.QueryString["u"])
+                            : path == "/p/changelog" ? changelog(context.Request.QueryString)
+                            : path == "/benchmarks/" ? benchmarks(int.Parse(context.Request.QueryString["page"] ?? "1")) : benchmark(context.Request);
+                        Console.WriteLine($"{context.Request.HttpMethod} {context.Request.Url.PathAndQuery} -> {(answer == null ? 400 : 200)}");
+                        if (answer == null)
+                        {
+                            response.StatusCode = 400;
+                            continue;
+                        }
+                        byte[] text = Encoding.UTF8.GetBytes(answer);
+                        response.OutputStream.Write(text, 0, text.Length);
+                        continue;
+                    }
+
+                    string file = find(path);
                     Console.WriteLine($"{context.Request.HttpMethod} {context.Request.Url.PathAndQuery} -> {(file == null ? 404 : 200)}");
                     if (file == null)
                     {
@@ -63,11 +90,91 @@ namespace WebServer
         /// </summary>
         private string find(string path)
         {
+            if (path == "/infos")
+                return File.Exists(Path.Combine(dataFolder, "infos.json")) ? Path.Combine(dataFolder, "infos.json") : null;
             Match download = Regex.Match(path, @"^/d/(\d+)n?$");
             if (!download.Success)
                 return null;
             string file = Path.Combine(dataFolder, "d", download.Groups[1].Value + ".osz");
             return File.Exists(file) ? file : null;
+        }
+
+        private string lines(string name) => File.Exists(Path.Combine(dataFolder, name)) ? File.ReadAllText(Path.Combine(dataFolder, name)) : string.Empty;
+
+        /// <summary>
+        /// The chart list as the user sees it: their place in each chart and which of its sets they passed.
+        /// </summary>
+        private string charts(string user)
+        {
+            HashSet<string> passed = new HashSet<string>(lines("passes.txt").Split('\n').Select(l => l.Trim())
+                .Where(l => l.StartsWith(user + "|")).Select(l => l.Substring(user.Length + 1)));
+            StringBuilder answer = new StringBuilder();
+            foreach (string line in lines("charts.txt").Split('\n').Select(l => l.Trim()).Where(l => l.Length > 0))
+            {
+                string[] f = line.Split('|');
+                int place = Array.IndexOf(f[2].Split(','), user) + 1;
+                string sets = string.Join(",", f[3].Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries).Select(set => set + ":" + (passed.Contains(set) ? 1 : 0)));
+                answer.Append($"{f[0]}|{f[1]}|{place}|{sets}\n");
+            }
+            return answer.ToString();
+        }
+
+        /// <summary>
+        /// The changes dated between from and current (all of them for a test build), each day under its date.
+        /// </summary>
+        private string changelog(System.Collections.Specialized.NameValueCollection query)
+        {
+            bool all = query["test"] == "1";
+            int from = all ? 0 : int.Parse(query["from"] ?? "0");
+            int current = all ? int.MaxValue : int.Parse(query["current"] ?? int.MaxValue.ToString());
+            List<string> answer = new List<string>();
+            foreach (IGrouping<string, string[]> day in lines("changelog.txt").Split('\n').Select(l => l.TrimEnd('\r').Split('\t'))
+                         .Where(f => f.Length == 4 && int.Parse(f[0]) >= from && int.Parse(f[0]) <= current).GroupBy(f => f[0]))
+            {
+                answer.Add(day.Key);
+                answer.AddRange(day.Select(f => $"{f[1]}\t{f[2]}\t{f[3]}"));
+            }
+            return string.Join("\n", answer);
+        }
+
+        /// <summary>
+        /// Records a benchmark result posted as a multipart form: one line of user, smoothness, frame rate,
+        /// score, client and hardware. A form without a user is refused.
+        /// </summary>
+        private string benchmark(HttpListenerRequest request)
+        {
+            if (request.HttpMethod != "POST")
+                return null;
+            string body = new StreamReader(request.InputStream, Encoding.UTF8).ReadToEnd();
+            string boundary = "--" + request.ContentType.Split(new[] { "boundary=" }, StringSplitOptions.None)[1].Trim('"');
+            Dictionary<string, string> form = new Dictionary<string, string>();
+            foreach (string part in body.Split(new[] { boundary }, StringSplitOptions.RemoveEmptyEntries))
+            {
+                Match name = Regex.Match(part, "name=\"?([^\";\r\n]+)\"?");
+                int start = part.IndexOf("\r\n\r\n", StringComparison.Ordinal);
+                if (name.Success && start >= 0)
+                    form[name.Groups[1].Value] = part.Substring(start + 4).TrimEnd('\r', '\n');
+            }
+            if (!form.TryGetValue("u", out string user) || user.Length == 0)
+                return null;
+            string hardware = form.TryGetValue("h", out string h) ? h.Replace("\r", "").Replace("\n", "") : string.Empty;
+            lock (this)
+                File.AppendAllText(Path.Combine(dataFolder, "benchmarks.txt"), $"{user}|{form["s"]}|{form["f"]}|{form["r"]}|{form["c"]}|{DateTimeOffset.Now:o}|{hardware}\n");
+            return "ok";
+        }
+
+        private static string quote(string text) => "\"" + text.Replace("\\", "\\\\").Replace("\"", "\\\"") + "\"";
+
+        /// <summary>
+        /// One page of the recorded benchmark results, in the order they came; a user's id is their place among the users who posted.
+        /// </summary>
+        private string benchmarks(int page)
+        {
+            List<string[]> results = lines("benchmarks.txt").Split('\n').Where(l => l.Length > 0).Select(l => l.Split(new[] { '|' }, 7)).ToList();
+            List<string> users = results.Select(r => r[0]).Distinct().ToList();
+            IEnumerable<string> entries = results.Select((r, i) => $"{{\"id\":{i + 1},\"user\":{{\"id\":{users.IndexOf(r[0]) + 1},\"name\":{quote(r[0])}}}," +
+                $"\"smoothness\":{r[1]},\"framerate\":{r[2]},\"score\":{r[3]},\"client\":{quote(r[4])},\"created_at\":{quote(r[5])},\"hardware\":{(r[6].Length > 0 ? r[6] : "null")}}}");
+            return "[" + string.Join(",", entries.Skip((page - 1) * 50).Take(50)) + "]";
         }
 
         public void Dispose() => listener.Close();

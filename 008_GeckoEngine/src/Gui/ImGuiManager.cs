@@ -9,7 +9,7 @@ public partial class ImGuiManager(GeckoGame game) : DrawableGameComponent(game)
 {
     private readonly GeckoGame _game = game;
 
-    private ImGuiRenderer _renderer = null!;
+    public ImGuiRenderer _renderer = null!;
     private bool _demoWindowActive;
     private ImDrawDataPtr? _latestDrawData;
     private ImGuiStylePtr _style;

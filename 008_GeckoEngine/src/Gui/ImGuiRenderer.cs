@@ -14,6 +14,8 @@ public sealed class ImGuiRenderer : IDisposable
     private readonly GraphicsDevice _graphicsDevice;
     private readonly BasicEffect _effect;
     private readonly ImGuiContextPtr _context;
+    private readonly Dictionary<IntPtr, (object Texture, bool Owned)> _boundTextures = new();
+    private int _nextTextureId = 1;
 
     public ImGuiRenderer(Game game)
     {
@@ -60,6 +62,29 @@ public sealed class ImGuiRenderer : IDisposable
             _graphicsDevice.DrawUserIndexedPrimitives(PrimitiveType.TriangleList, list.VtxBuffer, 0, list.VtxBuffer.Length,
                 indices, 0, indices.Length / 3, DrawVertDeclaration.Declaration);
         }
+    }
+
+    /// <summary>
+    ///     Gives a texture of the running back-end an id for ImGui's Image calls, until UnbindTexture;
+    ///     an owned texture is disposed when it is unbound.
+    /// </summary>
+    public IntPtr BindDirectXTexture(Texture2D texture) => bindTexture(texture, false);
+
+    public IntPtr BindOpenGLTexture(IDisposable texture, bool ownsTexture) => bindTexture(texture, ownsTexture);
+
+    public IntPtr BindDirectX11Texture(IDisposable texture, bool ownsTexture) => bindTexture(texture, ownsTexture);
+
+    public void UnbindTexture(IntPtr textureId)
+    {
+        if (_boundTextures.TryGetValue(textureId, out var bound) && _boundTextures.Remove(textureId) && bound.Owned)
+            (bound.Texture as IDisposable)?.Dispose();
+    }
+
+    private IntPtr bindTexture(object texture, bool owned)
+    {
+        var id = new IntPtr(_nextTextureId++);
+        _boundTextures.Add(id, (texture, owned));
+        return id;
     }
 
     public void Dispose()

@@ -407,6 +407,8 @@ namespace osu
                     return new GameModes.Online.Lobby(this);
                 case OsuModes.MatchSetup:
                     return new GameModes.Online.MatchSetup(this);
+                case OsuModes.FilteredColonThree:
+                    return new GameModes.Online.FilteredColonThree(this);
             }
 
             return null;

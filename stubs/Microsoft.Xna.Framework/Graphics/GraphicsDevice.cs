@@ -170,7 +170,7 @@ namespace Microsoft.Xna.Framework.Graphics
         public RenderTargetBinding[] GetRenderTargets() => (RenderTargetBinding[])_renderTargets.Clone();
 
         public void DrawUserIndexedPrimitives<T>(PrimitiveType primitiveType, T[] vertexData, int vertexOffset, int numVertices,
-            short[] indexData, int indexOffset, int primitiveCount) where T : struct, IVertexType
+            short[] indexData, int indexOffset, int primitiveCount) where T : struct
         {
         }
 

@@ -308,6 +308,9 @@ namespace osu.GameModes.Play
             spriteManager = new SpriteManager();
             spriteManagerAdd = new SpriteManager();
             spriteManagerAdd.Additive = true;
+            progressBar = ConfigManager.sProgressBarType == Components.ProgressBarTypes.Pie
+                ? new Components.ProgressBarCircular(spriteManager, new Vector2(186, 34))
+                : new Components.ProgressBar(spriteManager, ConfigManager.sProgressBarType);
             //Result sprites
             resultSprite1 =
                 new pSprite(SkinManager.Load(@"section-pass"), FieldTypes.Window, OriginTypes.Centre, ClockTypes.Audio,
@@ -829,7 +832,7 @@ namespace osu.GameModes.Play
 
         private void ResetScore()
         {
-            currentScore = new Score(BeatmapManager.Current.BeatmapChecksum, ConfigManager.sUsername,0, 0);
+            currentScore = CreateScore(Mode);
             PPCounter.Reset();
 
             if (InputManager.ReplayMode)
@@ -1052,6 +1055,7 @@ namespace osu.GameModes.Play
             if(!ChatEngine.IsFullVisible)
                 Game.IsMouseVisible = false;
             HandleScoreSubmission();
+            progressBar?.Dispose();
             AudioEngine.CurrentPlaybackRate = 100;
             MouseManager.OnClick -= Game1_OnClick;
             KeyboardHandler.OnKeyPressed -= GameBase_OnKeyPressed;
@@ -1109,6 +1113,7 @@ namespace osu.GameModes.Play
             PPCounter.Update(currentScore, hitObjectManager);
             if (AudioEngine.Time >= skipBoundary && skip != null && skip.IsVisible)
                 skip.FadeOut(100);
+            progressBar?.SetProgress(songProgress());
             if (prevProgressSprite != makeProgressString())
             {
                 prevProgressSprite = makeProgressString();
@@ -1576,6 +1581,15 @@ namespace osu.GameModes.Play
             spriteManagerAdd.Add(p_burst);
         }
 
+        private Components.ProgressBar progressBar;
+
+        /// <summary>
+        /// How far the song is from the first hit object to the end of the last, below zero before the first.
+        /// </summary>
+        private static float songProgress() =>
+            ((float)AudioEngine.Time - HitObjectManager.hitObjects[0].StartTime) /
+            ((float)HitObjectManager.hitObjects[HitObjectManager.hitObjects.Count - 1].EndTime - HitObjectManager.hitObjects[0].StartTime);
+
         private static string makeProgressString()
         {
             string temp = @"[";
@@ -1664,6 +1678,7 @@ namespace osu.GameModes.Play
             HitObjectManager.Draw();
             spriteManager.Draw();
             spriteManagerAdd.Draw();
+            progressBar?.Draw();
             PPCounter.Draw();
             
             base.Draw(gameTime);

@@ -26,6 +26,7 @@ using osu_common;
 using osu.Localisation;
 using NotificationManager = osu.Graphics.Notifications.NotificationManager;
 using Zallevan.Engine.Graphics.Font;
+using osu.GameModes.Select;
 
 namespace osu.GameModes
 {
@@ -1545,6 +1546,12 @@ namespace osu.GameModes
             }
         }
 
+        internal void ShowScores(bool refresh)
+        {
+            if (refresh) RefreshScores();
+            else ShowScores();
+        }
+
         void ShowScores()
         {
             if (BeatmapManager.Current == null || !PlayMode) return;
@@ -1871,6 +1878,11 @@ namespace osu.GameModes
 
         static void score_OnClick(object sender, EventArgs e)
         {
+            if (MouseManager.MouseRight == ButtonState.Pressed)
+            {
+                GameBase.ShowDialog(new ScoreDialog((Score)((pSprite)sender).Tag));
+                return;
+            }
             AudioEngine.PlaySample(AudioEngine.s_MenuHit);
             InputManager.ReplayScore = (Score)((pSprite)sender).Tag;
             InputManager.ReplayMode = true;

@@ -15,7 +15,7 @@ namespace osu.GameplayElements
         /// </summary>
         internal static readonly System.Collections.Generic.List<HitObjectManager> Instances = new System.Collections.Generic.List<HitObjectManager>();
 
-        internal int HitWindow300 => hitWindow300;
+        internal int HitWindow300 { get => hitWindow300; set => hitWindow300 = value; }
 
         internal void LoadFile(Mods mods)
         {

@@ -131,7 +131,7 @@ namespace osu.GameplayElements
         /// </summary>
         internal static float StackOffset => HitObjectRadius / 10;
 
-        internal void Add(HitObject h, bool sort = true, bool addSprites = true)
+        internal virtual void Add(HitObject h, bool sort = true, bool addSprites = true)
         {
             hitObjects.Add(h);
             if (addSprites)

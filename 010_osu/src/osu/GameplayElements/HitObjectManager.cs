@@ -5,7 +5,8 @@
  * combo was 300s, "k" katu when it had no 50 or miss, "b" otherwise). hitObjectsMinimal holds the objects
  * near the current time. Timing windows, pre-empt and circle radius follow the difficulty of the loaded
  * beatmap and are shared (static). A caller whose field is named hitObjectManager reaches the instance
- * members through a member named HitObjectManager, as the editor has.
+ * members through a member named HitObjectManager, as the editor has. A mania hold (type 128) gives its end
+ * time after the sounds; modes without holds leave it out.
  */
 using System;
 using System.Collections.Generic;
@@ -49,7 +50,7 @@ namespace osu.GameplayElements
         internal int CurrentComboBad;
         internal int CurrentComboKatu;
 
-        private readonly HitFactory hitFactory;
+        internal readonly HitFactory hitFactory;
 
         internal HitObjectManager(bool editor = false)
         {
@@ -76,15 +77,17 @@ namespace osu.GameplayElements
             Dictionary<string, List<string>> sections = Beatmap.ReadSections();
             Beatmap.ApplySections(sections);
 
-            UpdateVariables(ModManager.ModStatus);
+            updateDifficulty(false, false);
+            LoadStage();
 
             eventManager?.Dispose();
             eventManager = new EventManager(Beatmap, sections.TryGetValue(@"Events", out List<string> events) ? events : new List<string>());
 
             foreach (HitObject h in hitObjects)
-                spriteManager.RemoveRange(h.Sprites);
+                spriteManager?.RemoveRange(h.Sprites);
             hitObjects.Clear();
-            ComboColoursReset();
+            if (AllowComboColours)
+                ComboColoursReset();
             if (sections.TryGetValue(@"HitObjects", out List<string> lines))
                 foreach (string line in lines)
                 {
@@ -93,6 +96,8 @@ namespace osu.GameplayElements
                         AddSlider(s);
                     else if (h is Spinner sp)
                         AddSpinner(sp);
+                    else if (h is HitCircle c)
+                        AddCircle(c);
                     else if (h != null)
                         Add(h);
                 }
@@ -105,7 +110,7 @@ namespace osu.GameplayElements
                 combo = i == 0 || h.NewCombo ? 1 : combo + 1;
                 h.ComboNumber = combo;
                 h.LastInCombo = i == hitObjects.Count - 1 || hitObjects[i + 1].NewCombo;
-                spriteManager.AddRange(h.Sprites);
+                spriteManager?.AddRange(h.Sprites);
             }
             PostProcessing();
         }
@@ -151,6 +156,9 @@ namespace osu.GameplayElements
 
                 if ((type & HitObjectType.Spinner) > 0)
                     return hitFactory.CreateSpinner(time, int.Parse(parts[5]), sound);
+
+                if ((type & HitObjectType.Hold) > 0)
+                    return hitFactory.CreateHold(pos, time, int.Parse(parts[5].Split(':')[0]), sound);
 
                 if ((type & HitObjectType.Slider) > 0)
                 {
@@ -285,7 +293,7 @@ namespace osu.GameplayElements
                 h.HitTest(point, true, HitObjectRadius));
         }
 
-        internal void Draw()
+        internal virtual void Draw()
         {
             foreach (HitObject h in hitObjectsMinimal)
                 h.Draw();
@@ -294,7 +302,7 @@ namespace osu.GameplayElements
 
         public virtual void Dispose()
         {
-            spriteManager.Dispose();
+            spriteManager?.Dispose();
             eventManager?.Dispose();
             Instances.Remove(this);
         }

@@ -16,10 +16,13 @@ using osu.GameModes.Play.Rulesets.Mania;
 using System.Linq;
 using osu.Audio;
 using System.ExtensionMethods;
+using Fields = osu.Graphics.Sprites.FieldTypes;
+using Origins = osu.Graphics.Sprites.OriginTypes;
+using Clocks = osu.Graphics.Sprites.ClockTypes;
 
 namespace osu.GameplayElements
 {
-    internal sealed class HitObjectManagerMania : HitObjectManager
+    internal sealed partial class HitObjectManagerMania : HitObjectManager
     {
         internal int CountNormal;
         internal int CountLong;
@@ -51,7 +54,7 @@ namespace osu.GameplayElements
         internal int LongestTime = Int32.MinValue;
 
         internal HitObjectManagerMania(bool withSpriteManager = true)
-            : base(withSpriteManager)
+            : base(null, withSpriteManager)
         {
             this.withSpriteManager = withSpriteManager;
 
@@ -271,7 +274,7 @@ namespace osu.GameplayElements
             Add(note);
         }
 
-        protected internal override void AddCircle(osu.GameplayElements.HitObjects.HitCircle h)
+        protected override void AddCircle(osu.GameplayElements.HitObjects.HitCircle h)
         {
             if (h is osu.GameplayElements.HitObjects.Mania.HitCircleMania)
             {
@@ -282,19 +285,19 @@ namespace osu.GameplayElements
                 AddManiaNote(cura);
         }
 
-        protected internal override void AddSlider(Slider s)
+        protected override void AddSlider(Slider s)
         {
             foreach (osu.GameplayElements.HitObjects.Mania.HitCircleMania curc in (s as osu.GameplayElements.HitObjects.Mania.SliderMania).HitObjects)
                 AddManiaNote(curc);
         }
 
-        protected internal override void AddSpinner(osu.GameplayElements.HitObjects.Spinner s)
+        protected override void AddSpinner(osu.GameplayElements.HitObjects.Spinner s)
         {
             foreach (osu.GameplayElements.HitObjects.Mania.HitCircleMania curd in (s as osu.GameplayElements.HitObjects.Mania.SpinnerMania).HitObjects)
                 AddManiaNote(curd);
         }
 
-        protected internal override void PostProcessing()
+        protected override void PostProcessing()
         {
             PreEmpt = Math.Max((int)SpeedMania.TimeAt(0, ManiaStage.Skin.HitPosition), LongestTime) + 200;
 

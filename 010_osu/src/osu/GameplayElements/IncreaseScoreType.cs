@@ -3,7 +3,8 @@
  * Hit100 4, Hit50 2; ticks, repeats and spins none); values above zero keep the combo going, Miss (zero)
  * and below break it. The m, k and g variants end a combo: mu, katu and geki (GekiAddition turns a 300
  * into its geki). Fruit ticks are the droplets of the fruits mode; tiny ones and their misses leave combo
- * and health alone.
+ * and health alone. The mania stage names its judgements Hit320 and Geki (300g), Three, Katu (the 200,
+ * 100k), Norm and Fifty.
  */
 namespace osu.GameplayElements
 {
@@ -34,6 +35,12 @@ namespace osu.GameplayElements
         Hit300m,
         Hit300k,
         Hit300g,
-        Hit300substract
+        Hit300substract,
+        Hit320 = Hit300g,
+        Geki = Hit300g,
+        Three = Hit300,
+        Katu = Hit100k,
+        Norm = Hit100,
+        Fifty = Hit50
     }
 }

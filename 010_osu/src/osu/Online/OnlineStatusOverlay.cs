@@ -1,3 +1,4 @@
+using System;
 using Zallevan.Engine.Graphics.Sprites;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
@@ -63,11 +64,11 @@ public class OnlineStatusOverlay : pDrawableComponent
         if (disconnectionOverlay != null)
             return;
 
-        disconnectionOverlay = new pSprite(TextureManager.Load("menu-connection", SkinSource.Osu), Fields.NativeRight, Origins.CentreRight, Clocks.Game,
-                                                new Vector2(30, 30),
+        disconnectionOverlay = new pSprite(TextureManager.Load("menu-connection", SkinSource.Osu), FieldTypes.Native, OriginTypes.CentreRight, ClockTypes.Game,
+                                                new Vector2(GameBase.WindowWidth - 30, 30),
                                                 0.96F, true, Color.TransparentWhite);
 
-        waitingForRequestOverlay = new pSprite(TextureManager.Load("loading-small", SkinSource.Osu), Fields.Native, Origins.CentreRight, Clocks.Game,
+        waitingForRequestOverlay = new pSprite(TextureManager.Load("loading-small", SkinSource.Osu), FieldTypes.Native, OriginTypes.CentreRight, ClockTypes.Game,
                                                      new Vector2(30, 30), 0.97F, true, Color.TransparentWhite);
 
         waitingForRequestOverlay.Scale = 1.5f;

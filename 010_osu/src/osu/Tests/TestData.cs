@@ -259,7 +259,9 @@ namespace osu.Tests
                     break;
 
                 case 3:
-                    new TextBoxTest(rightScrollableArea).RunTest();
+                    TextBoxTest textBoxTest = new TextBoxTest(rightScrollableArea);
+                    textBoxTest.RunTest();
+                    currentTestInstance = textBoxTest;
                     break;
 
                 case 4:
@@ -323,6 +325,7 @@ namespace osu.Tests
                 rightScrollableArea.Dispose();
                 spriteManager.Dispose();
                 backButton.Dispose();
+                currentTestInstance?.Dispose();
 
                 KeyboardHandler.OnKeyPressed -= GameBase_OnKeyPressed;
                 osu.GameModes.Menu.BackgroundChanged -= OnGlobalBackgroundChanged;

@@ -5,9 +5,10 @@ using osu.Graphics.UserInterface;
 
 namespace osu.Tests
 {
-    internal class TextBoxTest
+    internal class TextBoxTest : System.IDisposable
     {
         private pScrollableArea scrollableArea;
+        private pTextBox[] boxes = new pTextBox[0];
 
         public TextBoxTest(pScrollableArea scrollableArea)
         {
@@ -50,6 +51,16 @@ namespace osu.Tests
 
             // Final content height
             scrollableArea.SetContentDimensions(new Vector2(550, currentY + 40));
+            boxes = new pTextBox[] { regularTextBox, limitedTextBox, omniscientTextBox, passwordTextBox };
+        }
+
+        /// <summary>
+        /// The boxes hear the keyboard until disposed; the omniscient one takes every key while no box has the focus.
+        /// </summary>
+        public void Dispose()
+        {
+            foreach (pTextBox box in boxes)
+                box.Dispose();
         }
     }
 }

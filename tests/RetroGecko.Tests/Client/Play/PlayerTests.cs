@@ -82,6 +82,8 @@ public class PlayerTests : IDisposable
         GameBase.Mode = OsuModes.Play;
         GameBase.FadeState = FadeStates.Idle;
         GameBase.Scheduler.Update();
+        // A track another screen left loaded under the same file name would be kept by the player.
+        AudioEngine.FreeMusic();
         AudioEngine.Update();
         AudioEngine.SetPlaybackRate(1);
     }
@@ -144,6 +146,30 @@ public class PlayerTests : IDisposable
         Assert.Equal(8, score.maxCombo);
         Assert.Equal(1f, score.accuracy);
         Assert.Equal(Rankings.X, score.ranking);
+    }
+
+    [Fact]
+    public void TheProgressBarChosenInTheOptionsFollowsTheSongFromTheFirstObjectToTheLast()
+    {
+        osu.Configuration.ConfigManager.sProgressBarType = osu.GameModes.Play.Components.ProgressBarTypes.TopRight;
+        ModManager.ModStatus = Mods.Autoplay;
+        start();
+        object bar = typeof(Player).GetField("progressBar", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(player);
+        pSprite fill = (pSprite)bar.GetType().GetField("progressBarForeground", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(bar);
+
+        DateTime until = DateTime.Now.AddSeconds(10);
+        while (AudioEngine.Time < 1500 && DateTime.Now < until)
+        {
+            AudioEngine.Update();
+            player.Update(new GameTime());
+            Thread.Sleep(5);
+        }
+        player.Update(new GameTime());
+
+        // The first circle is at 600 ms and the last object at 2500 ms; the bar is 170 long.
+        Assert.Equal(MathHelper.Clamp((AudioEngine.Time - 600) / 1900f, 0, 1) * 170, fill.VectorScale.X, 1);
+        Assert.InRange(fill.VectorScale.X, 60, 169);
+        osu.Configuration.ConfigManager.sProgressBarType = osu.GameModes.Play.Components.ProgressBarTypes.Pie;
     }
 
     [Fact]

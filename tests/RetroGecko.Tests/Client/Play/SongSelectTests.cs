@@ -5,7 +5,12 @@ using Microsoft.Xna.Framework;
 using osu;
 using osu.GameModes;
 using osu.GameplayElements.Beatmaps;
+using osu.GameplayElements.Scoring;
+using osu.GameModes.Select;
+using osu.Graphics.Sprites;
+using osu.Graphics.UserInterface;
 using osu.Input;
+using ButtonState = Microsoft.Xna.Framework.Input.ButtonState;
 using Xunit;
 
 namespace RetroGecko.Tests.Client.Play;
@@ -82,5 +87,41 @@ public class SongSelectTests : IDisposable
         typeof(InputManager).GetMethod("textEvent", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).Invoke(null, new object[] { '1' });
 
         Assert.Equal(string.Empty, InputManager.TextBox.Text);
+    }
+
+    [Fact]
+    public void RightClickingALocalScoreOpensTheScoreDialogWhichExportsItsReplayAndDeletesIt()
+    {
+        ScoreManager.InitializeScoreManager();
+        BeatmapManager.Current = BeatmapManager.BeatmapAvailable.Find(b => b.Title == "Alpha Song");
+        Score score = new Score(BeatmapManager.Current.BeatmapChecksum, "tester", 1000, 10) { date = new DateTime(2020, 1, 1) };
+        score.replay.Add(new osu_common.Bancho.Objects.bReplayFrame(100, 1, 2, osu_common.Bancho.Objects.pButtonState.Left1));
+        ScoreManager.NewScore(score, false);
+        GameBase.RunningGameMode = select;
+        select.ShowScores(false);
+
+        pSprite entry() => ((System.Collections.Generic.List<pSprite>)typeof(SongSelection).GetField("scoreList", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(select)).Find(p => p.Tag == score);
+        void choose(string option)
+        {
+            MouseManager.MouseRight = ButtonState.Pressed;
+            entry().Click();
+            MouseManager.MouseRight = ButtonState.Released;
+            Assert.IsType<ScoreDialog>(GameBase.ActiveDialog);
+            ((System.Collections.Generic.List<pButton>)typeof(pDialog).GetField("options", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(GameBase.ActiveDialog)).Find(b => b.Text == option).SpriteCollection[0].Click();
+            Assert.Null(GameBase.ActiveDialog);
+        }
+
+        choose("Export replay");
+        Assert.NotSame(score, InputManager.ReplayScore);
+        string[] replays = Directory.GetFiles(Path.Combine(root, "Replays"), "*.osr");
+        Assert.Single(replays);
+        Assert.Contains("tester", Path.GetFileName(replays[0]));
+
+        choose("Delete score");
+        Assert.Empty(BeatmapManager.Current.Scores);
+        Assert.Null(entry());
+        ScoreManager.InitializeScoreManager();
+        Assert.Empty(BeatmapManager.BeatmapAvailable.Find(b => b.Title == "Alpha Song").Scores);
+        GameBase.RunningGameMode = null;
     }
 }

@@ -50,10 +50,10 @@ public class PluginWindowTests
         game.ShowWindow(window);
         game.Schedule(() => ran = true);
         game.Notify("Hello from a plug-in");
-        Assert.True(ran);
 
-        // the window joins the overlay at the game's next frame
+        // the task and the window join the game at its next frame
         GameBase.Scheduler.Update();
+        Assert.True(ran);
         GameBase.Instance.Gui.Update(new GameTime());
         GameBase.Instance.Gui.Update(new GameTime());
         Assert.Equal(2, window.Layouts);

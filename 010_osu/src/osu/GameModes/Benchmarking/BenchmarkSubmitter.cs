@@ -1,7 +1,10 @@
+using System;
 using System.Diagnostics;
 using System.Globalization;
+using System.Net.Http;
 using System.Net.Http.Json;
 using System.Text.Json;
+using System.Threading.Tasks;
 using GeckoEngine;
 using GeckoEngine.Host;
 using GeckoEngine.Host.Hardware;
@@ -46,7 +49,9 @@ public class BenchmarkSubmitter
             CreatedAt = DateTimeOffset.Now
         };
         
-        entry.Hardware = await _hardwareTask!.WaitAsync(TimeSpan.FromSeconds(15));
+        if (await Task.WhenAny(_hardwareTask!, Task.Delay(TimeSpan.FromSeconds(15))) != _hardwareTask)
+            throw new TimeoutException();
+        entry.Hardware = await _hardwareTask;
         
         return entry;
     }
@@ -101,6 +106,6 @@ public class BenchmarkSubmitter
         var response = await _client.PostAsync("/web/osu-benchmark.php", content);
 
         if (!response.IsSuccessStatusCode)
-            throw new HttpRequestException($"Response code {response.StatusCode} was invalid (response was {await response.Content.ReadAsStringAsync()})", null, response.StatusCode);
+            throw new HttpRequestException($"Response code {response.StatusCode} was invalid (response was {await response.Content.ReadAsStringAsync()})");
     }
 }

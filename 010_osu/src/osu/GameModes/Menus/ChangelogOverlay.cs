@@ -10,6 +10,9 @@ using osu_common;
 using osu_common.Helpers;
 using System;
 using System.IO;
+using osu.Localisation;
+using GeckoEngine.Helpers;
+using Zallevan.Engine.Graphics.Font;
 
 namespace osu.GameModes.Menus
 {
@@ -170,7 +173,7 @@ namespace osu.GameModes.Menus
 
             int startDate = int.Parse((new System.DateTime(releaseYear, releaseMonth, releaseDay)).AddDays(-14).ToString("yyyyMMdd"));
 
-            pWebRequest snr = new pWebRequest("https://changelog.example/p/changelog?updater=3" + (!string.IsNullOrEmpty(Constants.General.SUBVERSION) ? "&test=1" : "&current=" + releaseDate + "&from=" + startDate));
+            pWebRequest snr = new pWebRequest(ConfigManager.sWebHost + "/p/changelog?updater=3" + (!string.IsNullOrEmpty(Constants.General.SUBVERSION) ? "&test=1" : "&current=" + releaseDate + "&from=" + startDate));
             snr.Finished += snr_onFinish;
             snr.Perform();
         }

@@ -29,7 +29,7 @@ namespace osu.GameModes.Online
             }
 
             GameBase.LoadComplete();
-            if (!AudioEngine.Paused)
+            if (AudioEngine.AudioState == AudioEngine.AudioStates.Playing)
                 AudioEngine.TogglePause();
             base.Initialize();
         }

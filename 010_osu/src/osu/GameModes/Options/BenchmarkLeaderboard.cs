@@ -19,6 +19,8 @@ using System.ComponentModel;
 using System.Text.Json;
 using osu_common.Libraries.NetLib;
 using System.Globalization;
+using osu.Online;
+using osu.Graphics.Skinning;
 
 namespace osu.GameModes.Options
 {
@@ -102,7 +104,7 @@ namespace osu.GameModes.Options
                 
                 ApplyFilter();
 
-                scrollableArea.spriteManager.SpriteList.Clear();
+                scrollableArea.SpriteManager.SpriteList.Clear();
                 AddScoresToScrollableArea();
             };
 
@@ -132,7 +134,7 @@ namespace osu.GameModes.Options
             dateFormatDropdown.OnSelect += (s, e) =>
             {
                 ConfigManager.gBenchmarkDateFormat = (BenchmarkDateFormat)dateFormatDropdown.SelectedObject;
-                scrollableArea.spriteManager.SpriteList.Clear();
+                scrollableArea.SpriteManager.SpriteList.Clear();
                 AddScoresToScrollableArea();
             };
 
@@ -157,7 +159,7 @@ namespace osu.GameModes.Options
         {
             ApplyFilter();
 
-            scrollableArea.spriteManager.SpriteList.Clear();
+            scrollableArea.SpriteManager.SpriteList.Clear();
             AddScoresToScrollableArea();
         }
 
@@ -215,7 +217,7 @@ namespace osu.GameModes.Options
                     break;
             }
 
-            scrollableArea.spriteManager.SpriteList.Clear();
+            scrollableArea.SpriteManager.SpriteList.Clear();
             AddScoresToScrollableArea();
         }
 
@@ -280,7 +282,7 @@ namespace osu.GameModes.Options
                 {
                     bool requestCompleted = false;
 
-                    StringNetRequest request = new StringNetRequest($"http://api.benchmarks.example/benchmarks/?page={page}");
+                    StringNetRequest request = new StringNetRequest($"{ConfigManager.sWebHost}/benchmarks/?page={page}");
                     request.onFinish += (result, ex) =>
                     {
                         if (ex != null)
@@ -336,7 +338,7 @@ namespace osu.GameModes.Options
                     allScores.AddRange(pageScores);
                     ApplyFilter();
 
-                    scrollableArea.spriteManager.SpriteList.Clear();
+                    scrollableArea.SpriteManager.SpriteList.Clear();
                     AddScoresToScrollableArea();
                 }, false);
             };
@@ -379,7 +381,7 @@ namespace osu.GameModes.Options
                     VectorScale = new Vector2(panelWidth, panelHeight),
                     UseVectorScale = true
                 };
-                scrollableArea.spriteManager.Add(panel);
+                scrollableArea.SpriteManager.Add(panel);
 
                 // profile picture
                 string textureUrl = $"{ConfigManager.sWebHost}/a/{score.User.Id}";
@@ -395,11 +397,11 @@ namespace osu.GameModes.Options
                 {
                     GameBase.Instance.Host.PresentWebpage($"{ConfigManager.sWebHost}/u/{score.User.Id}");
                 };
-                scrollableArea.spriteManager.Add(profilePic);
+                scrollableArea.SpriteManager.Add(profilePic);
 
                 // leaderboard hard :3
                 var rankText = new pText($"#{i + 1}", 18, new Vector2(startX + 70, y + 7 + extraHeight), 1f, true, Color.White);
-                scrollableArea.spriteManager.Add(rankText);
+                scrollableArea.SpriteManager.Add(rankText);
 
                 float userX;
                 if (i < 9) { userX = 97; }
@@ -409,20 +411,20 @@ namespace osu.GameModes.Options
                 else { userX = 129; }
 
                 var usernameText = new pText(score.User.Name, 18, new Vector2(startX + userX, y + 7 + extraHeight), 1f, true, Color.White);
-                scrollableArea.spriteManager.Add(usernameText);
+                scrollableArea.SpriteManager.Add(usernameText);
 
                 var scoreText = new pText($"Raw Score: {score.Score}", 18, new Vector2(startX + 250, y + 7 + extraHeight), 1f, true, Color.White);
-                scrollableArea.spriteManager.Add(scoreText);
+                scrollableArea.SpriteManager.Add(scoreText);
 
                 var framerateText = new pText($"Idle Framerate: {score.Framerate}", 14, new Vector2(startX + 250, y + 50 + extraHeight), 1f, true, Color.White);
-                scrollableArea.spriteManager.Add(framerateText);
+                scrollableArea.SpriteManager.Add(framerateText);
 
                 var smoothnessText = new pText($"Smoothness: {score.Smoothness}", 14, new Vector2(startX + 250, y + 30 + extraHeight), 1f, true, Color.White);
-                scrollableArea.spriteManager.Add(smoothnessText);
+                scrollableArea.SpriteManager.Add(smoothnessText);
 
                 var clientText = new pText(score.Client ?? "", AdjustFontSizeBasedOnLength(score.Client, 12f, 32, 7f),
                     new Vector2(startX + 70, y + 32 + extraHeight), 1f, true, Color.White);
-                scrollableArea.spriteManager.Add(clientText);
+                scrollableArea.SpriteManager.Add(clientText);
 
                 DateTimeOffset dateTime = score.CreatedAt;
                 string createdAt;
@@ -440,7 +442,7 @@ namespace osu.GameModes.Options
                 }
 
                 var dateSubmitText = new pText("Date: " + createdAt, dateScale, new Vector2(startX + 70, y + 51.6f + extraHeight), 1f, true, Color.White);
-                scrollableArea.spriteManager.Add(dateSubmitText);
+                scrollableArea.SpriteManager.Add(dateSubmitText);
 
                 if (score.Hardware != null)
                 {
@@ -462,10 +464,10 @@ namespace osu.GameModes.Options
                         UseVectorScale = true,
                         IsClickable = true
                     };
-                    scrollableArea.spriteManager.Add(hardwareInfoButton);
+                    scrollableArea.SpriteManager.Add(hardwareInfoButton);
 
                     var hardwareText = new pText(benchmarkButtonText, 14, new Vector2(startX + 10, hardwareSpriteY - 20 - 30 + extraHeight - 17.5f), 1f, true, Color.White);
-                    scrollableArea.spriteManager.Add(hardwareText);
+                    scrollableArea.SpriteManager.Add(hardwareText);
 
                     hardwareInfoButton.OnClick += (s, e) =>
                     {
@@ -511,14 +513,15 @@ namespace osu.GameModes.Options
             return defaultSize;
         }
 
-        static void GameBase_OnKeyPressed(object sender, Keys k)
+        static bool GameBase_OnKeyPressed(object sender, Keys k)
         {
             switch (k)
             {
                 case Keys.Escape:
                     BackButton_OnClick(null, null);
-                    break;
+                    return true;
             }
+            return false;
         }
     }
 

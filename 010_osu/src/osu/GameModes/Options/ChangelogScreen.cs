@@ -337,12 +337,12 @@ namespace osu.GameModes.Options
                 string url;
                 if (tabId == ChangelogTabs.Titanic)
                 {
-                    url = "https://osu.titanic.sh/p/changelog?updater=3" +
+                    url = ConfigManager.sWebHost + "/p/changelog?updater=3" +
                         (!string.IsNullOrEmpty(General.SUBVERSION) ? "&test=1" : ("&from=" + from.ToString()));
                 }
                 else
                 {
-                    url = "https://osu.titanic.sh/p/changelog?updater=3&current=" + from.ToString();
+                    url = ConfigManager.sWebHost + "/p/changelog?updater=3&current=" + from.ToString();
                 }
 
                 pWebRequest req = new pWebRequest(url);

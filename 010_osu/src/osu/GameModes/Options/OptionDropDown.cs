@@ -8,7 +8,7 @@ using osu.Graphics.Sprites;
 using osu.Graphics.UserInterface;
 using Microsoft.Xna.Framework;
 using osu.GameplayElements.Scoring;
-using osu.GameplayElements.Gameplay;
+using osu.Localisation;
 using osu.Audio;
 using System;
 using osu_common.Helpers;

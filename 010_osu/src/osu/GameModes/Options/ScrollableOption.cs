@@ -4,11 +4,9 @@ using Microsoft.Xna.Framework.Input;
 using osu.Configuration;
 using osu.GameplayElements;
 using osu.Graphics;
-using osu.Graphics.Drawables;
 using osu.Graphics.Notifications;
 using osu.Graphics.Primitives;
 using osu.Graphics.Sprites;
-using osu.Graphics.Transformations;
 using osu.Graphics.UserInterface;
 using osu.Helpers;
 

@@ -6,6 +6,7 @@
 using osu.Audio;
 using osu.GameModes.Play.Rulesets;
 using osu.GameModes.Play.Rulesets.Catch;
+using osu.GameModes.Play.Rulesets.Mania;
 using osu.GameModes.Play.Rulesets.Osu;
 using osu.GameplayElements;
 using osu.GameplayElements.Beatmaps;
@@ -32,7 +33,7 @@ namespace osu.GameModes.Play
         /// </summary>
         private PlayModes chosenMode = Mode;
 
-        internal static bool IsSliding => Sliding;
+        internal static bool IsSliding { get => Sliding; set => Sliding = value; }
 
         internal static bool IsSpinning => Spinning;
 
@@ -46,7 +47,7 @@ namespace osu.GameModes.Play
         {
             chosenMode = Mode;
             Mode = BeatmapManager.Current.AppropriateMode;
-            return Mode == PlayModes.CatchTheBeat ? new RulesetFruits(this) : Mode == PlayModes.Taiko ? new RulesetTaiko(this) : new RulesetOsu(this);
+            return Mode == PlayModes.CatchTheBeat ? new RulesetFruits(this) : Mode == PlayModes.Taiko ? new RulesetTaiko(this) : Mode == PlayModes.OsuMania ? new RulesetMania(this) : new RulesetOsu(this);
         }
 
         internal void UpdatePassing(IncreaseScoreType value)

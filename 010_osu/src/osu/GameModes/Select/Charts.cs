@@ -21,10 +21,12 @@ using osu.Helpers;
 using osu.Graphics.Primitives;
 using osu.Input;
 using osu.Input.Handlers;
+using osu.Graphics.Skinning;
+using Zallevan.Engine.Graphics.Font;
 
 namespace osu.GameModes.Select
 {
-    internal sealed class Charts : pGameMode
+    internal sealed class Charts : DrawableGameComponent
     {
         pText t_currentCategory;
         pText t_categorySelection;
@@ -37,9 +39,10 @@ namespace osu.GameModes.Select
         List<Chart> charts;
         BackButton backButton;
         SpriteManager spriteManagerTop = new SpriteManager(true);
+        SpriteManager baseSpriteManager = new SpriteManager(true);
 
         public Charts()
-            : base(null)
+            : base(GameBase.Instance)
         {
         }
 
@@ -47,18 +50,18 @@ namespace osu.GameModes.Select
         {
             // A one-pixel white texture is stretched to the window size and tinted with
             // c_background to fill the whole screen.
-            baseSpriteManager.Add(new pSprite(GameBase.WhitePixel, Fields.TopLeftWindow, Origins.TopLeft, Clocks.Game, Vector2.Zero, 0, true, c_background) { VectorScale = new Vector2(GameBase.WindowManager.Width, GameBase.WindowManager.Height) });
+            baseSpriteManager.Add(new pSprite(GameBase.WhitePixel, FieldTypes.Window, OriginTypes.TopLeft, ClockTypes.Game, Vector2.Zero, 0, true, c_background) { VectorScale = new Vector2(GameBase.WindowManager.Width, GameBase.WindowManager.Height) });
 
             #region header stuff
             pText t_charts = new pText("charts", 28, new Vector2(27.5f, 60), 1, true, Color.White)
             {
-                Origin = Origins.BottomLeft
+                Origin = OriginTypes.BottomLeft
             };
             baseSpriteManager.Add(t_charts);
 
             t_currentCategory = new pText(MapSource.Top_Freshest.ToChartString(), 20, new Vector2(120, 58), 1, true, new Color(254, 220, 97))
             {
-                Origin = Origins.BottomLeft
+                Origin = OriginTypes.BottomLeft
             };
             baseSpriteManager.Add(t_currentCategory);
 
@@ -77,7 +80,7 @@ namespace osu.GameModes.Select
                     14, new Vector2(27.5f, 70), 1, true,
                     Color.White)
                 {
-                    Origin = Origins.TopLeft
+                    Origin = OriginTypes.TopLeft
                 };
             baseSpriteManager.Add(t_categorySelection);
             #endregion
@@ -86,9 +89,10 @@ namespace osu.GameModes.Select
 
             // The two placeholders receive the configured username and the password in its hashed
             // representation.
-            pWebRequest r = new pWebRequest("https://osu.example/web/osu-charts.php?u={0}&h={1}", ConfigManager.sUsername, ConfigManager.Password.Get(Representation.Hashed));
-            r.Finished += delegate(byte[] b)
+            pWebRequest r = new pWebRequest(ConfigManager.sWebHost + "/web/osu-charts.php?u={0}&h={1}", ConfigManager.sUsername, ConfigManager.Password.Get(Representation.Hashed));
+            r.Finished += delegate(pWebRequest req, Exception e)
             {
+                byte[] b = req.ResponseData ?? new byte[0];
                 charts = new List<Chart>();
 
                 // Each newline-separated line is one chart record whose fields are separated by
@@ -121,11 +125,10 @@ namespace osu.GameModes.Select
                 
                 #region legend
 
-                pSprite legendHeading = new pSprite(GameBase.Tiny, "chartintro2", SpriteManager.drawOrderFwd.Next(), new Vector2(10, 0)
-                );
+                pSprite legendHeading = new pSprite(SkinManager.Load("chartintro2"), new Vector2(10, 0), SpriteManager.drawOrderFwd(GameBase.Time), true, Color.White);
                 legendHeading.TagNumeric = -1;
                 legendHeading.Tag = "legend";
-                sa_chartList.AddChild(legendHeading);
+                sa_chartList.SpriteManager.Add(legendHeading);
                 // The heading is then removed from any chart's sprite list that contains it,
                 // leaving the scroll area as its only holder.
                 foreach (Chart c in charts)
@@ -167,7 +170,7 @@ namespace osu.GameModes.Select
                 // Every chart is added to the scroll area, visible or not, and the Contains check
                 // keeps repeated layouts from adding it twice.
                 if (!sa_chartList.Children.Contains(c.spriteManager))
-                    sa_chartList.AddChild(c.spriteManager);
+                    sa_chartList.Children.Add(c.spriteManager);
             }
             // Content height is 90 per visible chart, so three matches give 270 units to scroll
             // through.
@@ -201,6 +204,7 @@ namespace osu.GameModes.Select
         public override void Draw()
         {
             base.Draw();
+            baseSpriteManager.Draw();
 
             // The chart list is drawn after the base sprites and before spriteManagerTop, so the
             // back button appears above the list.
@@ -224,6 +228,7 @@ namespace osu.GameModes.Select
             sa_chartList.Dispose();
             searchBox.Dispose();
             spriteManagerTop.Dispose();
+            baseSpriteManager.Dispose();
 
             base.Dispose(disposing);
         }

@@ -11,6 +11,7 @@ using osu.Helpers;
 using pText = osu.Graphics.Sprites.pText;
 using Microsoft.Xna.Framework;
 using osu_common.Helpers;
+using osu.Localisation;
 
 namespace osu.GameModes.Select
 {

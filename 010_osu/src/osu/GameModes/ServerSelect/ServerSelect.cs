@@ -184,7 +184,7 @@ namespace osu.GameModes.ServerSelect
                 AerisHelper.Current = sr.ReadInt32();
             }))
             {
-                AerisHelper.InitBundleServers();
+                AerisHelper.InitBundleServers(AerisHelper.LastServerUpdate);
                 SaveToCache();
                 AerisHelper.LastServerUpdate = DateTime.Now.ToFileTimeUtc();
                 NotificationManager.ShowMessage("Couldn't read the server DB, reverting to default servers");
@@ -476,7 +476,7 @@ namespace osu.GameModes.ServerSelect
                 content.SpriteManager.Add(ServerBG);
 
                 pText ServerName = new pText(connection.ServerName, 20, new Vector2(120, offset), .42f, true, Color.White);
-                ServerName.TextBounds.X = 500;
+                ServerName.TextBounds = new Vector2(500, ServerName.TextBounds.Y);
                 ServerName.TextBold = true;
                 content.SpriteManager.Add(ServerName);
 
@@ -588,7 +588,7 @@ namespace osu.GameModes.ServerSelect
             ServerAvatar.OnTextureLoaded += delegate
             {
                 float resolution = 100;
-                ServerAvatar.CurrentScale = resolution / Math.Max(ServerAvatar.Width, ServerAvatar.Height);
+                ServerAvatar.CurrentScale = resolution / Math.Max(ServerAvatar.DrawWidth, ServerAvatar.DrawHeight);
             };
             content.SpriteManager.Add(ServerAvatar);
 
@@ -610,7 +610,7 @@ namespace osu.GameModes.ServerSelect
                 userAvatar.OnTextureLoaded += delegate
                 {
                     float resolution = 35;
-                    userAvatar.CurrentScale = resolution / Math.Max(userAvatar.Width, userAvatar.Height);
+                    userAvatar.CurrentScale = resolution / Math.Max(userAvatar.DrawWidth, userAvatar.DrawHeight);
                 };
                 content.SpriteManager.Add(userAvatar);
             }

@@ -3,6 +3,7 @@
  */
 using osu.GameplayElements.Beatmaps.Difficulty;
 using osu.GameplayElements.Beatmaps.Difficulty.Rulesets.Catch;
+using osu.GameplayElements.Beatmaps.Difficulty.Rulesets.Mania;
 using osu.GameplayElements.Beatmaps.Difficulty.Rulesets.Osu;
 using osu.GameplayElements.Beatmaps.Difficulty.Rulesets.Taiko;
 using osu_common;
@@ -21,6 +22,8 @@ namespace osu.GameplayElements.Beatmaps
                     return new TaikoDifficultyCalculator(this);
                 case PlayModes.CatchTheBeat:
                     return new CatchDifficultyCalculator(this);
+                case PlayModes.OsuMania:
+                    return new ManiaDifficultyCalculator(this);
                 default:
                     return null;
             }

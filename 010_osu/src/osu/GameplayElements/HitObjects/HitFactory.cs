@@ -20,5 +20,13 @@ namespace osu.GameplayElements.HitObjects
         internal abstract Slider CreateSlider(Vector2 startPosition, int startTime, bool newCombo, HitObjectSoundType soundType, CurveTypes curveType, int repeatCount, double sliderLength, List<Vector2> sliderPoints, List<HitObjectSoundType> soundTypes, int comboOffset);
 
         internal abstract Spinner CreateSpinner(int startTime, int endTime, HitObjectSoundType soundType);
+
+        /// <summary>
+        /// A mania hold from startTime to endTime; a mode without holds makes none.
+        /// </summary>
+        internal virtual HitObject CreateHold(Vector2 startPosition, int startTime, int endTime, HitObjectSoundType soundType)
+        {
+            return null;
+        }
     }
 }

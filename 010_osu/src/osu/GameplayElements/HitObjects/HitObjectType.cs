@@ -12,6 +12,7 @@ namespace osu.GameplayElements.HitObjects
         Circle = Normal,
         Slider = 2,
         NewCombo = 4,
-        Spinner = 8
+        Spinner = 8,
+        Hold = 128
     }
 }

@@ -10,8 +10,8 @@ namespace osu.GameplayElements.Scoring
     {
         internal ScoreProcessor Processor;
 
-        internal float Accuracy => accuracy;
+        internal virtual float Accuracy => accuracy;
 
-        internal int TotalHits => totalHits;
+        internal virtual int TotalHits => totalHits;
     }
 }

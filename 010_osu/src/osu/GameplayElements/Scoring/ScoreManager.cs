@@ -12,7 +12,7 @@ using osu_common;
 
 namespace osu.GameplayElements.Scoring
 {
-    internal static class ScoreManager
+    internal static partial class ScoreManager
     {
         private const int maxScoresPerBeatmap = 40;
         private const int version = 1;
@@ -97,23 +97,26 @@ namespace osu.GameplayElements.Scoring
                 w.Write(count);
                 foreach (List<Score> list in localScores.Values)
                     foreach (Score s in list)
-                    {
-                        w.Write(s.fileChecksum);
-                        w.Write(s.playerName ?? string.Empty);
-                        w.Write(s.totalScore);
-                        w.Write(s.maxCombo);
-                        w.Write(s.count300);
-                        w.Write(s.count100);
-                        w.Write(s.count50);
-                        w.Write(s.countGeki);
-                        w.Write(s.countKatu);
-                        w.Write(s.countMiss);
-                        w.Write((int)s.enabledMods);
-                        w.Write((int)s.playMode);
-                        w.Write(s.date.Ticks);
-                        w.Write(s.perfect);
-                    }
+                        writeScore(w, s);
             }
+        }
+
+        private static void writeScore(BinaryWriter w, Score s)
+        {
+            w.Write(s.fileChecksum);
+            w.Write(s.playerName ?? string.Empty);
+            w.Write(s.totalScore);
+            w.Write(s.maxCombo);
+            w.Write(s.count300);
+            w.Write(s.count100);
+            w.Write(s.count50);
+            w.Write(s.countGeki);
+            w.Write(s.countKatu);
+            w.Write(s.countMiss);
+            w.Write((int)s.enabledMods);
+            w.Write((int)s.playMode);
+            w.Write(s.date.Ticks);
+            w.Write(s.perfect);
         }
     }
 }

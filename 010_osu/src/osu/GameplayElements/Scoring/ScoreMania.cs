@@ -10,7 +10,7 @@ using osu_common.Bancho.Objects;
 
 namespace osu.GameplayElements.Scoring
 {
-    sealed class ScoreMania : Score
+    sealed partial class ScoreMania : Score
     {
         internal ScoreMania()
         {
@@ -74,7 +74,7 @@ namespace osu.GameplayElements.Scoring
             }
         }
 
-        internal override Ranks Rank
+        internal override Rankings Rank
         {
             get
             {
@@ -82,19 +82,19 @@ namespace osu.GameplayElements.Scoring
                 // A failed play is F whatever the accuracy. The thresholds are strict, so exactly
                 // 0.95 gives A. Hidden, Flashlight or FadeIn turn X and S into XH and SH.
                 if (!Pass)
-                    return Ranks.F;
+                    return Rankings.F;
                 else if (acc == 1)
-                    return (((Mods)EnabledMods & (Mods.Hidden | Mods.Flashlight | Mods.FadeIn)) > 0) ? Ranks.XH : Ranks.X;
+                    return (((Mods)EnabledMods & (Mods.Hidden | Mods.Flashlight | Mods.FadeIn)) > 0) ? Rankings.XH : Rankings.X;
                 else if (acc > 0.95)
-                    return (((Mods)EnabledMods & (Mods.Hidden | Mods.Flashlight | Mods.FadeIn)) > 0) ? Ranks.SH : Ranks.S;
+                    return (((Mods)EnabledMods & (Mods.Hidden | Mods.Flashlight | Mods.FadeIn)) > 0) ? Rankings.SH : Rankings.S;
                 else if (acc > 0.9)
-                    return Ranks.A;
+                    return Rankings.A;
                 else if (acc > 0.8)
-                    return Ranks.B;
+                    return Rankings.B;
                 else if (acc > 0.7)
-                    return Ranks.C;
+                    return Rankings.C;
                 else
-                    return Ranks.D;
+                    return Rankings.D;
             }
         }
     }

@@ -13,11 +13,15 @@ namespace osu.Graphics.DirectX11
         public int Width { get; }
         public int Height { get; }
 
-        internal Texture2D Texture { get; private set; }
+        /// <summary>
+        /// The target's colour texture as the program's texture, sampled through its TextureDx11.
+        /// </summary>
+        internal pTexture Texture { get; private set; }
         internal RenderTargetView RenderTargetView { get; private set; }
         internal ShaderResourceView View { get; private set; }
         internal DepthStencilView DepthStencilView { get; private set; }
 
+        private Texture2D colourTexture;
         private Texture2D depthTexture;
 
         internal Dx11RenderTarget2D(Device device, int width, int height)
@@ -25,9 +29,10 @@ namespace osu.Graphics.DirectX11
             Width = Math.Max(1, width);
             Height = Math.Max(1, height);
 
-            Texture = new Texture2D(device, description(Format.B8G8R8A8_UNorm, BindFlags.RenderTarget | BindFlags.ShaderResource));
-            RenderTargetView = new RenderTargetView(device, Texture);
-            View = new ShaderResourceView(device, Texture);
+            colourTexture = new Texture2D(device, description(Format.B8G8R8A8_UNorm, BindFlags.RenderTarget | BindFlags.ShaderResource));
+            RenderTargetView = new RenderTargetView(device, colourTexture);
+            View = new ShaderResourceView(device, colourTexture);
+            Texture = new pTexture(Width, Height) { TextureDx11 = Dx11Texture.FromTexture2D(device, colourTexture, Width, Height) };
 
             depthTexture = new Texture2D(device, description(Format.D24_UNorm_S8_UInt, BindFlags.DepthStencil));
             DepthStencilView = new DepthStencilView(device, depthTexture);
@@ -53,7 +58,7 @@ namespace osu.Graphics.DirectX11
             depthTexture?.Dispose();
             View?.Dispose();
             RenderTargetView?.Dispose();
-            Texture?.Dispose();
+            Texture?.TextureDx11?.Dispose();
         }
     }
 }

@@ -784,7 +784,7 @@ namespace osu.Graphics.Renderers
                     GL.Disable(EnableCap.DepthTest);
                     GL.Enable(EnableCap.Texture2D);
                     GL.Enable(EnableCap.Blend);
-                    GL.BlendFunc(BlendingFactor.SrcAlpha, BlendingFactor.OneMinusSrcAlpha);
+                    GL.BlendFunc(BlendingFactorSrc.SrcAlpha, BlendingFactorDest.OneMinusSrcAlpha);
                     GL.ClearColor(0f, 0f, 0f, 0f);
                     GL.Clear(ClearBufferMask.ColorBufferBit | ClearBufferMask.DepthBufferBit);
                     // Capture raw songbg. Blur itself happens after EndDraw so the blurred
@@ -1031,7 +1031,7 @@ namespace osu.Graphics.Renderers
                 GL.Disable(EnableCap.DepthTest);
                 GL.Enable(EnableCap.Texture2D);
                 GL.Enable(EnableCap.Blend);
-                GL.BlendFunc(BlendingFactor.SrcAlpha, BlendingFactor.OneMinusSrcAlpha);
+                GL.BlendFunc(BlendingFactorSrc.SrcAlpha, BlendingFactorDest.OneMinusSrcAlpha);
 
                 GL.ActiveTexture(TextureUnit.Texture0);
                 GL.BindTexture(TextureTarget.Texture2D, textureId);

@@ -9,6 +9,7 @@ using osu.GameModes.Menus;
 using osu.Graphics.Notifications;
 using osu.Graphics.Skinning;
 using osu.Graphics.OpenGl;
+using RenderTarget2D = Microsoft.Xna.Framework.Graphics.RenderTarget2D;
 using osu.Graphics.DirectX11;
 using osu.Graphics.DirectX11.MojoShader;
 using osu.Configuration;

@@ -4,7 +4,7 @@ using System;
 
 namespace osu.Graphics.Renderers
 {
-    public sealed class GlRt2D : IDisposable
+    internal sealed class GlRt2D : IDisposable
     {
         public int Width { get; private set; }
         public int Height { get; private set; }
@@ -49,7 +49,7 @@ namespace osu.Graphics.Renderers
 
             // wrap the GL texture id in a TextureGl
             Texture = new TextureGl(Width, Height);
-            Texture.SetData(TextureId);
+            Texture.SetTextureId(TextureId);
         }
 
         public void Resize(int w, int h)

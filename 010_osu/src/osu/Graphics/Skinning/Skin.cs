@@ -13,7 +13,7 @@ using Microsoft.Xna.Framework.Graphics;
 namespace osu.Graphics.Skinning
 {
     [Serializable]
-    internal class Skin
+    internal partial class Skin
     {
         internal const string DEFAULT_NAME = "Default";
 

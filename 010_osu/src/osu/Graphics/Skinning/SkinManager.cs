@@ -17,7 +17,7 @@ using osu.GameplayElements.Beatmaps;
 
 namespace osu.Graphics.Skinning
 {
-    internal static class SkinManager
+    internal static partial class SkinManager
     {
         internal static readonly Color NEW_SKIN_COLOUR_SECONDARY = new Color(255, 102, 170);
 

@@ -263,8 +263,8 @@ namespace osu.Graphics.Skinning
         {
             pTexture returnTexture = null;
 
-            if (imageMap[imageMapName] != null)
-                returnTexture = TextureManager.Load(imageMap[imageMapName], skinSource, null);
+            if (imageMap.TryGetValue(imageMapName, out string mapped) && mapped != null)
+                returnTexture = TextureManager.Load(mapped, skinSource, null);
 
             return returnTexture ?? TextureManager.Load(defaultName, skinSource, null);
         }
@@ -273,8 +273,8 @@ namespace osu.Graphics.Skinning
         {
             pTexture[] returnTexture = null;
 
-            if (imageMap[imageMapName] != null)
-                returnTexture = TextureManager.LoadAll(imageMap[imageMapName], skinSource, true);
+            if (imageMap.TryGetValue(imageMapName, out string mapped) && mapped != null)
+                returnTexture = TextureManager.LoadAll(mapped, skinSource, true);
 
             return returnTexture ?? TextureManager.LoadAll(defaultName, skinSource, true);
         }

@@ -1,4 +1,5 @@
 using osu.Graphics.Renderers;
+using Zallevan.Engine.Graphics.Font;
 
 namespace osu.Graphics.Sprites
 {

@@ -9,7 +9,7 @@ using Microsoft.Xna.Framework.Graphics;
 
 namespace osu.Graphics.Sprites
 {
-    public class Transformation
+    public partial class Transformation
     {
         internal TransformationType Type;
         internal EasingTypes Easing;

@@ -16,6 +16,7 @@ namespace osu.Graphics.Sprites
         MovementX = 16,
         MovementY = 32,
         VectorScale = 64,
-        Colour = 128
+        Colour = 128,
+        ClipRectangle = 256
     }
 }

@@ -3,6 +3,9 @@ using Microsoft.Xna.Framework.Graphics;
 using osu.Graphics.Renderers;
 using OpenTK.Graphics.ES11;
 using osu.Graphics.Primitives;
+using Fields = osu.Graphics.Sprites.FieldTypes;
+using Origins = osu.Graphics.Sprites.OriginTypes;
+using Clocks = osu.Graphics.Sprites.ClockTypes;
 
 namespace osu.Graphics.Sprites
 {
@@ -17,6 +20,7 @@ namespace osu.Graphics.Sprites
         internal int Duration = 1200;
         private readonly int startTime;
         private int maxTime;
+        private VertexBuffer vertexBuffer;
 
         internal pParticleBatch(int amountParticles, float radius, float gravity, pTexture texture, Fields fieldType, Origins origin, Clocks clock, Vector2 startPosition,
             float drawDepth, bool alwaysDraw, Color colour)

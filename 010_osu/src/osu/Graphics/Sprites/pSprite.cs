@@ -187,6 +187,8 @@ namespace osu.Graphics.Sprites
         /// </summary>
         internal void UpdateTextureSize()
         {
+            if (DrawDimensionsManualOverride)
+                return;
             DrawLeft = DrawTop = 0;
             DrawWidth = texture?.Width ?? 0;
             DrawHeight = texture?.Height ?? 0;
@@ -274,6 +276,9 @@ namespace osu.Graphics.Sprites
                     case FieldTypes.NativeSnapTopCentre:
                     case FieldTypes.NativeSnapBottomCentre:
                         return 1;
+                    case FieldTypes.TopLeft:
+                    case FieldTypes.NativeFullscreen:
+                        return GameBase.WindowRatio / 1.6f;
                     default:
                         return GameBase.WindowRatio;
                 }
@@ -353,7 +358,7 @@ namespace osu.Graphics.Sprites
             get
             {
                 float scale = FieldScale * CurrentScale / (texture?.DpiScale ?? 1);
-                return UseVectorScale ? VectorScale * scale : new Vector2(scale);
+                return UseVectorScale || Field >= FieldTypes.TopLeft ? VectorScale * scale : new Vector2(scale);
             }
         }
 
@@ -452,6 +457,8 @@ namespace osu.Graphics.Sprites
                 CurrentPosition.Y = t.CurrentFloat(progress);
             if ((types & TransformationType.VectorScale) > 0)
                 VectorScale = t.CurrentVector(progress);
+            if ((types & TransformationType.ClipRectangle) > 0)
+                ClipRectangle = t.CurrentRectangle(progress);
             if ((types & TransformationType.Colour) > 0)
             {
                 Color c = t.CurrentColour(progress);
@@ -482,13 +489,17 @@ namespace osu.Graphics.Sprites
 
             float dim = DimImmune ? 1 : 1 - (manager?.Blackness ?? 0);
             Color drawColour = new Color((byte)(colour.R * dim), (byte)(colour.G * dim), (byte)(colour.B * dim), (byte)Math.Round(MathHelper.Clamp(alpha, 0, 1) * 255));
+            beginClip(manager);
             texture.TextureGl.Draw(position, OriginPosition, drawColour, DrawScale, CurrentRotation, DrawRectangle, SpriteEffect);
+            endClip(manager);
             return true;
         }
 
         internal void Hover()
         {
             Hovering = true;
+            if (ToolTip != null)
+                GameBase.ShowTooltip(ToolTip);
             playHoverEffect(true);
             OnHover?.Invoke(this, EventArgs.Empty);
         }
@@ -496,6 +507,8 @@ namespace osu.Graphics.Sprites
         internal void HoverLost()
         {
             Hovering = false;
+            if (ToolTip != null)
+                GameBase.ShowTooltip(null);
             playHoverEffect(false);
             OnHoverLost?.Invoke(this, EventArgs.Empty);
         }

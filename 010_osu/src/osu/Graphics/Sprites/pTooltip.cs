@@ -8,6 +8,7 @@
  */
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
+using osu.Input;
 using osu.Input.Handlers;
 
 namespace osu.Graphics.Sprites
@@ -47,11 +48,11 @@ namespace osu.Graphics.Sprites
                           bool alwaysDraw, Color colour, bool shadow = true)
             : base(text, textSize, startPosition, bounds, drawDepth, alwaysDraw, colour, shadow)
         {
-            Origin = Origins.TopLeft;
+            Origin = OriginTypes.TopLeft;
             Alpha = 0;
             CornerBounds = new Vector4(4, 4, 4, 4);
 
-            Field = Fields.Screen;
+            Field = FieldTypes.Window;
 
             BackgroundColour = new Color(10, 10, 10, 230);
             BorderColour = new Color(80, 80, 80, 255);

@@ -178,7 +178,7 @@ namespace osu.Graphics.UserInterface
 
                 const float padding = 8;
                 scrollDraggerV.CurrentPosition = new Vector2(ScrollDraggerOnLeft ? padding / 4 + ScrollbarOffset : DisplayRectangle.Width - padding - ScrollbarOffset,
-                    HeaderHeight + padding / 4 + ScrollPosition.Y / (ContentDimensions.Y - ActualDisplayHeight) * (ActualDisplayHeight - scrollDraggerV.VectorScale.Y - 4));
+                    HeaderHeight + padding / 4 + ScrollPosition.Y / (ContentDimensions.Y - ActualDisplayHeight) * (ActualDisplayHeight - scrollDraggerV.VectorScale.Y - 4)) - Position;
             }
         }
 
@@ -204,9 +204,10 @@ namespace osu.Graphics.UserInterface
 
             if (float.IsNaN(ScrollPosition.Y)) ScrollPosition.Y = ClampingStart;
 
-            SpriteManager.ViewOffset = ScrollPosition;
-            SpriteManagerBelow.ViewOffset = ScrollPosition;
-            Children.ForEach(s => s.ScrollOffset = ScrollPosition);
+            // Content is placed relative to the area's top left corner.
+            SpriteManager.ViewOffset = ScrollPosition + Position;
+            SpriteManagerBelow.ViewOffset = ScrollPosition + Position;
+            Children.ForEach(s => s.ScrollOffset = ScrollPosition + Position);
             UpdateDraggerV();
         }
 

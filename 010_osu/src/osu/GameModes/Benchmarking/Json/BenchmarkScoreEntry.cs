@@ -1,3 +1,4 @@
+using System;
 using System.Text.Json.Serialization;
 
 namespace osu.GameModes.Benchmarking.Json;

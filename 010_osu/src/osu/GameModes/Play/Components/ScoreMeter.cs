@@ -18,6 +18,7 @@ using osu.GameModes.Play.Rulesets;
 using osu.Framework;
 using osu.Input;
 using osu.Audio;
+using Microsoft.Xna.Framework;
 
 
 namespace osu.GameModes.Play.Components

@@ -10,6 +10,7 @@ using osu.Graphics.Sprites;
 using osu.Framework;
 using osu_common;
 using osu.Audio;
+using Microsoft.Xna.Framework;
 
 
 namespace osu.GameModes.Play.Components

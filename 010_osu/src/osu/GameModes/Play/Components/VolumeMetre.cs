@@ -16,6 +16,7 @@ using Microsoft.Xna.Framework.Graphics;
 using osu.Graphics.Skinning;
 using Microsoft.Xna.Framework.Input;
 using osu.Helpers;
+using Keys = Microsoft.Xna.Framework.Input.Keys;
 
 namespace osu.GameModes.Play.Components
 {
@@ -27,8 +28,8 @@ namespace osu.GameModes.Play.Components
         internal VolumeMetre(SpriteManager spriteManager)
         {
             KeyboardHandler.OnKeyRepeat += KeyboardHandler_OnKeyRepeat;
-            MouseHandler.OnMouseWheelUp += MouseHandler_OnMouseWheelUp;
-            MouseHandler.OnMouseWheelDown += MouseHandler_OnMouseWheelDown;
+            MouseManager.OnMouseWheelUp += MouseHandler_OnMouseWheelUp;
+            MouseManager.OnMouseWheelDown += MouseHandler_OnMouseWheelDown;
 
             bg = new pSprite(SkinManager.Load("volume-bg"), new Vector2(0,-80), 0.99f, true, Color.TransparentWhite);
             bg.Field = FieldTypes.StandardSnapCentreRight;
@@ -41,41 +42,43 @@ namespace osu.GameModes.Play.Components
             spriteManager.Add(fg);
         }
 
-        void MouseHandler_OnMouseWheelDown(object sender, EventArgs e)
+        bool MouseHandler_OnMouseWheelDown(object sender, EventArgs e)
         {
-            if (Online.ChatEngine.IsVisible)
-                return;
+            if (osu.Online.Social.ChatEngine.IsVisible)
+                return false;
 
             if (GameBase.Mode == OsuModes.Play && ConfigManager.sMouseDisableWheel)
-                return;
+                return false;
             
             osu.Audio.AudioEngine.SetVolumeUniversal(Math.Max(0, AudioEngine.VolumeUniversal - 5));
             AdjustVolume(AudioEngine.VolumeUniversal);
+            return false;
         }
 
-        void MouseHandler_OnMouseWheelUp(object sender, EventArgs e)
+        bool MouseHandler_OnMouseWheelUp(object sender, EventArgs e)
         {
-            if (Online.ChatEngine.IsVisible)
-                return;
+            if (osu.Online.Social.ChatEngine.IsVisible)
+                return false;
 
             if (GameBase.Mode == OsuModes.Play && ConfigManager.sMouseDisableWheel)
-                return;
+                return false;
 
             osu.Audio.AudioEngine.SetVolumeUniversal(Math.Min(100, AudioEngine.VolumeUniversal + 5));
             AdjustVolume(AudioEngine.VolumeUniversal);
+            return false;
         }
 
         internal void Dispose()
         {
             KeyboardHandler.OnKeyRepeat -= KeyboardHandler_OnKeyRepeat;
-            MouseHandler.OnMouseWheelUp -= MouseHandler_OnMouseWheelUp;
-            MouseHandler.OnMouseWheelDown -= MouseHandler_OnMouseWheelDown;
+            MouseManager.OnMouseWheelUp -= MouseHandler_OnMouseWheelUp;
+            MouseManager.OnMouseWheelDown -= MouseHandler_OnMouseWheelDown;
         }
 
-        void KeyboardHandler_OnKeyRepeat(object sender, Keys k, bool first)
+        bool KeyboardHandler_OnKeyRepeat(object sender, Keys k, bool first)
         {
             if(!AllowKeyboardAdjustment)
-                return;
+                return false;
             
             Bindings b = BindingManager.CheckKey(k);
             switch (b)
@@ -89,6 +92,7 @@ namespace osu.GameModes.Play.Components
                     AdjustVolume(AudioEngine.VolumeUniversal);
                     break;
             }
+            return false;
         }
 
         const int VPOS = 55;

@@ -14,6 +14,7 @@ using System.Globalization;
 using System.Reflection;
 using System.Windows.Forms;
 using osu.Configuration;
+using osu.Localisation;
 using osu.Constants;
 using osu_common.Helpers;
 

@@ -11,10 +11,10 @@ using osu.Graphics.Sprites;
 using osu.Graphics.Skinning;
 using osu.Graphics.UserInterface;
 using osu.GameModes.Menus;
-using osu.GameModes.Play.Rulesets.GaldaRexPainter.HistoriesAndCommandRedo;
-using osu.GameModes.Tools;
 using osu.Helpers;
 using osu.Online;
+using osu.Online.Social;
+using osu.Localisation;
 using osu_common;
 using osu_common.Helpers;
 
@@ -39,7 +39,7 @@ namespace osu.GameModes.Play.Rulesets.GaldaRexPainter
             gridSprite?.Dispose();
             canvasSprite?.Dispose();
 
-            FiveByFourAspectRatio = ResolutionHelper.IsFiveByFour();
+            FiveByFourAspectRatio = GameBase.WindowWidth * 4 == GameBase.WindowHeight * 5;
 
             int panelXScaled = FiveByFourAspectRatio ? 2 : CLICK_THRESHOLD;
             int spriteRightMargin = FiveByFourAspectRatio ? -9 : CLICK_THRESHOLD;
@@ -168,11 +168,11 @@ namespace osu.GameModes.Play.Rulesets.GaldaRexPainter
             };
             uiSpriteManager.Add(topHeader);
 
-            pTexture texGrid = new pTexture(canvasRect.Width, canvasRect.Height);
-            Color[] checker = new Color[canvasRect.Width * canvasRect.Height];
-
             gridN = (int)size;
             canvasRect = new Rectangle(CanvasLeft, CanvasTop, MaxCanvasSide, MaxCanvasSide);
+
+            pTexture texGrid = new pTexture(canvasRect.Width, canvasRect.Height);
+            Color[] checker = new Color[canvasRect.Width * canvasRect.Height];
 
             int cellPx = canvasRect.Width / gridN;
             for (int y = 0; y < gridN; y++)
@@ -199,7 +199,7 @@ namespace osu.GameModes.Play.Rulesets.GaldaRexPainter
                 ClockTypes.Game, new Vector2(CanvasLeft, CanvasTop), 0.5f, true, Color.White);
             canvasSpriteManager.Add(gridSprite);
 
-            ApplyGridVisibility(ConfigManager.sPainterShowGridSpaces, animate: false);
+            ApplyGridVisibility(ConfigManager.sPainterShowGridSpaces, animated: false);
 
             pTexture texCanvas = new pTexture(canvasRect.Width, canvasRect.Height);
             Color[] transparent = new Color[canvasRect.Width * canvasRect.Height];
@@ -429,7 +429,7 @@ namespace osu.GameModes.Play.Rulesets.GaldaRexPainter
             _paletteDropdown.OnSelect += (val, _) =>
             {
                 _activePalette = val is ColorPaletteType t ? t : ColorPaletteType.Default;
-                RebuildPaletteGrid(clearFocus: false);
+                RebuildPaletteGrid(false);
             };
 
             for (int i = 0; i < _customPalette28.Length; i++) _customPalette28[i] = DefaultPalette28[i];
@@ -453,7 +453,7 @@ namespace osu.GameModes.Play.Rulesets.GaldaRexPainter
 
             _paletteExtrasBuilt = false;
 
-            RebuildPaletteGrid(clearFocus: true);
+            RebuildPaletteGrid(true);
 
             // ---------- Coordinate readout below the canvas ----------
             baseY += 24;
@@ -622,7 +622,7 @@ namespace osu.GameModes.Play.Rulesets.GaldaRexPainter
                 bool wasChecked = gridSpaces.Checked;
                 ConfigManager.sPainterShowGridSpaces = wasChecked;
 
-                ApplyGridVisibility(wasChecked, animate: true);
+                ApplyGridVisibility(wasChecked, animated: true);
             };
             gridSpaces.Checked = ConfigManager.sPainterShowGridSpaces;
 

@@ -11,6 +11,7 @@ using osu.Graphics.UserInterface;
 using osu.Helpers;
 using osu.Input;
 using osu.Online;
+using osu.Online.Social;
 
 namespace osu.GameModes.Play.Rulesets.GaldaRexPainter
 {

@@ -9,6 +9,7 @@ using osu.Graphics.Sprites;
 using osu.Graphics.UserInterface;
 using osu.Input;
 using osu.Online;
+using osu.Online.Social;
 using osu_common.Helpers;
 
 namespace osu.GameModes.Play.Rulesets.GaldaRexPainter
@@ -213,7 +214,7 @@ namespace osu.GameModes.Play.Rulesets.GaldaRexPainter
                 if (old == null)
                     continue;
 
-                old.IsVisible = false;
+                old.Bypass = true;
                 old.IsClickable = false;
                 try { uiSpriteManager.Remove(old); } catch { }
             }
@@ -230,7 +231,7 @@ namespace osu.GameModes.Play.Rulesets.GaldaRexPainter
                 swatch.DrawWidth = size;
                 swatch.DrawHeight = size;
                 swatch.IsClickable = true;
-                swatch.HoverEffect = new Transformation(TransformationType.Fade, 0.85f, 1f, GameBase.GetTime(ClockTypes.Game), GameBase.GetTime(ClockTypes.Game) + 120);
+                swatch.HoverEffect = new Transformation(TransformationType.Fade, 0.85f, 1f, GameBase.Time, GameBase.Time + 120);
                 swatch.OnClick += (sender, e) =>
                 {
                     if (!overlayOpen && !ChatEngine.IsVisible)
@@ -270,7 +271,7 @@ namespace osu.GameModes.Play.Rulesets.GaldaRexPainter
 
                 swatch.ToolTip = (names != null && i < names.Length) ? names[i] : NameForColor(c, "");
                 swatch.Tag = c;
-                swatch.IsVisible = true;
+                swatch.Bypass = false;
             }
 
             if (rebuildExtras && !_paletteExtrasBuilt)
@@ -287,7 +288,7 @@ namespace osu.GameModes.Play.Rulesets.GaldaRexPainter
 
                 editCustomBtn = new pButton("Edit Custom Palette", new Vector2(left + 76, extraTop + 2), new Vector2(100, 15), 0.7f, new Color(80, 120, 200, 200), (sender, e) =>
                 {
-                    GameBase.Scheduler.Add(new VoidDelegate(() =>
+                    GameBase.Scheduler.Add(new Action(() =>
                     {
                         if (_customNames28 == null) _customNames28 = new string[28];
                         for (int i = 0; i < 28; i++)
@@ -431,8 +432,7 @@ namespace osu.GameModes.Play.Rulesets.GaldaRexPainter
             {
                 gridSprite.Transformations.RemoveAll(t => (t.Type & TransformationType.Fade) != 0);
 
-                if (show) gridSprite.Show();
-                else gridSprite.Hide();
+                gridSprite.CurrentAlpha = show ? 1 : 0;
             }
         }
         private void SelectPaletteColor(Color c)

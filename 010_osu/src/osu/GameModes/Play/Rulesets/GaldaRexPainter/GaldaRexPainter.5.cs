@@ -13,21 +13,17 @@ using osu.Configuration;
 using osu.Input;
 using osu.Graphics.Renderers;
 using osu.Graphics.Sprites;
-using osu.Graphics.Textures;
-using osu.GameModes.Play.Rulesets.osu_standard;
-using osu.GameModes.Play.Rulesets.osu_taiko;
 using mellerio;
 using osu_common;
 using osu_common.Bancho.Objects;
 using osu_common.Helpers;
-using osu_common.Lobby;
 using osu_common.Updater;
 using osu.Online.Social;
 using osu.Graphics.UserInterface;
-using osu.PixelIcons;
 using System.Globalization;
-using osu.Shared;
 using osu.Graphics.Notifications;
+using osu.Helpers;
+using osu.Graphics;
 using Color = Microsoft.Xna.Framework.Graphics.Color;
 
 namespace osu.GameModes.Play.Rulesets.GaldaRexPainter
@@ -46,8 +42,8 @@ namespace osu.GameModes.Play.Rulesets.GaldaRexPainter
             pDialog d = new pDialog("Load Pixel Icon?\nThis will clear the current canvas and load the file.", true, false);
             d.AddOption("Load", Color.YellowGreen, (_, __) => {
                 importAction();
-            }, true, false, true);
-            d.AddOption("Cancel", Color.Red, null, true, false, true);
+            }, true);
+            d.AddOption("Cancel", Color.Red, null);
             d.Closed += (_, __) => {
                 overlayOpen = false;
             };

@@ -4,9 +4,10 @@ using osu.Configuration;
 using osu.Graphics.Renderers;
 using osu.Graphics.Sprites;
 using osu.Graphics.UserInterface;
-using osu.UI;
 using osu.Input;
 using osu.Input.Handlers;
+using osu.Localisation;
+using osu.Online.Social;
 using osu_common.Helpers;
 using OpenTK.Input;
 using osu.GameModes.Edit.Forms;
@@ -16,10 +17,6 @@ using pDrawing = System.Drawing;
 using Microsoft.Xna.Framework.Input;
 using osu.Graphics.Notifications;
 using osu.GameplayElements;
-using osu.Design;
-
-// New imports for rulesets
-using osu.GameModes.YesterdaysEchoes.Rulesets.GaldaRexPainter;
 
 namespace osu.GameModes.Play.Rulesets.GaldaRexPainter
 {
@@ -102,13 +99,6 @@ namespace osu.GameModes.Play.Rulesets.GaldaRexPainter
 
         // Tools
         private ToolMode currentTool = ToolMode.Brush;
-
-        private struct ToolBtn
-        {
-            public ToolMode mode;
-            public ImageElement img;
-            public pSprite highlight;
-        }
 
         private ToolBtn[] toolButtons;
 
@@ -215,7 +205,7 @@ namespace osu.GameModes.Play.Rulesets.GaldaRexPainter
         int _dirtyMaxX = 0;
         int _dirtyMaxY = 0;
 
-        ColorPaletteType _activePalette = ColorPaletteType.CRTHires;
+        ColorPaletteType _activePalette = ColorPaletteType.Default;
 
         // Palette swatches
         private readonly List<pSprite> _paletteSwatches = new List<pSprite>();
@@ -382,7 +372,7 @@ namespace osu.GameModes.Play.Rulesets.GaldaRexPainter
         private void GaldaRex_OnClick(object sender, EventArgs e)
         {
             // Don't trigger clicks if showcase, layers, or chat overlay is open
-            if (showcaseOpen || layersOverlayOpen || osu.Online.ChatEngine.IsVisible)
+            if (showcaseOpen || layersOverlayOpen || ChatEngine.IsVisible)
                 return;
 
             int currentTime = GameBase.Time;

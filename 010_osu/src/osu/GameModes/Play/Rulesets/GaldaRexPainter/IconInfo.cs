@@ -1,5 +1,3 @@
-using ImGuiNET;
-
 namespace osu.GameModes.Play.Rulesets.GaldaRexPainter
 {
     /// <summary>

@@ -13,6 +13,7 @@ using System.Drawing;
 using System.Globalization;
 using System.Windows.Forms;
 using osu.Configuration;
+using osu.Localisation;
 using osu_common.Helpers;
 namespace osu.GameModes.Play.Rulesets.GaldaRexPainter
 {

@@ -24,13 +24,14 @@ using osu.GameplayElements.Beatmaps;
 using osu.GameModes.Play.Components;
 using osu.GameplayElements;
 using osu.GameplayElements.Events;
-using osu.GameplayElements.Notes;
 using osu.Graphics.Primitives;
 using osu.GameModes.Edit.AiMod;
 using osu.GameModes.Edit;
 using osu.Graphics;
 using osu.GameModes.Play.Rulesets.Mania;
-using osu.GameplayElements.Scoring.Mania;
+using Fields = osu.Graphics.Sprites.FieldTypes;
+using Origins = osu.Graphics.Sprites.OriginTypes;
+using Clocks = osu.Graphics.Sprites.ClockTypes;
 
 namespace osu.GameModes.Play.Rulesets.Mania
 {
@@ -311,7 +312,7 @@ namespace osu.GameModes.Play.Rulesets.Mania
         internal LayoutListMania LayoutList
         {
             // The layout list is chosen by total column count and by whether stages are split.
-            get { return BindingManagerMania.GetLayoutList(Skin.Columns, Skin.SplitStages ? ManiaLayoutsFor.Split : ManiaLayoutsFor.Standard); }
+            get { return BindingManagerMania.GetLayoutList(Skin.Columns, Skin.SplitStages ? ManiaLayoutsFor.Split : ManiaLayoutsFor.Normal); }
         }
 
         private bool alwaysShowKeyWarnings;
@@ -954,7 +955,7 @@ namespace osu.GameModes.Play.Rulesets.Mania
 
 
                 // Combo 100 gives 160 + 50 = 210; combos of 480 and above reach the cap of 400.
-                float target = Math.Min(400, 160 + Player.Instance.Ruleset.ComboCounter.HitCombo / 2);
+                float target = Math.Min(400, 160 + Player.Instance.Ruleset.ComboCounter.hitCombo / 2);
 
                 // A higher target is taken at once, while a lower one after a combo break is
                 // approached by 2 × FrameRatio per update.

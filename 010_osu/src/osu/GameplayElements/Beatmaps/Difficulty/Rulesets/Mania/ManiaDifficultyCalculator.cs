@@ -72,7 +72,7 @@ namespace osu.GameplayElements.Beatmaps.Difficulty.Rulesets.Mania
             if (!isConvert)
                 return mods.ToArray();
 
-            return mods.Concat(new[]
+            return mods.Concat(new Mod[]
             {
                 new SingleMod(Mods.Key4),
                 new MultiMod(Mods.Key4, Mods.KeyCoop),
