@@ -147,6 +147,20 @@ public class TaikoTests : IDisposable
     }
 
     [Fact]
+    public void AutoplayDrumsTheTaikoMapToItsResultsWithNoMiss()
+    {
+        load("taiko", taikoMap);
+        ModManager.ModStatus = Mods.Autoplay;
+
+        play(time => Keys.None);
+
+        Assert.Equal(FadeStates.Out, GameBase.FadeState);
+        Assert.True(Player.currentScore.pass);
+        Assert.Equal(0, Player.currentScore.countMiss);
+        Assert.Equal(5, Player.currentScore.count300);
+    }
+
+    [Fact]
     public void TaikoMapFailsWithNoInput()
     {
         string many = taikoMap;

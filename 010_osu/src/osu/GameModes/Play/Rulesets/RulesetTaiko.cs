@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
@@ -11,6 +12,7 @@ using osu.GameplayElements.HitObjects;
 using osu.GameplayElements.Scoring;
 using osu.GameModes.Play.Components;
 using osu.Input;
+using osu_common.Bancho.Objects;
 
 namespace osu.GameModes.Play.Rulesets
 {
@@ -166,6 +168,31 @@ namespace osu.GameModes.Play.Rulesets
         internal override ComboCounter CreateComboCounter()
         {
             return new ComboCounterTaiko(HitObjectManager.spriteManager);
+        }
+
+        /// <summary>
+        /// Strikes each drum hit once with its colour's button (the left for a don, the right for a kat) and drums
+        /// rolls and spinners with both buttons in turn.
+        /// </summary>
+        internal override void CreateAutoplayReplay()
+        {
+            InputManager.ReplayScore.replay = new List<bReplayFrame>();
+            List<bReplayFrame> replay = InputManager.ReplayScore.replay;
+            replay.Add(new bReplayFrame(-100000, 0, 0, pButtonState.None));
+            bool don = false;
+
+            foreach (HitObject h in hitObjectManager.hitObjects)
+            {
+                for (int time = h.StartTime; time <= Math.Max(h.StartTime, h.EndTime); time += 100)
+                {
+                    HitCircleTaiko circle = h as HitCircleTaiko;
+                    don = circle != null ? !circle.Kat : !don;
+                    replay.Add(new bReplayFrame(time, 0, 0, don ? pButtonState.Left1 : pButtonState.Left2));
+                    replay.Add(new bReplayFrame(time + 30, 0, 0, pButtonState.None));
+                    if (circle != null)
+                        break;
+                }
+            }
         }
     }
 }
