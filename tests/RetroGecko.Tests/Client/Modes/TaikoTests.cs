@@ -21,7 +21,7 @@ namespace RetroGecko.Tests.Client.Modes;
 /// <summary>
 /// The drum mode as a user plays it: a taiko map through the player with the bound keys (the first and
 /// third for a don, the second and fourth for a kat) to its results, and failed with no input; and the
-/// drum rule that the wrong key misses.
+/// drum rule that the wrong key misses; and autoplay of the drum and fruits modes.
 /// </summary>
 [Collection("Client statics")]
 public class TaikoTests : IDisposable
@@ -158,6 +158,20 @@ public class TaikoTests : IDisposable
         Assert.True(Player.currentScore.pass);
         Assert.Equal(0, Player.currentScore.countMiss);
         Assert.Equal(5, Player.currentScore.count300);
+    }
+
+    [Fact]
+    public void AutoplayWalksTheCatcherUnderEveryFruit()
+    {
+        // Fruits at the middle, the left edge, the right edge and the middle again.
+        load("catch", taikoMap.Replace("Mode: 1", "Mode: 2").Replace("256,192,1100", "0,192,1100").Replace("256,192,1600", "512,192,1600"));
+        ModManager.ModStatus = Mods.Autoplay;
+
+        play(time => Keys.None);
+
+        Assert.Equal(PlayModes.CatchTheBeat, Player.Mode);
+        Assert.True(Player.currentScore.pass);
+        Assert.Equal(0, Player.currentScore.countMiss);
     }
 
     [Fact]

@@ -2,7 +2,7 @@
  * The catcher of the fruits mode: it walks along its line near the bottom of the field, left and right with
  * the arrow keys, twice as fast with Shift held, and catches what falls within half its width of its centre.
  * It is as wide as 106 units at a middle circle size, narrower for smaller circles. Its art is a blank
- * placeholder.
+ * placeholder. In a replay it follows the replay's cursor.
  */
 using System;
 using Microsoft.Xna.Framework;
@@ -11,6 +11,7 @@ using Microsoft.Xna.Framework.Input;
 using osu.Audio;
 using osu.GameplayElements;
 using osu.Graphics.Sprites;
+using osu.Input;
 using osu.Input.Handlers;
 
 namespace osu.GameModes.Play.Rulesets.Catch
@@ -51,6 +52,9 @@ namespace osu.GameModes.Play.Rulesets.Catch
             int direction = (KeyboardHandler.IsKeyDown(Keys.Right) ? 1 : 0) - (KeyboardHandler.IsKeyDown(Keys.Left) ? 1 : 0);
             float speed = InputHandler.ShiftPressed ? Speed * 2 : Speed;
             X = MathHelper.Clamp(X + direction * speed * elapsed, 0, 512);
+            // A replay (or autoplay) moves the catcher with its cursor.
+            if (InputManager.ReplayMode)
+                X = MathHelper.Clamp(GameBase.DisplayToGamefieldX(InputManager.CursorPosition.X), 0, 512);
             Sprite.CurrentPosition = new Vector2(X, Y);
         }
     }
