@@ -14,17 +14,19 @@ using osu.GameplayElements.Scoring.Processors;
 using osu.Graphics.Sprites;
 using osu.Input;
 using osu_common;
+using osu.GameplayElements.HitObjects.Mania;
 using Xunit;
 
 namespace RetroGecko.Tests.Client.Modes;
 
 /// <summary>
-/// The drum mode as a user plays it: a taiko map through the player with the bound keys (the first and
-/// third for a don, the second and fourth for a kat) to its results, and failed with no input; and the
-/// drum rule that the wrong key misses; and autoplay of the drum and fruits modes.
+/// The drum, fruits and key modes as a user plays them: a taiko map through the player with the bound keys
+/// (the first and third for a don, the second and fourth for a kat) to its results, and failed with no input;
+/// the drum rule that the wrong key misses; autoplay of the drum and fruits modes; a 4-key map with Autoplay
+/// to its results with a mania score, failed with no input, the judgement of holds, and its star rating.
 /// </summary>
 [Collection("Client statics")]
-public class TaikoTests : IDisposable
+public class PlayedModesTests : IDisposable
 {
     private sealed class Window : Form
     {
@@ -42,12 +44,20 @@ public class TaikoTests : IDisposable
         "[TimingPoints]\n0,500,4,1,0,100,1,0\n\n" +
         "[HitObjects]\n256,192,600,5,0\n256,192,1100,1,2\n256,192,1600,1,0\n256,192,2100,1,8\n256,192,2600,2,0,L|356:192,1,140\n";
 
+    // One note in each of the four columns, then a hold in the second and a chord of the outer two.
+    private const string maniaMap = "osu file format v14\n\n[General]\nAudioFilename: audio.wav\nAudioLeadIn: 0\nMode: 3\n\n" +
+        "[Metadata]\nTitle:Keys\nArtist:Someone\nCreator:Tester\nVersion:4K\n\n" +
+        "[Difficulty]\nHPDrainRate:5\nCircleSize:4\nOverallDifficulty:5\nApproachRate:5\nSliderMultiplier:1.4\nSliderTickRate:1\n\n" +
+        "[TimingPoints]\n0,500,4,1,0,100,1,0\n\n" +
+        "[HitObjects]\n64,192,600,1,0\n192,192,850,1,0\n320,192,1100,1,0\n448,192,1350,1,0\n" +
+        "192,192,1600,128,0,2400:0:0:0:0:\n64,192,2600,1,0\n448,192,2600,1,0\n";
+
     private readonly string oldDirectory = Environment.CurrentDirectory;
     private readonly string root = Path.Combine(Path.GetTempPath(), "rg-taiko-" + Guid.NewGuid().ToString("N"));
     private readonly Window window = new Window();
     private Player player;
 
-    public TaikoTests()
+    public PlayedModesTests()
     {
         Directory.CreateDirectory(root);
         Environment.CurrentDirectory = root;
@@ -60,6 +70,7 @@ public class TaikoTests : IDisposable
         InputManager.Initialize(window);
         InputManager.HandleInput = true;
         InputManager.ReplayMode = false;
+        InputManager.PressedKeys.Clear();
         GameBase.Mode = OsuModes.Play;
         GameBase.FadeState = FadeStates.Idle;
         GameBase.Scheduler.Update();
@@ -78,6 +89,7 @@ public class TaikoTests : IDisposable
         Player.Mode = PlayModes.Osu;
         InputManager.ReplayMode = false;
         InputManager.MouseButtonInstantRelease = false;
+        InputManager.PressedKeys.Clear();
         AudioEngine.FreeMusic();
         BeatmapManager.BeatmapAvailable.Clear();
         BeatmapManager.Current = null;
@@ -217,5 +229,83 @@ public class TaikoTests : IDisposable
         Assert.Equal(IncreaseScoreType.Hit300, hitWith(Keys.C, 1600));
         Assert.Equal(IncreaseScoreType.Ignore, hitWith(Keys.V, 1800));
         Assert.Equal(IncreaseScoreType.Hit100, hitWith(Keys.V, 2100 + HitObjectManager.hitWindow300 + 10));
+    }
+
+    [Fact]
+    public void ManiaMapPlaysWithAutoplayToItsResultsWithAManiaScore()
+    {
+        load("mania", maniaMap);
+        ModManager.ModStatus = Mods.Autoplay;
+
+        play(time => Keys.None);
+
+        Score score = Player.currentScore;
+        Assert.Equal(FadeStates.Out, GameBase.FadeState);
+        Assert.Equal(PlayModes.OsuMania, Player.Mode);
+        Assert.IsType<ScoreMania>(score);
+        Assert.True(score.pass);
+        // Seven notes, every one pressed on time by the autoplay's keys: all 300g (the mode's 320).
+        Assert.Equal(7, score.TotalHits);
+        Assert.Equal(7, score.CountGeki);
+        Assert.Equal(0, score.Count300);
+        Assert.Equal(1, score.accuracy);
+        Assert.Equal(Rankings.X, score.ranking);
+        ScoreProcessorMania processor = Assert.IsType<ScoreProcessorMania>(score.Processor);
+        Assert.Equal(800000, processor.AccuracyScore, 3);
+        Assert.Equal(200000, processor.ComboScore, 3);
+    }
+
+    [Fact]
+    public void ManiaMapFailsWithNoInput()
+    {
+        string many = maniaMap;
+        for (int t = 3000; t < 6000; t += 100)
+            many += (64 + t / 100 % 4 * 128) + ",192," + t + ",1,0\n";
+        load("mania", many);
+
+        play(time => Keys.None);
+
+        Assert.True(Player.Failed);
+        Assert.Equal(0, Player.currentScore.TotalSuccessfulHits);
+    }
+
+    [Fact]
+    public void NotesGoToTheColumnUnderTheirXAndAHoldLetGoEarlyIsAFifty()
+    {
+        load("mania", maniaMap);
+        HitObjectManagerMania hom = new HitObjectManagerMania(false);
+        hom.LoadFile();
+        Assert.Equal(new[] { 0, 1, 2, 3, 1, 0, 3 }, hom.hitObjects.ConvertAll(h => (int)((HitCircleMania)h).Column));
+        HitCircleManiaLong hold = Assert.IsType<HitCircleManiaLong>(hom.hitObjects[4]);
+
+        // Pressed 10 ms late and let go 200 ms before the end: a 50.
+        hold.Pressed = true;
+        hold.TimePress = 1610;
+        hold.HitStart();
+        hold.Pressed = false;
+        hold.TimeRelease = 2200;
+        Assert.Equal(IncreaseScoreType.Hit50, hold.Hit());
+
+        // Held through the end: the larger of the two errors judges it; never pressed: a miss.
+        HitCircleManiaLong held = new HitCircleManiaLong(hom, 1, 1600, 2400, 0) { Pressed = true, TimePress = 1600 + hom.HitWindow300 };
+        held.HitStart();
+        Assert.Equal(IncreaseScoreType.Hit300, held.Hit());
+        HitCircleManiaLong missed = new HitCircleManiaLong(hom, 1, 1600, 2400, 0);
+        Assert.Equal(IncreaseScoreType.MissHpOnly, missed.HitStart());
+        Assert.Equal(IncreaseScoreType.Miss, missed.Hit());
+    }
+
+    [Fact]
+    public void ManiaStarRatingRisesWithTheClockRate()
+    {
+        load("mania", maniaMap);
+        double stars(Mods mods)
+        {
+            using (var calculator = BeatmapManager.Current.CreateDifficultyCalculator(PlayModes.OsuMania))
+                return calculator.GetDifficulty(mods, null, null);
+        }
+
+        Assert.True(stars(Mods.None) > 0);
+        Assert.True(stars(Mods.DoubleTime) > stars(Mods.HalfTime));
     }
 }
