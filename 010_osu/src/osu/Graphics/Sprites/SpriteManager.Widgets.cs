@@ -65,7 +65,7 @@ namespace osu.Graphics.Sprites
         }
 
         /// <summary>
-        /// Limits drawing to the visible area (GL's y runs up from the bottom of the window).
+        /// Limits drawing to the visible area (GL's y runs up from the bottom of the viewport).
         /// </summary>
         private void beginClip()
         {
@@ -74,7 +74,7 @@ namespace osu.Graphics.Sprites
 
             RectangleF r = ViewRectangleScaled;
             GL.Enable(EnableCap.ScissorTest);
-            GL.Scissor((int)r.X, (int)(GameBase.WindowHeight - r.Bottom), (int)Math.Ceiling(r.Width), (int)Math.Ceiling(r.Height));
+            GL.Scissor((int)r.X, (int)(OpenGl.GlControl.Viewport.Bottom - r.Bottom), (int)Math.Ceiling(r.Width), (int)Math.Ceiling(r.Height));
         }
 
         private void endClip()

@@ -44,7 +44,7 @@ namespace osu.Graphics.Sprites
                 r = RectangleF.FromLTRB(Math.Max(r.Left, area.Left), Math.Max(r.Top, area.Top), Math.Min(r.Right, area.Right), Math.Min(r.Bottom, area.Bottom));
             }
             GL.Enable(EnableCap.ScissorTest);
-            GL.Scissor((int)r.X, (int)(GameBase.WindowHeight - r.Bottom), Math.Max(0, (int)Math.Ceiling(r.Width)), Math.Max(0, (int)Math.Ceiling(r.Height)));
+            GL.Scissor((int)r.X, (int)(OpenGl.GlControl.Viewport.Bottom - r.Bottom), Math.Max(0, (int)Math.Ceiling(r.Width)), Math.Max(0, (int)Math.Ceiling(r.Height)));
         }
 
         private void endClip(SpriteManager manager)
@@ -54,7 +54,7 @@ namespace osu.Graphics.Sprites
             if (manager?.VisibleArea != null)
             {
                 RectangleF area = manager.ViewRectangleScaled;
-                GL.Scissor((int)area.X, (int)(GameBase.WindowHeight - area.Bottom), (int)Math.Ceiling(area.Width), (int)Math.Ceiling(area.Height));
+                GL.Scissor((int)area.X, (int)(OpenGl.GlControl.Viewport.Bottom - area.Bottom), (int)Math.Ceiling(area.Width), (int)Math.Ceiling(area.Height));
             }
             else
                 GL.Disable(EnableCap.ScissorTest);
