@@ -294,7 +294,7 @@ public class Server : IDisposable
     {
         Leave(s);
         _sessions.Remove(s.Id);
-        if (s.UserId == null)
+        if (s.UserId == null || _sessions.Values.Any(o => o.UserId == s.UserId))
             return;
         foreach (Session o in Others(s))
             o.Send(new ServerUserStatusUpdate { UserId = s.UserId.Value, ClientInformation = null });

@@ -8,6 +8,10 @@
 // "/infos" is the server's description for server select: <data>/infos.json.
 // POST "/web/osu-benchmark.php" (multipart u, p, s, f, r, c, h) appends the result to <data>/benchmarks.txt;
 // "/benchmarks/?page=<n>" lists those results as JSON, 50 a page (an empty list past the last page).
+// POST "/web/osu-report.php" (form u, p, t, r, c, m) appends a player's report to <data>/reports.txt.
+// "/api/..." is the web API of the beatmap ranking panel, as the user in the X-User-Id/X-User-Name headers:
+// <data>/beatmaps.txt (checksum|beatmap id|set id|status), sets.txt (set id|offset|language|genre|tags|display
+// title) and nominations.txt (set id|user id|user name); see api().
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -16,6 +20,9 @@ using System.Text;
 using System.Net;
 using System.Text.RegularExpressions;
 using System.Threading;
+using System.Runtime.Serialization.Json;
+using System.Xml;
+using System.Xml.Linq;
 
 namespace WebServer
 {
@@ -53,11 +60,21 @@ namespace WebServer
                 using (HttpListenerResponse response = context.Response)
                 {
                     string path = context.Request.Url.AbsolutePath;
-                    if (path == "/web/osu-charts.php" || path == "/web/osu-benchmark.php" || path == "/p/changelog" || path == "/benchmarks/")
+                    if (path.StartsWith("/api/"))
+                    {
+                        response.StatusCode = api(context.Request, path.Substring(4), out string json);
+                        Console.WriteLine($"{context.Request.HttpMethod} {context.Request.Url.PathAndQuery} -> {response.StatusCode}");
+                        byte[] body = Encoding.UTF8.GetBytes(json);
+                        response.ContentType = "application/json";
+                        response.OutputStream.Write(body, 0, body.Length);
+                        continue;
+                    }
+                    if (path == "/web/osu-charts.php" || path == "/web/osu-benchmark.php" || path == "/p/changelog" || path == "/benchmarks/" || path == "/web/osu-report.php")
                     {
                         string answer = path == "/web/osu-charts.php" ? charts(context.Request.QueryString["u"])
                             : path == "/p/changelog" ? changelog(context.Request.QueryString)
-                            : path == "/benchmarks/" ? benchmarks(int.Parse(context.Request.QueryString["page"] ?? "1")) : benchmark(context.Request);
+                            : path == "/benchmarks/" ? benchmarks(int.Parse(context.Request.QueryString["page"] ?? "1"))
+                            : path == "/web/osu-report.php" ? report(context.Request) : benchmark(context.Request);
                         Console.WriteLine($"{context.Request.HttpMethod} {context.Request.Url.PathAndQuery} -> {(answer == null ? 400 : 200)}");
                         if (answer == null)
                         {
@@ -175,6 +192,98 @@ namespace WebServer
             IEnumerable<string> entries = results.Select((r, i) => $"{{\"id\":{i + 1},\"user\":{{\"id\":{users.IndexOf(r[0]) + 1},\"name\":{quote(r[0])}}}," +
                 $"\"smoothness\":{r[1]},\"framerate\":{r[2]},\"score\":{r[3]},\"client\":{quote(r[4])},\"created_at\":{quote(r[5])},\"hardware\":{(r[6].Length > 0 ? r[6] : "null")}}}");
             return "[" + string.Join(",", entries.Skip((page - 1) * 50).Take(50)) + "]";
+        }
+
+        /// <summary>
+        /// Records a player's report posted as a form: reporter, reported player, reason, channel and words. A form
+        /// without a reporter or a reported player is refused.
+        /// </summary>
+        private string report(HttpListenerRequest request)
+        {
+            Dictionary<string, string> form = new StreamReader(request.InputStream, Encoding.UTF8).ReadToEnd().Split('&').Select(f => f.Split(new[] { '=' }, 2))
+                .ToDictionary(f => Uri.UnescapeDataString(f[0].Replace('+', ' ')), f => f.Length > 1 ? clean(Uri.UnescapeDataString(f[1].Replace('+', ' '))) : string.Empty);
+            if (request.HttpMethod != "POST" || !form.TryGetValue("u", out string user) || user.Length == 0 || !form.TryGetValue("t", out string target) || target.Length == 0)
+                return null;
+            File.AppendAllText(Path.Combine(dataFolder, "reports.txt"), $"{user}|{target}|{form["r"]}|{form["c"]}|{form["m"]}|{DateTimeOffset.Now:o}\n");
+            return "ok";
+        }
+
+        private static string clean(string text) => text.Replace("|", " ").Replace("\r", " ").Replace("\n", " ");
+
+        private List<string[]> table(string name, int columns) => lines(name).Split('\n').Where(l => l.Trim().Length > 0).Select(l => l.TrimEnd('\r').Split(new[] { '|' }, columns)).ToList();
+
+        private void save(string name, List<string[]> rows) => File.WriteAllText(Path.Combine(dataFolder, name), string.Concat(rows.Select(r => string.Join("|", r) + "\n")));
+
+        private static string error(string details) => "{\"details\":" + quote(details) + "}";
+
+        /// <summary>
+        /// The web API: GET /beatmaps/lookup?checksum= (a beatmap's id, set and status); GET /beatmapsets/<id> (its
+        /// offset, language, genre, tags and display title); GET, POST and DELETE /beatmapsets/<id>/nominations (list,
+        /// nominate once per user, reset); POST /beatmapsets/<id>/status {"status"} (every beatmap of the set) and
+        /// /metadata {"offset","tags","language","genre","display_title"}. Errors answer {"details"}.
+        /// </summary>
+        private int api(HttpListenerRequest request, string path, out string json)
+        {
+            string user = request.Headers["X-User-Name"] ?? string.Empty, userId = request.Headers["X-User-Id"] ?? "0";
+            List<string[]> maps = table("beatmaps.txt", 4);
+            if (path == "/beatmaps/lookup")
+            {
+                string[] map = maps.Find(m => m[0] == request.QueryString["checksum"]);
+                json = map == null ? error("This beatmap is not submitted.") : $"{{\"id\":{map[1]},\"set_id\":{map[2]},\"status\":{map[3]}}}";
+                return map == null ? 404 : 200;
+            }
+
+            Match route = Regex.Match(path, @"^/beatmapsets/(\d+)(/nominations|/status|/metadata)?$");
+            string set = route.Groups[1].Value;
+            List<string[]> sets = table("sets.txt", 6), nominations = table("nominations.txt", 3);
+            string[] meta = sets.Find(r => r[0] == set) ?? new[] { set, "0", "0", "0", string.Empty, string.Empty };
+            switch (route.Success ? request.HttpMethod + " " + route.Groups[2].Value : null)
+            {
+                case "GET ":
+                    json = $"{{\"offset\":{meta[1]},\"language\":{meta[2]},\"genre\":{meta[3]},\"tags\":{quote(meta[4])},\"display_title\":{quote(meta[5])}}}";
+                    return 200;
+                case "GET /nominations":
+                    json = "[" + string.Join(",", nominations.Where(n => n[0] == set).Select(n => $"{{\"user\":{{\"id\":{n[1]},\"name\":{quote(n[2])}}}}}")) + "]";
+                    return 200;
+                case "POST /nominations":
+                    if (nominations.Any(n => n[0] == set && n[2] == user))
+                    {
+                        json = error("You have already nominated this beatmap set.");
+                        return 400;
+                    }
+                    nominations.Add(new[] { set, userId, clean(user) });
+                    break;
+                case "DELETE /nominations":
+                    nominations.RemoveAll(n => n[0] == set);
+                    break;
+                case "POST /status":
+                    string status = body(request).Element("status").Value;
+                    maps.FindAll(m => m[2] == set).ForEach(m => m[3] = status);
+                    break;
+                case "POST /metadata":
+                    XElement update = body(request);
+                    sets.Remove(meta);
+                    sets.Add(new[] { set, update.Element("offset").Value, update.Element("language").Value, update.Element("genre").Value,
+                        clean(update.Element("tags").Value), clean(update.Element("display_title").Value) });
+                    break;
+                default:
+                    json = error("Not found.");
+                    return 404;
+            }
+            save("beatmaps.txt", maps);
+            save("sets.txt", sets);
+            save("nominations.txt", nominations);
+            json = "{}";
+            return 200;
+        }
+
+        private static XElement body(HttpListenerRequest request)
+        {
+            using (MemoryStream data = new MemoryStream())
+            {
+                request.InputStream.CopyTo(data);
+                return XElement.Load(JsonReaderWriterFactory.CreateJsonReader(data.ToArray(), XmlDictionaryReaderQuotas.Max));
+            }
         }
 
         public void Dispose() => listener.Close();

@@ -409,6 +409,8 @@ namespace osu
                     return new GameModes.Online.MatchSetup(this);
                 case OsuModes.FilteredColonThree:
                     return new GameModes.Online.FilteredColonThree(this);
+                case OsuModes.SelectDrawings:
+                    return new GameModes.Other.Drawings.Drawings(this);
             }
 
             return null;
@@ -473,6 +475,7 @@ namespace osu
             PluginLoader?.Dispose();
             IPCServer.StopAcceptingConnections();
             Discord?.Dispose();
+            StopGeckoNet();
         }
     }
 }

@@ -5,6 +5,7 @@
  * for, the window closed, or a modal dialog runs its own loop), and GetForegroundWindow answers with the active form.
  */
 using System;
+using System.Linq;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
 
@@ -43,7 +44,7 @@ namespace osu.Framework
                 return true;
 
             Application.DoEvents();
-            return Window.Form.IsDisposed || Window.Form.OwnedForms.Length > 0 || !Window.Form.Enabled;
+            return Window.Form.IsDisposed || Window.Form.OwnedForms.Length > 0 || !Window.Form.Enabled || Application.OpenForms.Cast<Form>().Any(f => f.Modal);
         }
 
         private static IntPtr GetForegroundWindow()

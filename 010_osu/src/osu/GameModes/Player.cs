@@ -125,7 +125,7 @@ namespace osu.GameModes.Play
         private static bool queueSkip;
         internal static bool queueSync;
         public static bool Relaxing;
-        private static bool Unpausing;
+        internal static bool Unpausing;
         private bool breakAccounted;
         private bool comboFire;
         private bool denied;

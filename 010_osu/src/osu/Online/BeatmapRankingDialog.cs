@@ -12,6 +12,8 @@ using Microsoft.Xna.Framework.Input;
 using osu.Graphics;
 using osu.Graphics.Notifications;
 using osu.Graphics.Sprites;
+using Fields = osu.Graphics.Sprites.FieldTypes;
+using Origins = osu.Graphics.Sprites.OriginTypes;
 using osu.Graphics.UserInterface;
 using osu.GameplayElements.Beatmaps;
 using osu.GameModes.Edit;
@@ -99,7 +101,7 @@ namespace osu.Online
 			// 140, biggestText is 180 and the shorter label moves 40 to the right.
 			int biggestText = descriptionTexts.Max(e => (int)e.MeasureText().X);
 
-			descriptionTexts.ForEach(e => e.MoveToX(e.CurrentPositionActual.X + (biggestText - e.MeasureText().X), 0, EasingTypes.None));
+			descriptionTexts.ForEach(e => e.MoveToX(e.CurrentPosition.X + (biggestText - e.MeasureText().X), 0, EasingTypes.None));
 
 			float maxEntryWidth = biggestText;
 			int maxEntryStart = biggestText;

@@ -34,7 +34,7 @@ namespace osu.Online
         internal void Finish(bool succeeded) => onFinish?.Invoke(succeeded);
     }
 
-    internal static class OsuDirect
+    internal static partial class OsuDirect
     {
         private static readonly List<int> downloading = new List<int>();
 

@@ -12,15 +12,15 @@ namespace osu.Online
         public PresenceCacheItem()
         { }
 
-        public void ReadFromStreamData(SerializationReader sr)
+        public void ReadFromStream(SerializationReader sr)
         {
             Presence = new bUserPresence(sr);
             LastUpdate = sr.ReadDateTime();
         }
 
-        public void WriteToStreamData(SerializationWriter sw)
+        public void WriteToStream(SerializationWriter sw)
         {
-            Presence.WriteToStreamData(sw);
+            Presence.WriteToStream(sw);
             sw.Write(LastUpdate);
         }
     }

@@ -13,7 +13,7 @@ namespace osu.Online;
 /// Spectating: whom the player watches, who watches the player, and the latest score frame of the
 /// watched play. The watched play's replay lines (ChatEngine.ChannelReplay) become the frames of the
 /// replay the player shows: "SYNC|time" sets the song time the following frames count on from, each
-/// "delta|x|y|buttons," is one frame, "SKIP" skips the intro and "END" ends the stream.
+/// "delta|x|y|buttons," is one frame, "SKIP" skips the intro and "END" ends the stream (the play runs on to the watched player's results).
 /// </summary>
 internal static class StreamingManager
 {
@@ -100,7 +100,6 @@ internal static class StreamingManager
                 Player.DoSkip();
                 return;
             case "END":
-                InputManager.ReplayStreaming = false;
                 streamTime = -1;
                 return;
         }

@@ -10,11 +10,14 @@ using Microsoft.Xna.Framework.Input;
 using osu.Graphics;
 using osu.Graphics.Notifications;
 using osu.Graphics.Sprites;
+using Fields = osu.Graphics.Sprites.FieldTypes;
+using Origins = osu.Graphics.Sprites.OriginTypes;
 using osu.Graphics.UserInterface;
 using osu.GameplayElements.Beatmaps;
 using osu.GameModes.Edit;
 using osu.GameModes.Play.Rulesets.Mania;
 using osu.Online.Social;
+using osu.Localisation;
 using osu_common;
 using osu_common.Bancho.Objects;
 using osu_common.Bancho.Requests;
@@ -54,7 +57,7 @@ namespace osu.Online
 				HandleKey((Microsoft.Xna.Framework.Input.Keys)e.KeyCode);
 		}
 
-		internal override bool HandleKey(Microsoft.Xna.Framework.Input.Keys key)
+		public override bool HandleKey(Microsoft.Xna.Framework.Input.Keys key)
 		{
 			// Enter sends the request and then still falls through to the base handler, so the
 			// base dialog's own Enter handling also runs.
@@ -92,7 +95,7 @@ namespace osu.Online
 
 			int biggestText = descriptionTexts.Max(e => (int)e.MeasureText().X);
 
-			descriptionTexts.ForEach(e => e.MoveToX(e.CurrentPositionActual.X + (biggestText - e.MeasureText().X), 0, EasingTypes.None));
+			descriptionTexts.ForEach(e => e.MoveToX(e.CurrentPosition.X + (biggestText - e.MeasureText().X), 0, EasingTypes.None));
 
 			float maxEntryWidth = biggestText;
 			// Values start 5 past the widest label's right edge, then 1 to the left at placement.
@@ -107,7 +110,7 @@ namespace osu.Online
 
 			#region Hacky
 			// The send option calls the same OnRequestClick as the Enter key.
-			AddOption("Send Rank Request", Color.Red, new EventHandler(OnRequestClick), true, false, true);
+			AddOption("Send Rank Request", Color.Red, new EventHandler(OnRequestClick), true);
 			AddCancel(LocalisationManager.GetString(OsuString.CmdCancel), Color.LightGray, null);
 			#endregion
 			base.Display();

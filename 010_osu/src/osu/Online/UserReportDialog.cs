@@ -2,12 +2,16 @@ using System.Collections.Generic;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using osu.Graphics.Sprites;
+using Fields = osu.Graphics.Sprites.FieldTypes;
+using Origins = osu.Graphics.Sprites.OriginTypes;
 using osu.Graphics.UserInterface;
 using osu.Helpers;
 using osu.Input;
 using osu.Online.Drawable;
 using osu.Online.Social;
+using osu.Localisation;
 using osu_common.Helpers;
+using GeckoEngine.Helpers;
 using Microsoft.Xna.Framework.Input;
 using System.Linq;
 using sKeys = System.Windows.Forms.Keys;
@@ -51,7 +55,7 @@ namespace osu.Online
             spriteManager.Add(infoText);
             
             var biggestText = descriptionTexts.Max(e => (int)e.MeasureText().X); // find the widest text
-            descriptionTexts.ForEach(e => e.MoveToX(e.CurrentPositionActual.X + (biggestText - e.MeasureText().X))); // move all texts accordingly
+            descriptionTexts.ForEach(e => e.MoveToX(e.CurrentPosition.X + (biggestText - e.MeasureText().X), 0)); // move all texts accordingly
 
             var widthRemaining = 450 - biggestText;
             var xMore = x + biggestText + 5;
@@ -68,10 +72,10 @@ namespace osu.Online
             reportReason.AddOption(LocalisationManager.GetString(OsuString.UserReportDialog_ReasonOther), Reasons.Other);
             reportReason.SetSelected(Reasons.Spam, true);
             
-            reportReason.SpriteManager = spriteManager;
+            reportReason.spriteManager = spriteManager;
             reportReason.SpriteCollection.ForEach(s => s.Field = fieldSmall); 
-            reportReason.SpriteMainBox.BorderColour = ColourHelper.Darken(reportReason.HighlightColour, 0.2f);
-            reportReason.SpriteMainBox.BorderWidth = 1;
+            reportReason.spriteMainBox.BorderColour = ColourHelper.Darken(reportReason.HighlightColour, 0.2f);
+            reportReason.spriteMainBox.BorderWidth = 1;
             
             spriteManager.Add(reportReason.SpriteCollection);
             
@@ -82,7 +86,7 @@ namespace osu.Online
             
             spriteManager.Add(reportReasonInfo.SpriteCollection);
             
-            AddOption(LocalisationManager.GetString(OsuString.UserReportDialog_SendReport), Color.Red, OnReportClick, true, false, true);
+            AddOption(LocalisationManager.GetString(OsuString.UserReportDialog_SendReport), Color.Red, OnReportClick, true);
             AddCancel(LocalisationManager.GetString(OsuString.General_Cancel));
             
             base.Display();
@@ -100,7 +104,7 @@ namespace osu.Online
                 HandleKey((Microsoft.Xna.Framework.Input.Keys)e.KeyCode);
         }
 
-        internal override bool HandleKey(Keys key)
+        public override bool HandleKey(Keys key)
         {
             if (key == Keys.Enter) 
                 OnReportClick(this, null);

@@ -8,6 +8,8 @@ using System.Reflection;
 using System.Threading;
 using GeckoNet.Common;
 using GeckoNet.Common.Packets.Bell;
+using GeckoNet.Common.Packets.Cursor;
+using GeckoNet.Common.Packets.Match;
 using GeckoNet.Common.Packets.Transfer;
 using osu;
 using osu.Graphics.Sprites;
@@ -103,6 +105,35 @@ public class GeckoNetTests : IDisposable
         Assert.True(png.Length > 2 * GeckoNetConstants.MAX_SLICE_SIZE);
         Assert.Equal(png, received);
         Assert.NotNull(MultiCursorsManager.Cache.GetCursor(401, "cursor"));
+    }
+
+    [Fact]
+    public void SharedCursorIsDrawnWhereTheOtherPlayerPoints()
+    {
+        GeckoNetClient a = connect(421);
+        GeckoNetClient b = connect(422);
+        waitFor(() => a.Users.Any(u => u.UserId == 422));
+        a.Send(new ClientJoinMatch { MatchId = 42 });
+        b.Send(new ClientJoinMatch { MatchId = 42 });
+
+        pSprite cursor;
+        using (var window = new osu.Graphics.OpenGl.OsuGlControl(OpenTK.Graphics.GraphicsMode.Default, 2, 1, OpenTK.Graphics.GraphicsContextFlags.Default))
+        {
+            Assert.NotEqual(IntPtr.Zero, window.Handle); // the window's GL context, into which the cursors' textures load
+            cursor = MultiCursorsManager.GetOrCreateCursor(422).SpriteCollection[0];
+            waitFor(() =>
+            {
+                // sent until both joins have reached the server: half across, a quarter down
+                b.Send(new ClientSharedPosition { X = 16383, Y = 8191, Type = SharedPositionType.MouseButton0 });
+                return cursor.Transformations.Count > 0;
+            });
+        }
+        GameBase.Time += 1000;
+        cursor.Update();
+
+        Microsoft.Xna.Framework.Vector2 shown = cursor.FieldToWindow(cursor.CurrentPosition, false);
+        Assert.Equal(GameBase.WindowWidth / 2f, shown.X, 0);
+        Assert.Equal(GameBase.WindowHeight / 4f, shown.Y, 0);
     }
 
     [Fact]

@@ -216,15 +216,17 @@ public class BanchoClientTests : IDisposable
             Assert.Equal(pButtonState.Left1, first.buttonState);
             Assert.Equal(2036, InputManager.ReplayScore.replay[1].time);
 
+            // After the end the play stays a stream, so its results show the watched play's score.
             other.Send(RequestType.Osu_SendIrcMessage, new bMessage(null, ChatEngine.ChannelReplay, "END"));
-            waitFor(() => !InputManager.ReplayStreaming);
+            waitFor(() => (int)typeof(StreamingManager).GetField("streamTime", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null) == -1);
+            Assert.True(InputManager.ReplayStreaming);
         }
         finally
         {
             StreamingManager.StopSpectating(false);
             BeatmapManager.BeatmapAvailable.Remove(beatmap);
             BeatmapManager.Current = null;
-            InputManager.ReplayMode = false;
+            InputManager.ReplayMode = InputManager.ReplayStreaming = false;
             InputManager.ReplayScore = null;
         }
     }

@@ -50,6 +50,7 @@ public class ReplayRenderTests : IDisposable
         {
         }
         GameBase.Instance = oldGame;
+        GameBase.RunningGameMode?.Dispose();
         GameBase.RunningGameMode = null;
         GameBase.Mode = OsuModes.Unknown;
         GameBase.FadeState = FadeStates.Idle;

@@ -27,7 +27,7 @@ using GeckoEngine;
 
 namespace osu.GameModes.Menus
 {
-    public class Options : DrawableGameComponent
+    public partial class Options : DrawableGameComponent
     {
         pSprite account;
 

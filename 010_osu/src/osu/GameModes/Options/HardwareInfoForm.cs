@@ -12,7 +12,7 @@ using System.Numerics;
 using osu.Constants;
 using osu_common.Helpers;
 using osu.Configuration;
-using ImGuiNET;
+using Hexa.NET.ImGui;
 
 namespace osu.GameModes.Options
 {

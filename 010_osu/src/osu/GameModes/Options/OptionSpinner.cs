@@ -4,9 +4,8 @@ using osu.GameModes.Other;
 using osu.GameModes.Play;
 using osu.Graphics;
 using osu.Graphics.Sprites;
-using osu.Graphics.Transformations;
 using osu.Graphics.UserInterface;
-using Color = Microsoft.Xna.Framework.Color;
+using Color = Microsoft.Xna.Framework.Graphics.Color;
 
 namespace osu.GameModes.Options
 {
@@ -19,10 +18,10 @@ namespace osu.GameModes.Options
             Size = new Vector2(244, 30);
 
             spinner = pStatusDialog.CreateSpinner(SkinManager.RandomDefaultColour());
-            spinner.Field = Graphics.Sprites.Fields.TopCentre;
+            spinner.Field = FieldTypes.StandardSnapTopCentre;
             spinner.VectorScale = new Vector2(0.5f, 0.5f);
             spinner.Position = new Vector2(Size.X / 2, Size.Y / 2);
-            spinner.HandleInput = true;
+            spinner.IsClickable = true;
             spinner.OnClick += (_, __) => GameBase.Options.PerformLogout();
 
             spriteManager.Add(spinner);

@@ -1,12 +1,13 @@
 using System.Windows.Forms;
 using osu_common.Helpers;
 using System.Drawing;
+using osu.Helpers.Forms;
 
 namespace osu.GameModes.Select
 {
     internal class BrowserPopup : pForm
     {
-        private WebBrowser webBrowser;
+        private dBrowser webBrowser;
 
         public BrowserPopup(string url)
         {
@@ -23,10 +24,8 @@ namespace osu.GameModes.Select
 
             GameBase.MenuActive = true;
 
-            webBrowser = new WebBrowser
+            webBrowser = new dBrowser(this, null, Microsoft.Xna.Framework.Vector2.Zero, Microsoft.Xna.Framework.Vector2.Zero)
             {
-                ScriptErrorsSuppressed = true,
-                ScrollBarsEnabled = true,
                 Dock = DockStyle.Fill,
             };
 
@@ -39,7 +38,7 @@ namespace osu.GameModes.Select
         {
             if (!string.IsNullOrEmpty(url))
             {
-                webBrowser.Navigate(url);
+                webBrowser.Load(url);
             }
         }
     }

@@ -182,6 +182,7 @@ namespace osu.GameModes.Select
             {
                 spriteManager.Dispose();
                 browser.Dispose();
+                urlTextbox.Dispose();
 
                 KeyboardHandler.OnKeyPressed -= GameBase_OnKeyPressed;
             }
@@ -193,7 +194,7 @@ namespace osu.GameModes.Select
         public override void Update()
         {
             base.Update();
-            Vector2 mousePosition = MouseManager.MousePositionWindow;
+            Vector2 mousePosition = MouseManager.MousePosition;
             if (browser.IsMouseInside(mousePosition))
             {
                 GameBase.MenuActive = true;

@@ -20,6 +20,7 @@ using System.IO;
 using osu.Configuration;
 using System.Linq;
 using osu_common.Helpers;
+using TextAlignment = Zallevan.Engine.Graphics.Font.TextAlignment;
 
 namespace osu.GameModes.Select
 {
@@ -211,7 +212,7 @@ namespace osu.GameModes.Select
 
 
             pText dheader = new pText(@"Offset:", 12, new Vector2(30 + GameBase.WindowOffsetXScaled - 30, 222), new Vector2(200, 40), 0.95f, true, Color.White);
-            dheader.TextAlignment = osu.Graphics.Renderers.TextAlignment.Left;
+            dheader.TextAlignment = TextAlignment.Left;
             SpriteCollection.Add(dheader);
 
             tagsText = new pTextBox(@"", 12, new Vector2(ddpos + GameBase.WindowOffsetXScaled - 30, 290), 200f, 0.95f);
@@ -221,14 +222,14 @@ namespace osu.GameModes.Select
             tagsText.FocusedLength = 500;
             tagsText.UnfocusedLength = 200;
             pText theader = new pText(@"Tags:", 12, new Vector2(30 + GameBase.WindowOffsetXScaled - 30, 290), new Vector2(182, 20), 0.95f, true, Color.White);
-            theader.TextAlignment = osu.Graphics.Renderers.TextAlignment.Left;
+            theader.TextAlignment = TextAlignment.Left;
             SpriteCollection.Add(theader);
 
             // instantiate display title textbox
             displayTitleText = new pTextBox(displayTitle.ToString(), 12, new Vector2(30, 250), 200f, 0.95f);
 
             pText dlheader = new pText(@"Genre/Lang:", 12, new Vector2(30 + GameBase.WindowOffsetXScaled - 30, 200), new Vector2(182, 20), 0.95f, true, Color.White);
-            dlheader.TextAlignment = osu.Graphics.Renderers.TextAlignment.Left;
+            dlheader.TextAlignment = TextAlignment.Left;
             SpriteCollection.Add(dlheader);
 
             genre = DropdownFactory.Create(DropdownStyle.ClassicPreferred, spriteManager, "Genre", new Vector2(100 + GameBase.WindowOffsetXScaled - 30, 200), 75, 2f, false, false);
@@ -287,7 +288,7 @@ namespace osu.GameModes.Select
 
             #region Beatmap Status & Nominator Text
             BeatmapStats = new pText(@"Loading Beatmap Information...", 18, new Vector2(24 + GameBase.WindowOffsetXScaled - 10, CurrentHeight), new Vector2(280, 240), 1, true, Color.White);
-            BeatmapStats.TextAlignment = osu.Graphics.Renderers.TextAlignment.Centre;
+            BeatmapStats.TextAlignment = TextAlignment.Centre;
             SpriteCollection.Add(BeatmapStats);
             CurrentHeight = 51;
             #endregion

@@ -9,7 +9,7 @@ using System.IO.Compression;
 
 namespace osu.GameplayElements.Beatmaps
 {
-    internal static class BeatmapImport
+    internal static partial class BeatmapImport
     {
         internal static bool ForceFullRefresh;
 

@@ -31,5 +31,7 @@ namespace osu.Graphics.Primitives
         public bool Contains(float x, float y) => x >= X && x < Right && y >= Y && y < Bottom;
 
         public bool Contains(Vector2 point) => Contains(point.X, point.Y);
+
+        public static RectangleF operator /(RectangleF r, float divisor) => new RectangleF(r.X / divisor, r.Y / divisor, r.Width / divisor, r.Height / divisor);
     }
 }

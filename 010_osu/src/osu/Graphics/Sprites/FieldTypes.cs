@@ -4,7 +4,8 @@
  * wider window, and NoScale keeps the art at its own pixel size. Window is the scaled field pinned
  * to the window's left, Native is plain window pixels, Gamefield the 512x384 play area. TopLeft and
  * NativeFullscreen are the Window field of art made for 1024x768: a texture pixel spans 1/1.6 of a unit,
- * and the sprite always takes its VectorScale.
+ * and the sprite always takes its VectorScale. Centre and TopCentre are the scaled field with its origin at the
+ * window's centre or top centre.
  */
 namespace osu.Graphics.Sprites
 {
@@ -39,6 +40,8 @@ namespace osu.Graphics.Sprites
         GamefieldFull,
         Gamefield512x384,
         TopLeft,
-        NativeFullscreen
+        NativeFullscreen,
+        Centre,
+        TopCentre
     }
 }

@@ -305,6 +305,7 @@ namespace osu.Graphics.Sprites
                 case FieldTypes.WindowScaleOnly:
                 case FieldTypes.Native:
                 case FieldTypes.NativeStandardScale:
+                case FieldTypes.GamefieldFull:
                     result = position;
                     break;
                 case FieldTypes.NativeSnapTopCentre:
@@ -333,7 +334,12 @@ namespace osu.Graphics.Sprites
                     result = new Vector2(position.X * ratio + 2 * offsetX, position.Y * ratio);
                     break;
                 case FieldTypes.Gamefield:
-                case FieldTypes.GamefieldFull:
+                case FieldTypes.Centre:
+                    result = new Vector2(GameBase.WindowWidth / 2f, GameBase.WindowHeight / 2f) + position * ratio;
+                    break;
+                case FieldTypes.TopCentre:
+                    result = new Vector2(GameBase.WindowWidth / 2f + position.X * ratio, position.Y * ratio);
+                    break;
                 case FieldTypes.Gamefield512x384:
                     // The 512x384 play area sits centred across the standard field, with three
                     // quarters of the spare height above it.
@@ -523,7 +529,7 @@ namespace osu.Graphics.Sprites
                 return;
 
             int now = getClockTime();
-            Transformation t = forwards ? HoverEffect.Clone() : HoverEffect.CloneReverse();
+            Transformation t = forwards ? HoverEffect.Clone() : HoverLostEffects?.Count > 0 ? HoverLostEffects[0].Clone() : HoverEffect.CloneReverse();
             int duration = t.Duration;
             int skipped = 0;
 

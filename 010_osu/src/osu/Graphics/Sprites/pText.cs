@@ -159,7 +159,10 @@ namespace osu.Graphics.Sprites
         private void refreshIfChanged()
         {
             if (TextChanged || renderingResolution != GameBase.WindowHeight)
+            {
                 Texture = refreshTexture();
+                OnRefreshTexture?.Invoke(this, EventArgs.Empty);
+            }
             else if (Texture != localTexture)
                 Texture = localTexture;
         }

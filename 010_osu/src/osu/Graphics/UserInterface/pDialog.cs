@@ -1,7 +1,8 @@
 /*
  * A modal dialog: a darkened screen with the dialog's text and a column of option buttons under
  * it. Picking an option runs its action and closes the dialog (unless the option says otherwise);
- * Closed is raised once the dialog has gone. GameBase.ShowDialog puts it in front of everything.
+ * Closed is raised once the dialog has gone. GameBase.ShowDialog puts it in front of everything;
+ * it takes the mouse before the screen, and its darkened screen takes the clicks that miss its options.
  */
 using System;
 using System.Collections.Generic;
@@ -31,7 +32,8 @@ namespace osu.Graphics.UserInterface
                 spriteManager.Add(new pSprite(GameBase.WhitePixel, FieldTypes.Window, OriginTypes.TopLeft, ClockTypes.Game, Vector2.Zero, 0, true, new Color(0, 0, 0, 200))
                 {
                     VectorScale = new Vector2(GameBase.WindowWidthScaled, GameBase.WindowHeightScaled),
-                    UseVectorScale = true
+                    UseVectorScale = true,
+                    IsClickable = true
                 });
 
             spriteManager.Add(new pText(title, 16, new Vector2(GameBase.WindowWidthScaled / 2f, 80), new Vector2(GameBase.WindowWidthScaled - 80, 0), 0.5f, true, Color.White)
@@ -63,12 +65,13 @@ namespace osu.Graphics.UserInterface
 
         internal virtual void Display()
         {
+            showCollected();
             GameBase.ActiveDialog = this;
             if (!GameBase.Instance.Components.Contains(this))
-                GameBase.Instance.Components.Add(this);
+                GameBase.Instance.Components.Insert(0, this);
         }
 
-        internal void Close()
+        internal virtual void Close()
         {
             if (closed)
                 return;

@@ -4,7 +4,6 @@ using osu.Graphics;
 using osu.Graphics.Primitives;
 using osu.Graphics.Sprites;
 using osu.Input;
-using osu.Layers;
 using osu_common.Helpers;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework;
@@ -44,7 +43,7 @@ namespace osu.Graphics.UserInterface
             Items = items;
             m_sprite_manager = sprite_manager;
             m_visible = false;
-            MouseHandler.OnClick += new System.EventHandler(MouseHandler_OnClick);
+            MouseManager.OnClick += new System.EventHandler(MouseHandler_OnClick);
         }
 
         internal void Show()

@@ -101,6 +101,7 @@ namespace osu.Graphics.UserInterface
             InputControl.SelectionLength = selectAll ? InputControl.Text.Length : 0;
             Box.BorderColour = BorderFocused;
             Box.BackgroundColour = BackgroundFocused;
+            expand(true);
 
             if (gained)
                 OnGotFocus?.Invoke(this, false);
@@ -114,6 +115,7 @@ namespace osu.Graphics.UserInterface
             Focused = null;
             Box.BorderColour = enabled ? Color.White : new Color(180, 180, 180);
             Box.BackgroundColour = BackgroundUnfocused;
+            expand(false);
         }
 
         protected virtual void TextInputControl_OnNewText(object sender, EventArgs e)

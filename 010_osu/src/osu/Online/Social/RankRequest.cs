@@ -8,7 +8,6 @@ using osu.GameplayElements.Beatmaps;
 using osu.Graphics.Notifications;
 using osu.Input.Handlers;
 using osu.Online.Social;
-using osu.Online.Social.Windows;
 using osu_common.Bancho.Objects;
 using osu_common.Bancho.Requests;
 using osu.Online;

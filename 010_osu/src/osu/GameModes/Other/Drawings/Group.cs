@@ -13,6 +13,9 @@ using Microsoft.Xna.Framework.Graphics;
 using osu.GameModes.Main;
 using System.Collections.Generic;
 using osu.Helpers;
+using Fields = osu.Graphics.Sprites.FieldTypes;
+using Origins = osu.Graphics.Sprites.OriginTypes;
+using Clocks = osu.Graphics.Sprites.ClockTypes;
 
 namespace osu.GameModes.Other.Drawings
 {

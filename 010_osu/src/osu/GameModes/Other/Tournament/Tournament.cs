@@ -25,7 +25,7 @@ using osu.Graphics.Skinning;
 using osu.Audio;
 using osu.GameplayElements.Beatmaps;
 using osu.Input;
-using osu.GameModes.Menu;
+using osu.GameModes.Menus;
 using osu.GameModes.Select;
 using osu.Helpers;
 using osu.Online;
@@ -35,6 +35,12 @@ using osu.Graphics.Renderers;
 using osu.Graphics;
 using osu_common.Libraries.NetLib;
 using osu.GameModes.Other.Tournament.Components;
+using osu.Constants;
+using osu.Localisation;
+using OsuMods = osu_common.Mods;
+using pGameMode = Microsoft.Xna.Framework.DrawableGameComponent;
+using Fields = osu.Graphics.Sprites.FieldTypes;
+using Origins = osu.Graphics.Sprites.OriginTypes;
 
 namespace osu.GameModes.Other.Tournament
 {
@@ -43,7 +49,7 @@ namespace osu.GameModes.Other.Tournament
     /// TournamentClientManager, TournamentLobby and ChatManager instances that each receive this
     /// object.
     /// </summary>
-    internal sealed class Tournament : pGameMode
+    internal sealed partial class Tournament : pGameMode
     {
         /// <summary>
         /// Static and created when the type is first used, reading its path from CONFIG_FILENAME,
@@ -113,7 +119,7 @@ namespace osu.GameModes.Other.Tournament
 
         internal Vector2 ControlPanelLocation;
 
-        SpriteManager spriteManager;
+        SpriteManager spriteManager = new SpriteManager(true);
         BackgroundManager backgroundManager;
 
         internal Components.ChatManager ChatManager;
@@ -213,7 +219,6 @@ namespace osu.GameModes.Other.Tournament
             File.WriteAllBytes(Path.Combine(OsuMain.UserPath, "tournament.mode"), new byte[] { });
 
             BeatmapManager.Initialize();
-            BeatmapManager.Save();
 
             // Requires both username and password to be saved; either one missing ends the
             // process.
@@ -314,15 +319,15 @@ namespace osu.GameModes.Other.Tournament
             // client position, behind the header.
             spriteManager.Add(new pSprite(GameBase.WhitePixel, Vector2.Zero, 1.005f, true, new Color(0, 0, 0, 127)) { Field = Fields.TopLeft, VectorScale = new Vector2(TournamentLayout.WorkingSpace.X, TournamentLayout.ClientPositions[0].Y) });
 
-            spriteManager.Add(currentSong = new pText(string.Empty, 10, new Vector2(0, 143) / rat, 1.01f, true, Color.White) { FontFace = FontFace.Venera, Field = Fields.WorkingSpace, Origin = Origins.Centre, TextShadow = false });
-            spriteManager.Add(playingIcon = new pTextAwesome(FontAwesome.play_circle, 10, new Vector2(0, 143) / rat) { Depth = 1.01f, Field = Fields.WorkingSpace, Origin = Origins.CentreRight, Alpha = 0, TextShadow = false });
+            spriteManager.Add(currentSong = new pText(string.Empty, 10, new Vector2(0, 143) / rat, 1.01f, true, Color.White) { FontFace = General.FONT_FACE_VENERA_MEDIUM, Field = Fields.TopCentre, Origin = Origins.Centre, TextShadow = false });
+            spriteManager.Add(playingIcon = new pTextAwesome(FontAwesome.play_circle, 10, new Vector2(0, 143) / rat) { Depth = 1.01f, Field = Fields.TopCentre, Origin = Origins.CentreRight, Alpha = 0, TextShadow = false });
 
             Team1 = new Team(spriteManager, new Vector2(912, 86) / rat, FlowDirection.LeftToRight);
             Team2 = new Team(spriteManager, new Vector2(1008, 86) / rat, FlowDirection.RightToLeft);
             updateTeamNameWidths();
 
-            spriteManager.Add(annotationBg = new pSprite(TextureManager.Load(@"ranking-panel", SkinSource.Osu), Origins.Centre, new Vector2(0, 78) / rat, 1.020f, true, Color.White) { Field = Fields.WorkingSpace, Alpha = 0 });
-            spriteManager.Add(annotationText = new pText(@"tournament-annotation", 20, new Vector2(0, 78) / rat, 1.021f, true, Color.White) { Field = Fields.WorkingSpace, Origin = Origins.Centre, FontFace = FontFace.Singapore, Alpha = 0, TextItalic = true, TextShadow = false });
+            spriteManager.Add(annotationBg = new pSprite(TextureManager.Load(@"ranking-panel", SkinSource.Osu), Origins.Centre, new Vector2(0, 78) / rat, 1.020f, true, Color.White) { Field = Fields.TopCentre, Alpha = 0 });
+            spriteManager.Add(annotationText = new pText(@"tournament-annotation", 20, new Vector2(0, 78) / rat, 1.021f, true, Color.White) { Field = Fields.TopCentre, Origin = Origins.Centre, FontFace = @"Singapore", Alpha = 0, TextItalic = true, TextShadow = false });
             // Measured once from the placeholder text; the headerTb handler scales against this
             // baseline.
             annotationTextRatio = annotationText.MeasureText().X;
@@ -357,7 +362,7 @@ namespace osu.GameModes.Other.Tournament
                     Team1.BestOf = Team2.BestOf = res;
                 }
             };
-            bestofTb.Focus();
+            bestofTb.Focus(false);
             cp.Y += 16;
             spriteManager.Add(new pButton(@"Exit", new Vector2(cp.X, cp.Y), new Vector2(80, 15), 1.01f, Color.Red, delegate { GameBase.BeginExit(); }, true, false, null, true) { SoundsEnabled = false }.SpriteCollection);
 

@@ -3,7 +3,7 @@ using Microsoft.Xna.Framework;
 
 namespace osu.GameModes.Other.Tournament
 {
-    sealed class TournamentLayout
+    sealed partial class TournamentLayout
     {
         internal static Vector2[] ClientPositions;
 

@@ -1,5 +1,6 @@
 using System;
 using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Graphics;
 using osu.Audio;
 using osu.Configuration;
 using osu.Graphics;
@@ -140,7 +141,6 @@ internal class FunSpoilerSettings : GameComponent
         checkboxHitsounds.OnCheckChanged += checkboxHitsounds_OnCheckChanged;
         checkboxHitsounds.Enabled = allowAll;
 
-        spriteManager.FirstDraw = false;
         base.Initialize();
     }
 
@@ -228,7 +228,7 @@ internal class FunSpoilerSettings : GameComponent
 
     public override void Update(GameTime time)
     {
-        var show = MouseHandler.MousePositionWindow.Y > YPOS;
+        var show = MouseManager.MousePosition.Y / GameBase.WindowRatio > YPOS;
 
         if ((!HideOffscreen && (Player.Paused
                                 || EventManager.BreakMode && EventManager.BreakCurrent == null) || InputManager.ReplayMode) &&

@@ -1,6 +1,7 @@
 /*
  * The health of a play: CurrentHp between 0 and the maximum of 200, CurrentHpUncapped the same without the
  * caps, and the drain per millisecond. CurrentHp and the drain are the running player's own. Reset fills it.
+ * A derived bar builds and draws its own sprites (HpBar.Sprites.cs).
  */
 using System;
 using osu.Graphics.Sprites;
@@ -20,18 +21,27 @@ namespace osu.GameModes.Play.Components
         internal HpBar(SpriteManager spriteManager)
         {
             this.spriteManager = spriteManager;
+            if (GetType() != typeof(HpBar))
+                loadSprites();
         }
 
-        internal void Reset()
+        internal virtual void Reset()
         {
             CurrentHp = HP_BAR_MAXIMUM;
             CurrentHpUncapped = HP_BAR_MAXIMUM;
+            updateFill();
+            if (InitialIncrease && s_barFill != null)
+            {
+                s_barFill.UseVectorScale = true;
+                s_barFill.Transformations.Add(new Transformation(TransformationType.VectorScale, new Microsoft.Xna.Framework.Vector2(0, 1), Microsoft.Xna.Framework.Vector2.One, GameBase.Time, GameBase.Time + 1000, EasingTypes.Out));
+            }
         }
 
-        internal void ReduceCurrentHp(double amount)
+        internal virtual void ReduceCurrentHp(double amount)
         {
             CurrentHp = Math.Max(0, CurrentHp - amount);
             CurrentHpUncapped -= amount;
+            updateFill();
         }
     }
 }

@@ -8,7 +8,6 @@ namespace osu.GameModes.Play.Components {
     using Microsoft.Xna.Framework;
     using Microsoft.Xna.Framework.Input;
     using Microsoft.Xna.Framework.Graphics;
-    using Modding;
     using Graphics.Sprites;
     using Helpers;
     using Graphics.Primitives;
@@ -16,6 +15,7 @@ namespace osu.GameModes.Play.Components {
     using Graphics.Skinning;
     using Graphics.Renderers;
     using Edit;
+    using Zallevan.Engine.Graphics.Font;
 
     internal class VolumeControlNext : DrawableGameComponent {
         private readonly pSprite background;
@@ -140,7 +140,7 @@ namespace osu.GameModes.Play.Components {
                     case AdjustType.Music:
                         return (int)AudioEngine.VolumeMusic;
                     case AdjustType.Universal:
-                        return AudioEngine.VolumeMaster.Value;
+                        return AudioEngine.VolumeUniversal;
                 }
 
                 return 0;
@@ -182,7 +182,7 @@ namespace osu.GameModes.Play.Components {
             }
         }
 
-        public override bool Visible {
+        public new bool Visible {
             get {
                 return base.Visible;
             }
@@ -315,8 +315,8 @@ namespace osu.GameModes.Play.Components {
                     AudioEngine.SetVolumeMusic((int)trueVal);
                     break;
                 case AdjustType.Universal:
-                    trueVal = OsuMathHelper.Clamp(((int)AudioEngine.VolumeMaster.Value) + adjust, 0, 100);
-                    AudioEngine.VolumeMaster.Value = (int)trueVal;
+                    trueVal = OsuMathHelper.Clamp(((int)AudioEngine.VolumeUniversal) + adjust, 0, 100);
+                    AudioEngine.SetVolumeUniversal((int)trueVal);
                     break;
             }
 
