@@ -1,4 +1,6 @@
-// Stand-in for the server's web API client: the JSON shapes of its answers and of the metadata update.
+// Stand-in for the server's web API client: the JSON shapes of its answers (beatmaps, sets, users, a map's scores) and of the metadata update.
+using System;
+using System.Collections.Generic;
 using Newtonsoft.Json;
 using Titanic.API.Constants;
 
@@ -38,6 +40,30 @@ namespace Titanic.API.Models
         [JsonProperty("language")] public int Language;
         [JsonProperty("genre")] public int Genre;
         [JsonProperty("display_title")] public string DisplayTitle;
+    }
+
+    public class ScoreModelWithoutBeatmap
+    {
+        [JsonProperty("id")] public long Id;
+        [JsonProperty("user")] public UserModel User;
+        [JsonProperty("mode")] public int Mode;
+        [JsonProperty("mods")] public int Mods;
+        [JsonProperty("total_score")] public long TotalScore;
+        [JsonProperty("max_combo")] public int MaxCombo;
+        [JsonProperty("n300")] public int Count300;
+        [JsonProperty("n100")] public int Count100;
+        [JsonProperty("n50")] public int Count50;
+        [JsonProperty("nMiss")] public int CountMiss;
+        [JsonProperty("nGeki")] public int CountGeki;
+        [JsonProperty("nKatu")] public int CountKatu;
+        [JsonProperty("passed")] public bool Passed;
+        [JsonProperty("perfect")] public bool Perfect;
+        [JsonProperty("submitted_at")] public DateTime SubmittedAt;
+    }
+
+    public class ScoreCollectionResponseCompact
+    {
+        [JsonProperty("scores")] public List<ScoreModelWithoutBeatmap> Scores;
     }
 
     public class RequestErrorModel

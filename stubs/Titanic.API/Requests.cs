@@ -76,4 +76,9 @@ namespace Titanic.API.Requests
     {
         public BeatmapSetMetadataUpdateRequest(int setId, BeatmapSetMetadataUpdateModel metadata) : base("POST", "/beatmapsets/" + setId + "/metadata", metadata) { }
     }
+
+    public class BeatmapScoresRequest : APIRequest<ScoreCollectionResponseCompact>
+    {
+        public BeatmapScoresRequest(int beatmapId) : base("GET", "/beatmaps/" + beatmapId + "/scores") { }
+    }
 }

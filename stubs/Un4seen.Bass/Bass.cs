@@ -1,6 +1,7 @@
 // Stand-in for the Un4seen BASS audio library: Bass, the sound device. Nothing is played. A stream or sample is
 // read once to learn its format and length, and each channel keeps a position that advances with the time it
 // plays, scaled by its frequency and tempo (backwards for a reversed stream), as a channel on a device would.
+// Asked for a channel's frequency spectrum, it decodes the samples around that position and transforms them.
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -205,6 +206,62 @@ namespace Un4seen.Bass
         /// </summary>
         public static int BASS_ChannelGetLevel(int handle) => get(handle) == null ? -1 : 0;
 
+        /// <summary>
+        /// The frequency spectrum of what the channel plays now: the magnitudes of a Hann-windowed FFT of the 2048
+        /// samples (its channels mixed) around its position, 1024 bands from 0 Hz up to half the sample rate.
+        /// Answers the bytes of audio read, or -1 for an unknown channel, a stopped one or other data.
+        /// </summary>
+        public static int BASS_ChannelGetData(int handle, float[] buffer, int length)
+        {
+            const int size = 2048;
+            Channel c = get(handle);
+            if (c == null || length != (int)BASSData.BASS_DATA_FFT2048 || !c.Decode && c.Active == BASSActive.BASS_ACTIVE_STOPPED)
+                return -1;
+
+            float[] samples = new float[size];
+            int read = c.Format.ReadMono(c.Position - size / 2.0 / c.Format.Frequency, samples);
+            fft(samples, buffer);
+            return read * c.Format.Channels * 2;
+        }
+
+        private static void fft(float[] samples, float[] magnitudes)
+        {
+            int n = samples.Length;
+            double[] re = new double[n];
+            double[] im = new double[n];
+
+            // Windowed samples in bit-reversed order, then the butterflies of a radix-2 transform.
+            for (int i = 0; i < n; i++)
+            {
+                int j = 0;
+                for (int bit = 1, rev = n >> 1; bit < n; bit <<= 1, rev >>= 1)
+                    if ((i & bit) != 0)
+                        j |= rev;
+                re[j] = samples[i] * (0.5 - 0.5 * Math.Cos(2 * Math.PI * i / (n - 1)));
+            }
+
+            for (int len = 2; len <= n; len <<= 1)
+            {
+                double angle = -2 * Math.PI / len;
+                for (int start = 0; start < n; start += len)
+                {
+                    for (int k = 0; k < len / 2; k++)
+                    {
+                        double wr = Math.Cos(angle * k), wi = Math.Sin(angle * k);
+                        int a = start + k, b = a + len / 2;
+                        double tr = re[b] * wr - im[b] * wi, ti = re[b] * wi + im[b] * wr;
+                        re[b] = re[a] - tr;
+                        im[b] = im[a] - ti;
+                        re[a] += tr;
+                        im[a] += ti;
+                    }
+                }
+            }
+
+            for (int k = 0; k < n / 2 && k < magnitudes.Length; k++)
+                magnitudes[k] = (float)(Math.Sqrt(re[k] * re[k] + im[k] * im[k]) * 2 / n);
+        }
+
         internal static int CreateFrom(int source, BASSFlag flags, bool reverse)
         {
             Channel c = get(source);
@@ -247,12 +304,86 @@ namespace Un4seen.Bass
             internal int Frequency;
             internal int Channels;
             internal double Length;
+            internal byte[] Data;
+
+            private Func<double, float[], int> decoder;
 
             internal int BytesPerSecond => Frequency * Channels * 2;
 
             internal long ToBytes(double seconds) => (long)(seconds * BytesPerSecond);
 
+            /// <summary>
+            /// Decodes the audio from the given time into samples, its channels mixed into one; what lies past
+            /// the end is silence. Answers the count of samples decoded.
+            /// </summary>
+            internal int ReadMono(double seconds, float[] samples)
+            {
+                if (decoder == null)
+                    decoder = openDecoder();
+
+                float[] frames = new float[samples.Length * Channels];
+                int read = decoder(Math.Max(0, Math.Min(Length, seconds)), frames) / Channels;
+                for (int i = 0; i < samples.Length; i++)
+                {
+                    float sum = 0;
+                    if (i < read)
+                        for (int c = 0; c < Channels; c++)
+                            sum += frames[i * Channels + c];
+                    samples[i] = sum / Channels;
+                }
+                return read;
+            }
+
+            /// <summary>
+            /// A decoder of the audio that seeks to a time and fills a buffer with the interleaved samples from there.
+            /// </summary>
+            private Func<double, float[], int> openDecoder()
+            {
+                MemoryStream stream = new MemoryStream(Data, false);
+                switch (Type)
+                {
+                    case BASSChannelType.BASS_CTYPE_STREAM_OGG:
+                        VorbisReader ogg = new VorbisReader(stream, true);
+                        return (seconds, buffer) =>
+                        {
+                            ogg.TimePosition = TimeSpan.FromSeconds(seconds);
+                            return readAll(ogg.ReadSamples, buffer);
+                        };
+                    case BASSChannelType.BASS_CTYPE_STREAM_MP3:
+                        MpegFile mpeg = new MpegFile(stream);
+                        return (seconds, buffer) =>
+                        {
+                            mpeg.Time = TimeSpan.FromSeconds(seconds);
+                            return readAll(mpeg.ReadSamples, buffer);
+                        };
+                    default:
+                        WaveFileReader wav = new WaveFileReader(stream);
+                        ISampleProvider provider = wav.ToSampleProvider();
+                        return (seconds, buffer) =>
+                        {
+                            wav.CurrentTime = TimeSpan.FromSeconds(seconds);
+                            return readAll(provider.Read, buffer);
+                        };
+                }
+            }
+
+            private static int readAll(Func<float[], int, int, int> read, float[] buffer)
+            {
+                int total = 0, count;
+                while (total < buffer.Length && (count = read(buffer, total, buffer.Length - total)) > 0)
+                    total += count;
+                return total;
+            }
+
             internal static Format Read(byte[] data)
+            {
+                Format format = readFormat(data);
+                if (format != null)
+                    format.Data = data;
+                return format;
+            }
+
+            private static Format readFormat(byte[] data)
             {
                 MemoryStream stream = new MemoryStream(data, false);
                 try

@@ -1,5 +1,5 @@
 // Stand-in for the Un4seen BASS audio library: the flags, attributes, channel kinds, file callbacks and
-// channel information that the client passes to and reads from BASS.
+// channel information that the client passes to and reads from BASS, and the kind of data it asks of a channel.
 using System;
 
 namespace Un4seen.Bass
@@ -44,6 +44,11 @@ namespace Un4seen.Bass
         BASS_CTYPE_STREAM_WAV,
         BASS_CTYPE_STREAM_WAV_PCM,
         BASS_CTYPE_STREAM_WAV_FLOAT
+    }
+
+    public enum BASSData
+    {
+        BASS_DATA_FFT2048 = unchecked((int)0x80000003)
     }
 
     public enum BASSStreamSystem

@@ -11,7 +11,9 @@
 // POST "/web/osu-report.php" (form u, p, t, r, c, m) appends a player's report to <data>/reports.txt.
 // "/api/..." is the web API of the beatmap ranking panel, as the user in the X-User-Id/X-User-Name headers:
 // <data>/beatmaps.txt (checksum|beatmap id|set id|status), sets.txt (set id|offset|language|genre|tags|display
-// title) and nominations.txt (set id|user id|user name); see api().
+// title), nominations.txt (set id|user id|user name) and scores.txt (a beatmap's scores); see api().
+// "/oauth/..." and "/api/v2/..." are the sign-in and the web API v2 (see lazer()), over users.txt (id|name|global rank|pp|
+// accuracy|play count|ranked score|total score|level), beatmaps.txt and scores.txt.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -30,6 +32,7 @@ namespace WebServer
     {
         private readonly HttpListener listener = new HttpListener();
         private readonly string dataFolder;
+        private readonly Dictionary<string, string> grants = new Dictionary<string, string>();
 
         public Server(int port, string dataFolder)
         {
@@ -60,6 +63,20 @@ namespace WebServer
                 using (HttpListenerResponse response = context.Response)
                 {
                     string path = context.Request.Url.AbsolutePath;
+                    if (path.StartsWith("/oauth/") || path.StartsWith("/api/v2/"))
+                    {
+                        response.StatusCode = lazer(context.Request, path, out string answer);
+                        Console.WriteLine($"{context.Request.HttpMethod} {context.Request.Url.PathAndQuery} -> {response.StatusCode}");
+                        if (response.StatusCode == 302)
+                        {
+                            response.RedirectLocation = answer;
+                            continue;
+                        }
+                        byte[] body = Encoding.UTF8.GetBytes(answer);
+                        response.ContentType = "application/json";
+                        response.OutputStream.Write(body, 0, body.Length);
+                        continue;
+                    }
                     if (path.StartsWith("/api/"))
                     {
                         response.StatusCode = api(context.Request, path.Substring(4), out string json);
@@ -217,7 +234,9 @@ namespace WebServer
         private static string error(string details) => "{\"details\":" + quote(details) + "}";
 
         /// <summary>
-        /// The web API: GET /beatmaps/lookup?checksum= (a beatmap's id, set and status); GET /beatmapsets/<id> (its
+        /// The web API: GET /beatmaps/lookup?checksum= (a beatmap's id, set and status); GET /beatmaps/<id>/scores (its
+        /// scores from scores.txt: beatmap id|score id|user id|user name|mode|mods|total score|max combo|300|100|50|miss|
+        /// geki|katu|passed|perfect|submitted at, true/false and ISO dates as JSON takes them); GET /beatmapsets/<id> (its
         /// offset, language, genre, tags and display title); GET, POST and DELETE /beatmapsets/<id>/nominations (list,
         /// nominate once per user, reset); POST /beatmapsets/<id>/status {"status"} (every beatmap of the set) and
         /// /metadata {"offset","tags","language","genre","display_title"}. Errors answer {"details"}.
@@ -231,6 +250,15 @@ namespace WebServer
                 string[] map = maps.Find(m => m[0] == request.QueryString["checksum"]);
                 json = map == null ? error("This beatmap is not submitted.") : $"{{\"id\":{map[1]},\"set_id\":{map[2]},\"status\":{map[3]}}}";
                 return map == null ? 404 : 200;
+            }
+
+            Match scores = Regex.Match(path, @"^/beatmaps/(\d+)/scores$");
+            if (scores.Success && request.HttpMethod == "GET")
+            {
+                json = "{\"scores\":[" + string.Join(",", table("scores.txt", 17).Where(r => r[0] == scores.Groups[1].Value).Select(r =>
+                    $"{{\"id\":{r[1]},\"user\":{{\"id\":{r[2]},\"name\":{quote(r[3])}}},\"mode\":{r[4]},\"mods\":{r[5]},\"total_score\":{r[6]},\"max_combo\":{r[7]}," +
+                    $"\"n300\":{r[8]},\"n100\":{r[9]},\"n50\":{r[10]},\"nMiss\":{r[11]},\"nGeki\":{r[12]},\"nKatu\":{r[13]},\"passed\":{r[14]},\"perfect\":{r[15]},\"submitted_at\":{quote(r[16])}}}")) + "]}";
+                return 200;
             }
 
             Match route = Regex.Match(path, @"^/beatmapsets/(\d+)(/nominations|/status|/metadata)?$");
@@ -275,6 +303,75 @@ namespace WebServer
             save("nominations.txt", nominations);
             json = "{}";
             return 200;
+        }
+
+        /// <summary>
+        /// The sign-in (a stand-in: its page signs in the first user of users.txt at once and sends the browser back to
+        /// redirect_uri with a code) and the web API v2 as that user: POST /oauth/token (an authorization_code or
+        /// refresh_token grant) gives tokens; with "Authorization: Bearer <token>", GET /api/v2/me/<mode>,
+        /// /api/v2/beatmaps/lookup?checksum= and /api/v2/beatmaps/<id>/scores?mode=osu|taiko|fruits|mania (best first).
+        /// A bad grant or token is 401.
+        /// </summary>
+        private int lazer(HttpListenerRequest request, string path, out string json)
+        {
+            List<string[]> users = table("users.txt", 9);
+            lock (grants)
+            {
+                if (path == "/oauth/authorize")
+                {
+                    string code = Guid.NewGuid().ToString("N");
+                    grants["code:" + code] = users.Count > 0 ? users[0][0] : null;
+                    json = request.QueryString["redirect_uri"] + "?code=" + code;
+                    return 302;
+                }
+                if (path == "/oauth/token")
+                {
+                    Dictionary<string, string> form = new StreamReader(request.InputStream, Encoding.UTF8).ReadToEnd().Split('&').Select(f => f.Split(new[] { '=' }, 2))
+                        .ToDictionary(f => Uri.UnescapeDataString(f[0]), f => f.Length > 1 ? Uri.UnescapeDataString(f[1]) : string.Empty);
+                    form.TryGetValue("grant_type", out string type);
+                    string grant = type == "refresh_token" ? "refresh:" + (form.TryGetValue("refresh_token", out string refreshToken) ? refreshToken : null) : "code:" + (form.TryGetValue("code", out string code) ? code : null);
+                    if (!grants.TryGetValue(grant, out string userId) || userId == null)
+                    {
+                        json = "{\"error\":\"invalid_grant\"}";
+                        return 401;
+                    }
+                    grants.Remove(grant);
+                    string access = Guid.NewGuid().ToString("N"), refresh = Guid.NewGuid().ToString("N");
+                    grants["access:" + access] = userId;
+                    grants["refresh:" + refresh] = userId;
+                    json = $"{{\"access_token\":\"{access}\",\"refresh_token\":\"{refresh}\",\"expires_in\":86400,\"token_type\":\"Bearer\"}}";
+                    return 200;
+                }
+                string authorization = request.Headers["Authorization"] ?? string.Empty;
+                if (!authorization.StartsWith("Bearer ") || !grants.TryGetValue("access:" + authorization.Substring(7), out string me))
+                {
+                    json = "{\"error\":\"unauthorized\"}";
+                    return 401;
+                }
+                string[] user = users.Find(u => u[0] == me);
+                if (path.StartsWith("/api/v2/me/") && user != null)
+                {
+                    json = $"{{\"id\":{user[0]},\"username\":{quote(user[1])},\"avatar_url\":{quote("/a/" + user[0])},\"statistics\":{{\"global_rank\":{user[2]},\"pp\":{user[3]}," +
+                        $"\"hit_accuracy\":{user[4]},\"play_count\":{user[5]},\"ranked_score\":{user[6]},\"total_score\":{user[7]},\"level\":{{\"current\":{user[8]}}}}}}}";
+                    return 200;
+                }
+            }
+            if (path == "/api/v2/beatmaps/lookup")
+            {
+                string[] map = table("beatmaps.txt", 4).Find(m => m[0] == request.QueryString["checksum"]);
+                json = map == null ? error("Not found.") : $"{{\"id\":{map[1]},\"beatmapset_id\":{map[2]},\"checksum\":{quote(map[0])}}}";
+                return map == null ? 404 : 200;
+            }
+            Match scores = Regex.Match(path, @"^/api/v2/beatmaps/(\d+)/scores$");
+            if (scores.Success)
+            {
+                string mode = Array.IndexOf(new[] { "osu", "taiko", "fruits", "mania" }, request.QueryString["mode"] ?? "osu").ToString();
+                json = "{\"scores\":[" + string.Join(",", table("scores.txt", 17).Where(r => r[0] == scores.Groups[1].Value && r[4] == mode).OrderByDescending(r => long.Parse(r[6]))
+                    .Select(r => $"{{\"id\":{r[1]},\"user\":{{\"id\":{r[2]},\"username\":{quote(r[3])}}},\"total_score\":{r[6]},\"max_combo\":{r[7]}}}")) + "]}";
+                return 200;
+            }
+            json = error("Not found.");
+            return 404;
         }
 
         private static XElement body(HttpListenerRequest request)

@@ -7,7 +7,7 @@ namespace Zallevan.Engine.Scheduler
     /// <summary>
     /// Runs work on the thread that created it: queued work runs at its next <see cref="Update"/>.
     /// </summary>
-    public class Scheduler
+    public class Scheduler : IDisposable
     {
         private readonly int mainThreadId = Thread.CurrentThread.ManagedThreadId;
         private readonly ConcurrentQueue<Action> queue = new();
@@ -18,7 +18,7 @@ namespace Zallevan.Engine.Scheduler
         /// <returns>Whether the work ran at once.</returns>
         public bool Add(Action task, bool forceScheduled = false)
         {
-            if (!forceScheduled && Thread.CurrentThread.ManagedThreadId == mainThreadId)
+            if (!forceScheduled && isMainThread)
             {
                 task();
                 return true;
@@ -51,6 +51,20 @@ namespace Zallevan.Engine.Scheduler
             }
 
             return ran;
+        }
+
+        /// <summary>
+        /// Whether the caller is on the thread whose work runs at once; a scheduler with a worker thread of its own answers false.
+        /// </summary>
+        protected virtual bool isMainThread => Thread.CurrentThread.ManagedThreadId == mainThreadId;
+
+        public void Dispose()
+        {
+            Dispose(true);
+        }
+
+        protected virtual void Dispose(bool disposing)
+        {
         }
     }
 }

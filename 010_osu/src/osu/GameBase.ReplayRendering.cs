@@ -15,9 +15,10 @@ namespace osu
         internal static bool KnockoutMode;
 
         /// <summary>
-        /// A knockout render's manager, which the render controller disposes of when the render stops.
+        /// A knockout render's manager, updated and drawn over the play, which the render controller disposes of when
+        /// the render stops.
         /// </summary>
-        internal static IDisposable knockoutManager;
+        internal static ReplayRendering.KnockoutManager knockoutManager;
 
         private static int renderTimingStart;
         private static int renderTicks;

@@ -171,6 +171,8 @@ namespace osu
             spriteManagerOverlayHighest.Add(fadeSprite);
 
             Status = new StatusOverlay();
+            OnlineStatus = new Online.OnlineStatusOverlay();
+            OnlineStatus.InitializeGraphics();
             createOnScreenLog();
 
             InputManager.Initialize(host.Window.Form);
@@ -231,6 +233,7 @@ namespace osu
             MTIPCServer.HandleQueuedMessages();
 
             base.Update(gameTime);
+            knockoutManager?.Update();
 
             updateFade();
             NotificationManager.Update();
@@ -239,6 +242,7 @@ namespace osu
             spriteManagerOverlay.Update();
             spriteManagerOverlayHighest.Update();
             Status.Update(gameTime);
+            OnlineStatus.Update();
             OnScreenLog.Update();
             Online.Social.ChatEngine.Update();
             updateGeckoNet();
@@ -257,10 +261,12 @@ namespace osu
             base.Draw(gameTime);
 
             spriteManager.Draw();
+            knockoutManager?.Draw();
             Online.GeckoNet.MultiCursorsManager.Draw();
             spriteManagerOverlay.Draw();
             ActiveDialog?.Draw();
             Status.Draw();
+            OnlineStatus.Draw();
             spriteManagerOverlayHighest.Draw();
             OnScreenLog.Draw();
         }

@@ -18,6 +18,12 @@ public class StartTests : IDisposable
     public StartTests()
     {
         Directory.CreateDirectory(userFolder);
+        // A game run earlier in this test process leaves its pipe server waiting for one more client before it stops.
+        for (int i = 0; i < 10; i++)
+        {
+            try { using (new IPCClient()) { } }
+            catch { break; }
+        }
     }
 
     public void Dispose()

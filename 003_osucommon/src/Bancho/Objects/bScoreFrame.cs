@@ -22,6 +22,12 @@ namespace osu_common.Bancho.Objects
         public byte currentHp;
         public bool pass;
 
+        // Kept beside the frame for the multiplayer server's score frames; not part of the bancho stream.
+        public byte tagByte;
+        public bool usingScoreV2;
+        public double comboPortion;
+        public double bonusPortion;
+
         public bScoreFrame()
         {
         }

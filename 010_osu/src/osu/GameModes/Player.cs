@@ -2126,6 +2126,8 @@ namespace osu.GameModes.Play
             currentScore.totalScore += displayPoints;
             AddScoreChange(currentScore, value, increaseCombo);
             scoreChecksum = CalcScoreChecksum();
+            if (ReplayRendering.ReplayRenderController.AnalysisMode)
+                ReplayRendering.ReplayRenderController.AnalysisEvents?.Add(new ReplayRendering.ReplayEvent((int)AudioEngine.Time, (uint)currentScore.totalScore, hitCombo, value));
         }
 
         internal double CalculateHpDropRate()

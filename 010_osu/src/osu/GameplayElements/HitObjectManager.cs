@@ -103,11 +103,13 @@ namespace osu.GameplayElements
                 }
             hitObjects.Sort((a, b) => a.StartTime.CompareTo(b.StartTime));
 
-            int combo = 0;
+            int combo = 0, colour = 0;
             for (int i = 0; i < hitObjects.Count; i++)
             {
                 HitObject h = hitObjects[i];
                 combo = i == 0 || h.NewCombo ? 1 : combo + 1;
+                colour = i == 0 ? h.ComboOffset : h.NewCombo ? colour + 1 + h.ComboOffset : colour;
+                h.ComboColourIndex = HitObjectManager.ComboColours.Count > 0 ? colour % HitObjectManager.ComboColours.Count : 0;
                 h.ComboNumber = combo;
                 h.LastInCombo = i == hitObjects.Count - 1 || hitObjects[i + 1].NewCombo;
                 spriteManager?.AddRange(h.Sprites);

@@ -41,6 +41,28 @@ namespace osu.GameplayElements
         Three = Hit300,
         Katu = Hit100k,
         Norm = Hit100,
-        Fifty = Hit50
+        Fifty = Hit50,
+
+        // Named by the device link's hit handler (BPIntegration) only: no judgement of this client gives them.
+        MissMania = 1000,
+        MissManiaHoldBreak,
+        NonScoreModifiers,
+        BaseHitValuesOnly,
+        HitValuesOnly,
+        MuAddition,
+        KatuAddition,
+        ComboAddition,
+        SliderEnd,
+        TaikoDrumRoll,
+        TaikoLargeHitBoth,
+        TaikoDenDenHit,
+        TaikoDenDenComplete,
+        TaikoLargeHitFirst,
+        TaikoLargeHitSecond,
+        ManiaHit50,
+        ManiaHit100,
+        ManiaHit200,
+        ManiaHit300,
+        ManiaHit300g
     }
 }

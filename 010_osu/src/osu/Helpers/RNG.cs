@@ -11,6 +11,8 @@ namespace osu.Helpers
 
         internal static int Next(int min, int max) => random.Next(min, max);
 
+        internal static int Next(int max) => random.Next(max);
+
         internal static double NextDouble() => random.NextDouble();
 
         internal static float NextSingle() => (float)random.NextDouble();

@@ -8,7 +8,7 @@ namespace osu.Input
         /// </summary>
         internal static readonly SystemCursor s_Cursor = new SystemCursor(), s_Cursor2 = s_Cursor;
 
-        internal sealed class SystemCursor
+        internal sealed partial class SystemCursor
         {
             internal float CurrentScale
             {

@@ -22,11 +22,11 @@ using osu.Helpers;
 using osu.Input.Handlers;
 using osu.Online;
 using osu_common;
-using Clocks = osu.Graphics.Sprites.Clocks;
+using Clocks = osu.Graphics.Sprites.ClockTypes;
 using CursorD = osu.Graphics.Sprites.pSprite;
-using Fields = Zallevan.Engine.Graphics.Sprites.Fields;
+using Fields = osu.Graphics.Sprites.FieldTypes;
 using LoopTypes = osu.Graphics.Sprites.LoopTypes;
-using Origins = Zallevan.Engine.Graphics.Sprites.Origins;
+using Origins = osu.Graphics.Sprites.OriginTypes;
 
 namespace osu.Input;
 
@@ -53,7 +53,7 @@ public static class MultiCursorsManager
     public static void Initialize()
     {
         // Every other member uses spriteManager, which stays null until this runs.
-        spriteManager = new SpriteManager { HandleInput = false };
+        spriteManager = new SpriteManager { HandleMouseClicks = false };
     }
 
     public static void AddOrUpdateCursor(ServerSharedPosition position, ServerCursorTexture texture = null)
@@ -129,8 +129,8 @@ public static class MultiCursorsManager
 
         if (IsGameplay)
         {
-            x = GameBase.GameField.FieldToDisplayX(position.X);
-            y = GameBase.GameField.FieldToDisplayY(position.Y);
+            x = GameBase.GamefieldToDisplayX(position.X);
+            y = GameBase.GamefieldToDisplayY(position.Y);
         }
         else
         {
@@ -164,17 +164,17 @@ public static class MultiCursorsManager
 
         var textures = Player.Instance.hitObjectManager.TextureForHitType("hit0");
         // Raw coordinates are used because the sender's getPlayfieldPos already gives playfield
-        // units, and the sprites use Fields.Playfield.
+        // units, and the sprites use Fields.Gamefield512x384.
         Vector2 pos = new Vector2(position.X, position.Y);
 
-        pAnimation cursor1 = new pAnimation(textures, Fields.Playfield, Origins.Centre, Clocks.AudioOnce, pos, 0.95f, false, Color.White)
+        pAnimation cursor1 = new pAnimation(new[] { textures }, Fields.Gamefield512x384, Origins.Centre, Clocks.AudioOnce, pos, 0.95f, false, Color.White)
         {
             LoopType = LoopTypes.LoopOnce
         };
 
         pText cursor2 = new pText(Online.UsersManager.GetUserById(position.UserId)?.Name ?? "Unknown", 12, pos, 0.96f, true, Color.White)
         {
-            Field = Fields.Playfield,
+            Field = Fields.Gamefield512x384,
             Origin = Origins.Centre,
             Clock = Clocks.AudioOnce
         };
@@ -193,7 +193,7 @@ public static class MultiCursorsManager
 
             if (SkinManager.UseNewLayout && Player.Mode == PlayModes.Osu)
             {
-                list.Add(new Transformation(TransformationType.Vector,
+                list.Add(new Transformation(TransformationType.Movement,
                     pos + new Vector2(0, -5),
                     pos + new Vector2(0, 40),
                     AudioEngine.Time, AudioEngine.Time + HitObjectManager.PostEmpt + HitObjectManager.HitFadeOut,
@@ -230,7 +230,7 @@ public static class MultiCursorsManager
 
         // Sends at most once per frame flagged SixtyFramesPerSecondFrame, and only while the
         // pointer is in the window and the game is active.
-        if (!GameBase.SixtyFramesPerSecondFrame || !MouseManager.MouseInWindow || !GameBase.Instance.IsActive)
+        if (!GameBase.SixtyFramesPerSecondFrame || !MouseManager.MouseInWindow || !GameBase.IsActive)
             return;
 
         var position = IsGameplay ? getPlayfieldPos() : getMenuPos();
@@ -262,7 +262,7 @@ public static class MultiCursorsManager
     private static ClientSharedPosition getPlayfieldPos()
     {
         // The casts to short drop the fractional part of the playfield coordinates.
-        var field = GameBase.GameField.DisplayToField(MouseManager.MousePosition);
+        var field = GameBase.DisplayToGamefield(MouseManager.MousePosition);
 
         return new ClientSharedPosition
         {

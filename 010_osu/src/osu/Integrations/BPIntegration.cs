@@ -6,10 +6,15 @@ using Buttplug.Client;
 using Buttplug.Client.Connectors.WebsocketConnector;
 using Zallevan.Engine.Logging;
 using Zallevan.Engine.Scheduler;
+using osu_common.Helpers;
 using osu.Audio;
 using osu.Configuration;
+using osu.Constants;
+using RetroGecko.PluginSdk;
+using Logger = Zallevan.Engine.Logging.Logger;
 using osu.GameModes.Play;
 using osu.GameModes.Play.Rulesets;
+using osu.GameplayElements;
 
 namespace osu.Integrations;
 
@@ -87,8 +92,8 @@ public class BPIntegration : IDisposable
     {
         if (!connected) return;
 
-        leftStrength = Math.Clamp(leftStrength, 0, 1);
-        rightStrength = Math.Clamp(rightStrength, 0, 1);
+        leftStrength = Math.Max(0, Math.Min(leftStrength, 1));
+        rightStrength = Math.Max(0, Math.Min(rightStrength, 1));
 
         foreach (ButtplugClientDevice device in client.Devices)
         {
@@ -307,7 +312,6 @@ public class BPIntegration : IDisposable
             case IncreaseScoreType.Ignore:
             case IncreaseScoreType.MuAddition:
             case IncreaseScoreType.KatuAddition:
-            case IncreaseScoreType.GekiAddition:
             case IncreaseScoreType.ComboAddition:
             case IncreaseScoreType.SliderEnd:
                 break;

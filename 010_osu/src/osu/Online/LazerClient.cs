@@ -1,6 +1,9 @@
+using System;
 using System.Security.Principal;
 using System.Text;
 using Zallevan.Engine.Logging;
+using Logger = Zallevan.Engine.Logging.Logger;
+using LoggingTarget = Zallevan.Engine.Logging.LoggingTarget;
 using Zallevan.LazerApi;
 using Zallevan.LazerApi.Beatmap;
 using Zallevan.LazerApi.User;
@@ -8,8 +11,6 @@ using osu.Configuration;
 using osu.Graphics.Notifications;
 using osu.GameplayElements.Beatmaps;
 using osu_common;
-using osu.Scoring.Online;
-using osu.Scoring.Online.StableScore;
 using osu_common.Bancho.Objects;
 using osu_common.Helpers;
 
@@ -17,7 +18,7 @@ namespace osu.Online;
 
 public static class LazerClient
 {
-    private static readonly LazerTokenManager tokenManager = new();
+    private static readonly LazerTokenManager tokenManager = new(ConfigManager.sWebHost);
 
     internal const Permissions Permission = Permissions.Supporter;
 
@@ -33,7 +34,7 @@ public static class LazerClient
         tokenManager.RequestProgress += status => GameBase.OnlineStatus.WaitingForRequest = status;
         tokenManager.AuthenticationStateChanged += () =>
         {
-            GameBase.Scheduler.Add(() => { GameBase.Options.ReloadElements(true); });
+            GameBase.Scheduler.Add(() => { GameBase.Options?.ReloadElements(true); });
         };
         tokenManager.AuthenticationSuccess += token =>
         {
@@ -65,8 +66,7 @@ public static class LazerClient
     public static void OpenBrowserToAuthorizationLink()
     {
         var request = new StringBuilder();
-        request.Append("https://");
-        request.Append("osu.ppy.sh");
+        request.Append(ConfigManager.sWebHost);
         request.Append("/oauth/authorize?");
         request.Append("client_id=");
         request.Append("YOUR_CLIENT_ID");
@@ -95,7 +95,7 @@ public static class LazerClient
     {
         Logger.Log("GET " + endpoint, LoggingTarget.Network, LogLevel.Verbose);
 
-        var request = new pWebRequest("https://osu.ppy.sh/api/v2" + endpoint)
+        var request = new pWebRequest(ConfigManager.sWebHost + "/api/v2" + endpoint)
         {
             Accept = "application/json",
             Headers =

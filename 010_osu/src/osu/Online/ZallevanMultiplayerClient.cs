@@ -7,6 +7,9 @@ using System.Threading;
 using MessagePack;
 using osu.Audio;
 using osu.Configuration;
+using osu.Constants;
+using osu.Localisation;
+using osu.Integrations;
 using osu.Graphics;
 using osu.Graphics.Notifications;
 using osu.GameModes;
@@ -34,6 +37,9 @@ using osu_common;
 using osu_common.Bancho.Objects;
 using osu_common.Helpers;
 using Websocket.Client;
+using Logger = Zallevan.Engine.Logging.Logger;
+using LoggingTarget = Zallevan.Engine.Logging.LoggingTarget;
+using NotificationType = osu.Graphics.Notifications.NotificationManager.NotificationType;
 
 namespace osu.Online;
 
@@ -187,7 +193,7 @@ public static class ZallevanMultiplayerClient
 
                 break;
             case ServerSkipMatch:
-                Player.QueueSkip();
+                Player.DoSkip();
                 GameBase.Scheduler.AddDelayed(SendAudioPosition, 500, false);
                 break;
             case ServerRemoveMatch removeMatch:
@@ -200,7 +206,7 @@ public static class ZallevanMultiplayerClient
                         UsersManager.GetUserById((int)goddamnFood.SenderId).Name + " is ringing your bell!",
                         Color.Yellow, 5000, () => RingBell(goddamnFood.SenderId));
                 AudioEngine.PlaySample("bell-ring");
-                GameBase.BP?.VibratePulse(0.75, 150);
+                GameBase.BP?.VibratePulse(0.75, 150, BPPriority.Normal);
                 break;
             case ServerCursorTexture cursorTexture:
                 Logger.Log("Got cursor texture for " + UsersManager.GetUserById(cursorTexture.UserId).Name,
@@ -216,7 +222,7 @@ public static class ZallevanMultiplayerClient
                 if (MatchSetup.Match.hostId == UserId)
                     break;
                 int cur = AudioEngine.Time;
-                AudioEngine.SeekTo(sync.Time, false, true);
+                AudioEngine.seekTo(sync.Time);
                 NotificationManager.ShowMessageMassive($"Seeking {cur - AudioEngine.Time}ms.", 1000);
                 break;
             case ServerShareCurrentSkinRequest skinRequest:
@@ -275,7 +281,7 @@ public static class ZallevanMultiplayerClient
 
         client?.Dispose();
         Uri url = new(ConfigManager.gServerUrl);
-        client = new WebsocketClient(url, null)
+        client = new WebsocketClient(url)
         {
             LostReconnectTimeout = TimeSpan.FromSeconds(5),
             ErrorReconnectTimeout = TimeSpan.FromSeconds(5),

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using Microsoft.Xna.Framework.Audio;
+using GeckoEngine.Helpers;
 using Microsoft.Xna.Framework.Graphics;
 using osu.Audio;
 using osu.Graphics;

@@ -1,15 +1,14 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using GeckoEngine.Helpers;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using osu.Audio;
 using osu.Constants;
 using osu.Graphics;
-using osu.Graphics.Drawables;
 using osu.Graphics.Renderers;
 using osu.Graphics.Sprites;
-using osu.Graphics.Textures;
 using osu.GameModes.Play;
 using osu.GameplayElements;
 using osu.GameplayElements.Beatmaps;
@@ -135,12 +134,7 @@ namespace osu.ReplayRendering
             this.cursor = new pSprite(InputManager.s_Cursor.Texture, FieldTypes.NativeStandardScale, OriginTypes.Centre, ClockTypes.Game, Vector2.Zero, 0.999f, true, Color.White);
             this.cursor.VectorScale = InputManager.s_Cursor.VectorScale;
 
-            if (GameBase.DX11)
-                this.cursorTrail = new SDFCursorTrailRendererDX11();
-            else if (GameBase.OGL)
-                this.cursorTrail = new SDFCursorTrailRendererGL();
-            else
-                this.cursorTrail = new SDFCursorTrailRendererD3D();
+            this.cursorTrail = new SDFCursorTrailRendererGL();
 
 
             var confirmedPositions = new List<bReplayFrame>(ReplayScore.replay.Count);
@@ -183,12 +177,8 @@ namespace osu.ReplayRendering
         {
             this.cursorColor = color;
             this.cursor.StartColour = color;
-            if (this.cursorTrail is SDFCursorTrailRendererDX11 dx11)
-                dx11.TrailColor = color;
-            else if (this.cursorTrail is SDFCursorTrailRendererGL gl)
+            if (this.cursorTrail is SDFCursorTrailRendererGL gl)
                 gl.TrailColor = color;
-            else if (this.cursorTrail is SDFCursorTrailRendererD3D d3d)
-                d3d.TrailColor = color;
         }
 
         public void HideScoreSprites()

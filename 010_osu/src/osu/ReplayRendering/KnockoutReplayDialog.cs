@@ -15,6 +15,8 @@ using osu.Graphics.Notifications;
 using osu.GameplayElements.Beatmaps;
 using osu.GameplayElements.Scoring;
 using osu.Input;
+using osu.Localisation;
+using osu.Helpers;
 using Titanic.API;
 using Titanic.API.Models;
 using Titanic.API.Requests;
@@ -51,10 +53,10 @@ namespace osu.ReplayRendering
             this.beatmap = beatmap;
             currentVerticalSpace = 280;
 
-            AddOption("Analyze missing", Color.CornflowerBlue, delegate { beginAnalysisQueue(); }, false, false, true);
-            AddOption("Download from Titanic", Color.CornflowerBlue, delegate { beginTitanicDownload(); }, false, false, true);
-            AddOption("Start render", Color.YellowGreen, delegate { startRender(); }, false, false, true);
-            AddOption(LocalisationManager.GetString(OsuString.General_Cancel), Color.OrangeRed, delegate { Close(); }, false, false, true);
+            AddOption("Analyze missing", Color.CornflowerBlue, delegate { beginAnalysisQueue(); }, false);
+            AddOption("Download from Titanic", Color.CornflowerBlue, delegate { beginTitanicDownload(); }, false);
+            AddOption("Start render", Color.YellowGreen, delegate { startRender(); }, false);
+            AddOption(LocalisationManager.GetString(OsuString.General_Cancel), Color.OrangeRed, delegate { Close(); }, false);
         }
 
         internal override void Display()
@@ -96,7 +98,7 @@ namespace osu.ReplayRendering
         {
             candidates.Clear();
             loadedReplayIdentities.Clear();
-            addReplaysFromFolder(GeneralHelper.Combine(new string[] { General.exeDirectory, "Replays" }));
+            addReplaysFromFolder(GeneralHelper.Combine(new string[] { OsuMain.UserPath, "Replays" }));
             addReplaysFromFolder(GeneralHelper.Combine(new string[] { General.exeDirectory, "Data", "r" }));
         }
 
@@ -120,13 +122,13 @@ namespace osu.ReplayRendering
                     continue;
                 loadedReplayIdentities.Add(identity, true);
 
-                string analysisFile = GeneralHelper.Combine(new string[] { General.exeDirectory, "analysis", beatmap.BeatmapId.ToString(), score.LocalScoreChecksum + ".bin" });
+                string analysisFile = GeneralHelper.Combine(new string[] { General.exeDirectory, "Analysis", beatmap.BeatmapId.ToString(), score.LocalScoreChecksum + ".bin" });
 
                 candidates.Add(new KnockoutReplayCandidate
                 {
                     FilePath = file,
                     PlayerName = score.playerName,
-                    Score = score.totalScore,
+                    Score = (uint)score.totalScore,
                     Mods = score.enabledMods,
                     Selected = File.Exists(analysisFile),
                     HasAnalysis = File.Exists(analysisFile)
@@ -465,7 +467,7 @@ namespace osu.ReplayRendering
             score.fileChecksum = current.BeatmapChecksum;
             score.playMode = PlayModes.Osu;
             score.enabledMods = (Mods)m.Mods;
-            score.totalScore = (uint)m.TotalScore;
+            score.totalScore = (int)m.TotalScore;
             score.maxCombo = m.MaxCombo;
             score.count300 = (ushort)m.Count300;
             score.count100 = (ushort)m.Count100;

@@ -1,4 +1,5 @@
 using System.Runtime.InteropServices;
+using Zallevan.Engine.Scheduler;
 
 namespace osu_common.Helpers
 {

@@ -19,11 +19,14 @@ namespace osu_common.Helpers
         internal readonly string Url;
         internal int Timeout = 10000;
         private readonly Dictionary<string, string> headers = new Dictionary<string, string>();
+        internal Dictionary<string, string> Headers => headers;
+        internal string Accept { set => headers["Accept"] = value; }
 
         internal byte[] ResponseData { get; private set; }
         internal string ResponseString => ResponseData == null ? null : Encoding.UTF8.GetString(ResponseData);
 
         internal event pWebRequestHandler Finished;
+        internal event Action<pWebRequest> Started;
 
         internal pWebRequest(string url, params object[] args)
         {
@@ -34,8 +37,19 @@ namespace osu_common.Helpers
 
         internal void Perform() => new Thread(run) { IsBackground = true, Name = "pWebRequest" }.Start();
 
+        /// <summary>
+        /// Runs the request on this thread; Finished is raised before it returns.
+        /// </summary>
+        internal void BlockingPerform() => run();
+
+        /// <summary>
+        /// The JSON answer read as a T, or its default when there is no answer.
+        /// </summary>
+        internal T ReadResponseAsObject<T>() => ResponseData == null ? default : JsonConvert.DeserializeObject<T>(ResponseString);
+
         private void run()
         {
+            Started?.Invoke(this);
             Exception error = null;
             try
             {

@@ -8,7 +8,6 @@ using osu.Graphics.Skinning;
 using osu.Graphics.Sprites;
 using osu.Helpers;
 using osu.Input;
-using osu.Input.Drawable;
 using osu.Input.Handlers;
 using System;
 using System.Collections.Generic;
@@ -19,9 +18,6 @@ using osu.GameplayElements.Beatmaps;
 using osu.GameplayElements.HitObjects;
 using osu.GameplayElements.HitObjects.Osu;
 using osu.GameplayElements.Scoring;
-using Titanic.Helper;
-using Titanic.Osu.GameplayElements;
-using Titanic.Osu.GameplayElements.HitObjects;
 using osu.Graphics.Primitives;
 using osu_common;
 using System.Runtime.CompilerServices;
@@ -89,7 +85,7 @@ namespace osu.GameModes.Menus
             {
                 hom = new HitObjectManagerOsu();
             }
-            hom.SetBeatmap(beatmap, osu_common.Mods.None);
+            hom.Beatmap = beatmap;
             return hom;
         }
 
@@ -177,8 +173,7 @@ namespace osu.GameModes.Menus
 
             HitObjectManager hom = CreateHitObjectManager(beatmap);
 
-            List<HitObject> beatmapObjects = hom.LoadHitObjects(beatmap);
-            hom.LoadObjects(beatmapObjects);
+            hom.LoadFile(osu_common.Mods.None);
 
             sliders.Clear();
             for (int i = 0; i < hom.hitObjects.Count; i++)
@@ -191,7 +186,6 @@ namespace osu.GameModes.Menus
             }
 
             hom.UpdateVariables(true, true);
-            hom.UpdateSlidersAll(true);
 
             sliderCache.Clear();
             for (int i = 0; i < sliders.Count; i++)
@@ -437,7 +431,7 @@ namespace osu.GameModes.Menus
                 Vector2 p;
                 try
                 {
-                    p = slider.positionAtTime(t);
+                    p = slider.PositionAtTime(t);
                 }
                 catch
                 {
@@ -483,7 +477,7 @@ namespace osu.GameModes.Menus
                 if (isMain)
                     continue;
 
-                Vector2 p = slider.positionAtTime(t);
+                Vector2 p = slider.PositionAtTime(t);
 
                 outEvents.Add(new LightEvent
                 {
@@ -512,7 +506,7 @@ namespace osu.GameModes.Menus
                 Vector2 p;
                 try
                 {
-                    p = slider.positionAtTime(t);
+                    p = slider.PositionAtTime(t);
                 }
                 catch
                 {
@@ -566,31 +560,40 @@ namespace osu.GameModes.Menus
             if (s.sliderCurveSmoothLines == null || s.sliderCurveSmoothLines.Count == 0)
                 return;
 
+            // The path as segments between its points, with the path's length at the end of each.
+            List<Line> lines = new List<Line>();
+            List<double> lengths = new List<double>();
+            for (int i = 1; i < s.sliderCurveSmoothLines.Count; i++)
+            {
+                lines.Add(new Line(s.sliderCurveSmoothLines[i - 1], s.sliderCurveSmoothLines[i]));
+                lengths.Add((lengths.Count == 0 ? 0 : lengths[lengths.Count - 1]) + lines[lines.Count - 1].rho);
+            }
+
             // Follow gameplay draw logic
             double lengthToDraw = s.sliderLength;
 
-            if (s.cumulativeLengths == null || s.cumulativeLengths.Count != s.sliderCurveSmoothLines.Count)
+            if (lengths == null || lengths.Count != lines.Count)
                 s.UpdateCalculations(true);
 
             int linesToDraw;
-            if (s.cumulativeLengths != null && s.cumulativeLengths.Count > 0)
+            if (lengths != null && lengths.Count > 0)
             {
-                linesToDraw = s.cumulativeLengths.FindIndex(l => l > lengthToDraw) + 1;
+                linesToDraw = lengths.FindIndex(l => l > lengthToDraw) + 1;
                 if (linesToDraw == 0)
-                    linesToDraw = s.sliderCurveSmoothLines.Count;
+                    linesToDraw = lines.Count;
             }
             else
             {
-                linesToDraw = s.sliderCurveSmoothLines.Count;
+                linesToDraw = lines.Count;
             }
 
             if (linesToDraw <= 0) return;
 
             // If cut off mid-way, we can clamp final endpoint by shrinking last line length
             float lastLenOverride = 0f;
-            if (linesToDraw < s.sliderCurveSmoothLines.Count && s.cumulativeLengths != null && s.cumulativeLengths.Count > 1)
+            if (linesToDraw < lines.Count && lengths != null && lengths.Count > 1)
             {
-                double prev = linesToDraw == 1 ? 0 : s.cumulativeLengths[linesToDraw - 2];
+                double prev = linesToDraw == 1 ? 0 : lengths[linesToDraw - 2];
                 lastLenOverride = (float)(lengthToDraw - prev);
             }
 
@@ -603,16 +606,15 @@ namespace osu.GameModes.Menus
 
                 bool isLast = k == linesToDraw - 1;
 
-                int join = s.sliderCurveSmoothLines[k].straight ? 32 : 6;
+                int join = s.CurveType == CurveTypes.Linear ? 32 : 6;
 
-                if (Vector2.Distance(s.sliderCurveSmoothLines[flowIndex].p1, s.sliderCurveSmoothLines[k].p2) > join
+                if (Vector2.Distance(lines[flowIndex].p1, lines[k].p2) > join
                     || isLast
-                    || s.sliderCurveSmoothLines[k].forceEnd
                     || k == linesToDraw - 2)
                 {
                     if (isLast && lastLenOverride > 0)
                     {
-                        Line l = new Line(s.sliderCurveSmoothLines[flowIndex].p1, s.sliderCurveSmoothLines[k].p2);
+                        Line l = new Line(lines[flowIndex].p1, lines[k].p2);
                         if (l.p2 != l.p1)
                         {
                             l.p2 = l.p1 + Vector2.Normalize(l.p2 - l.p1) * lastLenOverride;
@@ -622,12 +624,12 @@ namespace osu.GameModes.Menus
                     }
                     else if (flowIndex == k)
                     {
-                        outLines.Add(s.sliderCurveSmoothLines[k]);
+                        outLines.Add(lines[k]);
                     }
                     else
                     {
-                        outLines.Add(new Line(s.sliderCurveSmoothLines[flowIndex].p1,
-                            s.sliderCurveSmoothLines[k].p2));
+                        outLines.Add(new Line(lines[flowIndex].p1,
+                            lines[k].p2));
                     }
 
                     flowStatus = false;

@@ -22,6 +22,34 @@ namespace osu.GameModes.Online
             : base(matchType, matchScoringType, matchTeamType, playMode, gameName, gamePassword, initialSlotCount, beatmapName, beatmapChecksum, beatmapId, activeMods, hostId)
         { }
 
+        public int specialModes;
+        public int Seed;
+
+        /// <summary>
+        /// A match as the multiplayer server sends it; its players are looked up in the user list.
+        /// </summary>
+        internal ClientSideMatch(Zallevan.Multiplayer.Common.Data.Match match)
+            : base(MatchTypes.Standard, match.ScoringType, match.TeamType, match.PlayMode, match.GameName, match.Password, MAX_PLAYERS,
+                match.BeatmapName, match.BeatmapChecksum, match.BeatmapId, match.ActiveMods, match.HostId)
+        {
+            matchId = match.MatchId;
+            inProgress = match.InProgress;
+            specialModes = match.SpecialMode;
+            Seed = match.Seed;
+            for (int i = 0; i < MAX_PLAYERS; i++)
+            {
+                slotStatus[i] = match.SlotStatus[i];
+                slotTeam[i] = match.SlotTeam[i];
+                slotId[i] = match.SlotId[i];
+                UserSlots[i] = slotId[i] > 0 ? UsersManager.GetUserById(slotId[i], false) : null;
+            }
+        }
+
+        /// <summary>
+        /// The slot of the user, or -1 when the user is not in the match.
+        /// </summary>
+        internal int findPlayerFromId(int userId) => Array.IndexOf(slotId, userId);
+
         internal ClientSideMatch(Stream s) : base(s)
         {
 

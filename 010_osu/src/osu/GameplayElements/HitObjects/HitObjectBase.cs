@@ -15,6 +15,7 @@ namespace osu.GameplayElements.HitObjects
         internal HitObjectSoundType SoundType;
         internal virtual int ComboNumber { get; set; }
         internal int ComboOffset;
+        internal int ComboColourIndex;
         internal int StackCount;
         internal bool LastInCombo;
 

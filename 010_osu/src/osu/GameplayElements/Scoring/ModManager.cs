@@ -52,6 +52,26 @@ namespace osu.GameplayElements.Scoring
             return names.Count == 0 ? @"None" : string.Join(@",", names);
         }
 
+        /// <summary>
+        /// The mods in their two-letter forms ("HDHR"); with withNone "None" stands for no mods, with spaced a space
+        /// parts the mods.
+        /// </summary>
+        internal static string FormatShort(Mods mods, bool withNone, bool spaced)
+        {
+            List<string> names = new List<string>();
+            foreach (KeyValuePair<Mods, string> m in shortNames)
+                if (CheckActive(mods, m.Key))
+                    names.Add(m.Value);
+            return names.Count == 0 ? (withNone ? @"None" : string.Empty) : string.Join(spaced ? @" " : string.Empty, names);
+        }
+
+        private static readonly Dictionary<Mods, string> shortNames = new Dictionary<Mods, string>
+        {
+            { Mods.NoFail, @"NF" }, { Mods.Easy, @"EZ" }, { Mods.Hidden, @"HD" }, { Mods.HardRock, @"HR" }, { Mods.SuddenDeath, @"SD" },
+            { Mods.DoubleTime, @"DT" }, { Mods.Relax, @"RX" }, { Mods.HalfTime, @"HT" }, { Mods.Flashlight, @"FL" }, { Mods.Autoplay, @"AT" },
+            { Mods.SpunOut, @"SO" }, { Mods.Autopilot, @"AP" }, { Mods.Perfect, @"PF" }
+        };
+
         internal static void Reset()
         {
             ModStatus = Mods.None;

@@ -1,7 +1,8 @@
 /*
  * What replay rendering and analysis ask of a score: its replay as stored (scores of this client keep their
  * frames in memory from the play that made them, so there is no stored form to load or read), the random
- * seed the play ran with, and a checksum that names the score's analysis file.
+ * seed the play ran with, a downloaded score's online id and HP graph, the replay file it writes, and a checksum
+ * that names the score's analysis file.
  */
 using System.Security.Cryptography;
 using System.Text;
@@ -12,6 +13,16 @@ namespace osu.GameplayElements.Scoring
     {
         internal byte[] rawReplayCompressed;
         internal int Seed;
+        internal int onlineId;
+        internal string rawGraph;
+
+        /// <summary>
+        /// Writes the score and its frames in the form of a replay file.
+        /// </summary>
+        internal void WriteToStream(osu_common.Helpers.SerializationWriter sw)
+        {
+            ScoreManager.WriteReplay(sw, this);
+        }
 
         internal void LoadLocalData()
         {

@@ -36,13 +36,7 @@ namespace osu.GameplayElements.Scoring
                         if (r.ReadInt32() == version)
                             for (int count = r.ReadInt32(); count > 0; count--)
                             {
-                                Score s = new Score(r.ReadString(), r.ReadString(), r.ReadInt32(), r.ReadInt32())
-                                {
-                                    count300 = r.ReadInt32(), count100 = r.ReadInt32(), count50 = r.ReadInt32(),
-                                    countGeki = r.ReadInt32(), countKatu = r.ReadInt32(), countMiss = r.ReadInt32(),
-                                    enabledMods = (Mods)r.ReadInt32(), playMode = (PlayModes)r.ReadInt32(),
-                                    date = new DateTime(r.ReadInt64()), perfect = r.ReadBoolean(), pass = true
-                                };
+                                Score s = readScore(r);
                                 listFor(s.fileChecksum).Add(s);
                             }
                     }
@@ -99,6 +93,17 @@ namespace osu.GameplayElements.Scoring
                     foreach (Score s in list)
                         writeScore(w, s);
             }
+        }
+
+        private static Score readScore(BinaryReader r)
+        {
+            return new Score(r.ReadString(), r.ReadString(), r.ReadInt32(), r.ReadInt32())
+            {
+                count300 = r.ReadInt32(), count100 = r.ReadInt32(), count50 = r.ReadInt32(),
+                countGeki = r.ReadInt32(), countKatu = r.ReadInt32(), countMiss = r.ReadInt32(),
+                enabledMods = (Mods)r.ReadInt32(), playMode = (PlayModes)r.ReadInt32(),
+                date = new DateTime(r.ReadInt64()), perfect = r.ReadBoolean(), pass = true
+            };
         }
 
         private static void writeScore(BinaryWriter w, Score s)

@@ -20,12 +20,13 @@ namespace osu.Graphics.Renderers
             Width = System.Math.Max(1, w);
             Height = System.Math.Max(1, h);
 
-            // color attachment
+            // color attachment, padded to the power-of-two size TextureGl draws its textures by; drawing
+            // fills its Width x Height from the bottom left
             TextureId = GL.GenTexture();
             GL.BindTexture(TextureTarget.Texture2D, TextureId);
             GL.TexImage2D(
                 TextureTarget.Texture2D, 0, PixelInternalFormat.Rgba,
-                Width, Height, 0, PixelFormat.Bgra, PixelType.UnsignedByte, IntPtr.Zero);
+                TextureBase.NextPowerOfTwo(Width), TextureBase.NextPowerOfTwo(Height), 0, PixelFormat.Bgra, PixelType.UnsignedByte, IntPtr.Zero);
 
             GL.TexParameter(TextureTarget.Texture2D, TextureParameterName.TextureMinFilter, (int)TextureMinFilter.Linear);
             GL.TexParameter(TextureTarget.Texture2D, TextureParameterName.TextureMagFilter, (int)TextureMagFilter.Linear);

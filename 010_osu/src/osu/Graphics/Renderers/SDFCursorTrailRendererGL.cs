@@ -1,3 +1,4 @@
+using GeckoEngine.Helpers;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using OpenTK.Graphics.OpenGL;
@@ -9,6 +10,7 @@ using osu.Graphics.OpenGl.Buffers;
 using osu.Graphics.Shaders;
 using osu.Helpers;
 using osu.Input;
+using osu_common;
 using System;
 using System.Collections.Generic;
 
@@ -277,7 +279,7 @@ namespace osu.Graphics.Renderers
             fadeClock += rawFade / (float)Configuration.ConfigManager.sCursorTrailLength;
 
             // Prevent the fade clock from losing precision
-            float maxFadeClock = GameBase.IdleTime > 60000 || !Game.IsActive ? 10000 : 1000000;
+            float maxFadeClock = GameBase.IdleTime > 60000 || !GameBase.IsActive ? 10000 : 1000000;
             if (fadeClock > maxFadeClock)
                 ResetTime();
 
@@ -338,7 +340,7 @@ namespace osu.Graphics.Renderers
 
             // Can set this to min to just allow trails to overlap (would have to correct the clamping)
             GL.BlendEquation(BlendEquationMode.Max);
-            GlControl.SetBlend(BlendingFactor.One, BlendingFactor.Zero);
+            GlControl.SetBlend(BlendingFactorSrc.One, BlendingFactorDest.Zero);
 
             // Upload new points
             for (int i = 0; i < amountNewRanges; i += 2)
@@ -364,14 +366,16 @@ namespace osu.Graphics.Renderers
             GL.Scissor(lastScissorBox[0], lastScissorBox[1], lastScissorBox[2], lastScissorBox[3]);
             GlControl.ResetViewport(false);
 
-            GlControl.SetBlend(BlendingFactor.One, BlendingFactor.One);
+            GlControl.SetBlend(BlendingFactorSrc.One, BlendingFactorDest.One);
+            // Inside the pushed enable bits: the target's texture draws textured whatever the state cache holds.
+            GL.Enable(EnableCap.Texture2D);
             GameBase.TrailRenderTarget.Texture.Draw(
                 Vector2.Zero, Vector2.Zero,
                 new Color(255, 255, 255, Alpha),
                 Vector2.One, 0, null,
                 SpriteEffects.FlipVertically);
 
-            GlControl.SetBlend(BlendingFactor.SrcAlpha, BlendingFactor.OneMinusSrcAlpha);
+            GlControl.SetBlend(BlendingFactorSrc.SrcAlpha, BlendingFactorDest.OneMinusSrcAlpha);
             GL.BindFramebuffer(FramebufferTarget.Framebuffer, lastFbo);
             GL.PopAttrib();
         }

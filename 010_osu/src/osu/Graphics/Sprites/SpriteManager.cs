@@ -43,6 +43,11 @@ namespace osu.Graphics.Sprites
 
         internal float Alpha = 1;
         internal bool HandleMouseClicks = true;
+
+        /// <summary>
+        /// Whether this manager's sprites take a click that another manager already handled this frame.
+        /// </summary>
+        internal bool CatchUniversal;
         internal bool IgnoreHover;
         internal pSprite CurrentHoverSprite;
 
@@ -158,7 +163,7 @@ namespace osu.Graphics.Sprites
                 return;
             handledClicks = clickCount;
 
-            if (HandleMouseClicks && confirmed && (ClickHandledSprite == null || hovered.CatchUniversal))
+            if (HandleMouseClicks && confirmed && (ClickHandledSprite == null || hovered.CatchUniversal || CatchUniversal))
             {
                 ClickHandledSprite = hovered;
                 hovered.Click();

@@ -15,6 +15,20 @@ namespace osu.Online.Social
             Name = name;
         }
 
+        /// <summary>
+        /// A channel the multiplayer server lists, with its icon, description and how many are in it.
+        /// </summary>
+        internal Channel(string icon, string name, string description, int userCount) : this(name)
+        {
+            Icon = icon;
+            Description = description;
+            UserCount = userCount;
+        }
+
+        internal readonly string Icon;
+        internal readonly string Description;
+        internal readonly int UserCount;
+
         internal bool IsPrivate => !Name.StartsWith("#");
     }
 }

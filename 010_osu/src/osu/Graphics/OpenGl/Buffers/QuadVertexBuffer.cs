@@ -6,7 +6,7 @@
  * six-indices-per-quad layout for drawing triangles.
  */
 using System;
-using OpenTK.Graphics.ES20;
+using OpenTK.Graphics.OpenGL;
 
 namespace osu.Graphics.OpenGl.Buffers
 {
@@ -41,7 +41,7 @@ namespace osu.Graphics.OpenGl.Buffers
                 currentVertexIndex += 4;
             }
 
-            OsuGlControl.BindBuffer(BufferTarget.ElementArrayBuffer, QuadIndexData.EboId);
+            GlControl.BindBuffer(BufferTarget.ElementArrayBuffer, QuadIndexData.EboId);
             GL.BufferData(BufferTarget.ElementArrayBuffer, new IntPtr(amountIndices * sizeof(ushort)),
                           indices, BufferUsageHint.StaticDraw);
 

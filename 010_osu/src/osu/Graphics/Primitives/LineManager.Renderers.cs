@@ -1,0 +1,30 @@
+/*
+ * What the slider renderers built on the line manager override and call: the projection the lines are
+ * drawn in (window pixels), a list of lines or one line at a radius, and disposal (it holds nothing).
+ */
+using System;
+using System.Collections.Generic;
+using Microsoft.Xna.Framework;
+using Color = Microsoft.Xna.Framework.Graphics.Color;
+
+namespace osu.Graphics.Primitives
+{
+    internal partial class LineManager : IDisposable
+    {
+        protected virtual Matrix LineProjectionMatrix => Matrix.CreateOrthographicOffCenter(0, GameBase.WindowWidth, GameBase.WindowHeight, 0, -1, 1);
+
+        public virtual void Draw(List<Line> lines, Line prev, float radius, Color colour)
+        {
+            Draw(lines, radius, colour, 0, "Standard", true);
+        }
+
+        public void Draw(Line line, float radius, Color colour)
+        {
+            Draw(new List<Line> { line }, null, radius, colour);
+        }
+
+        public void Dispose()
+        {
+        }
+    }
+}
