@@ -139,6 +139,12 @@ public class SpriteTests : IDisposable
         Assert.True(right.HitTest(new Vector2(1279, 719), aware));
         Assert.False(right.HitTest(new Vector2(1279, 719 - 30), aware));
 
+        // The play field's objects sit where the gamefield's position is shown and clicked.
+        pSprite circle = box(20, FieldTypes.Gamefield, OriginTypes.Centre, new Vector2(0, 0), 0.5f);
+        Vector2 shown = GameBase.GamefieldToDisplay(Vector2.Zero);
+        Assert.True(circle.HitTest(shown, aware));
+        Assert.False(circle.HitTest(shown + new Vector2(20, 0), aware));
+
         // Art at twice the resolution covers half as many field units.
         pSprite hiRes = box(40, FieldTypes.Native, OriginTypes.TopLeft, new Vector2(10, 10), 0.5f);
         hiRes.Texture.DpiScale = 2;

@@ -333,13 +333,13 @@ namespace osu.Graphics.Sprites
                 case FieldTypes.StandardNoScaleSnapBottomRight:
                     result = new Vector2(position.X * ratio + 2 * offsetX, position.Y * ratio);
                     break;
-                case FieldTypes.Gamefield:
                 case FieldTypes.Centre:
                     result = new Vector2(GameBase.WindowWidth / 2f, GameBase.WindowHeight / 2f) + position * ratio;
                     break;
                 case FieldTypes.TopCentre:
                     result = new Vector2(GameBase.WindowWidth / 2f + position.X * ratio, position.Y * ratio);
                     break;
+                case FieldTypes.Gamefield:
                 case FieldTypes.Gamefield512x384:
                     // The 512x384 play area sits centred across the standard field, with three
                     // quarters of the spare height above it.
