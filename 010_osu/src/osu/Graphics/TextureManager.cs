@@ -59,23 +59,27 @@ namespace osu.Graphics
 
         private static pTexture find(string name)
         {
-            if (loaded.TryGetValue(name, out pTexture texture))
-                return texture;
-
-            string key = name.Replace('-', '_');
-            texture = pTexture.FromResourceStore(key + "_2x");
-            if (texture != null)
-                texture.DpiScale = 2;
-            else
-                texture = pTexture.FromResourceStore(key);
-
-            if (texture != null)
+            // Screens also load their art on background threads (the status overlay does).
+            lock (loaded)
             {
-                texture.AssetName = name;
-                loaded[name] = texture;
-            }
+                if (loaded.TryGetValue(name, out pTexture texture))
+                    return texture;
 
-            return texture;
+                string key = name.Replace('-', '_');
+                texture = pTexture.FromResourceStore(key + "_2x");
+                if (texture != null)
+                    texture.DpiScale = 2;
+                else
+                    texture = pTexture.FromResourceStore(key);
+
+                if (texture != null)
+                {
+                    texture.AssetName = name;
+                    loaded[name] = texture;
+                }
+
+                return texture;
+            }
         }
     }
 }
