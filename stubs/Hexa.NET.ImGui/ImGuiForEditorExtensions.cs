@@ -7,6 +7,7 @@ namespace Hexa.NET.ImGui
     public enum ImGuiKey
     {
         None = 0,
+        Escape = 526,
         ModShift = 1 << 13,
     }
 

@@ -214,6 +214,7 @@ namespace osu
             if (!FastFrame)
                 Draw(time);
             ReplayRendering.ReplayRenderController.RenderFrameReady();
+            ReplayRendering.ScreenRecordController.FrameReady();
             if (!FastFrame)
                 GlControl.SwapBuffers();
             ReplayRendering.ReplayRenderController.TryStart();

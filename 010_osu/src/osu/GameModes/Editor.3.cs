@@ -279,8 +279,8 @@ namespace osu.GameModes.Edit
 
 
             #region Editor
-            Color colour_grid = new Color((byte)255, (byte)255, (byte)255, (byte)25);
-            Color colour_grid2 = new Color((byte)255, (byte)255, (byte)255, (byte)75);
+            Color colour_grid = gridColour1;
+            Color colour_grid2 = gridColour2;
 
             float gridGap = GameBase.GamefieldRatio * gridSize;
             Vector2 textureOffset = GameBase.GamefieldOffsetVector1;

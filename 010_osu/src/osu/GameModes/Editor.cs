@@ -127,6 +127,7 @@ namespace osu.GameModes.Edit
             else
                 ChangeComposeTool(ComposeTools.Normal);
             ChangeGridSize(ConfigManager.sGridSize);
+            UpdateGridColors();
             ChangeSnapDivisor(ConfigManager.sBeatSnapDivisor);
             ChangeSliderCurve(ConfigManager.sSliderCurveType);
             ChangeAltDistance((float)ConfigManager.sDistanceSpacing);

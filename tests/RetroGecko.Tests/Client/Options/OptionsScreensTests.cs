@@ -53,11 +53,12 @@ public class OptionsScreensTests : IDisposable
     internal static class GraphicsDeviceFor
     {
         /// <summary>
-        /// The graphics tab reads the display mode from the game's device, which a game that never ran has not made.
+        /// The graphics tab reads the display mode from the game's device, which a game that never ran has not made
+        /// (another test may have left the device of an earlier game).
         /// </summary>
         internal static void Tabs()
         {
-            GameBase.graphics ??= (Microsoft.Xna.Framework.GraphicsDeviceManager)typeof(GeckoEngine.GeckoGame).GetProperty("Graphics", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(GameBase.Instance);
+            GameBase.graphics = (Microsoft.Xna.Framework.GraphicsDeviceManager)typeof(GeckoEngine.GeckoGame).GetProperty("Graphics", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(GameBase.Instance);
             if (GameBase.graphics.GraphicsDevice == null)
                 GameBase.graphics.CreateDevice();
         }

@@ -40,6 +40,21 @@ namespace osu.GameModes.Edit
         internal static int beatSnapDivisor = 4;
 
         /// <summary>
+        /// The colours of the compose screen's grid lines and of its middle lines.
+        /// </summary>
+        static Microsoft.Xna.Framework.Graphics.Color gridColour1, gridColour2;
+
+        /// <summary>
+        /// Takes the grid line colours of the settings into the grid the compose screen draws.
+        /// </summary>
+        internal static void UpdateGridColors()
+        {
+            System.Drawing.Color c1 = osu.Configuration.ConfigManager.sGridLineColor1, c2 = osu.Configuration.ConfigManager.sGridLineColor2;
+            gridColour1 = new Microsoft.Xna.Framework.Graphics.Color(c1.R, c1.G, c1.B, c1.A);
+            gridColour2 = new Microsoft.Xna.Framework.Graphics.Color(c2.R, c2.G, c2.B, c2.A);
+        }
+
+        /// <summary>
         /// Whether the beatmap has changes that are not saved.
         /// </summary>
         internal bool Dirty;
@@ -239,6 +254,14 @@ namespace osu.GameModes.Edit
         int GetCurrentSnappedTime()
         {
             return beatSnapValue(AudioEngine.Time);
+        }
+
+        /// <summary>
+        /// Lays out the sliders again after a change of timing.
+        /// </summary>
+        internal void RecalculateSliders()
+        {
+            hitObjectManager.UpdateSliders();
         }
 
         internal void ChangeSliderCurve(CurveTypes type)

@@ -170,6 +170,8 @@ namespace osu.GameplayElements.Beatmaps
                 case @"AudioLeadIn": AudioLeadIn = (int)number; break;
                 case @"PreviewTime": PreviewTime = (int)number; break;
                 case @"Countdown": Countdown = number != 0; break;
+                case @"LetterboxInBreaks": LetterboxInBreaks = number != 0; break;
+                case @"EpilepsyWarning": EpilepsyWarning = number != 0; break;
                 case @"Mode": PlayMode = (PlayModes)(int)number; break;
                 case @"Title": Title = value; break;
                 case @"TitleUnicode": TitleUnicode = value; break;

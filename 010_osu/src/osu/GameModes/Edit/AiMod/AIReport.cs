@@ -26,6 +26,11 @@ namespace osu.GameModes.Edit.AiMod
             this.corrected = corrected;
         }
 
+        internal AIReport(int time, Severity severity, string information, int weblink = 0)
+            : this(time, severity, information, weblink, null)
+        {
+        }
+
         internal AIReport(Severity severity, string information)
             : this(-1, severity, information, 0, null)
         {

@@ -2,14 +2,14 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Numerics;
-using ImGuiNET;
+using Hexa.NET.ImGui;
 using osu.Audio;
 using osu.Configuration;
 using osu.GameplayElements;
 using osu.GameModes.Edit.AiMod.Rulesets;
-using osu.GameModes.Edit.AiMod.Rulesets.Mania;
 using osu.GameModes.Edit.AiMod.Rulesets.Osu;
 using osu.GameModes.Edit.AiMod.Rulesets.Taiko;
+using AiReport = osu.GameModes.Edit.AiMod.AIReport;
 
 namespace osu.GameModes.Edit.AiMod
 {
@@ -245,7 +245,7 @@ namespace osu.GameModes.Edit.AiMod
                                             if (report.RelatedHitObjects != null && report.RelatedHitObjects.Count > 0)
                                                 editor.Compose.Select(report.RelatedHitObjects.ToArray());
                                             if (report.Time != -1)
-                                                AudioEngine.SeekTo(report.Time);
+                                                AudioEngine.seekTo(report.Time);
                                         }
                                         bool hoveredInfoRow = ImGui.IsItemHovered();
                                         
@@ -372,7 +372,7 @@ namespace osu.GameModes.Edit.AiMod
 
             List<osu.GameplayElements.HitObjects.HitObjectBase> hitObjects = new List<osu.GameplayElements.HitObjects.HitObjectBase>();
             foreach (var hitObject in hitObjectManager.hitObjects)
-                hitObjects.Add((osu.GameplayElements.HitObjects.HitObjectBase)hitObject.Clone());
+                hitObjects.Add((osu.GameplayElements.HitObjects.HitObjectBase)hitObject.Clone(hitObjectManager));
 
             foreach (AiModRuleset ruleset in Rulesets)
             {

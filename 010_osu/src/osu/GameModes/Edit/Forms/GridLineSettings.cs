@@ -9,7 +9,7 @@ using System.Linq;
 using System.Drawing;
 using osu.Constants;
 using SColor = System.Drawing.Color;
-using XColor = Microsoft.Xna.Framework.Color;
+using XColor = Microsoft.Xna.Framework.Graphics.Color;
 using System.ComponentModel;
 
 namespace osu.GameModes.Edit.Forms

@@ -1,4 +1,4 @@
-using ImGuiNET;
+using Hexa.NET.ImGui;
 using osu.Configuration;
 using osu.ReplayRendering;
 using System;

@@ -1,6 +1,7 @@
 /*
  * Runs the star calculator over the current beatmap and copies the reports it holds into this
- * ruleset's list, reading them only after GetStars has run.
+ * ruleset's list, reading them only after GetStars has run. Its findings are of the difficulty's
+ * settings, listed with the meta checks.
  */
 using System.Collections.Generic;
 
@@ -9,10 +10,12 @@ using osu_common;
 
 namespace osu.GameModes.Edit.AiMod.Rulesets
 {
-    public class AIDifficulty : AiModRuleset
+    internal class AIDifficulty : AiModRuleset
     {
         public AIDifficulty(Editor editor)
             : base(editor) { }
+
+        public override AiModType Type => AiModType.Meta;
 
         protected override void runAllRules()
         {

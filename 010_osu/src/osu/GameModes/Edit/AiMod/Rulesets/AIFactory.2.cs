@@ -1,7 +1,3 @@
-using osu.GameModes.Edit.AiMod.Rulesets.AiModJumpDetector;
-using osu.GameModes.Edit.AiMod.Rulesets.AiModtpDifficultyCalculator;
-using osu.GameModes.Edit.AiMod.Rulesets.CTB;
-using osu.GameModes.Edit.AiMod.Rulesets.Mania;
 using osu.GameModes.Edit.AiMod.Rulesets.Osu;
 using osu.GameModes.Edit.AiMod.Rulesets.Taiko;
 using osu.GameplayElements.Beatmaps;
@@ -22,9 +18,9 @@ namespace osu.GameModes.Edit.AiMod.Rulesets
                     case osu_common.PlayModes.Taiko:
                         return new AIComposeTaiko();
                     case osu_common.PlayModes.CatchTheBeat:
-                        return new AIComposeCTB();
+                        return new AICompose();
                     case osu_common.PlayModes.OsuMania:
-                        return new AIComposeMania();
+                        return new AICompose();
 
                     case osu_common.PlayModes.Osu:
                     default:
@@ -42,7 +38,7 @@ namespace osu.GameModes.Edit.AiMod.Rulesets
                     case osu_common.PlayModes.Taiko:
                         return new AITimingTaiko();
                     case osu_common.PlayModes.OsuMania:
-                        return new AITimingMania();
+                        return new AITiming();
 
                     case osu_common.PlayModes.Osu:
                     case osu_common.PlayModes.CatchTheBeat:
@@ -61,7 +57,7 @@ namespace osu.GameModes.Edit.AiMod.Rulesets
                     case osu_common.PlayModes.Taiko:
                         return new AIMetaTaiko();
                     case osu_common.PlayModes.OsuMania:
-                        return new AIMetaMania();
+                        return new AIMeta();
 
                     case osu_common.PlayModes.Osu:
                     case osu_common.PlayModes.CatchTheBeat:
@@ -82,7 +78,7 @@ namespace osu.GameModes.Edit.AiMod.Rulesets
                     case osu_common.PlayModes.CatchTheBeat:
                     case osu_common.PlayModes.OsuMania:
                     default:
-                        return new AIDesign();
+                        return new AIStyle(Editor.Instance);
                 }
             }
         }
@@ -99,7 +95,7 @@ namespace osu.GameModes.Edit.AiMod.Rulesets
         {
             get
             {
-                return new AiModtpDifficulty();
+                return new AIDifficulty(Editor.Instance);
             }
         }
 
@@ -107,7 +103,7 @@ namespace osu.GameModes.Edit.AiMod.Rulesets
         {
             get
             {
-                return new AiModJumpDetector.AiModJumpDetector();
+                return new AISpacing(Editor.Instance);
             }
         }
     }

@@ -20,6 +20,8 @@ namespace osu.GameModes.Edit.AiMod.Rulesets
         public AIStyle(Editor editor)
             : base(editor) { }
 
+        public override AiModType Type => AiModType.Design;
+
         protected override void runAllRules()
         {
             List<HitObject> h = editor.hitObjectManager.hitObjects;

@@ -1,19 +1,13 @@
 using Microsoft.Xna.Framework;
 using osu.Audio;
-using osu.Core.Helpers;
-using osu.Core.Valbetra;
-using osu.Core.States;
-using osu.Core.Renderers;
-using osu.Core.Settings;
 using osu.GameplayElements;
 using osu.GameplayElements.Beatmaps;
 using osu.GameplayElements.Events;
 using osu.GameplayElements.HitObjects;
-using osu.General;
 using osu_common.Helpers;
-using osu.GameModes.Edit.AiMod.Helpers;
 using osu.Graphics.Skinning;
 using osu.Configuration;
+using osu.Helpers;
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -26,6 +20,8 @@ using OpenTK.Input;
 using OpenTK.Graphics.OpenGL;
 using osu_common;
 using Color = System.Drawing.Color;
+using osu.Localisation;
+using AiReport = osu.GameModes.Edit.AiMod.AIReport;
 
 namespace osu.GameModes.Edit.AiMod.Rulesets.Osu
 {

@@ -10,6 +10,8 @@ using System.Linq;
 using System.Text;
 using osu.Configuration;
 using Color = System.Drawing.Color;
+using osu.Localisation;
+using AiReport = osu.GameModes.Edit.AiMod.AIReport;
 
 namespace osu.GameModes.Edit.AiMod.Rulesets.Osu
 {

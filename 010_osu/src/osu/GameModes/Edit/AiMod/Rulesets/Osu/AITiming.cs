@@ -9,6 +9,8 @@ using System.IO;
 using Un4seen.Bass.AddOn.Tags;
 using osu_common.Helpers;
 using osu.Configuration;
+using osu.Localisation;
+using AiReport = osu.GameModes.Edit.AiMod.AIReport;
 
 namespace osu.GameModes.Edit.AiMod.Rulesets.Osu
 {
@@ -111,7 +113,7 @@ namespace osu.GameModes.Edit.AiMod.Rulesets.Osu
                     }
                     else
                     {
-                        if (AiModWindow.TestBeatSnap((int)cPoint.offset))
+                        if (AiModWindowImGui.TestBeatSnap((int)cPoint.offset))
                             Reports.Add(new AiReport((int)cPoint.offset, Severity.Warning, LocalisationManager.GetString(OsuString.AITiming_UnsnappedKiai)));
                     }
 
@@ -132,7 +134,7 @@ namespace osu.GameModes.Edit.AiMod.Rulesets.Osu
                     }
                     else
                     {
-                        if (AiModWindow.TestBeatSnap((int)cPoint.offset))
+                        if (AiModWindowImGui.TestBeatSnap((int)cPoint.offset))
                             Reports.Add(new AiReport((int)cPoint.offset, Severity.Warning, LocalisationManager.GetString(OsuString.AITiming_UnsnappedKiaiEnd)));
                         lastKiaiEnd = cPoint.offset;
                     }

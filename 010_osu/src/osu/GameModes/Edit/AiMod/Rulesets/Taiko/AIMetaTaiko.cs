@@ -4,6 +4,8 @@ using osu.GameModes.Edit.AiMod.Rulesets.Osu;
 using osu.GameplayElements.Beatmaps;
 using osu.GameplayElements.HitObjects;
 using osu_common.Helpers;
+using osu.Localisation;
+using AiReport = osu.GameModes.Edit.AiMod.AIReport;
 
 namespace osu.GameModes.Edit.AiMod.Rulesets.Taiko
 {
@@ -22,7 +24,7 @@ namespace osu.GameModes.Edit.AiMod.Rulesets.Taiko
             if (ConfigManager.sAiModOutdatedChecks && map.EpilepsyWarning)
                 Reports.Add(new AiReport(Severity.Warning, LocalisationManager.GetString(OsuString.AIMetaTaiko_NoEpilepsyTaiko)));
             // No countdown
-            if (ConfigManager.sAiModOutdatedChecks && map.Countdown != CountdownSpeed.NoCountdown)
+            if (ConfigManager.sAiModOutdatedChecks && map.Countdown)
                 Reports.Add(new AiReport(Severity.Warning, LocalisationManager.GetString(OsuString.AIMetaTaiko_NoCountdownTaiko)));
             // Bad OD/HP
             if (ConfigManager.sAiModOutdatedChecks && (map.DifficultyOverall < 4 || map.DifficultyOverall > 7 || map.DifficultyHpDrainRate < 4 || map.DifficultyHpDrainRate > 7))

@@ -3,6 +3,8 @@ using osu.Audio;
 using osu.GameModes.Edit.AiMod.Rulesets.Osu;
 using osu.GameplayElements.HitObjects;
 using osu_common.Helpers;
+using osu.Localisation;
+using AiReport = osu.GameModes.Edit.AiMod.AIReport;
 
 namespace osu.GameModes.Edit.AiMod.Rulesets.Taiko
 {
@@ -20,7 +22,7 @@ namespace osu.GameModes.Edit.AiMod.Rulesets.Taiko
 
             for (int i = 0; i < kiai.Count; i++)
             {
-                if (i < kiai.Count -1 && kiai[i + 1].offset - kiai[i].offset < AudioEngine.beatLengthAt(kiai[i].offset, false) * 4)
+                if (i < kiai.Count -1 && kiai[i + 1].offset - kiai[i].offset < AudioEngine.beatLengthAt(kiai[i].offset) * 4)
                 {
                     Reports.Add(new AiReport(Severity.Error, LocalisationManager.GetString(OsuString.AITimingTaiko_KiaiToggledTooOften)));
                 }
