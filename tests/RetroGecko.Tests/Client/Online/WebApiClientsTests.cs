@@ -82,6 +82,8 @@ public class WebApiClientsTests : IDisposable
         }
         Assert.True(LazerClient.IsAuthenticating);
         HttpWebRequest browser = (HttpWebRequest)WebRequest.Create(host + "/oauth/authorize?client_id=1&redirect_uri=http://localhost:65432/verify&response_type=code");
+        // A pooled connection of an earlier test can still hold bytes of its last answer.
+        browser.KeepAlive = false;
         using WebResponse page = browser.GetResponse();
         return new StreamReader(page.GetResponseStream()).ReadToEnd();
     }
