@@ -34,6 +34,22 @@ namespace osu
         }
 
         /// <summary>
+        /// Counts the frames drawn and shows their rate once a second while the counter is on.
+        /// </summary>
+        private static void updateFpsDisplay()
+        {
+            if (!ConfigManager.sFpsCounter)
+                return;
+            frameCounter++;
+            fpsElapsedTime += TimeSpan.FromMilliseconds(ElapsedMilliseconds);
+            if (fpsElapsedTime.TotalSeconds < 1)
+                return;
+            fpsDisplay.Text = $"{frameCounter / fpsElapsedTime.TotalSeconds:0} fps";
+            fpsElapsedTime = TimeSpan.Zero;
+            frameCounter = 0;
+        }
+
+        /// <summary>
         /// Saves the settings and starts the client again, so settings read at start take effect.
         /// </summary>
         internal static void Restart()

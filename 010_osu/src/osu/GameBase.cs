@@ -174,6 +174,8 @@ namespace osu
             OnlineStatus = new Online.OnlineStatusOverlay();
             OnlineStatus.InitializeGraphics();
             createOnScreenLog();
+            if (ConfigManager.sFpsCounter)
+                spriteManagerOverlay.Add(fpsDisplay);
 
             InputManager.Initialize(host.Window.Form);
             AudioEngine.Initialize();
@@ -242,6 +244,7 @@ namespace osu
             spriteManager.Update();
             spriteManagerOverlay.Update();
             spriteManagerOverlayHighest.Update();
+            updateFpsDisplay();
             Status.Update(gameTime);
             OnlineStatus.Update();
             OnScreenLog.Update();

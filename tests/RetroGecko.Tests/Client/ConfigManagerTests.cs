@@ -93,7 +93,7 @@ public class ConfigManagerTests : IDisposable
         Assert.Equal(FrameSync.Limit120, ConfigManager.sFrameSync.Value);
         Assert.Equal(new Vector2(1, 2), ConfigManager.gTabletAreaSize);
         Assert.Equal("My Skin = v2", ConfigManager.sSkin);
-        Assert.Equal(1, ConfigManager.ConfigurationInt["OffsetOverride"]);
+        Assert.Equal("1", ConfigManager.Configuration["OffsetOverride"]);
     }
 
     [Fact]

@@ -251,8 +251,6 @@ namespace osu.Configuration
                 string value = line.Substring(split + 1).Trim();
 
                 Configuration[key] = value;
-                if (int.TryParse(value, NumberStyles.Integer, CultureInfo.InvariantCulture, out int number))
-                    ConfigurationInt[key] = number;
             }
 
             foreach (FieldInfo field in settings)

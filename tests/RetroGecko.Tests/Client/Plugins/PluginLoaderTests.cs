@@ -115,6 +115,12 @@ public class PluginLoaderTests : IDisposable
         Assert.Equal(40, SettingPlugin.Last.Volume.Value);
         loader.LoadConfiguration(ConfigManager.Configuration);
         Assert.Equal(75, SettingPlugin.Last.Volume.Value);
+
+        // changed while the client runs, then saved on exit over the value read at start
+        SettingPlugin.Last.Volume.Value = 76;
+        loader.WriteConfiguration(ConfigManager.Configuration);
+        ConfigManager.SaveConfig();
+        Assert.Contains("Plugin_settings_Volume = 76", File.ReadAllLines(configFile));
         loader.Dispose();
     }
 }

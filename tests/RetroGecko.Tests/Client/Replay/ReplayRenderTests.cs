@@ -45,7 +45,7 @@ public class ReplayRenderTests : IDisposable
         File.WriteAllText(Path.Combine(dir, "map.osu"), map);
         Environment.CurrentDirectory = root;
         ConfigManager.ConfigFilePath = Path.Combine(root, "osu!.test.cfg");
-        File.WriteAllText(ConfigManager.ConfigFilePath, "sUsername = tester\n");
+        File.WriteAllText(ConfigManager.ConfigFilePath, "sUsername = tester\nsFpsCounter = True\n");
         foreach (string folder in new[] { temp, analysis })
             if (Directory.Exists(folder))
                 Directory.Delete(folder, true);
@@ -64,6 +64,7 @@ public class ReplayRenderTests : IDisposable
         GameBase.FadeState = FadeStates.Idle;
         ModManager.Reset();
         ConfigManager.sReplayRendererFramerate.Value = 60;
+        ConfigManager.sFpsCounter.Value = false;
         BeatmapManager.BeatmapAvailable.Clear();
         BeatmapManager.Current = null;
         ConfigManager.ConfigFilePath = oldConfig;
@@ -101,6 +102,9 @@ public class ReplayRenderTests : IDisposable
             game.Run();
 
         Assert.True(asked);
+        // the frame counter saved on is shown from the start and counts the frames
+        Assert.Contains(GameBase.fpsDisplay, GameBase.spriteManagerOverlay.SpriteList);
+        Assert.EndsWith(" fps", GameBase.fpsDisplay.Text);
         Assert.False(ReplayRenderController.IsRunningOrPending);
         Assert.False(GameBase.RenderingMode);
 
