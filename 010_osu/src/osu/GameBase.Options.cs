@@ -1,9 +1,11 @@
 /*
- * The folder the skins are kept in, one folder each, and work that runs beside the game loop.
+ * The folder the skins are kept in, one folder each, work that runs beside the game loop, and
+ * whether the game runs under Wine.
  */
 using System;
 using System.IO;
 using System.Threading;
+using Microsoft.Win32;
 
 namespace osu
 {
@@ -17,6 +19,22 @@ namespace osu
         internal static void RunBackgroundThread(Action work)
         {
             new Thread(() => work()) { IsBackground = true }.Start();
+        }
+
+        private static bool? isWine;
+
+        /// <summary>
+        /// Whether the game runs under Wine, which keeps its own settings under HKLM\Software\Wine.
+        /// </summary>
+        internal static bool IsWine
+        {
+            get
+            {
+                if (isWine == null)
+                    using (RegistryKey key = Registry.LocalMachine.OpenSubKey(@"Software\Wine"))
+                        isWine = key != null;
+                return isWine.Value;
+            }
         }
     }
 }

@@ -31,6 +31,15 @@ namespace osu
         internal static bool IsActive => Form == null || Form.ContainsFocus;
 
         /// <summary>
+        /// Brings the game's window in front of the other windows and gives it the focus.
+        /// </summary>
+        internal static void BringToFront()
+        {
+            Form?.BringToFront();
+            Form?.Activate();
+        }
+
+        /// <summary>
         /// Shows the dialog over the running mode, closing the one shown before.
         /// </summary>
         internal static void ShowDialog(pDialog dialog)

@@ -4,6 +4,7 @@ using osu.Graphics.Notifications;
 using osu.Graphics.Sprites;
 using osu.Helpers;
 using Color = Microsoft.Xna.Framework.Graphics.Color;
+using Clocks = osu.Graphics.Sprites.ClockTypes;
 
 namespace osu;
 
@@ -16,9 +17,9 @@ public static class ZallevanFun
             GameBase.RunBackgroundThread(() =>
             {
                 GameBase.Scheduler.Add(GameBase.BringToFront, false);
-                int vol = Audio.AudioEngine.VolumeMaster.Value;
-                pSprite blackness = new(GameBase.WhitePixel, Zallevan.Engine.Graphics.Sprites.Fields.TopLeft,
-                    Zallevan.Engine.Graphics.Sprites.Origins.TopLeft, Clocks.Game, Microsoft.Xna.Framework.Vector2.Zero, 0f,
+                int vol = Audio.AudioEngine.VolumeUniversal;
+                pSprite blackness = new(GameBase.WhitePixel, FieldTypes.TopLeft,
+                    OriginTypes.TopLeft, Clocks.Game, Microsoft.Xna.Framework.Vector2.Zero, 0f,
                     true, Color.Black)
                 {
                     VectorScale = new Microsoft.Xna.Framework.Vector2(GameBase.WindowManager.Width,
@@ -28,7 +29,7 @@ public static class ZallevanFun
                 GameBase.Scheduler.Add(() =>
                 {
                     Input.InputManager.HandleInput = false;
-                    Audio.AudioEngine.VolumeMaster.Value = 0;
+                    Audio.AudioEngine.VolumeUniversal = 0;
                     GameBase.spriteManagerOverlayHighest.Add(blackness);
                 }, false);
                 NotificationManager.ShowMessageMassive(text, 5000);
@@ -40,7 +41,7 @@ public static class ZallevanFun
                 GameBase.Scheduler.Add(() => { Thread.Sleep(2000); }, false);
                 Thread.Sleep(2000);
                 Input.InputManager.HandleInput = true;
-                Audio.AudioEngine.VolumeMaster.Value = vol;
+                Audio.AudioEngine.VolumeUniversal = vol;
             });
         }, RNG.Next(3000, 8000), false);
     }

@@ -51,7 +51,7 @@ namespace osu.Helpers
 
         public void Start()
         {
-            GameBase.RunBackgroundThread(new osu_common.Helpers.VoidDelegate(this.run));
+            GameBase.RunBackgroundThread(this.run);
         }
 
         private void run()
@@ -96,5 +96,11 @@ namespace osu.Helpers
             public int BatteryLifeTime;
             public int BatteryFullLifeTime;
         }
+
+        // kernel32's values of the two status bytes.
+        public enum ACLineStatus : byte { Offline = 0, Online = 1, Unknown = 255 }
+
+        [Flags]
+        public enum BatteryFlag : byte { High = 1, Low = 2, Critical = 4, Charging = 8, NoBattery = 128, Unknown = 255 }
     }
 }

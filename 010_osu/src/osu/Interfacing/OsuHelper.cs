@@ -5,6 +5,7 @@
  */
 using osu.GameplayElements.Beatmaps;
 using System;
+using BeatmapBase = osu.GameplayElements.Beatmaps.Beatmap;
 
 namespace osu.Interfacing
 {

@@ -42,6 +42,11 @@ namespace osu.GameplayElements.Beatmaps
         public double DifficultyEyupStars => DifficultyStarsRaw;
 
         /// <summary>
+        /// The older rating of a mania map: it is worked out the same way in every mode.
+        /// </summary>
+        public double DifficultyBemaniStars => DifficultyStarsRaw;
+
+        /// <summary>
         /// The file's bytes, or null when it cannot be read.
         /// </summary>
         internal byte[] GetFileBytes(string filename)

@@ -14,7 +14,7 @@ namespace osu.Helpers.Forms
 
         protected override void OnPaintBackground(System.Windows.Forms.PaintEventArgs e)
         {
-            Graphics g = e.Graphics;
+            System.Drawing.Graphics g = e.Graphics;
             g.CompositingMode = CompositingMode.SourceCopy;
             g.Clear(Color.FromArgb(191, 255, 255, 255));
 

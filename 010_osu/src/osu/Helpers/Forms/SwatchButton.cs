@@ -25,7 +25,7 @@ namespace osu.Helpers.Forms
       public SwatchButton()
       {
          if (corner == null)
-            corner = Resources.glassbutton;
+            corner = Properties.Resources.glassbutton;
 
          MouseEnter += new EventHandler(SwatchButton_MouseEnter);
          MouseLeave += new EventHandler(SwatchButton_MouseLeave);
@@ -50,7 +50,7 @@ namespace osu.Helpers.Forms
       {
          OnPaintBackground(pevent);
 
-         Graphics g = pevent.Graphics;
+         System.Drawing.Graphics g = pevent.Graphics;
          int w = Width, h = Height;
 
          Brush swatch = new SolidBrush(m_swatch_colour);

@@ -38,7 +38,7 @@ namespace osu.GameplayElements.Beatmaps.Calculation
                     double[] starRatingBuff = new double[1];
                     LazerStarsError error = LocalLazerStars.ComputeDifficulty_FromText(fileBytes, i, mods, starRatingBuff);
 
-                    if (error == LazerStarsError.Ok)
+                    if (error == LazerStarsError.Success)
                     {
                         b.StarRatings[i][mods] = starRatingBuff[0];
                         successfulComputation = true;
