@@ -5,7 +5,9 @@ namespace Microsoft.Xna.Framework.Graphics
 {
     public enum Blend
     {
-        InverseSourceAlpha
+        InverseSourceAlpha,
+        SourceAlpha,
+        One
     }
 
     public enum DepthFormat
@@ -20,7 +22,9 @@ namespace Microsoft.Xna.Framework.Graphics
 
     public enum SpriteBlendMode
     {
-        AlphaBlend
+        AlphaBlend,
+        None,
+        Additive
     }
 
     public enum SpriteSortMode
@@ -66,7 +70,7 @@ namespace Microsoft.Xna.Framework.Graphics
             renderTargetIndex < _renderTargets.Length ? _renderTargets[renderTargetIndex].RenderTarget : null;
     }
 
-    public class SpriteBatch
+    public partial class SpriteBatch
     {
         public void Begin(SpriteBlendMode blendMode, SpriteSortMode sortMode, SaveStateMode stateMode)
         {

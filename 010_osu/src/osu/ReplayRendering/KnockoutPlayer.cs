@@ -134,7 +134,12 @@ namespace osu.ReplayRendering
             this.cursor = new pSprite(InputManager.s_Cursor.Texture, FieldTypes.NativeStandardScale, OriginTypes.Centre, ClockTypes.Game, Vector2.Zero, 0.999f, true, Color.White);
             this.cursor.VectorScale = InputManager.s_Cursor.VectorScale;
 
-            this.cursorTrail = new SDFCursorTrailRendererGL();
+            if (GameBase.DX11)
+                this.cursorTrail = new SDFCursorTrailRendererDX11();
+            else if (GameBase.OGL)
+                this.cursorTrail = new SDFCursorTrailRendererGL();
+            else
+                this.cursorTrail = new SDFCursorTrailRendererD3D();
 
 
             var confirmedPositions = new List<bReplayFrame>(ReplayScore.replay.Count);
@@ -177,8 +182,12 @@ namespace osu.ReplayRendering
         {
             this.cursorColor = color;
             this.cursor.StartColour = color;
-            if (this.cursorTrail is SDFCursorTrailRendererGL gl)
+            if (this.cursorTrail is SDFCursorTrailRendererDX11 dx11)
+                dx11.TrailColor = color;
+            else if (this.cursorTrail is SDFCursorTrailRendererGL gl)
                 gl.TrailColor = color;
+            else if (this.cursorTrail is SDFCursorTrailRendererD3D d3d)
+                d3d.TrailColor = color;
         }
 
         public void HideScoreSprites()

@@ -1,6 +1,7 @@
 /*
  * What the slider renderers built on the line manager override and call: the projection the lines are
- * drawn in (window pixels), a list of lines or one line at a radius, and disposal (it holds nothing).
+ * drawn in (window pixels), a list of lines or one line at a radius, and disposal (it holds nothing); the DirectX 11 slider
+ * meshes ask it for a projection of their own.
  */
 using System;
 using System.Collections.Generic;
@@ -25,6 +26,16 @@ namespace osu.Graphics.Primitives
 
         public void Dispose()
         {
+        }
+
+        /// <summary>
+        /// The projection the DirectX 11 slider meshes take instead of the screen's; nothing in the program draws them into
+        /// a target of its own, so there is none.
+        /// </summary>
+        internal static bool TryGetDx11ProjectionOverride(out Matrix projection)
+        {
+            projection = Matrix.Identity;
+            return false;
         }
     }
 }

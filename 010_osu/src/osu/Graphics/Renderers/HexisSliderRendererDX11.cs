@@ -1,3 +1,4 @@
+using GeckoEngine.Helpers;
 using Microsoft.Xna.Framework.Graphics;
 using osu.Configuration;
 using osu.Graphics.DirectX11;

@@ -1,3 +1,4 @@
+using GeckoEngine.Helpers;
 using System;
 using System.Linq;
 using Microsoft.Xna.Framework;

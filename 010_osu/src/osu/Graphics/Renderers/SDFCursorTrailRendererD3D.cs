@@ -1,4 +1,5 @@
 using System;
+using GeckoEngine.Helpers;
 using System.Collections.Generic;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
@@ -10,6 +11,7 @@ using osu.GameplayElements;
 using osu.GameplayElements.HitObjects;
 using osu.Helpers;
 using osu.Input;
+using osu_common;
 
 namespace osu.Graphics.Renderers
 {
@@ -138,7 +140,7 @@ namespace osu.Graphics.Renderers
             float fadeTime = (float)Math.Max(0.001f, ConfigManager.sCursorTrailLength);
             fadeClock = (float)((GameBase.TimeAccurate - timeOffset) / (500f * fadeTime));
 
-            int timeLimit = GameBase.IdleTime > 60000 || !Game.IsActive ? 10000 : 1000000;
+            int timeLimit = GameBase.IdleTime > 60000 || !GameBase.IsActive ? 10000 : 1000000;
             if (fadeClock > timeLimit)
                 ResetTime();
 

@@ -96,7 +96,7 @@ namespace osu.Graphics.Renderers
             if (!this.TrailColor.HasValue)
             {
                 var player = osu.GameModes.Play.Player.Instance;
-                if (osu.Configuration.ConfigManager.sComboColorCursorTrail && player != null && player.hitObjectManager != null && osu.GameModes.Play.Player.Mode == osu.Database.Beatmap.PlayModes.Osu)
+                if (osu.Configuration.ConfigManager.sComboColorCursorTrail && player != null && player.hitObjectManager != null && osu.GameModes.Play.Player.Mode == osu_common.PlayModes.Osu)
                 {
                     var manager = player.hitObjectManager;
                     var hitObjects = manager.hitObjects;
@@ -142,7 +142,7 @@ namespace osu.Graphics.Renderers
                                 if (osu.Audio.AudioEngine.Time > lerpTime && nextObject.StartTime > lerpTime)
                                 {
                                     float lerpAmount = (float)(osu.Audio.AudioEngine.Time - lerpTime) / (nextObject.StartTime - lerpTime);
-                                    colour = osu.Helpers.ColourHelper.ColourLerpWithGamma(colour, nextColour, lerpAmount);
+                                    colour = GeckoEngine.Helpers.ColourHelper.ColourLerpWithGamma(colour, nextColour, lerpAmount);
                                 }
                             }
                         }
@@ -158,7 +158,7 @@ namespace osu.Graphics.Renderers
                 else if (osu.Configuration.ConfigManager.sRainbowCursor)
                 {
                     double hue = GameBase.TimeAccurate / 2000.0;
-                    colour = osu.Helpers.ColourHelper.HSL2RGB(hue - Math.Truncate(hue), 0.95, 0.55);
+                    colour = GeckoEngine.Helpers.ColourHelper.HSL2RGB(hue - Math.Truncate(hue), 0.95, 0.55);
                 }
             }
 
@@ -168,7 +168,7 @@ namespace osu.Graphics.Renderers
             float trailLength = (float)Math.Max(0.001f, osu.Configuration.ConfigManager.sCursorTrailLength);
             fadeClock = (float)((GameBase.TimeAccurate - timeOffset) / (500f * trailLength));
 
-            int cutoff = GameBase.IdleTime > 60000 || !Game.IsActive ? 10000 : 1000000;
+            int cutoff = GameBase.IdleTime > 60000 || !GameBase.IsActive ? 10000 : 1000000;
             if (fadeClock > cutoff)
                 this.ResetTime();
 
