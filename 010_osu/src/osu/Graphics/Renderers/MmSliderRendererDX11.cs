@@ -1,3 +1,4 @@
+using GeckoEngine.Helpers;
 using System;
 using osu.Configuration;
 using Microsoft.Xna.Framework.Graphics;
@@ -7,7 +8,6 @@ using osu.Helpers;
 using osu.Audio;
 using Microsoft.Xna.Framework;
 using osu_common.Bancho.Requests;
-using osu_common.Libraries.Osz2;
 using System.Security.Cryptography;
 using osu_common.Helpers;
 

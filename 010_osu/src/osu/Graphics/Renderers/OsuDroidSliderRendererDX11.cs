@@ -1,3 +1,4 @@
+using GeckoEngine.Helpers;
 using osu.Configuration;
 using Microsoft.Xna.Framework.Graphics;
 using osu.Graphics.Renderers;
@@ -5,7 +6,6 @@ using osu.Helpers;
 using osu.Audio;
 using Microsoft.Xna.Framework;
 using osu_common.Bancho.Requests;
-using osu_common.Libraries.Osz2;
 using System.Security.Cryptography;
 using osu_common.Helpers;
 
