@@ -36,7 +36,7 @@ public static partial class ColourHelper
         
         return new Microsoft.Xna.Framework.Graphics.Color((byte)Math.Min(255, color.R * (1f + fN) + 255 * fA), (byte) Math.Min(255, color.G * (1f + fN) + 255 * fA), (byte) Math.Min(255, color.B * (1f + fN) + 255 * fA), color.A);
     }
-    public static Microsoft.Xna.Framework.Graphics.Color Darken(Microsoft.Xna.Framework.Graphics.Color color, float amount) => new Microsoft.Xna.Framework.Graphics.Color((byte) Math.Min(255, color.R * (1f - amount)), (byte) Math.Min(255, color.G * (1f - amount)), (byte) Math.Min(255, color.B * (1f - amount)), color.A);
+    public static Microsoft.Xna.Framework.Graphics.Color Darken(this Microsoft.Xna.Framework.Graphics.Color color, float amount) => new Microsoft.Xna.Framework.Graphics.Color((byte) Math.Min(255, color.R * (1f - amount)), (byte) Math.Min(255, color.G * (1f - amount)), (byte) Math.Min(255, color.B * (1f - amount)), color.A);
     public static Microsoft.Xna.Framework.Graphics.Color ColourLerp(Microsoft.Xna.Framework.Graphics.Color first, Microsoft.Xna.Framework.Graphics.Color second, float weight)
     {
         return new Microsoft.Xna.Framework.Graphics.Color((byte) Microsoft.Xna.Framework.MathHelper.Lerp(first.R, second.R, weight), (byte) Microsoft.Xna.Framework.MathHelper.Lerp(first.G, second.G, weight), (byte) Microsoft.Xna.Framework.MathHelper.Lerp(first.B, second.B, weight), (byte) Microsoft.Xna.Framework.MathHelper.Lerp(first.A, second.A, weight));

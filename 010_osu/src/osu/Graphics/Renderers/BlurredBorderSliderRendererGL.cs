@@ -6,8 +6,11 @@ using Microsoft.Xna.Framework.Graphics;
 using OpenTK.Graphics.OpenGL;
 using osu.Graphics.OpenGl;
 using osu.Helpers;
+using GeckoEngine.Helpers;
+using Color = Microsoft.Xna.Framework.Graphics.Color;
+using RenderTarget2D = osu.Graphics.OpenGl.RenderTarget2D;
 
-internal class BlurredBorderSliderRendererGL : TexturedSliderRendererGL {
+internal class BlurredBorderSliderRendererGL : SkinnableTexturedSliderRendererGL {
     const int TEX_WIDTH = 128;
 
     protected override Size TextureSize => new Size(TEX_WIDTH, 1);
