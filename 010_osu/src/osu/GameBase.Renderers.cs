@@ -4,7 +4,8 @@
  * them on unload and make them again on reload; the Direct3D 9 path's sprite batch; the DirectX 11 path's
  * frame target (set while frosted sliders sample the frame) and its viewport reset; its control, and the release of
  * the frosted sliders' DirectX 11 resources when it is resized. On OpenGL the batch and the frame targets (the OpenGL
- * one, the Direct3D 9 one with its blur effects) stay null, so frosted sprites draw plain.
+ * one, the Direct3D 9 one with its blur effects) stay null, so frosted sprites draw plain, and the Direct3D pixel shader
+ * model is 0.
  */
 using System;
 using Microsoft.Xna.Framework.Graphics;
@@ -28,7 +29,8 @@ namespace osu
 
         internal static bool IsFullscreen => graphics.IsFullScreen;
 
-        internal static readonly System.Drawing.Size InitialDesktopResolution = System.Windows.Forms.Screen.PrimaryScreen.Bounds.Size;
+        private static System.Drawing.Size? initialDesktopResolution;
+        internal static System.Drawing.Size InitialDesktopResolution => initialDesktopResolution ??= System.Windows.Forms.Screen.PrimaryScreen.Bounds.Size;
 
         internal static void DisposeFrostedSlidersDX11Resources() => FrostedSliderRendererDX11.Dispose();
 
@@ -37,6 +39,7 @@ namespace osu
         internal static RenderTarget2D RenderTargetD3D;
         internal static Effect TextureBlurredD3D, KawaseDownD3D, KawaseUpD3D;
         internal static bool FrostedSlidersD3DReady;
+        internal static int PixelShaderVersion;
         internal static int FrostedD3DTargetWidth, FrostedD3DTargetHeight;
     }
 }

@@ -4,7 +4,6 @@ using osu_common.Helpers;
 using osu.GameplayElements.Beatmaps;
 using osu.Graphics.Primitives;
 using osu.Graphics.Skinning;
-using osuTK.Input;
 using System;
 
 namespace osu.Graphics.UserInterface
