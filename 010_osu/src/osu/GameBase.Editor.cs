@@ -64,6 +64,11 @@ namespace osu
         internal static int MenuHeight => MenuVisible && EditorControl != null ? EditorControl.Height : 0;
 
         /// <summary>
+        /// The top left corner of the game's view in the window's client area, below the menu bar.
+        /// </summary>
+        internal static Point ViewportOffset => new Point(0, MenuHeight);
+
+        /// <summary>
         /// The play field keeps the sprites' size; a width other than the default is kept for the grid only.
         /// </summary>
         internal static void ResizeGamefield(int width)

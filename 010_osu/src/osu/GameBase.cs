@@ -109,6 +109,11 @@ namespace osu
 
         public static System.Windows.Forms.Form Form => Instance?.host?.GlControl;
 
+        /// <summary>
+        /// The game's main window, the host's (the framework's own is a plain one with no handle).
+        /// </summary>
+        public new WindowsGameWindow Window => host?.Window;
+
         public static GameStates GameState => (GameStates)Enum.Parse(typeof(GameStates), Mode.ToString());
 
         /// <summary>

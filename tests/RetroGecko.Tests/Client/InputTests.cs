@@ -1,8 +1,10 @@
 using System;
 using System.Collections.Generic;
+using System.Reflection;
 using System.Windows.Forms;
 using GeckoEngine.Input;
 using Microsoft.Xna.Framework.Input;
+using osu.Configuration;
 using osu.Input;
 using osu.Input.Handlers;
 using Xunit;
@@ -56,6 +58,24 @@ public class InputTests : IDisposable
         public override System.Numerics.Vector2 CursorPosition => new System.Numerics.Vector2(100, 50);
         public override MouseButtonState ButtonState => new MouseButtonState { Left = Microsoft.Xna.Framework.Input.ButtonState.Pressed };
         public override void Dispose() => Disposed = true;
+    }
+
+    /// <summary>
+    /// A touch device as a handler: while active it gives the cursor and a pressed left button.
+    /// </summary>
+    private sealed class TestTouch : InputHandler, CursorInputHandler
+    {
+        internal bool Active;
+
+        internal override bool Initialize() => true;
+        internal override void Dispose() { }
+        internal override void UpdateInput(bool isActive) { }
+        internal override bool IsActive => Active;
+        internal override int Priority => 2;
+        public void SetPosition(Microsoft.Xna.Framework.Vector2 pos) { }
+        public Microsoft.Xna.Framework.Vector2 Position => new Microsoft.Xna.Framework.Vector2(200, 100);
+        public ButtonState? Left => ButtonState.Pressed;
+        public ButtonState? Right => ButtonState.Released;
     }
 
     private readonly Window window = new Window();
@@ -221,5 +241,54 @@ public class InputTests : IDisposable
         Assert.False(InputManager.RegisterDriver(driver));
         InputManager.UpdateFrame();
         Assert.Equal(0, driver.Polls);
+    }
+
+    [Fact]
+    public void HandlersWhosePlatformIsMissingDeclineAndTheKeysStillArrive()
+    {
+        ConfigManager.sEloTouchscreen = true;
+        try
+        {
+            // No raw input, window touch or Elo driver here: only the keyboard and joystick handlers start.
+            InputManager.Initialize(window);
+        }
+        finally
+        {
+            ConfigManager.sEloTouchscreen = false;
+        }
+
+        List<InputHandler> handlers = (List<InputHandler>)typeof(InputManager).GetField("handlers", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+        Assert.Contains(handlers, h => h is KeyboardHandler);
+        Assert.Contains(handlers, h => h is JoystickHandler);
+        Assert.DoesNotContain(handlers, h => h is RawKeyboardHandler || h is TouchHandler || h is EloTouchscreenHandler);
+
+        window.Key(System.Windows.Forms.Keys.P, true);
+        window.Key(System.Windows.Forms.Keys.P, false);
+        InputManager.UpdateFrame();
+        Assert.Contains("press P", log);
+    }
+
+    [Fact]
+    public void ActiveTouchHandlerTakesTheCursorAndButtons()
+    {
+        TestTouch touch = new TestTouch { Active = true };
+        InputManager.AddHandler(touch);
+        try
+        {
+            window.Mouse(5, 5);
+            InputManager.UpdateFrame();
+            Assert.Equal(new Microsoft.Xna.Framework.Vector2(200, 100), InputManager.CursorPosition);
+            Assert.Equal(ButtonState.Pressed, InputManager.leftButton);
+            Assert.Equal(new[] { "click" }, log);
+
+            touch.Active = false;
+            InputManager.UpdateFrame();
+            Assert.Equal(new Microsoft.Xna.Framework.Vector2(5, 5), InputManager.CursorPosition);
+            Assert.Equal(ButtonState.Released, InputManager.leftButton);
+        }
+        finally
+        {
+            touch.Active = false;
+        }
     }
 }

@@ -1,6 +1,7 @@
 /*
  * The game's main window, which is also its OpenGL surface. It reports when the application is
- * activated or deactivated, when the user resizes it and when it moves to another screen.
+ * activated or deactivated, when the user resizes it and when it moves to another screen, and hands
+ * on every message it receives (the raw input and touch handlers read them).
  */
 using System;
 using System.Windows.Forms;
@@ -18,6 +19,11 @@ namespace osu.Framework
         public event EventHandler ApplicationActivated;
         public event EventHandler ApplicationDeactivated;
         public event EventHandler UserResized;
+
+        /// <summary>
+        /// Every message the window receives, before the window handles it.
+        /// </summary>
+        public event WndProcDelegate MessageReceived;
 
         public WindowsGameForm(GraphicsContextFlags flags)
             : base(GraphicsMode.Default, 2, 0, flags)
@@ -38,6 +44,12 @@ namespace osu.Framework
         }
 
         public bool IsMinimized => WindowState == FormWindowState.Minimized;
+
+        protected override void WndProc(ref Message m)
+        {
+            MessageReceived?.Invoke(ref m);
+            base.WndProc(ref m);
+        }
 
         protected override void OnActivated(EventArgs e)
         {

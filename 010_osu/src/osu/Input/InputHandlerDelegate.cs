@@ -1,6 +1,6 @@
 /*
  * Declares an input handler signature that returns bool, and input priorities numbered explicitly
- * from Lowest = 0 to Highest = 8.
+ * from Lowest = 0 to Highest = 8, and the kinds of event an InputTarget binds.
  */
 using System;
 
@@ -19,5 +19,12 @@ namespace osu.Input
         Online = 6,
         AltOverrides = 7,
         Highest = 8
+    }
+
+    /// <summary>
+    /// The kinds of event an InputTarget keeps a list of handlers for.
+    /// </summary>
+    enum InputEventType
+    {
     }
 }

@@ -1,7 +1,9 @@
 /*
  * Collects the game's input once a frame. The main window reports its keys and mouse as they happen; the
  * registered input drivers (a tablet or Wiimote ticked in the options, a plug-in's device) are polled, and
- * the active driver of highest priority takes the cursor, the buttons or the wheel from the window's mouse.
+ * an active touch handler, else the active driver of highest priority, takes the cursor, the buttons or the
+ * wheel from the window's mouse. The handlers (keyboard, joystick, raw keyboard, touch, an Elo touchscreen when
+ * sEloTouchscreen is set) start where their device or platform is there and decline elsewhere.
  * Key presses, repeats and releases then reach KeyboardHandler's events in the order they happened, and the
  * cursor and buttons reach MouseManager. In ReplayMode the game's cursor and buttons follow the replay (InputManager.Play).
  */
@@ -50,7 +52,7 @@ namespace osu.Input
         private static readonly Queue<KeyValuePair<Keys, bool>> keyEvents = new Queue<KeyValuePair<Keys, bool>>();
 
         private static Form window;
-        private static Vector2 windowMouse;
+        internal static Vector2 windowMouse;
         private static bool windowMouseInside;
         private static bool windowLeft, windowRight;
         private static bool windowLeftClicked, windowRightClicked;
@@ -80,6 +82,11 @@ namespace osu.Input
 
             AddHandler(new KeyboardHandler());
             AddHandler(new JoystickHandler());
+            // Raw keyboard and touch read the window's own messages, which only Windows sends; elsewhere they decline.
+            AddHandler(new RawKeyboardHandler());
+            AddHandler(new TouchHandler());
+            if (ConfigManager.sEloTouchscreen)
+                AddHandler(new EloTouchscreenHandler());
 
             // The devices ticked in the options are started again with the game.
             if (ConfigManager.gTabletEnabled)
@@ -90,8 +97,16 @@ namespace osu.Input
 
         internal static void AddHandler(InputHandler handler)
         {
-            if (!handler.Initialize())
+            try
+            {
+                if (!handler.Initialize())
+                    return;
+            }
+            catch (Exception e) when (e is DllNotFoundException || e is EntryPointNotFoundException)
+            {
+                // The device's library is not on this machine: the game goes on without the handler.
                 return;
+            }
 
             handlers.Add(handler);
             handlers.Sort(new InputHandlerComparer());
@@ -211,6 +226,18 @@ namespace osu.Input
             windowWheel = 0;
 
             bool hasCursor = false, hasClick = false, hasScroll = false;
+            // An active touch handler takes the cursor and the buttons, before the drivers.
+            foreach (InputHandler h in handlers)
+            {
+                if (hasCursor || !(h is CursorInputHandler touch) || !h.IsActive)
+                    continue;
+
+                hasCursor = hasClick = true;
+                cursor = touch.Position;
+                left = touch.Left == ButtonState.Pressed;
+                right = touch.Right == ButtonState.Pressed;
+            }
+
             foreach (InputDriver driver in drivers.OrderByDescending(d => d.Priority))
             {
                 driver.Poll();

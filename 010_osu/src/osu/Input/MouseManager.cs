@@ -31,6 +31,11 @@ namespace osu.Input
 
         internal static Point MousePoint => new Point((int)MousePosition.X, (int)MousePosition.Y);
 
+        /// <summary>
+        /// The system's pointer over the window in window pixels, whichever input drives the game's cursor.
+        /// </summary>
+        internal static Point GetNativePosition() => new Point((int)InputManager.windowMouse.X, (int)InputManager.windowMouse.Y);
+
         internal static bool MouseDown => MouseLeft == ButtonState.Pressed || MouseRight == ButtonState.Pressed;
 
         internal static void Update(Vector2 position, bool inWindow, ButtonState left, ButtonState right, int wheel, bool handleInput)

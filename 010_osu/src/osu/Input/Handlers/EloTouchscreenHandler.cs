@@ -7,6 +7,7 @@ using osu.Configuration;
 using System.Threading;
 using osu.Graphics.Notifications;
 using osu.GameModes.Play;
+using osu.Localisation;
 
 namespace osu.Input.Handlers
 {
@@ -19,6 +20,9 @@ namespace osu.Input.Handlers
 
         internal override bool Initialize()
         {
+            // Throws where the Elo driver is not installed; InputManager then leaves the handler out.
+            EloGetScreenInfo(new uint[32], out _);
+
             if ((string)ConfigManager.sTouchCalibration == string.Empty)
                 ResetCalibration();
             else
@@ -104,7 +108,7 @@ namespace osu.Input.Handlers
                 else if (active)
                     isActive = true;
 
-                return active && GameBase.Instance.IsActive && !MouseManager.showMouse;
+                return active && GameBase.IsActive && !MouseManager.showMouse;
             }
         }
         
@@ -193,7 +197,7 @@ namespace osu.Input.Handlers
 
         internal void ResetCalibration()
         {
-            NotificationManager.ShowMessageMassive(OsuString.Osu_Input_TouchCalibration, 20000);
+            NotificationManager.ShowMessageMassive(LocalisationManager.GetString(OsuString.Osu_Input_TouchCalibration), 20000);
 
             Calibrated = false;
             ratioBase1 = Point.Zero;
@@ -255,7 +259,7 @@ namespace osu.Input.Handlers
                     + rawOffset.X.ToString(GameBase.nfi) + ":"
                     + rawOffset.Y.ToString(GameBase.nfi);
 
-                NotificationManager.ShowMessageMassive(OsuString.Osu_Input_TouchCalibrationDone, 2000);
+                NotificationManager.ShowMessageMassive(LocalisationManager.GetString(OsuString.Osu_Input_TouchCalibrationDone), 2000);
             }
         }
     }

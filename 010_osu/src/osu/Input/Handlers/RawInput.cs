@@ -28,10 +28,20 @@ namespace osu.Input.Handlers
         public IntPtr wParam;
     }
 
+    /// <summary>
+    /// One raw input record as the window receives it: the header, then the device's data (only
+    /// keyboards are registered).
+    /// </summary>
+    public struct RawInput
+    {
+        public RawInputHeader Header;
+        public RawKeyboard Keyboard;
+    }
+
     //http://msdn.microsoft.com/en-us/library/windows/desktop/ms645553%28v=vs.85%29.aspx
     public struct RawKeyboard
     {
-        public short MakeCode;
+        public ushort MakeCode;
         public RawKeyboardFlags Flags;
         public short Reserved;
         public VirtualKeys VirtualKey;

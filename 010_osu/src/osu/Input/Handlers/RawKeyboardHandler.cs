@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using osu.Framework;
-using Rox.Graphics.Input;
 using Microsoft.Xna.Framework.Input;
 using osu.Helpers;
 
@@ -26,7 +25,7 @@ namespace osu.Input.Handlers
                 try
                 {
                     RawInputDevice rawInputDevice = getRawInputDevice();
-                    rawInputDevice.Flags = RawInputDeviceFlags.RIDEV_NOHOTKEYS;
+                    rawInputDevice.Flags = RawInputDeviceFlags.NoHotKeys;
                     WindowsGameWindow window = GameBase.Instance.Window as WindowsGameWindow;
                     rawInputDevice.WindowHandle = window.Handle;
                     unsafe { Native.RegisterRawInputDevices(new[] { rawInputDevice }, 1, sizeof(RawInputDevice)); }
@@ -46,7 +45,7 @@ namespace osu.Input.Handlers
                 try
                 {
                     RawInputDevice rawInputDevice = getRawInputDevice();
-                    rawInputDevice.Flags = RawInputDeviceFlags.RIDEV_REMOVE;
+                    rawInputDevice.Flags = RawInputDeviceFlags.Remove;
                     rawInputDevice.WindowHandle = IntPtr.Zero;
                     unsafe { Native.RegisterRawInputDevices(new[] { rawInputDevice }, 1, sizeof(RawInputDevice)); }
                     isRegistered = false;
@@ -56,7 +55,7 @@ namespace osu.Input.Handlers
         }
 
 
-        private RawInputDevice getRawInputDevice() => new RawInputDevice { UsagePage = HIDUsagePage.GENERIC, Usage = HIDUsage.GENERIC_KEYBOARD };
+        private RawInputDevice getRawInputDevice() => new RawInputDevice { UsagePage = HIDUsagePage.Generic, Usage = HIDUsage.Keyboard };
 
         internal override void Dispose() { Unregister(); base.Dispose(); }
 
@@ -64,7 +63,7 @@ namespace osu.Input.Handlers
         {
             RawKeyboard dataKeyboard = data.Keyboard;
 
-            uint vk = dataKeyboard.VirtualKey;
+            uint vk = (uint)dataKeyboard.VirtualKey;
             uint scancode = dataKeyboard.MakeCode;
 
             bool pressedState = dataKeyboard.Message == WindowsMessages.WM_KEYDOWN ||

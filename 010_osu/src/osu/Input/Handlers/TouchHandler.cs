@@ -9,9 +9,13 @@
 using System.Collections.Generic;
 using Zallevan.Engine.Helpers.Native;
 using osu.Helpers;
+using TouchFlag = osu.Input.Handlers.RawPointerFlags;
 
 namespace osu.Input.Handlers
 {
+    // The client's own osu.Native namespace would hide the class.
+    using Native = Zallevan.Engine.Helpers.Native.Native;
+
     internal class TouchHandler : WndProcInputHandler, CursorInputHandler
     {
         /// <summary>
@@ -210,7 +214,7 @@ namespace osu.Input.Handlers
 
                 // Touch is offered only while the game window is active and the mouse cursor is
                 // not being shown.
-                return (result && GameBase.Instance.IsActive && !MouseManager.showMouse);
+                return (result && GameBase.IsActive && !MouseManager.showMouse);
             }
         }
 

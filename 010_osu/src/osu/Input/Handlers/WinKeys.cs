@@ -27,7 +27,7 @@ namespace osu.Input.Handlers
     /// KeyMake is zero, so a key-down is the absence of KeyBreak; other bits can be set alongside
     /// it, so test KeyBreak with &amp; rather than comparing to KeyMake.
     /// </summary>
-    public enum RawKeyboardFlags
+    public enum RawKeyboardFlags : ushort
     {
         /// <summary>
         /// The key is down.
@@ -83,7 +83,7 @@ namespace osu.Input.Handlers
     /// <summary>
     /// Page values are explicit and not contiguous; 0x06 and 0x0E have no member.
     /// </summary>
-    public enum HIDUsagePage 
+    public enum HIDUsagePage : ushort
     {
         Generic = 0x01,
         Simulation = 0x02,
@@ -101,7 +101,7 @@ namespace osu.Input.Handlers
         Unicode = 0x10
     };
 
-    public enum HIDUsage
+    public enum HIDUsage : ushort
     {
         Pointer = 0x01,
         Mouse = 0x02,
