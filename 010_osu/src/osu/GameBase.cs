@@ -287,7 +287,11 @@ namespace osu
                 case FadeStates.Out:
                     fadeLevel = Math.Min(100, fadeLevel + ElapsedMilliseconds / 2);
                     if (fadeLevel >= 100)
+                    {
+                        // a screen that shows a modal box while it is built lets the loop tick meanwhile: switch once
+                        FadeState = FadeStates.WaitingLoad;
                         switchMode(pendingMode);
+                    }
                     break;
                 case FadeStates.In:
                     fadeLevel = Math.Max(0, fadeLevel - ElapsedMilliseconds / 3);
