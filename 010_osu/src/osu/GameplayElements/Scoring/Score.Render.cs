@@ -1,11 +1,16 @@
 /*
- * What replay rendering and analysis ask of a score: its replay as stored (scores of this client keep their
- * frames in memory from the play that made them, so there is no stored form to load or read), the random
- * seed the play ran with, a downloaded score's online id and HP graph, the replay file it writes, and a checksum
- * that names the score's analysis file.
+ * What replay rendering and analysis ask of a score: its replay as stored (the frames, deflated: a local score's
+ * replay is kept in Data/r/<beatmap checksum>-<date ticks>.osr when the score is kept), the random seed the play
+ * ran with, a downloaded score's online id and HP graph, the replay file it writes, and a checksum that names the
+ * score's analysis file.
  */
+using System.Collections.Generic;
+using System.IO;
+using System.IO.Compression;
 using System.Security.Cryptography;
 using System.Text;
+using osu.Constants;
+using osu_common.Bancho.Objects;
 
 namespace osu.GameplayElements.Scoring
 {
@@ -24,12 +29,51 @@ namespace osu.GameplayElements.Scoring
             ScoreManager.WriteReplay(sw, this);
         }
 
+        /// <summary>
+        /// Where the replay of a kept local score lies.
+        /// </summary>
+        internal string LocalReplayPath => Path.Combine(General.exeDirectory, @"Data", @"r", fileChecksum + @"-" + date.Ticks + @".osr");
+
+        /// <summary>
+        /// Reads the stored replay of a local score, as it is stored.
+        /// </summary>
         internal void LoadLocalData()
         {
+            rawReplayCompressed = ScoreManager.ReadReplayFromFile(LocalReplayPath, false)?.rawReplayCompressed;
         }
 
+        /// <summary>
+        /// The frames of the stored replay; a score with none stored keeps those it holds.
+        /// </summary>
         internal void ReadReplayData()
         {
+            if (rawReplayCompressed == null)
+                return;
+            List<bReplayFrame> frames = new List<bReplayFrame>();
+            using (BinaryReader r = new BinaryReader(new DeflateStream(new MemoryStream(rawReplayCompressed), CompressionMode.Decompress)))
+                for (int count = r.ReadInt32(); count > 0; count--)
+                    frames.Add(new bReplayFrame(r.ReadInt32(), r.ReadSingle(), r.ReadSingle(), (pButtonState)r.ReadByte()));
+            replay = frames;
+        }
+
+        /// <summary>
+        /// The frames in their stored form: the count, then each frame's time, position and buttons, deflated.
+        /// </summary>
+        internal byte[] CompressReplay()
+        {
+            MemoryStream data = new MemoryStream();
+            using (BinaryWriter w = new BinaryWriter(new DeflateStream(data, CompressionMode.Compress)))
+            {
+                w.Write(replay.Count);
+                foreach (bReplayFrame f in replay)
+                {
+                    w.Write(f.time);
+                    w.Write(f.mouseX);
+                    w.Write(f.mouseY);
+                    w.Write((byte)f.buttonState);
+                }
+            }
+            return data.ToArray();
         }
 
         /// <summary>

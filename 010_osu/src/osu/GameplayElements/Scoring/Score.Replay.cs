@@ -1,7 +1,7 @@
 /*
- * The replay of a score as the results screen asks for it. Scores keep their replay frames in memory from the
- * play that made them (scores.db holds no frames); an online score's replay would come from the score server,
- * which this client has none of, so the request answers, on the next frame, with the frames the score holds.
+ * The replay of a score as the results screen asks for it. A local score's frames are read back from the replay
+ * kept with it (scores.db holds no frames); an online score's replay would come from the score server, which
+ * keeps none here, so the request answers, on the next frame, with the frames the score holds.
  */
 namespace osu.GameplayElements.Scoring
 {
@@ -17,10 +17,12 @@ namespace osu.GameplayElements.Scoring
         }
 
         /// <summary>
-        /// Loads the frames of a kept score; the frames live with the score in memory, so the list stays as it is.
+        /// Loads the frames of a kept local score from its stored replay.
         /// </summary>
         internal void LoadReplay()
         {
+            LoadLocalData();
+            ReadReplayData();
         }
     }
 }

@@ -1,11 +1,10 @@
 /*
  * What the score dialog of song select asks of the local scores: remove one (named by its beatmap and its
  * local checksum) and export one with its replay frames to the Replays folder, in the record form of scores.db
- * followed by the frame count and each frame's time, position and buttons; and read such a replay file back.
+ * followed by the length and bytes of its stored replay (Score.CompressReplay); and read such a replay file back.
  */
 using System.IO;
 using osu.Graphics.Notifications;
-using osu_common.Bancho.Objects;
 
 namespace osu.GameplayElements.Scoring
 {
@@ -26,25 +25,25 @@ namespace osu.GameplayElements.Scoring
             string folder = Path.Combine(OsuMain.UserPath, @"Replays");
             Directory.CreateDirectory(folder);
             string path = Path.Combine(folder, score.playerName + @" - " + score.LocalScoreChecksum + @".osr");
-            using (BinaryWriter w = new BinaryWriter(File.Create(path)))
-                WriteReplay(w, score);
+            writeReplayFile(path, score);
             if (notify)
                 NotificationManager.ShowMessage(path);
             return path;
+        }
+
+        private static void writeReplayFile(string path, Score score)
+        {
+            using (BinaryWriter w = new BinaryWriter(File.Create(path)))
+                WriteReplay(w, score);
         }
 
         internal static void WriteReplay(BinaryWriter w, Score score)
         {
             w.Write(version);
             writeScore(w, score);
-            w.Write(score.replay.Count);
-            foreach (bReplayFrame f in score.replay)
-            {
-                w.Write(f.time);
-                w.Write(f.mouseX);
-                w.Write(f.mouseY);
-                w.Write((byte)f.buttonState);
-            }
+            byte[] raw = score.rawReplayCompressed ?? score.CompressReplay();
+            w.Write(raw.Length);
+            w.Write(raw);
         }
 
         /// <summary>
@@ -60,9 +59,9 @@ namespace osu.GameplayElements.Scoring
                     if (r.ReadInt32() != version)
                         return null;
                     Score score = readScore(r);
+                    score.rawReplayCompressed = r.ReadBytes(r.ReadInt32());
                     if (withFrames)
-                        for (int count = r.ReadInt32(); count > 0; count--)
-                            score.replay.Add(new bReplayFrame(r.ReadInt32(), r.ReadSingle(), r.ReadSingle(), (pButtonState)r.ReadByte()));
+                        score.ReadReplayData();
                     return score;
                 }
             }

@@ -2,7 +2,7 @@
  * The local scores, kept on disk in scores.db under the user's path and listed under each beatmap's Scores,
  * best first. NewScore tells the place a play would take among its beatmap's scores (1 for the best; -1 when
  * it would not stand at all: no score, or not better than the last of a full list) and, unless only checking,
- * keeps it.
+ * keeps it, with its replay beside the other kept replays (Score.LocalReplayPath).
  */
 using System;
 using System.Collections.Generic;
@@ -70,6 +70,8 @@ namespace osu.GameplayElements.Scoring
             if (b != null)
                 b.Scores = list;
             Save();
+            Directory.CreateDirectory(Path.GetDirectoryName(score.LocalReplayPath));
+            writeReplayFile(score.LocalReplayPath, score);
             return position + 1;
         }
 
