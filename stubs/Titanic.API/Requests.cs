@@ -81,4 +81,9 @@ namespace Titanic.API.Requests
     {
         public BeatmapScoresRequest(int beatmapId) : base("GET", "/beatmaps/" + beatmapId + "/scores") { }
     }
+
+    public class ScoreSubmissionRequest : APIRequest<ScoreModelWithoutBeatmap>
+    {
+        public ScoreSubmissionRequest(int beatmapId, ScoreModelWithoutBeatmap score) : base("POST", "/beatmaps/" + beatmapId + "/scores", score) { }
+    }
 }

@@ -11,7 +11,8 @@
 // POST "/web/osu-report.php" (form u, p, t, r, c, m) appends a player's report to <data>/reports.txt.
 // "/api/..." is the web API of the beatmap ranking panel, as the user in the X-User-Id/X-User-Name headers:
 // <data>/beatmaps.txt (checksum|beatmap id|set id|status), sets.txt (set id|offset|language|genre|tags|display
-// title), nominations.txt (set id|user id|user name) and scores.txt (a beatmap's scores); see api().
+// title), nominations.txt (set id|user id|user name) and scores.txt (a beatmap's scores, to which a score POSTed to
+// /api/beatmaps/<id>/scores is added); see api().
 // "/oauth/..." and "/api/v2/..." are the sign-in and the web API v2 (see lazer()), over users.txt (id|name|global rank|pp|
 // accuracy|play count|ranked score|total score|level), beatmaps.txt and scores.txt.
 using System;
@@ -236,7 +237,8 @@ namespace WebServer
         /// <summary>
         /// The web API: GET /beatmaps/lookup?checksum= (a beatmap's id, set and status); GET /beatmaps/<id>/scores (its
         /// scores from scores.txt: beatmap id|score id|user id|user name|mode|mods|total score|max combo|300|100|50|miss|
-        /// geki|katu|passed|perfect|submitted at, true/false and ISO dates as JSON takes them); GET /beatmapsets/<id> (its
+        /// geki|katu|passed|perfect|submitted at, true/false and ISO dates as JSON takes them); POST /beatmaps/<id>/scores
+        /// (a submitted score, kept there; answers its id); GET /beatmapsets/<id> (its
         /// offset, language, genre, tags and display title); GET, POST and DELETE /beatmapsets/<id>/nominations (list,
         /// nominate once per user, reset); POST /beatmapsets/<id>/status {"status"} (every beatmap of the set) and
         /// /metadata {"offset","tags","language","genre","display_title"}. Errors answer {"details"}.
@@ -258,6 +260,19 @@ namespace WebServer
                 json = "{\"scores\":[" + string.Join(",", table("scores.txt", 17).Where(r => r[0] == scores.Groups[1].Value).Select(r =>
                     $"{{\"id\":{r[1]},\"user\":{{\"id\":{r[2]},\"name\":{quote(r[3])}}},\"mode\":{r[4]},\"mods\":{r[5]},\"total_score\":{r[6]},\"max_combo\":{r[7]}," +
                     $"\"n300\":{r[8]},\"n100\":{r[9]},\"n50\":{r[10]},\"nMiss\":{r[11]},\"nGeki\":{r[12]},\"nKatu\":{r[13]},\"passed\":{r[14]},\"perfect\":{r[15]},\"submitted_at\":{quote(r[16])}}}")) + "]}";
+                return 200;
+            }
+
+            // A submitted score joins the map's scores as the user of the headers made it, numbered after the last one.
+            if (scores.Success && request.HttpMethod == "POST")
+            {
+                XElement score = body(request);
+                List<string[]> kept = table("scores.txt", 17);
+                int id = kept.Count == 0 ? 1 : kept.Max(r => int.Parse(r[1])) + 1;
+                kept.Add(new[] { scores.Groups[1].Value, id.ToString(), userId, clean(user) }.Concat(new[] { "mode", "mods", "total_score", "max_combo",
+                    "n300", "n100", "n50", "nMiss", "nGeki", "nKatu", "passed", "perfect", "submitted_at" }.Select(field => clean(score.Element(field).Value))).ToArray());
+                save("scores.txt", kept);
+                json = $"{{\"id\":{id}}}";
                 return 200;
             }
 

@@ -1,10 +1,14 @@
 /*
- * What the player asks of a score beside its counts: the replay's button state of a frame, and submission,
- * which needs the score server: with none, a submitted score is kept as local scores are (by the results
- * screen) and nothing is sent.
+ * What the player asks of a score beside its counts: the replay's button state of a frame, and submission:
+ * the score goes to the score server's web API at the web host (GameBase.API) under its map's online id, which
+ * keeps it in the map's online ranking; a failure is told in a notification.
  */
 using Microsoft.Xna.Framework.Input;
+using osu.GameplayElements.Beatmaps;
+using osu.Graphics.Notifications;
 using osu_common.Bancho.Objects;
+using Titanic.API.Models;
+using Titanic.API.Requests;
 
 namespace osu.GameplayElements.Scoring
 {
@@ -21,6 +25,14 @@ namespace osu.GameplayElements.Scoring
 
         internal void SubmitScore()
         {
+            ScoreModelWithoutBeatmap score = new ScoreModelWithoutBeatmap
+            {
+                Mode = (int)playMode, Mods = (int)enabledMods, TotalScore = totalScore, MaxCombo = maxCombo,
+                Count300 = count300, Count100 = count100, Count50 = count50, CountMiss = countMiss, CountGeki = countGeki, CountKatu = countKatu,
+                Passed = pass, Perfect = perfect, SubmittedAt = date.ToUniversalTime()
+            };
+            new ScoreSubmissionRequest(BeatmapManager.GetBeatmapByChecksum(fileChecksum).BeatmapId, score).Perform(GameBase.API, null,
+                e => GameBase.Scheduler.Add(() => NotificationManager.ShowMessage(@"Score submission failed: " + e.Message)));
         }
     }
 }
