@@ -1,6 +1,7 @@
 // Stand-in for the game's web server: answers the paths the client requests from its web host
 // (ConfigManager.sWebHost) with the files kept in a data folder. "/d/<set id>" (and "/d/<set id>n", the
-// set without its video) is the beatmap set download: the package <data>/d/<set id>.osz.
+// set without its video) is the beatmap set download: the package <data>/d/<set id>.osz ("/bss/<set id>.osz" too, the
+// download place the submission window shows).
 // "/web/osu-charts.php?u=<name>" lists <data>/charts.txt (id|name|ranked users|set ids) as the user sees it:
 // id|name|the user's place (0 when unranked)|set id:1 when <data>/passes.txt holds "user|set id", else 0.
 // "/p/changelog?current=<yyyyMMdd>&from=<yyyyMMdd>" (or "test=1" for all) answers the lines of <data>/changelog.txt
@@ -87,6 +88,21 @@ namespace WebServer
                         response.OutputStream.Write(body, 0, body.Length);
                         continue;
                     }
+                    // Beatmap submission from the editor's submission window: tickets, the uploads they stand for, the forum post.
+                    if (path == "/web/osu-bmsubmit-getid2.php" || path == "/upload.php" || path == "/web/osu-bmsubmit-post2.php")
+                    {
+                        string answer = submission(context.Request, path);
+                        Console.WriteLine($"{context.Request.HttpMethod} {context.Request.Url.PathAndQuery} -> {(answer == null ? 400 : 200)}");
+                        if (answer == null)
+                        {
+                            response.StatusCode = 400;
+                            continue;
+                        }
+                        byte[] text = Encoding.UTF8.GetBytes(answer);
+                        response.OutputStream.Write(text, 0, text.Length);
+                        continue;
+                    }
+
                     if (path == "/web/osu-charts.php" || path == "/web/osu-benchmark.php" || path == "/p/changelog" || path == "/benchmarks/" || path == "/web/osu-report.php")
                     {
                         string answer = path == "/web/osu-charts.php" ? charts(context.Request.QueryString["u"])
@@ -127,10 +143,10 @@ namespace WebServer
         {
             if (path == "/infos")
                 return File.Exists(Path.Combine(dataFolder, "infos.json")) ? Path.Combine(dataFolder, "infos.json") : null;
-            Match download = Regex.Match(path, @"^/d/(\d+)n?$");
+            Match download = Regex.Match(path, @"^/d/(\d+)n?$|^/bss/(\d+)\.osz$");
             if (!download.Success)
                 return null;
-            string file = Path.Combine(dataFolder, "d", download.Groups[1].Value + ".osz");
+            string file = Path.Combine(dataFolder, "d", download.Groups[1].Value + download.Groups[2].Value + ".osz");
             return File.Exists(file) ? file : null;
         }
 
@@ -196,6 +212,72 @@ namespace WebServer
             lock (this)
                 File.AppendAllText(Path.Combine(dataFolder, "benchmarks.txt"), $"{user}|{form["s"]}|{form["f"]}|{form["r"]}|{form["c"]}|{DateTimeOffset.Now:o}|{hardware}\n");
             return "ok";
+        }
+
+        private readonly Dictionary<string, string> tickets = new Dictionary<string, string>();
+        private readonly Dictionary<string, int> submitting = new Dictionary<string, int>();
+
+        /// <summary>
+        /// Beatmap submission. POST /web/osu-bmsubmit-getid2.php?u=&p=&r= with a difficulty's .osu (r=1 for a set's first)
+        /// answers "new", the set's id (for r=1 one after the highest d/<set id>.osz, else the user's set under way), a
+        /// ticket for the set's package, one for the .osu and the package's name <set id>.osz. POST /upload.php?c=<ticket>
+        /// stores its file where the ticket stands for: the package as the set's download d/<set id>.osz, a difficulty in
+        /// bss/<set id>/ (an unknown ticket is refused). POST /web/osu-bmsubmit-post2.php (form u, p, b, subject, message,
+        /// bumprequest, complete) keeps the set's forum post as bss/<set id>.txt and answers its thread id, the set's id.
+        /// </summary>
+        private string submission(HttpListenerRequest request, string path)
+        {
+            if (request.HttpMethod != "POST")
+                return null;
+            lock (tickets)
+            {
+                if (path == "/web/osu-bmsubmit-post2.php")
+                {
+                    Dictionary<string, string> form = new StreamReader(request.InputStream, Encoding.UTF8).ReadToEnd().Split('&').Select(f => f.Split(new[] { '=' }, 2))
+                        .ToDictionary(f => Uri.UnescapeDataString(f[0].Replace('+', ' ')), f => f.Length > 1 ? Uri.UnescapeDataString(f[1].Replace('+', ' ')) : string.Empty);
+                    Directory.CreateDirectory(Path.Combine(dataFolder, "bss"));
+                    File.WriteAllText(Path.Combine(dataFolder, "bss", int.Parse(form["b"]) + ".txt"), form["subject"] + "\n" + form["message"]);
+                    return form["b"];
+                }
+
+                byte[] file = upload(request, out string name);
+                if (path == "/upload.php")
+                {
+                    if (!tickets.TryGetValue(request.QueryString["c"] ?? string.Empty, out string target))
+                        return null;
+                    Directory.CreateDirectory(Path.GetDirectoryName(target));
+                    File.WriteAllBytes(target, file);
+                    return "ok";
+                }
+
+                string user = request.QueryString["u"] ?? string.Empty;
+                if (request.QueryString["r"] == "1" || !submitting.ContainsKey(user))
+                {
+                    string[] packages = Directory.Exists(Path.Combine(dataFolder, "d")) ? Directory.GetFiles(Path.Combine(dataFolder, "d"), "*.osz") : new string[0];
+                    submitting[user] = packages.Select(p => int.TryParse(Path.GetFileNameWithoutExtension(p), out int id) ? id : 0).DefaultIfEmpty(0).Max() + 1;
+                }
+                int set = submitting[user];
+                string oszTicket = Guid.NewGuid().ToString("N"), osuTicket = Guid.NewGuid().ToString("N");
+                tickets[oszTicket] = Path.Combine(dataFolder, "d", set + ".osz");
+                tickets[osuTicket] = Path.Combine(dataFolder, "bss", set.ToString(), Path.GetFileName(name));
+                return $"new\n{set}\n{oszTicket}\n{osuTicket}\n{set}.osz";
+            }
+        }
+
+        /// <summary>
+        /// The file of a one-file multipart form, and its name.
+        /// </summary>
+        private static byte[] upload(HttpListenerRequest request, out string name)
+        {
+            MemoryStream body = new MemoryStream();
+            request.InputStream.CopyTo(body);
+            byte[] data = body.ToArray();
+            string text = Encoding.GetEncoding(28591).GetString(data);
+            string boundary = "\r\n--" + request.ContentType.Split(new[] { "boundary=" }, StringSplitOptions.None)[1].Trim('"');
+            int start = text.IndexOf("\r\n\r\n", StringComparison.Ordinal) + 4;
+            name = Regex.Match(text.Substring(0, start), "filename=\"([^\"]*)\"").Groups[1].Value;
+            int end = text.LastIndexOf(boundary, StringComparison.Ordinal);
+            return data.Skip(start).Take(end - start).ToArray();
         }
 
         private static string quote(string text) => "\"" + text.Replace("\\", "\\\\").Replace("\"", "\\\"") + "\"";

@@ -78,9 +78,9 @@ namespace osu.Forms.Editor
 
             foreach (Beatmap b in beatmaps)
             {
-                string requestURL = String.Format("http://osu.example/web/osu-bmsubmit-getid2.php?u={0}&p={1}&r={2}", HttpUtility.UrlEncode(ConfigManager.sUsername), HttpUtility.UrlEncode(ConfigManager.sPassword), isNewBeatmap ? 1 : 0);
+                string requestURL = String.Format(ConfigManager.sWebHost + "/web/osu-bmsubmit-getid2.php?u={0}&p={1}&r={2}", HttpUtility.UrlEncode(ConfigManager.sUsername), HttpUtility.UrlEncode(ConfigManager.sPassword), isNewBeatmap ? 1 : 0);
 
-                FileStream fs = File.OpenRead(b.Filename);
+                FileStream fs = File.OpenRead(b.FilenameFull);
                 byte[] bytes = new byte[fs.Length];
                 fs.Read(bytes, 0, (int)fs.Length);
                 fs.Close();
@@ -100,7 +100,7 @@ namespace osu.Forms.Editor
                     beatmapSetId = int.Parse(args[1]);
                     oszTicket = args[2];
 
-                    osuUploadTickets.Add(new UploadTicket(b.Filename, args[3]));
+                    osuUploadTickets.Add(new UploadTicket(b.FilenameFull, args[3]));
 
                     if (!IsPlainFileName(args[4])) {
                         error = "Invalid archive name received: " + args[4];
@@ -131,7 +131,7 @@ namespace osu.Forms.Editor
             if (isNewSubmission || radioFull.Checked) {
                 osuUploadTickets.Clear();
 
-                ZipConstants.DefaultCodePage = 932;
+                ZipStrings.CodePage = 932;
 
                 FastZip fz = new FastZip();
                 fz.CreateZip(oszFilename, BeatmapManager.Current.ContainingFolder, false, "[^z]+$");
@@ -198,11 +198,11 @@ namespace osu.Forms.Editor
 			newMessage += "\n[b]Difficulties Available:[/b]\n[list]";
 
 			foreach (Beatmap b in beatmaps)
-				newMessage += "[*][url=http://osu.example/web/maps/" + Path.GetFileName(b.Filename).Replace("[","%5B").Replace("]","%5D") + "]" + (b.Version.Length > 0 ? b.Version : "Normal") + "[/url] (" + Math.Round(b.DifficultyStarsRaw,2) + " stars, " + b.ObjectCount + " notes)\n";
+				newMessage += "[*][url=" + ConfigManager.sWebHost + "/web/maps/" + Path.GetFileName(b.Filename).Replace("[","%5B").Replace("]","%5D") + "]" + (b.Version.Length > 0 ? b.Version : "Normal") + "[/url] (" + Math.Round(b.DifficultyStarsRaw,2) + " stars, " + b.ObjectCount + " notes)\n";
 
 			newMessage += "[/list]\n";
-			newMessage += "\n[size=150][b]Download: [url=http://files.example/bss/" + oszFilename + "]" + beatmaps[0].Artist + " - " + beatmaps[0].Title + "[/url][/b][/size]";
-			newMessage += "\n[b]Information:[/b] [url=http://osu.example/index.php?p=song&s=" + beatmapSetId + "]Scores/Beatmap Listing[/url]";
+			newMessage += "\n[size=150][b]Download: [url=" + ConfigManager.sWebHost + "/bss/" + oszFilename + "]" + beatmaps[0].Artist + " - " + beatmaps[0].Title + "[/url][/b][/size]";
+			newMessage += "\n[b]Information:[/b] [url=" + ConfigManager.sWebHost + "/index.php?p=song&s=" + beatmapSetId + "]Scores/Beatmap Listing[/url]";
 
 			newMessage += "\n---------------\n";
 
@@ -237,7 +237,7 @@ namespace osu.Forms.Editor
 				progressBar1.Value = 100;
 			
 			download.Enabled = true;
-			download.Text = "http://files.example/bss/" + oszFilename.Replace(" ", "%20");
+			download.Text = ConfigManager.sWebHost + "/bss/" + oszFilename.Replace(" ", "%20");
 			
 			if (uploadError) {
 				if (DialogResult.Yes == MessageBox.Show(this, "Error during upload.  Retry?", "osu!", MessageBoxButtons.YesNo, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1))
@@ -263,7 +263,7 @@ namespace osu.Forms.Editor
 
 				updateStatus(String.Format("Uploading {0}...", Path.GetFileName(osuUploadTicket.Filename), osuUploadTicket.Ticket));
 
-				string requestURL = String.Format("http://files.example/upload.php?u={0}&p={1}&c={2}&of={3}&oc={4}&r={5}", 
+				string requestURL = String.Format(ConfigManager.sWebHost + "/upload.php?u={0}&p={1}&c={2}&of={3}&oc={4}&r={5}", 
                     HttpUtility.UrlEncode(ConfigManager.sUsername), HttpUtility.UrlEncode(ConfigManager.sPassword), osuUploadTicket.Ticket, 
                     HttpUtility.UrlEncode(oszFilename), oszTicket, i==0 ? 1:0);
 
@@ -361,7 +361,7 @@ namespace osu.Forms.Editor
 			updateStatus("Posted to forums!");
 
             if (checkLoad.Checked)
-                System.Diagnostics.Process.Start("http://osu.example/forum/viewtopic.php?t=" + threadId);
+                System.Diagnostics.Process.Start(ConfigManager.sWebHost + "/forum/viewtopic.php?t=" + threadId);
  
 			Close();
 		}
@@ -380,7 +380,7 @@ namespace osu.Forms.Editor
 			n.Add("bumprequest", checkBump.Checked ? "1" : "0");
 			n.Add("complete", radioButton2.Checked ? "1" : "0");
 
-			byte[] responseArray = w.UploadValues("http://osu.example/web/osu-bmsubmit-post2.php", "POST", n);
+			byte[] responseArray = w.UploadValues(ConfigManager.sWebHost + "/web/osu-bmsubmit-post2.php", "POST", n);
 
 			string[] args = System.Text.Encoding.UTF8.GetString(responseArray).Split('\n');
 
@@ -417,7 +417,7 @@ namespace osu.Forms.Editor
 
 		private void download_TextChanged(object sender, EventArgs e)
 		{
-			download.Text = "http://files.example/bss/" + oszFilename.Replace(" ", "%20");
+			download.Text = ConfigManager.sWebHost + "/bss/" + oszFilename.Replace(" ", "%20");
 		}
 
 		private void radioStandard_CheckedChanged(object sender, EventArgs e)

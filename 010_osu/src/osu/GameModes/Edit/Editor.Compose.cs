@@ -12,6 +12,7 @@ using System.Windows.Forms;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
 using osu.Audio;
+using osu.Forms.Editor;
 using osu.Graphics.Notifications;
 using osu.Input;
 using osu.Graphics.Sprites;
@@ -515,12 +516,15 @@ namespace osu.GameModes.Edit
         }
 
         /// <summary>
-        /// Saves and sends the beatmap to the beatmap server, which this client has no connection to.
+        /// Saves, then sends the beatmap's set to the beatmap server through the submission window.
         /// </summary>
         internal void Submit()
         {
             SaveFile();
-            NotificationManager.ShowMessage(@"Beatmap submission needs the beatmap server, which is not available.");
+            GameBase.MenuActive = true;
+            using (BeatmapSubmissionSystem submission = new BeatmapSubmissionSystem())
+                submission.ShowDialog(GameBase.Form);
+            GameBase.MenuActive = false;
         }
 
         /// <summary>
