@@ -1,5 +1,8 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Net;
+using System.Net.Sockets;
 using System.Linq;
 using System.Reflection;
 using System.Threading;
@@ -9,6 +12,7 @@ using Microsoft.Xna.Framework;
 using osu;
 using osu.Audio;
 using osu.Configuration;
+using osu.Forms.Editor;
 using osu.GameModes.Edit;
 using osu.GameModes.Edit.Forms;
 using osu.GameplayElements.Beatmaps;
@@ -21,7 +25,7 @@ namespace RetroGecko.Tests.Client.Edit;
 
 /// <summary>
 /// The editor's forms that nothing on its menu bar opens, made and driven as the program would: the grid line
-/// settings and the property transformer of timing points.
+/// settings, the property transformer of timing points, and the submission window that Alt+S opens.
 /// </summary>
 [Collection("Client statics")]
 public class EditorFormsTests : IDisposable
@@ -136,6 +140,66 @@ public class EditorFormsTests : IDisposable
         Assert.False(ok.Enabled);
         box(transformer, 1, "tbMultiplier").Text = "1/4";
         Assert.True(ok.Enabled);
+    }
+
+    [Fact]
+    public void ASubmissionFromTheEditorUploadsTheSetAndEndsInTheWindowsResult()
+    {
+        string data = root + "-web";
+        TcpListener free = new TcpListener(IPAddress.Loopback, 0);
+        free.Start();
+        int port = ((IPEndPoint)free.LocalEndpoint).Port;
+        free.Stop();
+        string host = ConfigManager.sWebHost;
+        bool openTopic = ConfigManager.sLoadSubmittedThread;
+        ConfigManager.sWebHost = "http://127.0.0.1:" + port;
+        ConfigManager.sLoadSubmittedThread = false;
+        BeatmapManager.BeatmapAvailable.Add(BeatmapManager.Current);
+        List<string> statuses = new List<string>();
+        int step = 0;
+        System.Windows.Forms.Timer driver = new System.Windows.Forms.Timer { Interval = 50 };
+        // The user presses Upload Files, then Submit once the files are up.
+        driver.Tick += (s, e) =>
+        {
+            BeatmapSubmissionSystem window = Application.OpenForms.OfType<BeatmapSubmissionSystem>().FirstOrDefault();
+            if (window == null)
+                return;
+            if (step == 0)
+            {
+                field<Label>(window, "status").TextChanged += (l, _) => statuses.Add(((Label)l).Text);
+                field<Button>(window, "buttonUpload").PerformClick();
+            }
+            else if (step < 600 && field<Button>(window, "buttonSubmit").Enabled)
+            {
+                step = 600;
+                field<Button>(window, "buttonSubmit").PerformClick();
+            }
+            else if (++step == 1200)
+                window.Close();
+            step = Math.Max(step, 1);
+        };
+        try
+        {
+            using WebServer.Server server = new WebServer.Server(port, data);
+            server.Start();
+            driver.Start();
+            editor.Submit();
+        }
+        finally
+        {
+            driver.Dispose();
+            ConfigManager.sWebHost = host;
+            ConfigManager.sLoadSubmittedThread = openTopic;
+            BeatmapManager.BeatmapAvailable.Clear();
+        }
+
+        Assert.Contains("Files uploaded!", statuses);
+        Assert.Equal("Posted to forums!", statuses.Last());
+        // The set's package became its download, and its post names the set.
+        using (ICSharpCode.SharpZipLib.Zip.ZipFile package = new ICSharpCode.SharpZipLib.Zip.ZipFile(Path.Combine(data, "d", "1.osz")))
+            Assert.True(package.FindEntry("map.osu", true) >= 0);
+        Assert.StartsWith("Someone - Forms\n", File.ReadAllText(Path.Combine(data, "bss", "1.txt")));
+        Directory.Delete(data, true);
     }
 }
 

@@ -1,12 +1,15 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Net;
+using System.Net.Sockets;
 using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using Microsoft.Xna.Framework;
 using osu;
 using osu.Audio;
+using osu.Configuration;
 using osu.GameModes.Play;
 using osu.GameplayElements;
 using osu.GameplayElements.Beatmaps;
@@ -45,6 +48,8 @@ public class PlayerTests : IDisposable
             else
                 OnMouseUp(e);
         }
+
+        internal void Move(int x, int y) => OnMouseMove(new MouseEventArgs(MouseButtons.Left, 1, x, y, 0));
     }
 
     // Three circles in one combo, a slider with one tick, and a circle starting a new combo.
@@ -234,6 +239,87 @@ public class PlayerTests : IDisposable
         finally
         {
             MouseManager.OnClick -= click;
+        }
+    }
+
+    [Fact]
+    public void APassedPlayIsSubmittedAndSongSelectsOnlineRankingListsItAfterARestart()
+    {
+        string data = Path.Combine(root, "web");
+        Directory.CreateDirectory(data);
+        File.WriteAllText(Path.Combine(data, "beatmaps.txt"), BeatmapManager.Current.BeatmapChecksum + "|501|50|1\n");
+        TcpListener free = new TcpListener(IPAddress.Loopback, 0);
+        free.Start();
+        int port = ((IPEndPoint)free.LocalEndpoint).Port;
+        free.Stop();
+        string host = ConfigManager.sWebHost;
+        ConfigManager.sWebHost = "http://127.0.0.1:" + port;
+        GameBase.User.Name = "player";
+        List<Score> onlineScores(Beatmap beatmap)
+        {
+            bool got = false;
+            beatmap.OnGotOnlineScores += _ => got = true;
+            beatmap.GetOnlineScores();
+            for (int i = 0; i < 500 && !got; i++)
+            {
+                Thread.Sleep(10);
+                GameBase.Scheduler.Update();
+            }
+            return beatmap.OnlineScores;
+        }
+        try
+        {
+            using WebServer.Server server = new WebServer.Server(port, data);
+            server.Start();
+            // Song select's online ranking finds the map ranked, with no scores yet.
+            Assert.Empty(onlineScores(BeatmapManager.Current));
+            Assert.Equal(SubmissionStatus.Ranked, BeatmapManager.Current.submissionStatus);
+
+            // The player clicks each circle and the slider's head at its time and follows the slider's ball.
+            start();
+            int[][] clicks = { new[] { 100, 100, 600 }, new[] { 200, 100, 900 }, new[] { 300, 100, 1200 }, new[] { 100, 250, 1500 }, new[] { 400, 300, 2500 } };
+            int next = 0;
+            bool down = false;
+            DateTime until = DateTime.Now.AddSeconds(15);
+            while (GameBase.FadeState != FadeStates.Out && DateTime.Now < until)
+            {
+                AudioEngine.Update();
+                int time = AudioEngine.Time;
+                Vector2 at = next < clicks.Length ? new Vector2(clicks[next][0], clicks[next][1]) : Vector2.Zero;
+                if (time >= 1500 && time <= 2200)
+                    at = new Vector2(100 + 200 * (time - 1500) / 714f, 250);
+                at = GameBase.GamefieldToDisplay(at);
+                if (next < clicks.Length && time >= clicks[next][2])
+                {
+                    window.Mouse((int)at.X, (int)at.Y, down = true);
+                    next++;
+                }
+                else if (down && (time < 1500 || time > 2220))
+                    window.Mouse((int)at.X, (int)at.Y, down = false);
+                else
+                    window.Move((int)at.X, (int)at.Y);
+                InputManager.UpdateFrame();
+                player.Update(new GameTime());
+                GameBase.Scheduler.Update();
+                Thread.Sleep(5);
+            }
+            Score played = Player.currentScore;
+            Assert.True(played.pass);
+            player.Dispose();
+            player = null;
+            for (int i = 0; i < 500 && !File.Exists(Path.Combine(data, "scores.txt")); i++)
+                Thread.Sleep(10);
+
+            // After a restart the map's online ranking lists the play as the player made it.
+            BeatmapManager.ProcessBeatmaps();
+            Score online = Assert.Single(onlineScores(BeatmapManager.BeatmapAvailable.Find(b => b.Title == "Auto")));
+            Assert.Equal(new object[] { "player", played.totalScore, played.maxCombo, played.count300, played.count100, played.countMiss, true },
+                new object[] { online.playerName, online.totalScore, online.maxCombo, online.count300, online.count100, online.countMiss, online.isOnline });
+        }
+        finally
+        {
+            ConfigManager.sWebHost = host;
+            GameBase.User.Name = string.Empty;
         }
     }
 }

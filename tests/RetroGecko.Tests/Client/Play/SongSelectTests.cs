@@ -90,13 +90,17 @@ public class SongSelectTests : IDisposable
     }
 
     [Fact]
-    public void RightClickingALocalScoreOpensTheScoreDialogWhichExportsItsReplayAndDeletesIt()
+    public void RightClickingALocalScoreKeptBeforeARestartOpensTheScoreDialogWhichExportsItsReplayWithItsFramesAndDeletesIt()
     {
         ScoreManager.InitializeScoreManager();
         BeatmapManager.Current = BeatmapManager.BeatmapAvailable.Find(b => b.Title == "Alpha Song");
         Score score = new Score(BeatmapManager.Current.BeatmapChecksum, "tester", 1000, 10) { date = new DateTime(2020, 1, 1) };
         score.replay.Add(new osu_common.Bancho.Objects.bReplayFrame(100, 1, 2, osu_common.Bancho.Objects.pButtonState.Left1));
         ScoreManager.NewScore(score, false);
+        // A restart reads the kept scores back without their frames.
+        ScoreManager.InitializeScoreManager();
+        score = Assert.Single(BeatmapManager.Current.Scores);
+        Assert.Empty(score.replay);
         GameBase.RunningGameMode = select;
         select.ShowScores(false);
 
@@ -116,6 +120,9 @@ public class SongSelectTests : IDisposable
         string[] replays = Directory.GetFiles(Path.Combine(root, "Replays"), "*.osr");
         Assert.Single(replays);
         Assert.Contains("tester", Path.GetFileName(replays[0]));
+        // The export holds the frames of the replay kept with the score.
+        osu_common.Bancho.Objects.bReplayFrame frame = Assert.Single(ScoreManager.ReadReplayFromFile(replays[0]).replay);
+        Assert.Equal(new object[] { 100, 1f, 2f, osu_common.Bancho.Objects.pButtonState.Left1 }, new object[] { frame.time, frame.mouseX, frame.mouseY, frame.buttonState });
 
         choose("Delete score");
         Assert.Empty(BeatmapManager.Current.Scores);

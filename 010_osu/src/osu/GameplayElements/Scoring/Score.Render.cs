@@ -1,15 +1,14 @@
 /*
  * What replay rendering and analysis ask of a score: its replay as stored (the frames, deflated: a local score's
- * replay is kept in Data/r/<beatmap checksum>-<date ticks>.osr when the score is kept), the random seed the play
- * ran with, a downloaded score's online id and HP graph, the replay file it writes, and a checksum that names the
- * score's analysis file.
+ * replay is kept in Data/r/<beatmap checksum>-<date ticks>.osr of the user folder, beside scores.db, when the score
+ * is kept), the random seed the play ran with, a downloaded score's online id and HP graph, the replay file it
+ * writes, and a checksum that names the score's analysis file.
  */
 using System.Collections.Generic;
 using System.IO;
 using System.IO.Compression;
 using System.Security.Cryptography;
 using System.Text;
-using osu.Constants;
 using osu_common.Bancho.Objects;
 
 namespace osu.GameplayElements.Scoring
@@ -32,7 +31,7 @@ namespace osu.GameplayElements.Scoring
         /// <summary>
         /// Where the replay of a kept local score lies.
         /// </summary>
-        internal string LocalReplayPath => Path.Combine(General.exeDirectory, @"Data", @"r", fileChecksum + @"-" + date.Ticks + @".osr");
+        internal string LocalReplayPath => Path.Combine(OsuMain.UserPath, @"Data", @"r", fileChecksum + @"-" + date.Ticks + @".osr");
 
         /// <summary>
         /// Reads the stored replay of a local score, as it is stored.
