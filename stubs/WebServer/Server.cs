@@ -1,6 +1,7 @@
 // Stand-in for the game's web server: answers the paths the client requests from its web host
 // (ConfigManager.sWebHost) with the files kept in a data folder. "/d/<set id>" (and "/d/<set id>n", the
-// set without its video) is the beatmap set download: the package <data>/d/<set id>.osz.
+// set without its video) is the beatmap set download: the package <data>/d/<set id>.osz ("/bss/<set id>.osz" too, the
+// download place the submission window shows).
 // "/web/osu-charts.php?u=<name>" lists <data>/charts.txt (id|name|ranked users|set ids) as the user sees it:
 // id|name|the user's place (0 when unranked)|set id:1 when <data>/passes.txt holds "user|set id", else 0.
 // "/p/changelog?current=<yyyyMMdd>&from=<yyyyMMdd>" (or "test=1" for all) answers the lines of <data>/changelog.txt
@@ -11,7 +12,8 @@
 // POST "/web/osu-report.php" (form u, p, t, r, c, m) appends a player's report to <data>/reports.txt.
 // "/api/..." is the web API of the beatmap ranking panel, as the user in the X-User-Id/X-User-Name headers:
 // <data>/beatmaps.txt (checksum|beatmap id|set id|status), sets.txt (set id|offset|language|genre|tags|display
-// title), nominations.txt (set id|user id|user name) and scores.txt (a beatmap's scores); see api().
+// title), nominations.txt (set id|user id|user name) and scores.txt (a beatmap's scores, to which a score POSTed to
+// /api/beatmaps/<id>/scores is added); see api().
 // "/oauth/..." and "/api/v2/..." are the sign-in and the web API v2 (see lazer()), over users.txt (id|name|global rank|pp|
 // accuracy|play count|ranked score|total score|level), beatmaps.txt and scores.txt.
 using System;
@@ -86,6 +88,21 @@ namespace WebServer
                         response.OutputStream.Write(body, 0, body.Length);
                         continue;
                     }
+                    // Beatmap submission from the editor's submission window: tickets, the uploads they stand for, the forum post.
+                    if (path == "/web/osu-bmsubmit-getid2.php" || path == "/upload.php" || path == "/web/osu-bmsubmit-post2.php")
+                    {
+                        string answer = submission(context.Request, path);
+                        Console.WriteLine($"{context.Request.HttpMethod} {context.Request.Url.PathAndQuery} -> {(answer == null ? 400 : 200)}");
+                        if (answer == null)
+                        {
+                            response.StatusCode = 400;
+                            continue;
+                        }
+                        byte[] text = Encoding.UTF8.GetBytes(answer);
+                        response.OutputStream.Write(text, 0, text.Length);
+                        continue;
+                    }
+
                     if (path == "/web/osu-charts.php" || path == "/web/osu-benchmark.php" || path == "/p/changelog" || path == "/benchmarks/" || path == "/web/osu-report.php")
                     {
                         string answer = path == "/web/osu-charts.php" ? charts(context.Request.QueryString["u"])
@@ -126,10 +143,10 @@ namespace WebServer
         {
             if (path == "/infos")
                 return File.Exists(Path.Combine(dataFolder, "infos.json")) ? Path.Combine(dataFolder, "infos.json") : null;
-            Match download = Regex.Match(path, @"^/d/(\d+)n?$");
+            Match download = Regex.Match(path, @"^/d/(\d+)n?$|^/bss/(\d+)\.osz$");
             if (!download.Success)
                 return null;
-            string file = Path.Combine(dataFolder, "d", download.Groups[1].Value + ".osz");
+            string file = Path.Combine(dataFolder, "d", download.Groups[1].Value + download.Groups[2].Value + ".osz");
             return File.Exists(file) ? file : null;
         }
 
@@ -197,6 +214,72 @@ namespace WebServer
             return "ok";
         }
 
+        private readonly Dictionary<string, string> tickets = new Dictionary<string, string>();
+        private readonly Dictionary<string, int> submitting = new Dictionary<string, int>();
+
+        /// <summary>
+        /// Beatmap submission. POST /web/osu-bmsubmit-getid2.php?u=&p=&r= with a difficulty's .osu (r=1 for a set's first)
+        /// answers "new", the set's id (for r=1 one after the highest d/<set id>.osz, else the user's set under way), a
+        /// ticket for the set's package, one for the .osu and the package's name <set id>.osz. POST /upload.php?c=<ticket>
+        /// stores its file where the ticket stands for: the package as the set's download d/<set id>.osz, a difficulty in
+        /// bss/<set id>/ (an unknown ticket is refused). POST /web/osu-bmsubmit-post2.php (form u, p, b, subject, message,
+        /// bumprequest, complete) keeps the set's forum post as bss/<set id>.txt and answers its thread id, the set's id.
+        /// </summary>
+        private string submission(HttpListenerRequest request, string path)
+        {
+            if (request.HttpMethod != "POST")
+                return null;
+            lock (tickets)
+            {
+                if (path == "/web/osu-bmsubmit-post2.php")
+                {
+                    Dictionary<string, string> form = new StreamReader(request.InputStream, Encoding.UTF8).ReadToEnd().Split('&').Select(f => f.Split(new[] { '=' }, 2))
+                        .ToDictionary(f => Uri.UnescapeDataString(f[0].Replace('+', ' ')), f => f.Length > 1 ? Uri.UnescapeDataString(f[1].Replace('+', ' ')) : string.Empty);
+                    Directory.CreateDirectory(Path.Combine(dataFolder, "bss"));
+                    File.WriteAllText(Path.Combine(dataFolder, "bss", int.Parse(form["b"]) + ".txt"), form["subject"] + "\n" + form["message"]);
+                    return form["b"];
+                }
+
+                byte[] file = upload(request, out string name);
+                if (path == "/upload.php")
+                {
+                    if (!tickets.TryGetValue(request.QueryString["c"] ?? string.Empty, out string target))
+                        return null;
+                    Directory.CreateDirectory(Path.GetDirectoryName(target));
+                    File.WriteAllBytes(target, file);
+                    return "ok";
+                }
+
+                string user = request.QueryString["u"] ?? string.Empty;
+                if (request.QueryString["r"] == "1" || !submitting.ContainsKey(user))
+                {
+                    string[] packages = Directory.Exists(Path.Combine(dataFolder, "d")) ? Directory.GetFiles(Path.Combine(dataFolder, "d"), "*.osz") : new string[0];
+                    submitting[user] = packages.Select(p => int.TryParse(Path.GetFileNameWithoutExtension(p), out int id) ? id : 0).DefaultIfEmpty(0).Max() + 1;
+                }
+                int set = submitting[user];
+                string oszTicket = Guid.NewGuid().ToString("N"), osuTicket = Guid.NewGuid().ToString("N");
+                tickets[oszTicket] = Path.Combine(dataFolder, "d", set + ".osz");
+                tickets[osuTicket] = Path.Combine(dataFolder, "bss", set.ToString(), Path.GetFileName(name));
+                return $"new\n{set}\n{oszTicket}\n{osuTicket}\n{set}.osz";
+            }
+        }
+
+        /// <summary>
+        /// The file of a one-file multipart form, and its name.
+        /// </summary>
+        private static byte[] upload(HttpListenerRequest request, out string name)
+        {
+            MemoryStream body = new MemoryStream();
+            request.InputStream.CopyTo(body);
+            byte[] data = body.ToArray();
+            string text = Encoding.GetEncoding(28591).GetString(data);
+            string boundary = "\r\n--" + request.ContentType.Split(new[] { "boundary=" }, StringSplitOptions.None)[1].Trim('"');
+            int start = text.IndexOf("\r\n\r\n", StringComparison.Ordinal) + 4;
+            name = Regex.Match(text.Substring(0, start), "filename=\"([^\"]*)\"").Groups[1].Value;
+            int end = text.LastIndexOf(boundary, StringComparison.Ordinal);
+            return data.Skip(start).Take(end - start).ToArray();
+        }
+
         private static string quote(string text) => "\"" + text.Replace("\\", "\\\\").Replace("\"", "\\\"") + "\"";
 
         /// <summary>
@@ -236,7 +319,8 @@ namespace WebServer
         /// <summary>
         /// The web API: GET /beatmaps/lookup?checksum= (a beatmap's id, set and status); GET /beatmaps/<id>/scores (its
         /// scores from scores.txt: beatmap id|score id|user id|user name|mode|mods|total score|max combo|300|100|50|miss|
-        /// geki|katu|passed|perfect|submitted at, true/false and ISO dates as JSON takes them); GET /beatmapsets/<id> (its
+        /// geki|katu|passed|perfect|submitted at, true/false and ISO dates as JSON takes them); POST /beatmaps/<id>/scores
+        /// (a submitted score, kept there; answers its id); GET /beatmapsets/<id> (its
         /// offset, language, genre, tags and display title); GET, POST and DELETE /beatmapsets/<id>/nominations (list,
         /// nominate once per user, reset); POST /beatmapsets/<id>/status {"status"} (every beatmap of the set) and
         /// /metadata {"offset","tags","language","genre","display_title"}. Errors answer {"details"}.
@@ -258,6 +342,19 @@ namespace WebServer
                 json = "{\"scores\":[" + string.Join(",", table("scores.txt", 17).Where(r => r[0] == scores.Groups[1].Value).Select(r =>
                     $"{{\"id\":{r[1]},\"user\":{{\"id\":{r[2]},\"name\":{quote(r[3])}}},\"mode\":{r[4]},\"mods\":{r[5]},\"total_score\":{r[6]},\"max_combo\":{r[7]}," +
                     $"\"n300\":{r[8]},\"n100\":{r[9]},\"n50\":{r[10]},\"nMiss\":{r[11]},\"nGeki\":{r[12]},\"nKatu\":{r[13]},\"passed\":{r[14]},\"perfect\":{r[15]},\"submitted_at\":{quote(r[16])}}}")) + "]}";
+                return 200;
+            }
+
+            // A submitted score joins the map's scores as the user of the headers made it, numbered after the last one.
+            if (scores.Success && request.HttpMethod == "POST")
+            {
+                XElement score = body(request);
+                List<string[]> kept = table("scores.txt", 17);
+                int id = kept.Count == 0 ? 1 : kept.Max(r => int.Parse(r[1])) + 1;
+                kept.Add(new[] { scores.Groups[1].Value, id.ToString(), userId, clean(user) }.Concat(new[] { "mode", "mods", "total_score", "max_combo",
+                    "n300", "n100", "n50", "nMiss", "nGeki", "nKatu", "passed", "perfect", "submitted_at" }.Select(field => clean(score.Element(field).Value))).ToArray());
+                save("scores.txt", kept);
+                json = $"{{\"id\":{id}}}";
                 return 200;
             }
 
