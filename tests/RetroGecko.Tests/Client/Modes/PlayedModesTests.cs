@@ -276,6 +276,10 @@ public class PlayedModesTests : IDisposable
         HitObjectManagerMania hom = new HitObjectManagerMania(false);
         hom.LoadFile();
         Assert.Equal(new[] { 0, 1, 2, 3, 1, 0, 3 }, hom.hitObjects.ConvertAll(h => (int)((HitCircleMania)h).Column));
+        // On a shown stage, the default skin's own note art is blank: a note is the placeholder bar.
+        HitObjectManagerMania shown = new HitObjectManagerMania();
+        shown.LoadFile();
+        Assert.Same(GameBase.WhitePixel, ((HitCircleMania)shown.hitObjects[0]).s_note.Texture);
         HitCircleManiaLong hold = Assert.IsType<HitCircleManiaLong>(hom.hitObjects[4]);
 
         // Pressed 10 ms late and let go 200 ms before the end: a 50.

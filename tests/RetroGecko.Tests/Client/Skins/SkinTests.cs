@@ -5,6 +5,9 @@ using System.IO;
 using System.Threading;
 using osu;
 using osu.Configuration;
+using Microsoft.Xna.Framework;
+using osu.GameplayElements;
+using osu.GameplayElements.HitObjects.Osu;
 using osu.Graphics;
 using osu.Graphics.Skinning;
 using osu.Jobs;
@@ -78,6 +81,29 @@ public class SkinTests : IDisposable
         // What the skin leaves out comes from the default skin, or is transparent.
         Assert.Equal(new Color(81, 212, 255), SkinManager.LoadColour("CrossMenuTopColour", false));
         Assert.Equal(0, SkinManager.LoadColour("SliderTrackOverride", true).A);
+    }
+
+    [Fact]
+    public void HitCirclesDrawTheSkinsArtAndAPlaceholderWhereItHasNone()
+    {
+        image("hitcircle@2x.png", 256, 256);
+        image("hitcircleoverlay.png", 128, 128);
+        select("[General]\nName: Blue\n");
+
+        HitCircleOsu circle = new HitCircleOsu(new Vector2(100, 100), 1000, true);
+        Assert.Same(SkinManager.Load("hitcircle"), circle.SpriteHitCircle.Texture);
+        // A circle's art is 128 pixels (256 at twice the resolution) across its diameter.
+        Assert.Equal(HitObjectManager.HitObjectRadius * 2, circle.SpriteHitCircle.CurrentScale * 128, 3);
+        Assert.Contains(circle.SpriteHitCircleOverlay, circle.Sprites);
+        // This skin has no approach circle: the placeholder square of the circle's size closes in.
+        Assert.Same(GameBase.WhitePixel, circle.SpriteApproachCircle.Texture);
+
+        // The default skin's own art is blank: placeholders, and no overlay.
+        ConfigManager.sSkin = "Default";
+        SkinManager.LoadSkin(true);
+        circle = new HitCircleOsu(new Vector2(100, 100), 1000, true);
+        Assert.Same(GameBase.WhitePixel, circle.SpriteHitCircle.Texture);
+        Assert.Null(circle.SpriteHitCircleOverlay);
     }
 
     [Fact]

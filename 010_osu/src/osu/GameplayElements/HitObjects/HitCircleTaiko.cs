@@ -1,8 +1,8 @@
 /*
  * A drum hit of the taiko mode: a don (red), or a kat (blue) when it sounds a whistle or clap, big with a
- * finish. It scrolls to the hit point with the others (HitFactoryTaiko) and is hit by time alone: a press
+ * finish, drawn with the skin's hitcircle. It scrolls to the hit point with the others (HitFactoryTaiko) and is hit by time alone: a press
  * of the left button (the first and third key) hits a don, of the right button (the second and fourth) a
- * kat, judged by how far from its time it comes; the wrong button misses it. Its art is a blank placeholder.
+ * kat, judged by how far from its time it comes; the wrong button misses it.
  */
 using System;
 using Microsoft.Xna.Framework;
@@ -20,7 +20,7 @@ namespace osu.GameplayElements.HitObjects
             : base(startPosition, startTime, newCombo, soundType, comboOffset)
         {
             float size = HitObjectManager.HitObjectRadius * ((SoundType & HitObjectSoundType.Finish) > 0 ? 2.8f : 2);
-            Sprites.Add(HitCircleOsu.CreateSprite(Position, size, StartTime, 0.6f));
+            Sprites.Add(HitCircleOsu.CreateSprite(@"hitcircle", Position, size, StartTime, 0.6f));
             SetColour(Kat ? new Color(68, 141, 171) : new Color(235, 69, 44));
         }
 

@@ -1,11 +1,12 @@
 /*
  * A slider made from its head alone, whose mode lays out the rest (a drum roll): the factory then sets its
- * points, repeats, length and manager and calls UpdateCalculations. The ball and its follow circle are
- * sprites such a mode may move. StartIsHit tells that the head needs no click of its own.
+ * points, repeats, length and manager and calls UpdateCalculations. The ball and its follow circle (the
+ * skin's sliderb0 and sliderfollowcircle) are sprites such a mode may move. StartIsHit tells that the head
+ * needs no click of its own.
  */
 using System.Collections.Generic;
 using Microsoft.Xna.Framework;
-using Microsoft.Xna.Framework.Graphics;
+using osu.GameplayElements.HitObjects.Osu;
 using osu.Graphics.Sprites;
 
 namespace osu.GameplayElements.HitObjects
@@ -28,8 +29,8 @@ namespace osu.GameplayElements.HitObjects
             SegmentCount = 1;
             sliderCurvePoints = new List<Vector2> { startPosition };
             SoundTypeList = new List<HitObjectSoundType>();
-            sliderBall = new pSprite(GameBase.WhitePixel, FieldTypes.Gamefield, OriginTypes.Centre, ClockTypes.Audio, startPosition, 0.6f, false, Color.White);
-            sliderFollower = new pSprite(GameBase.WhitePixel, FieldTypes.Gamefield, OriginTypes.Centre, ClockTypes.Audio, startPosition, 0.59f, false, Color.White);
+            sliderBall = HitCircleOsu.CreateSprite(@"sliderb0", startPosition, HitObjectManager.HitObjectRadius * 2, startTime, 0.6f);
+            sliderFollower = HitCircleOsu.CreateSprite(@"sliderfollowcircle", startPosition, HitObjectManager.HitObjectRadius * 2, startTime, 0.59f);
         }
 
         /// <summary>

@@ -19,7 +19,7 @@ namespace osu.GameplayElements.HitObjects
         internal Spinner(int startTime, int endTime, HitObjectSoundType soundType, bool editor)
             : this(startTime, endTime, soundType)
         {
-            spriteCircle = HitCircleOsu.CreateSprite(Position, 200, StartTime, 0.6f);
+            spriteCircle = HitCircleOsu.CreateSprite(@"spinner-circle", Position, 200, StartTime, 0.6f, 200);
             spriteCircle.CurrentColour = new Color(80, 80, 120);
             spriteCircle.CurrentAlpha = 0;
             spriteCircle.Transformations.Add(new Transformation(TransformationType.Fade, 1, 0, EndTime, EndTime + 150));

@@ -1,7 +1,7 @@
 /*
  * A fruit of the fruits mode: it falls from the top of the field to the catcher's line, which it reaches at
  * its time, and is caught (ValidHit, set by whoever judges it) when the catcher stands under it then. A caught
- * fruit is a 300, one that falls past a miss. The fruit art is a blank placeholder.
+ * fruit is a 300, one that falls past a miss. Its art is the skin's fruit-<kind>.
  */
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
@@ -31,7 +31,7 @@ namespace osu.GameplayElements.HitObjects.Fruits
         {
             Fruit = fruit;
             float size = HitObjectManager.HitObjectRadius * 2;
-            pSprite p = HitCircleOsu.CreateSprite(new Vector2(Position.X, -size), size, StartTime, 0.6f);
+            pSprite p = HitCircleOsu.CreateSprite(@"fruit-" + fruit, new Vector2(Position.X, -size), size, StartTime, 0.6f);
             int fallTime = HitObjectManager.PreEmpt;
             float below = 384 + size - Catcher.Y;
             p.Transformations.Add(new Transformation(new Vector2(Position.X, -size), Position, StartTime - fallTime, StartTime));

@@ -1,14 +1,15 @@
 /*
  * A mania note: a tap in a column, judged by how far the key press was from its time against the
  * manager's windows (300g, 300, 200 as 100k, 100, 50); a note not pressed is a miss. It falls down its
- * column (the manager moves its sprite) and leaves the stage once judged. Without skin art the note is
- * a bar of the column's width.
+ * column (the manager moves its sprite) and leaves the stage once judged. Without skin or beatmap art
+ * (the game's own is blank) the note is a bar of the column's width.
  */
 using System;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using osu.GameModes.Play.Rulesets.Mania;
 using osu.Graphics;
+using osu.Graphics.Skinning;
 using osu.Graphics.Sprites;
 
 namespace osu.GameplayElements.HitObjects.Mania
@@ -45,7 +46,7 @@ namespace osu.GameplayElements.HitObjects.Mania
         {
             StageMania stage = Column.Host;
             pTexture texture = stage.Skin.Load(imageName, defaultName, stage.SkinSource);
-            bool art = texture != null && texture != TextureManager.Placeholder;
+            bool art = texture != null && texture.Source != SkinSource.Osu;
             pSprite sprite = new pSprite(art ? texture : GameBase.WhitePixel, FieldTypes.NativeFullscreen, stage.FlipOrigin(OriginTypes.BottomLeft), ClockTypes.Audio, new Vector2(Column.Left, -100), 0.7f, false, art ? Color.White : new Color(200, 220, 255));
             sprite.VectorScale = art ? new Vector2(Column.Width * 1.6f / texture.Width, Column.Width * 1.6f / texture.Width) : new Vector2(Column.Width * 1.6f, height * 1.6f);
             sprite.FlipVertical = stage.UpsideDown;

@@ -1,10 +1,13 @@
 /*
  * A circle of the standard mode on screen: the circle fades in as its approach circle closes on it over
- * the pre-empt time, and fades when it is judged or its hit window has passed. The circle and approach
- * art are blank placeholders in the combo colour.
+ * the pre-empt time, and fades when it is judged or its hit window has passed. The circle, its overlay and
+ * the approach circle are the skin's (or the beatmap's) hitcircle, hitcircleoverlay and approachcircle;
+ * where neither has one, a blank placeholder square stands for it (none for the overlay).
  */
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
+using osu.Graphics;
+using osu.Graphics.Skinning;
 using osu.Graphics.Sprites;
 
 namespace osu.GameplayElements.HitObjects.Osu
@@ -13,6 +16,7 @@ namespace osu.GameplayElements.HitObjects.Osu
     {
         internal pSprite SpriteHitCircle;
         internal pSprite SpriteApproachCircle;
+        internal pSprite SpriteHitCircleOverlay;
 
         internal HitCircleOsu(Vector2 startPosition, int startTime, bool newCombo)
             : this(startPosition, startTime, newCombo, HitObjectSoundType.Normal, 0)
@@ -28,25 +32,49 @@ namespace osu.GameplayElements.HitObjects.Osu
             : base(startPosition, startTime, newCombo, soundType, comboOffset)
         {
             float diameter = HitObjectManager.HitObjectRadius * 2;
-            SpriteHitCircle = CreateSprite(Position, diameter, StartTime, 0.6f);
-            SpriteHitCircle.Transformations.Add(new Transformation(TransformationType.Fade, 1, 0, StartTime + HitObjectManager.hitWindow50, StartTime + HitObjectManager.hitWindow50 + 150));
+            SpriteHitCircle = CreateSprite(@"hitcircle", Position, diameter, StartTime, 0.6f);
+            SpriteHitCircle.Transformations.Add(fadeOut());
 
-            SpriteApproachCircle = CreateSprite(Position, diameter, StartTime, 0.59f);
-            SpriteApproachCircle.Transformations.Add(new Transformation(TransformationType.Scale, diameter * 3, diameter, StartTime - HitObjectManager.PreEmpt, StartTime));
+            SpriteApproachCircle = CreateSprite(@"approachcircle", Position, diameter, StartTime, 0.59f);
+            float scale = SpriteApproachCircle.CurrentScale;
+            SpriteApproachCircle.Transformations.Add(new Transformation(TransformationType.Scale, scale * 3, scale, StartTime - HitObjectManager.PreEmpt, StartTime));
             SpriteApproachCircle.Transformations.Add(new Transformation(TransformationType.Fade, 0.4f, 0, StartTime, StartTime + 50));
 
             Sprites.Add(SpriteApproachCircle);
             Sprites.Add(SpriteHitCircle);
+
+            if (SkinArt(@"hitcircleoverlay") != null)
+            {
+                SpriteHitCircleOverlay = CreateSprite(@"hitcircleoverlay", Position, diameter, StartTime, 0.6f + 1e-7f);
+                SpriteHitCircleOverlay.Transformations.Add(fadeOut());
+                Sprites.Add(SpriteHitCircleOverlay);
+            }
+        }
+
+        private Transformation fadeOut()
+        {
+            return new Transformation(TransformationType.Fade, 1, 0, StartTime + HitObjectManager.hitWindow50, StartTime + HitObjectManager.hitWindow50 + 150);
         }
 
         /// <summary>
-        /// A placeholder square of the given size on the gamefield that fades in over the approach to startTime;
-        /// earlier objects lie above later ones.
+        /// The current beatmap's or skin's image of that name; null where neither has one (the game's own art
+        /// is blank).
         /// </summary>
-        internal static pSprite CreateSprite(Vector2 position, float size, int startTime, float depth)
+        internal static pTexture SkinArt(string name)
         {
-            pSprite p = new pSprite(GameBase.WhitePixel, FieldTypes.Gamefield, OriginTypes.Centre, ClockTypes.Audio, position, depth - startTime / 1e9f, false, Color.White);
-            p.CurrentScale = size;
+            return SkinManager.Load(name, SkinSource.Beatmap | SkinSource.Skin);
+        }
+
+        /// <summary>
+        /// A sprite of the given size on the gamefield that fades in over the approach to startTime; earlier
+        /// objects lie above later ones. It shows the skin's image of that name, whose artSize pixels (128 for
+        /// a circle's art) span the size, or else a placeholder square.
+        /// </summary>
+        internal static pSprite CreateSprite(string name, Vector2 position, float size, int startTime, float depth, float artSize = 128)
+        {
+            pTexture art = SkinArt(name);
+            pSprite p = new pSprite(art ?? GameBase.WhitePixel, FieldTypes.Gamefield, OriginTypes.Centre, ClockTypes.Audio, position, depth - startTime / 1e9f, false, Color.White);
+            p.CurrentScale = art != null ? size / artSize : size;
             p.CurrentAlpha = 0;
             p.Transformations.Add(new Transformation(TransformationType.Fade, 0, 1, startTime - HitObjectManager.PreEmpt, startTime - HitObjectManager.PreEmpt + 400));
             return p;

@@ -1,7 +1,7 @@
 /*
  * A slider of the standard mode on screen: its body is drawn along the path by the slider renderer the
  * program picks for the back-end (ValbetraSliderRendererGL where GLSL runs), its head a slider start
- * circle, and the follower ball moves along the path once per pass, which is also the path autoplay follows.
+ * circle, and the follower ball (the skin's sliderb0) moves along the path once per pass, which is also the path autoplay follows.
  */
 using System.Collections.Generic;
 using Microsoft.Xna.Framework;
@@ -23,7 +23,7 @@ namespace osu.GameplayElements.HitObjects.Osu
             sliderStartCircle = new HitCircleSliderStart(Position, StartTime, newCombo, soundTypes != null && soundTypes.Count > 0 ? soundTypes[0] : soundType, comboOffset);
 
             float radius = HitObjectManager.HitObjectRadius;
-            sliderFollower = HitCircleOsu.CreateSprite(Position, radius * 2, StartTime, 0.58f);
+            sliderFollower = HitCircleOsu.CreateSprite(@"sliderb0", Position, radius * 2, StartTime, 0.58f);
             sliderFollower.Transformations.Clear();
             sliderFollower.Transformations.Add(new Transformation(TransformationType.Fade, 1, 1, StartTime, EndTime));
             sliderFollower.Transformations.Add(new Transformation(TransformationType.Fade, 1, 0, EndTime, EndTime + 100));

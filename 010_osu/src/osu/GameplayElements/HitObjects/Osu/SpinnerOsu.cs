@@ -1,6 +1,6 @@
 /*
- * A spinner of the standard mode on screen: a placeholder disc in the centre of the field that turns while
- * it is spun.
+ * A spinner of the standard mode on screen: a disc in the centre of the field that turns while it is spun,
+ * the skin's spinner-circle at its own size, or a placeholder square.
  */
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
@@ -15,7 +15,7 @@ namespace osu.GameplayElements.HitObjects.Osu
         internal SpinnerOsu(int startTime, int endTime, HitObjectSoundType soundType)
             : base(startTime, endTime, soundType)
         {
-            SpriteCircle = HitCircleOsu.CreateSprite(Position, 300, StartTime, 0.6f);
+            SpriteCircle = HitCircleOsu.CreateSprite(@"spinner-circle", Position, 300, StartTime, 0.6f, 300);
             SpriteCircle.CurrentColour = new Color(80, 80, 120);
             SpriteCircle.CurrentAlpha = 0;
             SpriteCircle.Transformations.Add(new Transformation(TransformationType.Fade, 1, 0, EndTime, EndTime + 150));

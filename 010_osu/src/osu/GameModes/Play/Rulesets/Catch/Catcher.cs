@@ -1,8 +1,9 @@
 /*
  * The catcher of the fruits mode: it walks along its line near the bottom of the field, left and right with
  * the arrow keys, twice as fast with Shift held, and catches what falls within half its width of its centre.
- * It is as wide as 106 units at a middle circle size, narrower for smaller circles. Its art is a blank
- * placeholder. In a replay it follows the replay's cursor.
+ * It is as wide as 106 units at a middle circle size, narrower for smaller circles. Its art is the skin's
+ * fruit-catcher-galdarex, the plate on the line, or a placeholder bar. In a replay it follows the replay's
+ * cursor.
  */
 using System;
 using Microsoft.Xna.Framework;
@@ -10,6 +11,8 @@ using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using osu.Audio;
 using osu.GameplayElements;
+using osu.GameplayElements.HitObjects.Osu;
+using osu.Graphics;
 using osu.Graphics.Sprites;
 using osu.Input;
 using osu.Input.Handlers;
@@ -39,9 +42,10 @@ namespace osu.GameModes.Play.Rulesets.Catch
         {
             if (Sprite == null)
             {
-                Sprite = new pSprite(GameBase.WhitePixel, FieldTypes.Gamefield, OriginTypes.Centre, ClockTypes.Audio, new Vector2(X, Y), 0.8f, true, Color.White);
+                pTexture art = HitCircleOsu.SkinArt(@"fruit-catcher-galdarex");
+                Sprite = new pSprite(art ?? GameBase.WhitePixel, FieldTypes.Gamefield, art != null ? OriginTypes.TopCentre : OriginTypes.Centre, ClockTypes.Audio, new Vector2(X, Y), 0.8f, true, Color.White);
                 Sprite.UseVectorScale = true;
-                Sprite.VectorScale = new Vector2(Width, 12);
+                Sprite.VectorScale = art != null ? new Vector2(Width * art.DpiScale / art.Width) : new Vector2(Width, 12);
                 spriteManager.Add(Sprite);
             }
 
