@@ -1,8 +1,9 @@
 /*
  * What the editor needs of the game window: its menu bar (EditorControl) shown above the game while it runs, the play
  * field's place and size in window pixels with conversions both ways, and a batch for plain coloured
- * lines. The play field lies where gamefield sprites are drawn: 512x384 units, centred across the
- * standard field, with three quarters of the spare height above it.
+ * lines. The play field lies where gamefield sprites are drawn: 512x384 units, as wide as the width asked
+ * of ResizeGamefield (512 of the standard field's 640 unless the editor asks otherwise), centred across the
+ * window, with three quarters of the spare height above it.
  */
 using System.IO;
 using Microsoft.Xna.Framework;
@@ -24,11 +25,19 @@ namespace osu
         internal static Game Game => Instance;
 
         /// <summary>
+        /// The play field's width in units of the standard field.
+        /// </summary>
+        private static int gamefieldWidth = GamefieldDefaultWidth;
+
+        /// <summary>
         /// Window pixels per play field unit.
         /// </summary>
-        internal static float GamefieldRatio => WindowRatio;
+        internal static float GamefieldRatio => WindowRatio * gamefieldWidth / GamefieldDefaultWidth;
 
-        internal static float GamefieldRatioWindowIndependent => GamefieldDefaultHeight / 480f;
+        /// <summary>
+        /// The share of the window's width (and, at 4:3, height) that the play field takes.
+        /// </summary>
+        internal static float GamefieldRatioWindowIndependent => gamefieldWidth / 640f;
 
         internal static int GamefieldWidth => (int)(GamefieldDefaultWidth * GamefieldRatio);
         internal static int GamefieldHeight => (int)(GamefieldDefaultHeight * GamefieldRatio);
@@ -36,23 +45,28 @@ namespace osu
         /// <summary>
         /// The window pixel of the play field's top left corner.
         /// </summary>
-        internal static Vector2 GamefieldOffsetVector1 => new Vector2(WindowWidth / 2f - 256 * WindowRatio, 72 * WindowRatio);
+        internal static Vector2 GamefieldOffsetVector1 => new Vector2((WindowWidth - GamefieldDefaultWidth * GamefieldRatio) / 2, (WindowHeight - GamefieldDefaultHeight * GamefieldRatio) * 3 / 4);
 
         internal static int WindowVOffset => 0;
 
         /// <summary>
-        /// Puts the editor's menu bar at the top of the window; the game is drawn below it.
+        /// Puts the editor's menu bar at the top of the window; the game is drawn below it, the window growing
+        /// by the bar's height so that the game keeps its size.
         /// </summary>
         internal static void ShowMenu(GameModes.Edit.Editor editor)
         {
-            MenuVisible = true;
             if (Form != null && !Form.Controls.Contains(EditorControl))
                 Form.Controls.Add(EditorControl);
             EditorControl.Visible = true;
+            if (Form != null && !MenuVisible)
+                Form.TopLevelControl.ClientSize = new System.Drawing.Size(WindowWidth, WindowHeight + EditorControl.Height);
+            MenuVisible = true;
         }
 
         internal static void HideMenu()
         {
+            if (Form != null && MenuVisible)
+                Form.TopLevelControl.ClientSize = new System.Drawing.Size(WindowWidth, WindowHeight);
             MenuVisible = false;
             if (EditorControl != null)
                 EditorControl.Visible = false;
@@ -64,10 +78,11 @@ namespace osu
         internal static int MenuHeight => MenuVisible && EditorControl != null ? EditorControl.Height : 0;
 
         /// <summary>
-        /// The play field keeps the sprites' size; a width other than the default is kept for the grid only.
+        /// Makes the play field that many units of the standard field wide (512 restores it).
         /// </summary>
         internal static void ResizeGamefield(int width)
         {
+            gamefieldWidth = width;
         }
 
         internal static Vector2 WindowRatioApply(Vector2 standard)

@@ -38,7 +38,7 @@ namespace osu
         /// </summary>
         internal static Vector2 DisplayToGamefield(Vector2 display)
         {
-            return new Vector2((display.X - WindowOffsetX) / WindowRatio - 64, display.Y / WindowRatio - 72);
+            return (display - GamefieldOffsetVector1) / GamefieldRatio;
         }
     }
 }

@@ -74,7 +74,7 @@ namespace osu.Input
             }
 
             // The play field's point in window pixels, as GameBase.DisplayToGamefield takes it back.
-            CursorPosition = new Vector2((position.X + 64) * GameBase.WindowRatio + GameBase.WindowOffsetX, (position.Y + 72) * GameBase.WindowRatio);
+            CursorPosition = GameBase.GamefieldToDisplay(position);
             leftButton = replayLeft ? ButtonState.Pressed : ButtonState.Released;
             rightButton = replayRight ? ButtonState.Pressed : ButtonState.Released;
             left |= replayLeft;

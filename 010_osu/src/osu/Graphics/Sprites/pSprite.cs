@@ -279,6 +279,9 @@ namespace osu.Graphics.Sprites
                     case FieldTypes.TopLeft:
                     case FieldTypes.NativeFullscreen:
                         return GameBase.WindowRatio / 1.6f;
+                    case FieldTypes.Gamefield:
+                    case FieldTypes.Gamefield512x384:
+                        return GameBase.GamefieldRatio;
                     default:
                         return GameBase.WindowRatio;
                 }
@@ -341,9 +344,7 @@ namespace osu.Graphics.Sprites
                     break;
                 case FieldTypes.Gamefield:
                 case FieldTypes.Gamefield512x384:
-                    // The 512x384 play area sits centred across the standard field, with three
-                    // quarters of the spare height above it.
-                    result = new Vector2((position.X + 64) * ratio + offsetX, (position.Y + 72) * ratio);
+                    result = GameBase.GamefieldToDisplay(position);
                     break;
                 default:
                     result = position * ratio;
