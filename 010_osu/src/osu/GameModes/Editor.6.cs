@@ -352,7 +352,7 @@ namespace osu.GameModes.Edit
                 if (((int)toAdd & (int)add) > 0)
                     ShowSoundAdditionStatus(toAdd);
                 else
-                    uiManager.GetTagged(toAdd)[0].FadeOut(300);
+                    uiManager.GetTagged(toAdd).ForEach(p => p.FadeOut(300));
             }
         }
 
