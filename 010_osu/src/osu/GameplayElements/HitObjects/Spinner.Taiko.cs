@@ -20,7 +20,8 @@ namespace osu.GameplayElements.HitObjects
             : this(startTime, endTime, soundType)
         {
             spriteCircle = HitCircleOsu.CreateSprite(@"spinner-circle", Position, 200, StartTime, 0.6f, 200);
-            spriteCircle.CurrentColour = new Color(80, 80, 120);
+            if (spriteCircle.Texture == GameBase.WhitePixel)
+                spriteCircle.CurrentColour = new Color(80, 80, 120);
             spriteCircle.CurrentAlpha = 0;
             spriteCircle.Transformations.Add(new Transformation(TransformationType.Fade, 1, 0, EndTime, EndTime + 150));
             Sprites.Add(spriteCircle);

@@ -16,7 +16,8 @@ namespace osu.GameplayElements.HitObjects.Osu
             : base(startTime, endTime, soundType)
         {
             SpriteCircle = HitCircleOsu.CreateSprite(@"spinner-circle", Position, 300, StartTime, 0.6f, 300);
-            SpriteCircle.CurrentColour = new Color(80, 80, 120);
+            if (SpriteCircle.Texture == GameBase.WhitePixel)
+                SpriteCircle.CurrentColour = new Color(80, 80, 120);
             SpriteCircle.CurrentAlpha = 0;
             SpriteCircle.Transformations.Add(new Transformation(TransformationType.Fade, 1, 0, EndTime, EndTime + 150));
             Sprites.Add(SpriteCircle);
