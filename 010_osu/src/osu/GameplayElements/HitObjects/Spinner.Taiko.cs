@@ -19,8 +19,9 @@ namespace osu.GameplayElements.HitObjects
         internal Spinner(int startTime, int endTime, HitObjectSoundType soundType, bool editor)
             : this(startTime, endTime, soundType)
         {
-            spriteCircle = HitCircleOsu.CreateSprite(Position, 200, StartTime, 0.6f);
-            spriteCircle.CurrentColour = new Color(80, 80, 120);
+            spriteCircle = HitCircleOsu.CreateSprite(@"spinner-circle", Position, 200, StartTime, 0.6f, 200);
+            if (spriteCircle.Texture == GameBase.WhitePixel)
+                spriteCircle.CurrentColour = new Color(80, 80, 120);
             spriteCircle.CurrentAlpha = 0;
             spriteCircle.Transformations.Add(new Transformation(TransformationType.Fade, 1, 0, EndTime, EndTime + 150));
             Sprites.Add(spriteCircle);
