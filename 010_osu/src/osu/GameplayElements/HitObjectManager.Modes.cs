@@ -57,7 +57,7 @@ namespace osu.GameplayElements
             if (value > 0)
             {
                 EventManager.InvokeOnHitObjectHit(h);
-                EventManager.InvokeOnHitSound(h.SoundType);
+                EventManager.InvokeOnHitSound(h);
             }
         }
     }

@@ -278,7 +278,7 @@ namespace osu.GameplayElements
             if (result > 0)
             {
                 EventManager.InvokeOnHitObjectHit(h);
-                EventManager.InvokeOnHitSound(h.SoundType);
+                EventManager.InvokeOnHitSound(h);
             }
             return result;
         }

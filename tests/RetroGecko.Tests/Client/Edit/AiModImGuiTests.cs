@@ -48,10 +48,10 @@ KIAI,-100,4,1,0,100,0,1
     private readonly string root = Path.Combine(Path.GetTempPath(), "rg-aimodimgui-" + Guid.NewGuid().ToString("N"));
     private Editor editor;
 
-    private AiModWindowImGui open(int kiai)
+    private AiModWindowImGui open(int kiai, string general = "")
     {
         Directory.CreateDirectory(root);
-        File.WriteAllText(Path.Combine(root, "map.osu"), Map.Replace("KIAI", kiai.ToString()));
+        File.WriteAllText(Path.Combine(root, "map.osu"), Map.Replace("KIAI", kiai.ToString()).Replace("PreviewTime: 1000", "PreviewTime: 1000" + general));
         BeatmapManager.Current = new Beatmap { ContainingFolder = root, Filename = "map.osu" };
         if (GameBase.Instance == null)
             new GameBase(null);
@@ -95,5 +95,18 @@ KIAI,-100,4,1,0,100,0,1
         Dispose();
 
         Assert.Contains(unsnapped, found(open(1013), AiModType.Timing));
+    }
+
+    [Fact]
+    public void AManiaMapIsToldOfItsLetterboxAndCountdownAndNotOfItsStacking()
+    {
+        const string mania = "\nMode: 3\nCountdown: 1\nLetterboxInBreaks: 1\nStackLeniency: 0.1";
+        string[] meta = found(open(1000, mania), AiModType.Meta);
+        Assert.Contains(LocalisationManager.GetString(OsuString.AIMetaMania_NoManiaLetterbox), meta);
+        Assert.Contains(LocalisationManager.GetString(OsuString.AIMetaMania_NoManiaCountdown), meta);
+        Assert.DoesNotContain(LocalisationManager.GetString(OsuString.AIMeta_IncorrectStackLeniency), meta);
+        Dispose();
+
+        Assert.Contains(LocalisationManager.GetString(OsuString.AIMeta_IncorrectStackLeniency), found(open(1000, "\nStackLeniency: 0.1"), AiModType.Meta));
     }
 }

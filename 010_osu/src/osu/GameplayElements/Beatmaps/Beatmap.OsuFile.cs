@@ -172,6 +172,7 @@ namespace osu.GameplayElements.Beatmaps
                 case @"Countdown": Countdown = number != 0; break;
                 case @"LetterboxInBreaks": LetterboxInBreaks = number != 0; break;
                 case @"EpilepsyWarning": EpilepsyWarning = number != 0; break;
+                case @"StackLeniency": StackLeniency = number; break;
                 case @"Mode": PlayMode = (PlayModes)(int)number; break;
                 case @"Title": Title = value; break;
                 case @"TitleUnicode": TitleUnicode = value; break;

@@ -58,9 +58,9 @@ namespace osu.GameplayElements.Events
             switch (loop.Trigger)
             { 
                 case EventLoopTrigger.HitSoundClap:
-                    EventManager.OnHitSound += delegate(HitObjectSoundType t)
+                    EventManager.OnHitSound += delegate(HitSoundInfo t)
                     {
-                        if ((t & HitObjectSoundType.Clap) > 0)
+                        if ((t.SoundType & HitObjectSoundType.Clap) > 0)
                         {
                             if (loop.TriggerEndTime == 0 || AudioEngine.Time >= loop.TriggerStartTime && AudioEngine.Time <= loop.TriggerEndTime)
                             {
@@ -72,9 +72,9 @@ namespace osu.GameplayElements.Events
                     };
                     break;
                 case EventLoopTrigger.HitSoundFinish:
-                    EventManager.OnHitSound += delegate(HitObjectSoundType t)
+                    EventManager.OnHitSound += delegate(HitSoundInfo t)
                     {
-                        if ((t & HitObjectSoundType.Finish) > 0)
+                        if ((t.SoundType & HitObjectSoundType.Finish) > 0)
                         {
                             if (loop.TriggerEndTime == 0 || AudioEngine.Time >= loop.TriggerStartTime && AudioEngine.Time <= loop.TriggerEndTime)
                             {
@@ -86,9 +86,9 @@ namespace osu.GameplayElements.Events
                     };
                     break;
                 case EventLoopTrigger.HitSoundWhistle:
-                    EventManager.OnHitSound += delegate(HitObjectSoundType t)
+                    EventManager.OnHitSound += delegate(HitSoundInfo t)
                     {
-                        if ((t & HitObjectSoundType.Whistle) > 0)
+                        if ((t.SoundType & HitObjectSoundType.Whistle) > 0)
                         {
                             if (loop.TriggerEndTime == 0 || AudioEngine.Time >= loop.TriggerStartTime && AudioEngine.Time <= loop.TriggerEndTime)
                             {

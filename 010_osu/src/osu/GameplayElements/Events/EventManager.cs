@@ -25,7 +25,7 @@ namespace osu.GameplayElements.Events
         /// </summary>
         internal static int UserDimLevel = 30;
 
-        internal static event Action<HitObjectSoundType> OnHitSound;
+        internal static event Action<HitSoundInfo> OnHitSound;
         internal static event Action<HitObject> OnHitObjectHit;
         internal static event Action OnPassing;
         internal static event Action OnFailing;
@@ -107,7 +107,15 @@ namespace osu.GameplayElements.Events
             spriteManager.Draw();
         }
 
-        internal static void InvokeOnHitSound(HitObjectSoundType soundType) => OnHitSound?.Invoke(soundType);
+        /// <summary>
+        /// Tells of the hit sound h plays: its sample sets fall back to the ones in force, as the sound does.
+        /// </summary>
+        internal static void InvokeOnHitSound(HitObject h)
+        {
+            ControlPoint point = BeatmapManager.Current?.ControlPointAt(h.StartTime);
+            OnHitSound?.Invoke(new HitSoundInfo(h.SoundType, h.SampleSet == SampleSet.None ? AudioEngine.CurrentSampleSet : h.SampleSet,
+                h.CustomSampleSet != 0 ? h.CustomSampleSet : point?.customSamples ?? 0, AudioEngine.VolumeSample, h.SampleSetAdditions));
+        }
 
         internal static void InvokeOnHitObjectHit(HitObject h) => OnHitObjectHit?.Invoke(h);
 

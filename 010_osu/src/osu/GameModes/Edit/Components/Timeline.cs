@@ -12,7 +12,6 @@ using osu.Configuration;
 using osu.Input;
 using osu.Graphics.Sprites;
 using osu.Graphics.Primitives;
-using osu.GameModes.Edit.Dialogs;
 using osu.GameModes.Play;
 using osu.Audio;
 

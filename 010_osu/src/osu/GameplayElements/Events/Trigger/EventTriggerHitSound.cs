@@ -20,6 +20,14 @@ namespace osu.GameplayElements.Events.Trigger
     /// </summary>
     internal sealed class EventTriggerHitSound : EventTrigger
     {
+        internal SampleSet SampleSet;
+        internal SampleSet SampleSetAdditions;
+        internal bool MainSampleSetDefined;
+        internal bool AdditionsSampleSetDefined;
+        internal HitObjectSoundType SoundType;
+        internal CustomSampleSet CustomSampleSet;
+        internal bool CheckCustomSampleSet;
+
         internal EventTriggerHitSound(string description)
         {
             // All in either field means that field is not filtered on.

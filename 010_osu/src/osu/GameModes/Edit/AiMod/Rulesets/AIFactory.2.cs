@@ -57,7 +57,7 @@ namespace osu.GameModes.Edit.AiMod.Rulesets
                     case osu_common.PlayModes.Taiko:
                         return new AIMetaTaiko();
                     case osu_common.PlayModes.OsuMania:
-                        return new AIMeta();
+                        return new Mania.AiMetaMania();
 
                     case osu_common.PlayModes.Osu:
                     case osu_common.PlayModes.CatchTheBeat:

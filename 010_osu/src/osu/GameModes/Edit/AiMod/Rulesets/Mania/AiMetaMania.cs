@@ -8,11 +8,13 @@ using osu.GameModes.Play;
 using osu.GameModes.Play.Rulesets.Mania;
 using osu.GameModes.Edit.AiMod.Rulesets.Osu;
 using osu_common.Helpers;
+using osu.Localisation;
+using AiReport = osu.GameModes.Edit.AiMod.AIReport;
 
 
 namespace osu.GameModes.Edit.AiMod.Rulesets.Mania
 {
-    internal sealed class AiMetaMania : AiMeta
+    internal sealed class AiMetaMania : AIMeta
     {
         public AiMetaMania()
         {
@@ -26,7 +28,7 @@ namespace osu.GameModes.Edit.AiMod.Rulesets.Mania
                 Reports.Add(new AiReport(Severity.Warning, LocalisationManager.GetString(OsuString.AIMetaMania_NoManiaLetterbox)));
             }
 
-            if (map.Countdown != CountdownSpeed.NoCountdown)
+            if (map.Countdown)
             {
                 Reports.Add(new AiReport(Severity.Warning, LocalisationManager.GetString(OsuString.AIMetaMania_NoManiaCountdown)));
             }
@@ -38,25 +40,25 @@ namespace osu.GameModes.Edit.AiMod.Rulesets.Mania
         {
             if (Math.Round(map.DifficultyHpDrainRate) < 4 && (int)Difficulty < 2)
             {
-                Reports.Add(new AiReport(Severity.Notice, LocalisationManager.GetString(OsuString.AIMetaMania_EasyHpBelow4)));
+                Reports.Add(new AiReport(Severity.Info, LocalisationManager.GetString(OsuString.AIMetaMania_EasyHpBelow4)));
             }
             else if (Math.Round(map.DifficultyHpDrainRate) < 7 && (int)Difficulty >= 2)
             {
-                Reports.Add(new AiReport(Severity.Notice, LocalisationManager.GetString(OsuString.AIMetaMania_HardHpBelow7)));
+                Reports.Add(new AiReport(Severity.Info, LocalisationManager.GetString(OsuString.AIMetaMania_HardHpBelow7)));
             }
 
             double silderRatio = (double)map.countSlider / (double)map.ObjectCount;
             if (silderRatio < 0.05 && Math.Round(map.DifficultyOverall) < 8)
             {
-                Reports.Add(new AiReport(Severity.Notice, LocalisationManager.GetString(OsuString.AIMetaMania_VeryLowSliderOdBelow8)));
+                Reports.Add(new AiReport(Severity.Info, LocalisationManager.GetString(OsuString.AIMetaMania_VeryLowSliderOdBelow8)));
             }
             else if (silderRatio < 0.25 && Math.Round(map.DifficultyOverall) < 7)
             {
-                Reports.Add(new AiReport(Severity.Notice, LocalisationManager.GetString(OsuString.AIMetaMania_LowSliderOdBelow7)));
+                Reports.Add(new AiReport(Severity.Info, LocalisationManager.GetString(OsuString.AIMetaMania_LowSliderOdBelow7)));
             }
             else if (Math.Round(map.DifficultyOverall) < 5)
             {
-                Reports.Add(new AiReport(Severity.Notice, LocalisationManager.GetString(OsuString.AIMetaMania_OdBelow5)));
+                Reports.Add(new AiReport(Severity.Info, LocalisationManager.GetString(OsuString.AIMetaMania_OdBelow5)));
             }
         }
     }

@@ -19,6 +19,13 @@ namespace osu.GameModes.Edit.AiMod.Rulesets.Osu
     {
         public BeatmapDifficulty Difficulty;
 
+        /// <summary>
+        /// Whether the stack leniency is checked (modes that stack no objects leave it out).
+        /// </summary>
+        protected bool checkStacking = true;
+
+        protected Beatmap map => BeatmapManager.Current;
+
         public override AiModType Type => AiModType.Meta;
 
         public AIMeta()
@@ -29,6 +36,22 @@ namespace osu.GameModes.Edit.AiMod.Rulesets.Osu
         {
             runMetaCheck();
             runDifficultyCheck();
+            checkLetterboxAndCountdown();
+            checkStatistics();
+        }
+
+        /// <summary>
+        /// The checks of a mode's letterbox and countdown settings.
+        /// </summary>
+        protected virtual void checkLetterboxAndCountdown()
+        {
+        }
+
+        /// <summary>
+        /// The checks of a mode's difficulty settings against its object counts and difficulty.
+        /// </summary>
+        protected virtual void checkStatistics()
+        {
         }
 
         private bool asciiOnly(string str)
@@ -47,7 +70,7 @@ namespace osu.GameModes.Edit.AiMod.Rulesets.Osu
             if (!asciiOnly(map.Title)) Reports.Add(new AiReport(Severity.Error, LocalisationManager.GetString(OsuString.AIMeta_RomanizedTitleUnicode)));
             if (!asciiOnly(map.Version)) Reports.Add(new AiReport(Severity.Error, LocalisationManager.GetString(OsuString.AIMeta_DifficultyNameUnicode)));
 
-            if (map.StackLeniency < 0.3 || map.StackLeniency > 0.9) Reports.Add(new AiReport(Severity.Warning, LocalisationManager.GetString(OsuString.AIMeta_IncorrectStackLeniency)));
+            if (checkStacking && (map.StackLeniency < 0.3 || map.StackLeniency > 0.9)) Reports.Add(new AiReport(Severity.Warning, LocalisationManager.GetString(OsuString.AIMeta_IncorrectStackLeniency)));
             if (map.DrainLength <= 30) Reports.Add(new AiReport(Severity.Error, string.Format(LocalisationManager.GetString(OsuString.AIMeta_DrainTimeTooShort), 30)));
 
             if (ConfigManager.sAiModCheckIxnolixSpecific)
