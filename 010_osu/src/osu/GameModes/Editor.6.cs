@@ -138,6 +138,7 @@ namespace osu.GameModes.Edit
         #region SliderTick
         static void sliderTickRight_OnClick(object sender, EventArgs e)
         {
+            Instance.ChangeManager.BeginAction(ChangeType.Timing, ActionType.Timing_ChangeTickRate, Modifier.None, null);
             if (BeatmapManager.Current.DifficultySliderTickRate == 0.5)
             {
                 BeatmapManager.Current.DifficultySliderTickRate = 1;
@@ -148,10 +149,12 @@ namespace osu.GameModes.Edit
                 BeatmapManager.Current.DifficultySliderTickRate++;
                 HitObjectManager.UpdateStaticVars();
             }
+            Instance.finishRecord();
         }
 
         static void sliderTickLeft_OnClick(object sender, EventArgs e)
         {
+            Instance.ChangeManager.BeginAction(ChangeType.Timing, ActionType.Timing_ChangeTickRate, Modifier.None, null);
             if (BeatmapManager.Current.DifficultySliderTickRate == 1)
             {
                 BeatmapManager.Current.DifficultySliderTickRate = 0.5;
@@ -162,6 +165,7 @@ namespace osu.GameModes.Edit
                 BeatmapManager.Current.DifficultySliderTickRate--;
                 sliderUpdatePending = true;
             }
+            Instance.finishRecord();
         }
         #endregion
 
@@ -183,14 +187,18 @@ namespace osu.GameModes.Edit
         #region sliderVelocity
         static void sliderVelocityRight_OnClick(object sender, EventArgs e)
         {
+            Instance.ChangeManager.BeginAction(ChangeType.Timing, ActionType.ChangeVelocity, Modifier.None, null);
             BeatmapManager.Current.DifficultySliderMultiplier = Math.Min(2.6, BeatmapManager.Current.DifficultySliderMultiplier + 0.1);
             sliderUpdatePending = true;
+            Instance.finishRecord();
         }
 
         static void sliderVelocityLeft_OnClick(object sender, EventArgs e)
         {
+            Instance.ChangeManager.BeginAction(ChangeType.Timing, ActionType.ChangeVelocity, Modifier.None, null);
             BeatmapManager.Current.DifficultySliderMultiplier = Math.Max(0.4, BeatmapManager.Current.DifficultySliderMultiplier - 0.1);
             sliderUpdatePending = true;
+            Instance.finishRecord();
         }
         #endregion
 
@@ -384,6 +392,8 @@ namespace osu.GameModes.Edit
 
             if (updateSelection)
             {
+                if (add == SoundAdditions.NewCombo && selectedObjects.Count > 0)
+                    ChangeManager.BeginAction(ChangeType.HitObject, ActionType.Combo, selectedObjects);
                 foreach (HitObject h in selectedObjects)
                 {
                     switch (add)
@@ -400,6 +410,7 @@ namespace osu.GameModes.Edit
                             break;
                     }
                 }
+                finishRecord();
             }
         }
 
@@ -509,7 +520,7 @@ namespace osu.GameModes.Edit
             if (selectedObjects.Count < 1) return;
 
             selectedObjects.Sort();
-            UndoPush();
+            ChangeManager.BeginAction(ChangeType.HitObject, ActionType.HitObject_Reverse, selectedObjects);
 
             //Work out time extents
             int latestEndTime = selectedObjects[0].EndTime, firstStartTime = selectedObjects[0].StartTime;
@@ -552,6 +563,7 @@ namespace osu.GameModes.Edit
             }
 
             HitObjectManager.Sort(true);
+            finishRecord();
         }
 
         internal void CloneSelection()
@@ -638,7 +650,8 @@ namespace osu.GameModes.Edit
         internal void RotateSelectionAnticlockwise()
         {
             if (selectedObjects.Count == 0) return;
-            UndoPush();
+            ChangeManager.BeginAction(ChangeType.HitObject, ActionType.Rotate, Modifier.TimingLevel, null);
+            ChangeManager.BackupData(selectedObjects, false);
 
             Vector2 center = new Vector2(GameBase.GamefieldDefaultWidth / 2, GameBase.GamefieldDefaultHeight / 2);
 
@@ -659,12 +672,14 @@ namespace osu.GameModes.Edit
                 else
                     h.ModifyPosition(rot);
             }
+            finishRecord();
         }
 
         internal void RotateSelectionClockwise()
         {
             if (selectedObjects.Count == 0) return;
-            UndoPush();
+            ChangeManager.BeginAction(ChangeType.HitObject, ActionType.Rotate, Modifier.DifficultyLevel, null);
+            ChangeManager.BackupData(selectedObjects, false);
 
             Vector2 center = new Vector2(GameBase.GamefieldDefaultWidth / 2, GameBase.GamefieldDefaultHeight / 2);
 
@@ -685,6 +700,7 @@ namespace osu.GameModes.Edit
                 else
                     h.ModifyPosition(rot);
             }
+            finishRecord();
         }
 
         #endregion

@@ -37,6 +37,19 @@ namespace osu.Helpers
             return outputArray;
         }
 
+        /// <summary>
+        /// True when both lists hold equal items in the same order.
+        /// </summary>
+        public static bool CompareTo<T>(this List<T> list, List<T> other)
+        {
+            if (list.Count != other.Count)
+                return false;
+            for (int i = 0; i < list.Count; i++)
+                if (!EqualityComparer<T>.Default.Equals(list[i], other[i]))
+                    return false;
+            return true;
+        }
+
         public static void Swap<T>(List<T> valList, int valIndex, ref T val2)
         {
             T tmp = valList[valIndex];

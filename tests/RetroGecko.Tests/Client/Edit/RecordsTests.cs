@@ -75,4 +75,36 @@ public partial class EditorTests
         Assert.Equal(-50, point.beatLength);
         Assert.False(point.timingChange);
     }
+
+    [Fact]
+    public void NewComboReverseAndRotationGoThroughTheChangeRecords()
+    {
+        HitObject circle = manager.hitObjects[0];
+        string[] start = Objects();
+        editor.SelectSingle(circle);
+        editor.Update(new GameTime());
+        bool combo = circle.NewCombo;
+        KeyboardHandler.DoKeyPressed(Keys.Q);
+        Assert.NotEqual(combo, circle.NewCombo);
+
+        editor.RotateSelectionClockwise();
+        string[] rotated = Objects();
+        editor.SelectAll();
+        editor.ReverseSelection();
+        string[] reversed = Objects();
+        Assert.NotEqual(rotated, reversed);
+
+        editor.Undo();
+        Assert.Equal(rotated, Objects());
+        editor.Undo();
+        Assert.Equal(start, Objects());
+        editor.Undo();
+        Assert.Equal(combo, circle.NewCombo);
+
+        editor.Redo();
+        Assert.NotEqual(combo, circle.NewCombo);
+        editor.Redo();
+        editor.Redo();
+        Assert.Equal(reversed, Objects());
+    }
 }

@@ -112,6 +112,12 @@ namespace osu.GameModes.Edit.Modes
             editor.RemovePlacementObject();
         }
 
+        internal void ReverseSelection() => editor.ReverseSelection();
+
+        internal void RotateSelectionClockwise() => editor.RotateSelectionClockwise();
+
+        internal void RotateSelectionAnticlockwise() => editor.RotateSelectionAnticlockwise();
+
         /// <summary>
         /// Objects that a restore took out of the beatmap leave the selection.
         /// </summary>

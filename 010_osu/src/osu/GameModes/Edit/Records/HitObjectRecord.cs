@@ -3,8 +3,10 @@
  * carries a slider's curve point (slider, index, position) as one backup object.
  */
 using System;
+using System.Collections.Generic;
 using Microsoft.Xna.Framework;
 using osu.GameModes.Edit.Records.HitObjects.Actions;
+using osu.GameplayElements.HitObjects;
 using osu.GameplayElements.HitObjects.Osu;
 
 namespace osu.GameModes.Edit.Records
@@ -52,6 +54,19 @@ namespace osu.GameModes.Edit.Records
             }
         }
 
+        /// <summary>
+        /// A copy of a slider's hit sounds, one per edge, kept apart from the slider's own list.
+        /// </summary>
+        internal sealed class SoundAdditionData
+        {
+            internal readonly List<HitObjectSoundType> SoundTypes;
+
+            internal SoundAdditionData(List<HitObjectSoundType> soundTypes)
+            {
+                SoundTypes = new List<HitObjectSoundType>(soundTypes);
+            }
+        }
+
         public HitObjectRecord(ChangeManager manager)
         {
             InitializeRecord(ChangeType.HitObject, manager);
@@ -69,6 +84,20 @@ namespace osu.GameModes.Edit.Records
                     return new HitObjectRemoveAction(this, modifier);
                 case ActionType.Move:
                     return new HitObjectMoveGamefieldAction(this, modifier);
+                case ActionType.Combo:
+                    return new HitObjectChangeNewComboAction(this, modifier);
+                case ActionType.HitObject_Reverse:
+                    return new HitObjectReverseAction(this, modifier);
+                case ActionType.Rotate:
+                    return new HitObjectRotateAction(this, modifier);
+                case ActionType.Hitobject_Scale:
+                    return new HitObjectScaleAction(this, modifier);
+                case ActionType.AddPoint:
+                    return new HitObjectAddPointAction(this, modifier);
+                case ActionType.HitObject_MovePoint:
+                    return new HitObjectMovePointAction(this, modifier);
+                case ActionType.HitObject_ChangeRepeat:
+                    return new HitObjectChangeRepeatAction(this, modifier);
                 default:
                     throw new NotImplementedException();
             }

@@ -28,6 +28,14 @@ namespace osu.GameModes.Edit.Records
                     return new TimingChangeKiaiAction(this, modifier);
                 case ActionType.TimingVolume:
                     return new TimingChangeVolumeAction(this, modifier);
+                case ActionType.TimingVelocity:
+                case ActionType.ChangeVelocity:
+                    return new TimingChangeVelocityAction(this, modifier);
+                case ActionType.Timing_ChangeTickRate:
+                    return new TimingChangeTickRateAction(this, modifier);
+                case ActionType.HitSoundSampleType:
+                case ActionType.Timing_ChangeSoundSample:
+                    return new TimingChangeSoundSampleAction(this, modifier);
                 default:
                     throw new NotImplementedException();
             }

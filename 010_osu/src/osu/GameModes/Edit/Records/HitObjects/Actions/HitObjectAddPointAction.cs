@@ -13,6 +13,9 @@ namespace osu.GameModes.Edit.Records.HitObjects.Actions
 {
     internal sealed class HitObjectAddPointAction : HitObjectAction
     {
+        private HitObjectRecord.SliderPointData addedPoint;
+        private CurveTypes? curveType;
+
         internal HitObjectAddPointAction(HitObjectRecord record, Modifier mod = Modifier.None)
             : base(record, mod)
         {
@@ -93,10 +96,10 @@ namespace osu.GameModes.Edit.Records.HitObjects.Actions
                 curveType = tempType;
             }
 
-            // SpatialLength is cleared before Update(true) refreshes the slider from its edited
+            // The length is cleared before ForceUpdate refreshes the slider from its edited
             // points.
-            slider.SpatialLength = 0;
-            slider.Update(true);
+            slider.sliderLength = 0;
+            slider.ForceUpdate();
         }
     }
 }

@@ -13,6 +13,8 @@ namespace osu.GameModes.Edit.Records.HitObjects.Actions
 {
     internal sealed class HitObjectChangeNewComboAction : HitObjectAction
     {
+        private List<bool> hasNewCombo;
+
         internal HitObjectChangeNewComboAction(HitObjectRecord record, Modifier mod = Modifier.None)
             : base(record, mod)
         {

@@ -12,6 +12,11 @@ namespace osu.GameModes.Edit.Records.HitObjects.Actions
     //ChangeAdditions handles hitsounds and repeats
     class HitObjectChangeRepeatAction : HitObjectAction
     {
+        private List<HitObjectRecord.SoundAdditionData> soundAdditions;
+        private List<SampleSet> sliderSampleSets;
+        private List<SampleSet> sliderSampleSetAdditions;
+        private int segmentCount;
+
         internal HitObjectChangeRepeatAction(HitObjectRecord record, Modifier mod = Modifier.None)
             : base(record, mod)
         {

@@ -13,6 +13,10 @@ namespace osu.GameModes.Edit.Records.HitObjects.Actions
 {
     class HitObjectMovePointAction : HitObjectAction
     {
+        private bool allowCurveTypeUpdates;
+        private List<HitObjectRecord.SliderPointData> pointData;
+        private List<CurveTypes> curveTypeData;
+
         internal HitObjectMovePointAction(HitObjectRecord record, Modifier mod = Modifier.None)
             : base(record, mod)
         {
@@ -133,8 +137,8 @@ namespace osu.GameModes.Edit.Records.HitObjects.Actions
                 //move whole slider if first point is selected
                 if(pIndex == 0)
                 {
-                    slider.Position = slider.BasePosition -= difference;
-                    slider.sliderStartCircle.UpdatePosition(slider.Position, false);
+                    slider.Position -= difference;
+                    slider.sliderStartCircle.ModifyPosition(slider.Position);
                 }
 
                 //change curve type
@@ -142,7 +146,7 @@ namespace osu.GameModes.Edit.Records.HitObjects.Actions
                 slider.CurveTypeSavable = slider.CurveType = curveTypeData[index];
                 curveTypeData[index] = old; //replace data
 
-                slider.SpatialLength = 0; //reset spatialLength so that it can be recalculated
+                slider.sliderLength = 0; //reset sliderLength so that it can be recalculated
 
                 slider.UpdateCalculations(true);
 

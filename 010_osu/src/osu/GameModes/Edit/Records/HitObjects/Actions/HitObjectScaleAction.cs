@@ -17,6 +17,9 @@ namespace osu.GameModes.Edit.Records.HitObjects.Actions
 {
     class HitObjectScaleAction : HitObjectAction
     {
+        private List<Vector2> sliderPoints;
+        private List<double> spatialData;
+
         public HitObjectScaleAction(HitObjectRecord record, Modifier mod = Modifier.None) : base(record,mod)
         {
             startPositions = new List<Vector2>();
@@ -50,7 +53,7 @@ namespace osu.GameModes.Edit.Records.HitObjects.Actions
                 if (h is SliderOsu)
                 {
                     SliderOsu slider = h as SliderOsu;
-                    spatialData.Add(slider.SpatialLength);
+                    spatialData.Add(slider.sliderLength);
                     sliderPoints.AddRange(slider.sliderCurvePoints);
                 }
             });
@@ -84,7 +87,7 @@ namespace osu.GameModes.Edit.Records.HitObjects.Actions
                         SliderOsu slider = h as SliderOsu;
 
                         if (!slider.sliderCurvePoints.CompareTo(sliderPoints)) return true;
-                        if (slider.SpatialLength != spatialData[sliderPointIndex]) return true;
+                        if (slider.sliderLength != spatialData[sliderPointIndex]) return true;
 
                         sliderPointIndex++;
                     }
@@ -131,22 +134,22 @@ namespace osu.GameModes.Edit.Records.HitObjects.Actions
                     // The slider's current position is kept before it is overwritten, to be stored
                     // back at the end of the loop.
                     position = s.BasePosition;
-                    s.sliderStartCircle.SetStartPosition(startPositions[i], false);
+                    s.sliderStartCircle.ModifyPosition(startPositions[i]);
 
-                    s.Position = s.BasePosition = startPositions[i];
+                    s.Position = startPositions[i];
 
-                    ListHelper.Swap(spatialData, sliderIndex, ref s.SpatialLength);
+                    ListHelper.Swap(spatialData, sliderIndex, ref s.sliderLength);
 
-                    // calculateSum runs only after the points, position and length have all been
+                    // ForceUpdate runs only after the points, position and length have all been
                     // swapped.
-                    s.calculateSum(true);
+                    s.ForceUpdate();
 
                     sliderIndex++;
                 }
                 else
                 {
                     position = h.BasePosition;
-                    h.SetStartPosition(startPositions[i], false);
+                    h.ModifyPosition(startPositions[i]);
                 }
 
                 // Storing the replaced position lets the next call reverse this one.
@@ -164,7 +167,7 @@ namespace osu.GameModes.Edit.Records.HitObjects.Actions
             if (h is SliderOsu)
             {
                 SliderOsu slider = h as SliderOsu;
-                spatialData.Add(slider.SpatialLength);
+                spatialData.Add(slider.sliderLength);
                 sliderPoints.AddRange(slider.sliderCurvePoints);
             }
         }

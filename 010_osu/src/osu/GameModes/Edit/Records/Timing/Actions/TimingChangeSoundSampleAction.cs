@@ -20,7 +20,7 @@ namespace osu.GameModes.Edit.Records.Timing.Actions
         {
             if (!hasNewData)
             {
-                throw new NotEnoughObjectsException(LanguageKeys.RecordDataFail);
+                throw new NotEnoughObjectsException();
             }
 
             if (initializeStorage)

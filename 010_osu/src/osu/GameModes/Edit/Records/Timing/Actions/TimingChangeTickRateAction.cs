@@ -43,7 +43,7 @@ namespace osu.GameModes.Edit.Records.Timing.Actions
             sliderTickRate = oldTickRate;
 
             // Hit objects are updated after the rate changes.
-            ActiveManager.hitObjectManager.Update(false, true, true);
+            ActiveManager.hitObjectManager.UpdateStaticVars(true);
         }
     }
 }

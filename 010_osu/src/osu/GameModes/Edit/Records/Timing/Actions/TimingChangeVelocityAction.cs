@@ -2,7 +2,7 @@
  * Undoable change to the current beatmap's slider velocity multiplier. SetBackupData stores
  * DifficultySliderMultiplier, and HasChange compares the stored value with the live one.
  * ChangeState swaps the two, so repeated calls alternate between them, and then has the hit object
- * manager update its timing points.
+ * manager lay its sliders out again.
  */
 namespace osu.GameModes.Edit.Records.Timing.Actions
 {
@@ -46,7 +46,7 @@ namespace osu.GameModes.Edit.Records.Timing.Actions
             osu.GameplayElements.Beatmaps.BeatmapManager.Current.DifficultySliderMultiplier = sliderVelocity;
             sliderVelocity = tempVelocity;
 
-            ActiveManager.hitObjectManager.UpdateTimingPoints(false, true, true);
+            ActiveManager.hitObjectManager.UpdateSliders();
         }
     }
 }
