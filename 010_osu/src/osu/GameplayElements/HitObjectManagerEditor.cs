@@ -12,6 +12,7 @@ using osu.GameplayElements.HitObjects.Osu;
 using osu.Audio;
 using osu.GameplayElements.HitObjects.Fruits;
 using osu.Graphics.Sprites;
+using osu.GameModes.SongSelection;
 using osu.Graphics.Skinning;
 using osu.GameplayElements.Beatmaps;
 using osu.GameplayElements.HitObjects.Mania;
@@ -19,9 +20,12 @@ using osu.Graphics.Renderers;
 using osu.Input.Handlers;
 using osu.Online;
 using osu.Input;
+using osu.Input.Bindings;
+using osu.UserInterface;
 using Un4seen.Bass;
 using osu_common;
 using osu.GameModes.Play.Components;
+using osu.Input.Sets;
 using osu.GameModes.Play;
 
 namespace osu.GameplayElements
