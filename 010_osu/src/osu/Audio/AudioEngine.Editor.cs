@@ -1,10 +1,31 @@
 using System.Collections.Generic;
 using osu.Configuration;
+using Un4seen.Bass;
 
 namespace osu.Audio
 {
     internal static partial class AudioEngine
     {
+        /// <summary>
+        /// The length of the last frames in milliseconds, averaged.
+        /// </summary>
+        internal static double FrameAverage;
+
+        private static int sliderSlide = -1, sliderWhistle = -1;
+
+        /// <summary>
+        /// The channels of the sounds a slider makes while it is followed, plain or with a whistle.
+        /// </summary>
+        internal static int ch_sliderSlide => slideChannel(ref sliderSlide, @"normal-sliderslide");
+        internal static int ch_sliderWhistle => slideChannel(ref sliderWhistle, @"normal-sliderwhistle");
+
+        private static int slideChannel(ref int channel, string name)
+        {
+            if (channel < 0)
+                channel = Bass.BASS_SampleGetChannel(loadSample(name.Replace('-', '_')), false);
+            return channel;
+        }
+
         /// <summary>
         /// The player's audio offset in milliseconds.
         /// </summary>

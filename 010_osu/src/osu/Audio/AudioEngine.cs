@@ -173,6 +173,7 @@ namespace osu.Audio
             }
 
             TimeLastFrame = Time;
+            FrameAverage = FrameAverage * 0.9 + GameBase.ElapsedMilliseconds * 0.1;
 
             if (AudioTrack == null)
                 return;

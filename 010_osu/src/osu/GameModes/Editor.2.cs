@@ -641,6 +641,7 @@ namespace osu.GameModes.Edit
             //This is for when we move hitobjects within the song.
             HitObjectManager.AutoPlay = CurrentMenu != Menus.Timing;
             HitObjectManager.Update();
+            HitObjectManager.UpdateHitObjects();
 
             currBeat = (int)((AudioEngine.Time - AudioEngine.beatOffset) / AudioEngine.beatLength) % (int)AudioEngine.timeSignature;
             currBeatTotal = (int)Math.Floor((AudioEngine.Time - AudioEngine.beatOffset) / AudioEngine.beatLength);

@@ -115,7 +115,7 @@ namespace osu.GameModes.Edit
             lastBeat = 0;
             selectedObjects = new List<HitObject>();
             TimelineVisibleObjects = new List<HitObject>();
-            HitObjectManager = new HitObjectManager(true);
+            HitObjectManager = new HitObjectManagerEditor();
 
             LoadFile(false);
 

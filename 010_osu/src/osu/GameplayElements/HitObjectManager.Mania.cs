@@ -63,7 +63,19 @@ namespace osu.GameplayElements
         {
         }
 
+        /// <summary>
+        /// Runs each object near the time through UpdateHitObject.
+        /// </summary>
         internal virtual void UpdateHitObjects()
+        {
+            foreach (HitObject h in hitObjectsMinimal)
+                UpdateHitObject(h);
+        }
+
+        /// <summary>
+        /// What a manager does with one object near the time each frame (the editor's sounds it).
+        /// </summary>
+        protected virtual void UpdateHitObject(HitObject h)
         {
         }
     }

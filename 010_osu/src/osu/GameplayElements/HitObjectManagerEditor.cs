@@ -12,7 +12,6 @@ using osu.GameplayElements.HitObjects.Osu;
 using osu.Audio;
 using osu.GameplayElements.HitObjects.Fruits;
 using osu.Graphics.Sprites;
-using osu.GameModes.SongSelection;
 using osu.Graphics.Skinning;
 using osu.GameplayElements.Beatmaps;
 using osu.GameplayElements.HitObjects.Mania;
@@ -20,12 +19,9 @@ using osu.Graphics.Renderers;
 using osu.Input.Handlers;
 using osu.Online;
 using osu.Input;
-using osu.Input.Bindings;
-using osu.UserInterface;
 using Un4seen.Bass;
 using osu_common;
 using osu.GameModes.Play.Components;
-using osu.Input.Sets;
 using osu.GameModes.Play;
 
 namespace osu.GameplayElements
@@ -35,7 +31,7 @@ namespace osu.GameplayElements
         bool sliderActive;
 
         internal HitObjectManagerEditor()
-            : base()
+            : base(true)
         {
         }
 
@@ -67,7 +63,7 @@ namespace osu.GameplayElements
                 }
             }
 
-            if (AudioEngine.AudioState == AudioState.Playing && AudioEngine.FrameAverage < 300)
+            if (AudioEngine.AudioState == AudioEngine.AudioStates.Playing && AudioEngine.FrameAverage < 300)
             {
                 if ((currHitObject.StartTime <= AudioEngine.Time && currHitObject.StartTime >= AudioEngine.TimeLastFrame && (currHitObject.Type & HitObjectType.Spinner) == 0) ||
                     (currHitObject.EndTime <= AudioEngine.Time && currHitObject.EndTime >= AudioEngine.TimeLastFrame))

@@ -94,6 +94,26 @@ SliderMultiplier:1.4
     }
 
     [Fact]
+    public void ThePlayingSongSoundsEachObjectOnceAsItPassesIt()
+    {
+        Assert.IsType<HitObjectManagerEditor>(manager);
+        HitObject circle = manager.hitObjects[0];
+        // A song that cannot be read runs as a silent clock, playing.
+        osu.Audio.AudioEngine.LoadAndPreviewMp3(Path.Combine(root, "audio.mp3"), false);
+
+        osu.Audio.AudioEngine.TimeLastFrame = 990;
+        osu.Audio.AudioEngine.Time = 1005;
+        editor.Update(new GameTime());
+        Assert.True(circle.Sounded);
+
+        osu.Audio.AudioEngine.TimeLastFrame = 1005;
+        osu.Audio.AudioEngine.Time = 1500;
+        editor.Update(new GameTime());
+        Assert.False(circle.Sounded);
+        osu.Audio.AudioEngine.FreeMusic();
+    }
+
+    [Fact]
     public void ComposeStepsAreUndoneAndRedoneOneByOne()
     {
         string[] start = Objects();

@@ -6,6 +6,7 @@ using System;
 using System.Collections.Generic;
 using Microsoft.Xna.Framework;
 using osu.Audio;
+using Un4seen.Bass;
 
 namespace osu.GameplayElements.HitObjects
 {
@@ -17,6 +18,18 @@ namespace osu.GameplayElements.HitObjects
         internal int sliderRepeatCount => SegmentCount;
 
         internal double curveLength => sliderLength;
+
+        /// <summary>
+        /// Keeps the slide sound going while the slider is followed: its whistle when it has one.
+        /// </summary>
+        internal void InitSlide()
+        {
+            int channel = (SoundType & HitObjectSoundType.Whistle) > 0 ? AudioEngine.ch_sliderWhistle : AudioEngine.ch_sliderSlide;
+            if (Bass.BASS_ChannelIsActive(channel) == BASSActive.BASS_ACTIVE_PLAYING)
+                return;
+            Bass.BASS_ChannelSetAttribute(channel, BASSAttribute.BASS_ATTRIB_VOL, AudioEngine.VolumeSample / 100f);
+            Bass.BASS_ChannelPlay(channel, true);
+        }
 
         /// <summary>
         /// Every edge sounds the same when no edge has its own sound.
