@@ -3,8 +3,9 @@
  * editor has: its menus stand for the editor's modes, and the selection, the drag and the slider
  * being placed are the editor's own. This editor has no break drag: breaks follow the hit objects
  * when the beatmap is saved, so a restore only marks them to be checked.
- * Placing, moving and deleting hit objects and adding or removing timing points go through the
- * editor's ChangeManager; the other changes still keep UndoState steps. A null step in the editor's
+ * Placing, moving and deleting hit objects, new combo toggles, reversing and rotating, adding or removing
+ * timing points and the slider tick rate and velocity go through the editor's ChangeManager; the other
+ * changes still keep UndoState steps. A null step in the editor's
  * history stands for a step of the ChangeManager, so undo and redo keep one order.
  */
 using System.Collections.Generic;
