@@ -9,6 +9,7 @@
 // POST "/web/osu-benchmark.php" (multipart u, p, s, f, r, c, h) appends the result to <data>/benchmarks.txt;
 // "/benchmarks/?page=<n>" lists those results as JSON, 50 a page (an empty list past the last page).
 // POST "/web/osu-report.php" (form u, p, t, r, c, m) appends a player's report to <data>/reports.txt.
+// POST "/web/osu-error.php" (form u, v, t, f, s) appends the client's error report to <data>/errors.txt.
 // "/api/..." is the web API of the beatmap ranking panel, as the user in the X-User-Id/X-User-Name headers:
 // <data>/beatmaps.txt (checksum|beatmap id|set id|status), sets.txt (set id|offset|language|genre|tags|display
 // title), nominations.txt (set id|user id|user name) and scores.txt (a beatmap's scores); see api().
@@ -84,6 +85,12 @@ namespace WebServer
                         byte[] body = Encoding.UTF8.GetBytes(json);
                         response.ContentType = "application/json";
                         response.OutputStream.Write(body, 0, body.Length);
+                        continue;
+                    }
+                    if (path == "/web/osu-error.php")
+                    {
+                        response.StatusCode = errorReport(context.Request);
+                        Console.WriteLine($"{context.Request.HttpMethod} {context.Request.Url.PathAndQuery} -> {response.StatusCode}");
                         continue;
                     }
                     if (path == "/web/osu-charts.php" || path == "/web/osu-benchmark.php" || path == "/p/changelog" || path == "/benchmarks/" || path == "/web/osu-report.php")
@@ -223,6 +230,19 @@ namespace WebServer
                 return null;
             File.AppendAllText(Path.Combine(dataFolder, "reports.txt"), $"{user}|{target}|{form["r"]}|{form["c"]}|{form["m"]}|{DateTimeOffset.Now:o}\n");
             return "ok";
+        }
+
+        /// <summary>
+        /// The client's error report: user|build|exception type|the user's words|stack trace|time, one line each.
+        /// </summary>
+        private int errorReport(HttpListenerRequest request)
+        {
+            Dictionary<string, string> form = new StreamReader(request.InputStream, Encoding.UTF8).ReadToEnd().Split('&').Select(f => f.Split(new[] { '=' }, 2))
+                .ToDictionary(f => Uri.UnescapeDataString(f[0].Replace('+', ' ')), f => f.Length > 1 ? clean(Uri.UnescapeDataString(f[1].Replace('+', ' '))) : string.Empty);
+            if (request.HttpMethod != "POST" || !form.TryGetValue("t", out string type) || type.Length == 0)
+                return 400;
+            File.AppendAllText(Path.Combine(dataFolder, "errors.txt"), $"{form["u"]}|{form["v"]}|{type}|{form["f"]}|{form["s"]}|{DateTimeOffset.Now:o}\n");
+            return 200;
         }
 
         private static string clean(string text) => text.Replace("|", " ").Replace("\r", " ").Replace("\n", " ");

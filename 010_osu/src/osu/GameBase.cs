@@ -10,6 +10,7 @@ using System.IO;
 using GeckoEngine;
 using GeckoEngine.Configuration;
 using GeckoEngine.Helpers;
+using GeckoEngine.Helpers.Exceptions;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Graphics;
@@ -99,6 +100,11 @@ namespace osu
             Instance = this;
             startFile = file;
         }
+
+        /// <summary>
+        /// The engine's errors are sent to the web host as the client's error reports.
+        /// </summary>
+        protected override IErrorSubmissionHandler CreateErrorSubmissionHandler() => new Helpers.OsuErrorSubmissionHandler();
 
         /// <summary>
         /// The scheduler that runs work on the update thread.
@@ -387,6 +393,8 @@ namespace osu
                     return new GameModes.Play.Player(this);
                 case OsuModes.Rank:
                     return new GameModes.Ranking.Ranking(this);
+                case OsuModes.RankingVs:
+                    return new GameModes.Play.RankingVs(this);
                 case OsuModes.Options:
                     return new GameModes.Menus.Options(this);
                 case OsuModes.OptionsSkin:

@@ -354,11 +354,11 @@ namespace osu.Audio
         }
 
         /// <summary>
-        /// Plays a loaded sound at a volume from 0 to 100, panned from -10000 (left) to 10000 (right).
+        /// Plays a loaded sound at a volume from 0 to 100, panned from -10000 (left) to 10000 (right); answers its channel.
         /// </summary>
-        internal static void PlaySample(int sample, int volume = 100, int pan = 0)
+        internal static int PlaySample(int sample, int volume = 100, int pan = 0)
         {
-            playSample(sample, volume, pan, false);
+            return playSample(sample, volume, pan, false);
         }
 
         /// <summary>
@@ -389,7 +389,15 @@ namespace osu.Audio
             PlaySample(sample);
         }
 
-        private static void playSample(int sample, int volume, int pan, bool newChannel)
+        /// <summary>
+        /// Stops a channel that PlaySample answered.
+        /// </summary>
+        internal static void StopChannel(int channel)
+        {
+            Bass.BASS_ChannelStop(channel);
+        }
+
+        private static int playSample(int sample, int volume, int pan, bool newChannel)
         {
             if (!samples.TryGetValue(sample, out AudioSample s))
                 samples[sample] = s = new AudioSample(sample);
@@ -397,6 +405,7 @@ namespace osu.Audio
             s.Volume = volume / 100f;
             s.Balance = pan / 10000f;
             s.Play(true, newChannel);
+            return s.Channel;
         }
     }
 }

@@ -4,28 +4,31 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
-using fenvivik.Audio;
-using fenvivik.GameModes.Play.Components;
-using fenvivik.GameplayElements.Beatmaps;
-using fenvivik.GameplayElements.Scoring;
-using fenvivik.Graphics;
-using fenvivik.Graphics.Renderers;
-using fenvivik.Graphics.Skinning;
-using fenvivik.Graphics.Sprites;
-using fenvivik.Input;
-using fenvivik.Online;
-using fenvivik_common;
-using fenvivik_common.Bancho.Objects;
+using osu.Audio;
+using osu.GameModes.Play.Components;
+using osu.GameplayElements.Beatmaps;
+using osu.GameplayElements.Scoring;
+using osu.Graphics;
+using osu.Graphics.Primitives;
+using osu.Graphics.Renderers;
+using osu.Graphics.Skinning;
+using osu.Graphics.Sprites;
+using osu.Input;
+using osu.Input.Handlers;
+using osu.Graphics.Notifications;
+using osu.Online;
+using osu_common;
+using osu_common.Bancho.Objects;
 using mellerio;
 using Color = Microsoft.Xna.Framework.Graphics.Color;
 using EventHandler = System.EventHandler;
 
-namespace fenvivik.GameModes.Play
+namespace osu.GameModes.Play
 {
     /// <summary>
     /// Displays ranking of a multiplayer game.
     /// </summary>
-    public class RankingVs : DrawableGameComponent
+    internal class RankingVs : DrawableGameComponent
     {
         protected internal readonly ContentManager content;
 
@@ -59,19 +62,20 @@ namespace fenvivik.GameModes.Play
         internal RankingVs(Game game)
             : base(game)
         {
-            content = new ResourceContentManager(GameBase.Instance.Services, mellerio.ResourcesStore.ResourceManager);
+            content = new ResourceContentManager(GameBase.Instance.Services, mellerio.ResourceStore.ResourceManager);
         }
 
-        protected void GameBase_OnKeyPressed(object sender, Keys k)
+        protected bool GameBase_OnKeyPressed(object sender, Keys k)
         {
             if (k == Keys.Escape)
                 Exit();
 
             if (k == Keys.F2 && Player.currentScore != null)
-                ScoreManager.ExportReplay(Player.currentScore);
+                ScoreManager.ExportReplay(Player.currentScore, true);
 
             if (k == Keys.Space || k == Keys.Enter)
                 Progress(false);
+            return false;
         }
 
         /// <summary>
@@ -81,7 +85,7 @@ namespace fenvivik.GameModes.Play
         {
             score.GotReplayData -= score_GotReplayDataExport;
 
-            ScoreManager.ExportReplay(score);
+            ScoreManager.ExportReplay(score, true);
         }
 
         protected override void Dispose(bool disposing)
@@ -89,7 +93,7 @@ namespace fenvivik.GameModes.Play
             AudioEngine.StopChannel(ApplauseChannel);
 
             KeyboardHandler.OnKeyPressed -= GameBase_OnKeyPressed;
-            MouseHandler.OnClick -= GameBase_OnClick;
+            MouseManager.OnClick -= GameBase_OnClick;
 
             content.Unload();
 
@@ -446,7 +450,7 @@ namespace fenvivik.GameModes.Play
             Randomizer = new Random();
 
             KeyboardHandler.OnKeyPressed += GameBase_OnKeyPressed;
-            MouseHandler.OnClick += GameBase_OnClick;
+            MouseManager.OnClick += GameBase_OnClick;
 
             spriteManager = new SpriteManager();
 
@@ -620,7 +624,7 @@ namespace fenvivik.GameModes.Play
             if (!LoadingReplay)
             {
                 AudioEngine.PlaySample(AudioEngine.s_MenuHit);
-                GameBase.ChangeMode(Modes.Play);
+                GameBase.ChangeMode(OsuModes.Play);
             }
         }
 
@@ -642,10 +646,10 @@ namespace fenvivik.GameModes.Play
 
                 InputManager.ReplayMode = true;
                 InputManager.ReplayScore = score;
-                GameBase.ChangeMode(Modes.Play);
+                GameBase.ChangeMode(OsuModes.Play);
             }
             else
-                GameBase.ShowMessage("This score has no replay data saved!", Color.Red, 5000);
+                NotificationManager.ShowMessage("This score has no replay data saved!", Color.Red, 5000);
         }
 
         /// <summary>
@@ -654,7 +658,7 @@ namespace fenvivik.GameModes.Play
         /// <param name="callback">Function to be called on completion.</param>
         private void OnlineLoadReplay(GotReplayDataHandler callback)
         {
-            GameBase.ShowMessage(@"Downloading replay data...", Color.Violet, 2000);
+            NotificationManager.ShowMessage(@"Downloading replay data...", Color.Violet, 2000);
 
             LoadingReplay = true;
             score.GetReplayData();
@@ -676,7 +680,7 @@ namespace fenvivik.GameModes.Play
 
                 InputManager.ReplayMode = true;
                 InputManager.ReplayScore = score;
-                GameBase.ChangeMode(Modes.Play);
+                GameBase.ChangeMode(OsuModes.Play);
             }
             else
                 Console.WriteLine(@"error");
@@ -699,7 +703,7 @@ namespace fenvivik.GameModes.Play
                 forceDisplay = true;
                 startTime = GameBase.Time - 7000;
 
-                foreach (pSprite s in this.spriteManager.spriteList)
+                foreach (pSprite s in this.spriteManager.SpriteList)
                 {
                     foreach (Transformation t in s.Transformations)
                     {
@@ -732,7 +736,7 @@ namespace fenvivik.GameModes.Play
         private void Exit()
         {
             AudioEngine.PlaySample(AudioEngine.s_MenuBack);
-            GameBase.ChangeMode(Modes.MatchSetup);
+            GameBase.ChangeMode(OsuModes.MatchSetup);
 
             if (LoadingReplay)
                 score.GotReplayData -= score_GotReplayData;

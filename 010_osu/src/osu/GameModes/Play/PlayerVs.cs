@@ -28,6 +28,7 @@ namespace osu.GameModes.Play
         internal static void Reset(ClientSideMatch match)
         {
             Match = match;
+            matchScoreboard = null;
             AllPlayersLoaded = AllPlayersCompleted = false;
             for (int i = 0; i < bMatch.MAX_PLAYERS; i++)
             {

@@ -1,12 +1,8 @@
 /*
- * Brings new files of the Songs folder into the song list: each beatmap package (.osz) there is unpacked
- * into a folder of its name and removed, then the folder is read again and NewBeatmapInfo tells the
- * screens. ForceFullRefresh (or a full refresh asked of ForceRun) asks for the song list to be rebuilt even when no package came.
+ * Brings new files of the Songs folder into the song list: BeatmapManager.CheckNewFiles imports the files
+ * lying loose in Songs (ProcessBeatmaps), then the folder is read again and NewBeatmapInfo tells the
+ * screens. ForceFullRefresh (or a full refresh asked of ForceRun) asks for the song list to be rebuilt even when nothing came.
  */
-using System;
-using System.IO;
-using System.IO.Compression;
-
 namespace osu.GameplayElements.Beatmaps
 {
     internal static partial class BeatmapImport
@@ -15,24 +11,9 @@ namespace osu.GameplayElements.Beatmaps
 
         internal static void ForceRun(bool fullRefresh = false)
         {
-            Directory.CreateDirectory(BeatmapManager.SongsDirectory);
-            bool imported = ForceFullRefresh || fullRefresh;
-            foreach (string package in Directory.GetFiles(BeatmapManager.SongsDirectory, @"*.osz"))
-            {
-                try
-                {
-                    ZipFile.ExtractToDirectory(package, Path.Combine(BeatmapManager.SongsDirectory, Path.GetFileNameWithoutExtension(package)));
-                    File.Delete(package);
-                    imported = true;
-                }
-                catch (Exception e) when (e is IOException || e is InvalidDataException || e is UnauthorizedAccessException)
-                {
-                    // Not a package that can be read (or its folder exists already): it stays where it is.
-                }
-            }
-
+            bool refresh = ForceFullRefresh || fullRefresh;
             ForceFullRefresh = false;
-            if (!imported && !BeatmapManager.CheckNewFiles())
+            if (!BeatmapManager.CheckNewFiles() && !refresh)
                 return;
 
             BeatmapManager.ProcessBeatmaps();

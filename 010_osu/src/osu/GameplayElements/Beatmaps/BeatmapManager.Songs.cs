@@ -35,10 +35,13 @@ namespace osu.GameplayElements.Beatmaps
         }
 
         /// <summary>
-        /// Whether the files of the Songs folder changed since the last scan.
+        /// Imports the files lying loose in the Songs folder (packages unpacked, audio and .osu files moved into
+        /// folders of their own), then tells whether the files of the Songs folder changed since the last scan.
         /// </summary>
         internal static bool CheckNewFiles()
         {
+            if (Directory.Exists(SongsDirectory) && Directory.GetFiles(SongsDirectory).Length > 0)
+                Helpers.Forms.ProcessBeatmaps.Check();
             return scanSignature() != lastScan;
         }
 

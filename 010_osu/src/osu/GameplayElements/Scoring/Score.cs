@@ -35,6 +35,14 @@ namespace osu.GameplayElements.Scoring
         internal List<bReplayFrame> replay = new List<bReplayFrame>();
         internal List<bool> scoringSectionResults = new List<bool>();
 
+        /// <summary>
+        /// Lets go of the health graph once the results showing it close.
+        /// </summary>
+        internal void DisposeHpGraph()
+        {
+            hpGraph = null;
+        }
+
         internal Score(string fileChecksum, string playerName, int totalScore, int maxCombo)
         {
             this.fileChecksum = fileChecksum;

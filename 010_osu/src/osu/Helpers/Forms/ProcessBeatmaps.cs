@@ -16,8 +16,9 @@ using ICSharpCode.SharpZipLib.Zip;
 using osu.Configuration;
 using osu.Constants;
 using osu.GameplayElements.Beatmaps;
-using osu.GameModes.Menu;
 using osu_common.Osz;
+using osu.Graphics.Notifications;
+using FileInfo = System.IO.FileInfo;
 
 namespace osu.Helpers.Forms
 {
@@ -132,7 +133,7 @@ namespace osu.Helpers.Forms
                             }
                         }
 
-                        new OszContainer(f, General.OSU_KEY);
+                        new OszContainer(f, General.OSU_KEY).ExtractAll(destpathTEMP);
 
                         {
                             // A read-only archive is made writable first, because File.Delete
@@ -160,7 +161,7 @@ namespace osu.Helpers.Forms
 
                                 // Every checksum is recorded in NewFiles, but only the first one
                                 // becomes newBeatmapChecksum.
-                                BeatmapManager.NewFiles.Add(b.BeatmapChecksum);
+                                GameBase.NewFiles.Add(b.BeatmapChecksum);
 
                                 if (newBeatmapChecksum.Length == 0)
                                     newBeatmapChecksum = b.BeatmapChecksum;
@@ -171,7 +172,7 @@ namespace osu.Helpers.Forms
 
                             // Strips characters unusable in a Windows path from the chosen name
                             // before the destination path is built.
-                            dirname = GeneralHelper.WindowsPathStrip(dirname);
+                            dirname = GameBase.WindowsFilenameStrip(dirname);
 
                             // If the song folder already exists, the scratch folder is merged into
                             // it file by file, replacing same-named files. Otherwise the whole
@@ -222,7 +223,7 @@ namespace osu.Helpers.Forms
                                 b.Filename = _f;
                                 BeatmapManager.ProcessHeaders(b);
 
-                                BeatmapManager.NewFiles.Add(b.BeatmapChecksum);
+                                GameBase.NewFiles.Add(b.BeatmapChecksum);
 
                                 if (newBeatmapChecksum.Length == 0)
                                     newBeatmapChecksum = b.BeatmapChecksum;
@@ -231,7 +232,7 @@ namespace osu.Helpers.Forms
                                     dirname = b.SortTitle;
                             }
 
-                            dirname = GeneralHelper.WindowsPathStrip(dirname);
+                            dirname = GameBase.WindowsFilenameStrip(dirname);
 
                             if (Directory.Exists(destpath + dirname))
                                 RecursiveMove(destpathTEMPZ, destpath + dirname);
@@ -241,7 +242,7 @@ namespace osu.Helpers.Forms
                         }
                         catch (Exception)
                         {
-                            GameBase.ShowMessage("Unable to move beatmap " + Path.GetFileName(f) +
+                            NotificationManager.ShowMessage("Unable to move beatmap " + Path.GetFileName(f) +
                                                            " - to/from the tmp directory.");
                             Console.WriteLine("breakpoint");
                         }
@@ -292,7 +293,7 @@ namespace osu.Helpers.Forms
                         }
                         catch (Exception)
                         {
-                            GameBase.ShowMessage("Unable to move file " + Path.GetFileName(f) +
+                            NotificationManager.ShowMessage("Unable to move file " + Path.GetFileName(f) +
                                                            " - probably in use by another application.");
                         }
                         break;
