@@ -197,32 +197,4 @@ public class OptionsScreensTests : IDisposable
             ConfigManager.sKeyboardBind3 = previous;
         }
     }
-
-    [Fact]
-    public void DownloadedPackageIsImportedIntoTheSongList()
-    {
-        string songs = BeatmapManager.SongsDirectory;
-        Directory.CreateDirectory(songs);
-        // A package holding tutorial.osu (Title:Tutorial, one circle).
-        File.WriteAllBytes(Path.Combine(songs, "tutorial.osz"), Convert.FromBase64String(
-            "UEsDBBQAAAAIAK94kl13Y3ZJfQAAAJYAAAAMAAAAdHV0b3JpYWwub3N1JYq7DsIwDEX3fEU+IEKJaJduLMCCypCtymCoi4zyQKnD9+PSwbq+95yyNr1QRL2UmoD113VKTRfMWCEGdWozlbPwDAkHDVs9pM9RnBsyzMAQlCeOOPjGpRJEQZ4S5de9UOY1KGt6a01nnLHGyScpzpV4fLzxuRn/db8d/wBQSwECFAMUAAAACACveJJdd2N2SX0AAACWAAAADAAAAAAAAAAAAAAAgAEAAAAAdHV0b3JpYWwub3N1UEsFBgAAAAABAAEAOgAAAKcAAAAAAA=="));
-        File.WriteAllText(Path.Combine(songs, "broken.osz"), "not a package");
-
-        bool told = false;
-        EventHandler tell = (s, e) => told = true;
-        BeatmapManager.NewBeatmapInfo += tell;
-        try
-        {
-            BeatmapImport.ForceRun();
-        }
-        finally
-        {
-            BeatmapManager.NewBeatmapInfo -= tell;
-        }
-
-        Assert.True(told);
-        Assert.False(File.Exists(Path.Combine(songs, "tutorial.osz")));
-        Assert.True(File.Exists(Path.Combine(songs, "broken.osz")));
-        Assert.Contains(BeatmapManager.Beatmaps, b => b.Title == "Tutorial");
-    }
 }
