@@ -7,6 +7,8 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using System.Net;
+using System.Net.Sockets;
 using GeckoEngine;
 using GeckoEngine.Configuration;
 using GeckoEngine.Helpers;
@@ -186,6 +188,7 @@ namespace osu
             GameplayElements.Beatmaps.BeatmapManager.ProcessBeatmaps();
 
             IPCServer.AcceptConnections();
+            startTcpIpc();
             MTIPCServer.Start();
             BanchoClient.Initialize();
             Online.Social.ChatEngine.Initialize();
@@ -194,6 +197,27 @@ namespace osu
 
             PluginLoader = new PluginLoader(new OsuGameInterface(this));
             PluginLoader.InitializePlugins();
+        }
+
+        /// <summary>
+        /// The old TCP IPC (Managers.IPC): a connection to sIpcPort on this machine refreshes song select. It listens
+        /// once a process; when the port is taken it does not start.
+        /// </summary>
+        private static void startTcpIpc()
+        {
+            if (Managers.IPC.tcp != null)
+                return;
+
+            try
+            {
+                TcpListener tcp = new TcpListener(IPAddress.Loopback, ConfigManager.sIpcPort);
+                tcp.Start();
+                Managers.IPC.tcp = tcp;
+                tcp.BeginAcceptSocket(Managers.IPC.ChangeMode, null);
+            }
+            catch (SocketException)
+            {
+            }
         }
 
         private void tick()

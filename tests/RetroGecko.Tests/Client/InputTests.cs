@@ -12,7 +12,7 @@ using Keys = Microsoft.Xna.Framework.Input.Keys;
 namespace RetroGecko.Tests.Client;
 
 [CollectionDefinition("Client statics", DisableParallelization = true)]
-public class ClientStaticsCollection
+public class ClientStaticsCollection : ICollectionFixture<ClientPorts>
 {
 }
 

@@ -138,11 +138,14 @@ namespace osu.Configuration
         internal static bool sVideo = true;
         internal static bool sWiimote = false;
 
+        internal static int sBanchoPort = 10000;
         internal static int sBeatSnapDivisor = 4;
         internal static int sComboFireHeight = 3;
         internal static int sEditorTip;
+        internal static int sGeckoNetPort = GeckoNet.Common.GeckoNetConstants.PORT;
         internal static int sGridRotationAngle;
         internal static int sGridSize = 16;
+        internal static int sIpcPort = 13382;
         internal static int sManiaSpeed = 12;
         internal static int sMenuSnow;
         internal static int sMenuTip;

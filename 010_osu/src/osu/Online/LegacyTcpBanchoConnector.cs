@@ -43,7 +43,7 @@ public class LegacyTcpBanchoConnector : IBanchoConnector
 
     public void Connect()
     {
-        _client = ClientHelper.Connect(ConfigManager.sBanchoHost, 10000);
+        _client = ClientHelper.Connect(ConfigManager.sBanchoHost, ConfigManager.sBanchoPort);
         _client.LingerState.Enabled = true;
         _client.LingerState.LingerTime = 2000;
         _client.ReceiveTimeout = 32000;

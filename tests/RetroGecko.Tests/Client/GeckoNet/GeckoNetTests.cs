@@ -42,9 +42,10 @@ public class GeckoNetTests : IDisposable
             new GameBase(null);
         if (server == null)
         {
-            server = new GeckoNetServer.Server(GeckoNetConstants.PORT);
+            server = new GeckoNetServer.Server(0);
             server.Start();
         }
+        ConfigManager.sGeckoNetPort = server.Port;
         GameBase.spriteManagerOverlayHighest ??= new SpriteManager(true);
         GameBase.Status ??= new osu.Overlays.Drawable.StatusOverlay();
         MultiCursorsManager.Initialize();

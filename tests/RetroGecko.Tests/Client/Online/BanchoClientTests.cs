@@ -30,7 +30,7 @@ namespace RetroGecko.Tests.Client.Online;
 [Collection("Client statics")]
 public class BanchoClientTests : IDisposable
 {
-    private const int WS_PORT = 18080;
+    private static readonly int TCP_PORT = FreePort.Next(), WS_PORT = FreePort.Next();
     private static WebSocketServer server;
     private bool? loginResult;
 
@@ -39,9 +39,10 @@ public class BanchoClientTests : IDisposable
         if (GameBase.Instance == null)
             new GameBase(null);
         if (server == null)
-            server = BanchoServer.Program.Start(new BanchoServer.Server(), 10000, WS_PORT);
+            server = BanchoServer.Program.Start(new BanchoServer.Server(), TCP_PORT, WS_PORT);
 
         ConfigManager.sBanchoHost = "127.0.0.1";
+        ConfigManager.sBanchoPort = TCP_PORT;
         BanchoClient.LoginResult += onLoginResult;
     }
 
@@ -257,7 +258,7 @@ public class BanchoClientTests : IDisposable
     /// </summary>
     private class RawClient : IDisposable
     {
-        private readonly TcpClient client = new TcpClient("127.0.0.1", 10000);
+        private readonly TcpClient client = new TcpClient("127.0.0.1", TCP_PORT);
         private readonly NetworkStream stream;
 
         public RawClient(string name)

@@ -21,7 +21,7 @@ namespace RetroGecko.Tests.Client.Online;
 [Collection("Client statics")]
 public class BrowserTests : IDisposable
 {
-    private const int port = 18783;
+    private readonly int port = FreePort.Next();
     private readonly string folder = Path.Combine(Path.GetTempPath(), "browser-" + Guid.NewGuid().ToString("N"));
     private readonly string previousDirectory = Environment.CurrentDirectory;
     private readonly FieldInfo host = typeof(GameBase).GetField("host", BindingFlags.NonPublic | BindingFlags.Instance);

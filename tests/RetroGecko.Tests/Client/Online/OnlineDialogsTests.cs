@@ -28,7 +28,7 @@ namespace RetroGecko.Tests.Client.Online;
 [Collection("Client statics")]
 public class OnlineDialogsTests : IDisposable
 {
-    private const int port = 18283;
+    private readonly int port = FreePort.Next();
     private readonly string data = Path.Combine(Path.GetTempPath(), "online-dialogs-" + Guid.NewGuid().ToString("N"));
     private readonly string previousHost = ConfigManager.sWebHost;
     private readonly string previousUser = ConfigManager.sUsername;

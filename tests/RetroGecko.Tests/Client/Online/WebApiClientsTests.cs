@@ -26,7 +26,7 @@ namespace RetroGecko.Tests.Client.Online;
 [Collection("Client statics")]
 public class WebApiClientsTests : IDisposable
 {
-    private const int port = 18791;
+    private static readonly int port = FreePort.Next();
     private static readonly string host = "http://127.0.0.1:" + port;
     private readonly string data = Path.Combine(Path.GetTempPath(), "web-api-" + Guid.NewGuid().ToString("N"));
     private readonly WebServer.Server server;

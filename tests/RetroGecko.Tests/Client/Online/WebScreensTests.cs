@@ -25,7 +25,7 @@ namespace RetroGecko.Tests.Client.Online;
 [Collection("Client statics")]
 public class WebScreensTests : IDisposable
 {
-    private const int port = 18782;
+    private readonly int port = FreePort.Next();
     private readonly string data = Path.Combine(Path.GetTempPath(), "web-screens-" + Guid.NewGuid().ToString("N"));
     private readonly string previousHost = ConfigManager.sWebHost;
     private readonly string previousUser = ConfigManager.sUsername;

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Threading;
+using osu;
 using osu.Configuration;
 using osu.GameplayElements.Beatmaps;
 using osu.Online;
@@ -14,7 +15,7 @@ namespace RetroGecko.Tests.Client.Online;
 [Collection("Client statics")]
 public class WebTests : IDisposable
 {
-    private const int port = 18781;
+    private readonly int port = FreePort.Next();
     private readonly string data = Path.Combine(Path.GetTempPath(), "web-stand-in-" + Guid.NewGuid().ToString("N"));
     private readonly string previousHost = ConfigManager.sWebHost;
 
@@ -54,6 +55,25 @@ public class WebTests : IDisposable
         string file = Path.Combine(BeatmapManager.SongsDirectory, "77 set.osz");
         Assert.Equal(package, File.ReadAllBytes(file));
         File.Delete(file);
+    }
+
+    [Fact]
+    public void AnErrorTheEngineReportsIsPostedToTheServer()
+    {
+        if (GameBase.Instance == null)
+            new GameBase(null);
+        using WebServer.Server server = new WebServer.Server(port, data);
+        server.Start();
+
+        GameBase.Instance.ErrorSubmission.Submit(new InvalidOperationException("boom"), "while testing");
+
+        string errors = Path.Combine(data, "errors.txt");
+        for (int i = 0; i < 500 && !File.Exists(errors); i++)
+            Thread.Sleep(10);
+        string[] report = File.ReadAllText(errors).Split('|');
+        Assert.Equal("System.InvalidOperationException", report[2]);
+        Assert.Equal("while testing", report[3]);
+        Assert.Contains("boom", report[4]);
     }
 
     [Fact]

@@ -31,7 +31,7 @@ namespace RetroGecko.Tests.Client.Online;
 [Collection("Client statics")]
 public class ZallevanMultiplayerTests : IDisposable
 {
-    private const int PORT = 18731;
+    private static readonly int PORT = FreePort.Next();
     private static WebSocketServer server;
     private readonly ConcurrentQueue<IPacket> received = new ConcurrentQueue<IPacket>();
     private readonly WebSocket other;

@@ -129,7 +129,7 @@ namespace osu.Online.GeckoNet
             _socket = new Socket(AddressFamily.InterNetwork, SocketType.Dgram, ProtocolType.Udp);
             
             _socket.Bind(new IPEndPoint(IPAddress.Any, 0));
-            _socket.Connect(new IPEndPoint(_address, 6727));
+            _socket.Connect(new IPEndPoint(_address, ConfigManager.sGeckoNetPort));
             _socket.Send(BitConverter.GetBytes(0));
             _lastPingTime = DateTimeOffset.UtcNow;
             _lastConnectTime = DateTimeOffset.UtcNow;
