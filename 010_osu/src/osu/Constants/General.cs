@@ -69,7 +69,7 @@ namespace osu.Constants
         internal static readonly string[] MenuTips =
         {
             "Press F11 to show or hide the debug messages.",
-            "Beatmap packages (.osz) put in the Songs folder are imported at the next start.",
+            "Beatmap packages (.osz) put in the Songs folder are imported when song select opens.",
             "Skin folders in Skins can be picked in the options.",
             "Plug-ins in the Plugins folder load when the game starts.",
         };
