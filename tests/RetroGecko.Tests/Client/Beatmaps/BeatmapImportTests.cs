@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Net.Sockets;
 using System.Threading;
 using Timer = System.Threading.Timer;
 using osu;
@@ -13,7 +14,8 @@ using Xunit;
 namespace RetroGecko.Tests.Client.Beatmaps;
 
 /// <summary>
-/// New files dropped into Songs, imported by ProcessBeatmaps when the running game's song select opens.
+/// New files dropped into Songs, imported by ProcessBeatmaps when the running game's song select opens; the old TCP
+/// IPC brings it up.
 /// </summary>
 [Collection("Client statics")]
 public class BeatmapImportTests : IDisposable
@@ -56,7 +58,7 @@ public class BeatmapImportTests : IDisposable
     }
 
     [Fact]
-    public void SongSelectImportsThePackagesAndAudioLyingInSongs()
+    public void AConnectionToTheTcpIpcOpensSongSelectWhichImportsThePackagesAndAudioLyingInSongs()
     {
         string songs = BeatmapManager.SongsDirectory;
         File.WriteAllBytes(Path.Combine(songs, "tutorial.osz"), Convert.FromBase64String(package));
@@ -65,11 +67,15 @@ public class BeatmapImportTests : IDisposable
 
         GameBase game = new GameBase(null);
         string[] listed = null;
+        bool connected = false;
         Action watch = null;
         watch = () =>
         {
-            if (GameBase.Mode == OsuModes.Menu && GameBase.FadeState == FadeStates.Idle)
-                GameBase.ChangeMode(OsuModes.SelectPlay);
+            if (!connected && GameBase.Mode == OsuModes.Menu && GameBase.FadeState == FadeStates.Idle)
+            {
+                new TcpClient("127.0.0.1", ConfigManager.sIpcPort).Close();
+                connected = true;
+            }
             else if (GameBase.RunningGameMode is SongSelection && GameBase.FadeState == FadeStates.Idle)
             {
                 listed = BeatmapManager.Beatmaps.Select(b => b.Title).ToArray();
@@ -82,6 +88,7 @@ public class BeatmapImportTests : IDisposable
         using (new Timer(_ => GameBase.Scheduler.Add(() => GameBase.ChangeMode(OsuModes.Exit)), null, 120000, Timeout.Infinite))
             game.Run();
 
+        Assert.True(connected);
         Assert.NotNull(listed);
         Assert.Contains("Tutorial", listed);
         Assert.Contains("loose", listed);
