@@ -117,7 +117,10 @@ namespace osu
 
         public static System.Windows.Forms.Form Form => Instance?.host?.GlControl;
 
-        public static GameStates GameState => (GameStates)Enum.Parse(typeof(GameStates), Mode.ToString());
+        /// <summary>
+        /// The mode as a GameStates value; a mode without one (the online, minigame and other screens) counts as Menu.
+        /// </summary>
+        public static GameStates GameState => Enum.TryParse(Mode.ToString(), out GameStates state) ? state : GameStates.Menu;
 
         /// <summary>
         /// The window size divided by the 480-pixel height of the standard field.
