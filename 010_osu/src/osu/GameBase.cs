@@ -7,9 +7,12 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using System.Net;
+using System.Net.Sockets;
 using GeckoEngine;
 using GeckoEngine.Configuration;
 using GeckoEngine.Helpers;
+using GeckoEngine.Helpers.Exceptions;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Graphics;
@@ -101,6 +104,11 @@ namespace osu
         }
 
         /// <summary>
+        /// The engine's errors are sent to the web host as the client's error reports.
+        /// </summary>
+        protected override IErrorSubmissionHandler CreateErrorSubmissionHandler() => new Helpers.OsuErrorSubmissionHandler();
+
+        /// <summary>
         /// The scheduler that runs work on the update thread.
         /// </summary>
         public static new Scheduler Scheduler => ((GeckoGame)Instance).Scheduler;
@@ -114,7 +122,10 @@ namespace osu
         /// </summary>
         public new WindowsGameWindow Window => host?.Window;
 
-        public static GameStates GameState => (GameStates)Enum.Parse(typeof(GameStates), Mode.ToString());
+        /// <summary>
+        /// The mode as a GameStates value; a mode without one (the online, minigame and other screens) counts as Menu.
+        /// </summary>
+        public static GameStates GameState => Enum.TryParse(Mode.ToString(), out GameStates state) ? state : GameStates.Menu;
 
         /// <summary>
         /// The window size divided by the 480-pixel height of the standard field.
@@ -187,6 +198,7 @@ namespace osu
             GameplayElements.Beatmaps.BeatmapManager.ProcessBeatmaps();
 
             IPCServer.AcceptConnections();
+            startTcpIpc();
             MTIPCServer.Start();
             BanchoClient.Initialize();
             Online.Social.ChatEngine.Initialize();
@@ -195,6 +207,27 @@ namespace osu
 
             PluginLoader = new PluginLoader(new OsuGameInterface(this));
             PluginLoader.InitializePlugins();
+        }
+
+        /// <summary>
+        /// The old TCP IPC (Managers.IPC): a connection to sIpcPort on this machine refreshes song select. It listens
+        /// once a process; when the port is taken it does not start.
+        /// </summary>
+        private static void startTcpIpc()
+        {
+            if (Managers.IPC.tcp != null)
+                return;
+
+            try
+            {
+                TcpListener tcp = new TcpListener(IPAddress.Loopback, ConfigManager.sIpcPort);
+                tcp.Start();
+                Managers.IPC.tcp = tcp;
+                tcp.BeginAcceptSocket(Managers.IPC.ChangeMode, null);
+            }
+            catch (SocketException)
+            {
+            }
         }
 
         private void tick()
@@ -399,6 +432,8 @@ namespace osu
                     return new GameModes.Play.Player(this);
                 case OsuModes.Rank:
                     return new GameModes.Ranking.Ranking(this);
+                case OsuModes.RankingVs:
+                    return new GameModes.Play.RankingVs(this);
                 case OsuModes.Options:
                     return new GameModes.Menus.Options(this);
                 case OsuModes.OptionsSkin:

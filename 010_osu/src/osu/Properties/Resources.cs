@@ -10,6 +10,10 @@ namespace osu.Properties
     {
         internal static Bitmap glassbutton => new Bitmap(32, 32);
         internal static Bitmap glasscorner => new Bitmap(8, 8);
+
+        /// <summary>
+        /// The background of the window shown while new beatmaps are extracted.
+        /// </summary>
         internal static Bitmap extracting => new Bitmap(400, 64);
     }
 }
