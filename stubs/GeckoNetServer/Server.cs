@@ -101,6 +101,9 @@ public class Server : IDisposable
 
         if (sessionId == 0)
         {
+            // the client's hello is its session id 0 alone; packets it sends before the server's hello arrives open nothing
+            if (data.Length > 4)
+                return;
             var session = new Session(this, NewSessionId(), from);
             _sessions[session.Id] = session;
             session.Send(new ServerHello { ServerName = "GeckoNet stand-in", ProtocolVersion = GeckoNetConstants.PROTOCOL_VERSION, SessionId = session.Id });

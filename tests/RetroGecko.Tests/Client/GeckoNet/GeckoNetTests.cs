@@ -90,6 +90,29 @@ public class GeckoNetTests : IDisposable
     }
 
     [Fact]
+    public void CursorsSentBeforeTheHelloOpenNoSecondSession()
+    {
+        GameBase.User.Id = 111;
+        GeckoNetClient client = new GeckoNetClient("127.0.0.1");
+        clients.Add(client);
+        int hellos = 0;
+        client.Connected += (_, _) => hellos++;
+        for (int i = 0; i < 30; i++) // the server's hello is only handled on the scheduler, so these go out with session id 0
+        {
+            client.Send(new ClientSharedPosition { X = 100, Y = 100, Type = SharedPositionType.Position });
+            Thread.Sleep(10);
+        }
+
+        waitFor(() => hellos > 0);
+        for (int i = 0; i < 20; i++)
+        {
+            GameBase.Scheduler.Update();
+            Thread.Sleep(10);
+        }
+        Assert.Equal(1, hellos);
+    }
+
+    [Fact]
     public void CursorFileReachesTheOtherClientInSlices()
     {
         GeckoNetClient a = connect(401);
