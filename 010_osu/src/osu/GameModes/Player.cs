@@ -400,6 +400,7 @@ namespace osu.GameModes.Play
             GameBase.SetTitle(BeatmapManager.Current.DisplayTitle);
 
             InputManager.ReplayFrame = 0;
+            InputManager.Buffering = false;
 
             if (InputManager.ReplayMode)
             {
@@ -1157,6 +1158,14 @@ namespace osu.GameModes.Play
                 else if (GameBase.FadeState == FadeStates.Idle)
                     leadInAccumulated += (gameTime.ElapsedGameTime.TotalMilliseconds * (AudioEngine.CurrentPlaybackRate / 100f));
             }
+
+            // A watched play waits, its music held, while the frames received so far end before its time.
+            if (InputManager.ReplayStreaming && !leadInActive && InputManager.Buffering != StreamingManager.WaitingForFrames)
+            {
+                InputManager.Buffering = !InputManager.Buffering;
+                AudioEngine.Pause();
+            }
+            if (InputManager.Buffering) return;
 
             if (Failed)
             {

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using osu.Audio;
 using osu.GameModes.Play;
 using osu.GameplayElements.Beatmaps;
 using osu.GameplayElements.Scoring;
@@ -25,6 +26,11 @@ internal static class StreamingManager
     /// Song time of the last frame received, or -1 before the stream's first sync.
     /// </summary>
     private static int streamTime = -1;
+
+    /// <summary>
+    /// Whether the watched play has reached the last frame received while its stream goes on.
+    /// </summary>
+    internal static bool WaitingForFrames => streamTime >= 0 && streamTime < AudioEngine.Time;
 
     internal static void StartSpectating(User user)
     {
