@@ -50,10 +50,7 @@ namespace osu.GameModes.Online
                 GameBase.ChangeMode(OsuModes.Menu);
             }).SpriteCollection);
 
-            if (Status == LobbyStatus.Off)
-                JoinLobby();
-            else
-                Status = LobbyStatus.Idle;
+            JoinLobby();
             BanchoClient.UpdateStatus();
             GameBase.LoadComplete();
         }
@@ -114,11 +111,14 @@ namespace osu.GameModes.Online
         }
 
         /// <summary>
-        /// Enters the lobby; the server then lists its matches.
+        /// Enters the lobby; the server then lists its matches, which take the place of those listed before.
         /// </summary>
         internal static void JoinLobby()
         {
             Status = LobbyStatus.Idle;
+            lock (Matches)
+                Matches.Clear();
+            matchesVersion++;
             BanchoClient.SendRequest(RequestType.Osu_LobbyJoin, null);
         }
 
