@@ -4,6 +4,7 @@ using System.Windows.Forms;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
+using osu.GameModes.Edit.Extensions;
 using osu.GameModes.Play;
 using osu.Graphics;
 using osu.Graphics.Notifications;
@@ -34,6 +35,9 @@ namespace osu.GameModes.Edit
         public override void Update(GameTime gameTime)
         {
             base.Update(gameTime);
+
+            foreach (EditorExtension extension in EditorExtensions.Extensions)
+                extension.Update();
 
             if (MouseManager.mouseLeft == ButtonState.Released && sliderUpdatePending)
             {

@@ -133,6 +133,7 @@ namespace osu.GameModes.Edit
             ChangeAltDistance((float)ConfigManager.sDistanceSpacing);
             GameBase.EditorControl.AudioRateChanged(100);
             GameBase.EditorControl.TimeSignatureChanged(AudioEngine.timeSignature);
+            GameBase.EditorControl.ExtensionsChanged();
             lineManager = new LineManager();
             lineManager.Init(GameBase.graphics.GraphicsDevice, content);
             base.Initialize();

@@ -1,13 +1,15 @@
 /*
  * The editor's menu bar, shown above the play field while the editor runs (GameBase.ShowMenu). Its items
  * call the editor: save, test, package and exit; the screen, snap divisor, grid size, slider curve and
- * playback rate; and the tools (AiMod, the perfect-curve converter, hitsounds to timing points). The editor
- * tells it each setting it changes, so that the checked items show the editor's current choices.
+ * playback rate; the tools (AiMod, the perfect-curve converter, hitsounds to timing points); and the editor's
+ * extensions, each opening its window. The editor tells it each setting it changes, so that the checked items
+ * show the editor's current choices, and its extensions when it opens.
  */
 using System;
 using System.Windows.Forms;
 using osu.Audio;
 using osu.GameModes.Edit.Components;
+using osu.GameModes.Edit.Extensions;
 using osu.GameModes.Edit.Forms;
 using osu.GameplayElements.HitObjects;
 using EditorMode = osu.GameModes.Edit.Editor;
@@ -29,6 +31,7 @@ namespace osu.Forms.Editor
         private readonly ToolStripMenuItem gridMenu;
         private readonly ToolStripMenuItem curveMenu;
         private readonly ToolStripMenuItem rateMenu;
+        private readonly ToolStripMenuItem extensionsMenu;
 
         internal EditorControl()
         {
@@ -59,6 +62,7 @@ namespace osu.Forms.Editor
                 item(@"AiMod", e => e.ShowAiMod()),
                 item(@"Convert perfect curves", e => new PerfectCurveConverter().Show(GameBase.Form)),
                 item(@"Hitsounds to timing points", e => new HitsoundToTimingPoint().Show(GameBase.Form))));
+            Items.Add(extensionsMenu = menu(@"Extensions"));
         }
 
         private static ToolStripMenuItem menu(string text, params ToolStripItem[] items)
@@ -100,5 +104,12 @@ namespace osu.Forms.Editor
         internal void MenuChanged(EditorMode.Menus menu) => check(screenMenu, Menu = menu);
         internal void SliderCurveTypeChanged(CurveTypes type) => check(curveMenu, SliderCurveType = type);
         internal void TimeSignatureChanged(TimeSignatures signature) => TimeSignature = signature;
+
+        internal void ExtensionsChanged()
+        {
+            extensionsMenu.DropDownItems.Clear();
+            foreach (EditorExtension extension in EditorExtensions.Extensions)
+                extensionsMenu.DropDownItems.Add(item(extension.ExtensionName, e => extension.OpenExtensionWindow()));
+        }
     }
 }

@@ -28,7 +28,9 @@ namespace osu.GameModes.Edit.Extensions
             if (HasWindow)
                 return _window;
                 
-            return _window = CreateExtensionWindow();
+            _window = CreateExtensionWindow();
+            _window?.ShowDialog();
+            return _window;
         }
 
         protected abstract WindowComponent CreateExtensionWindow();
