@@ -229,8 +229,9 @@ namespace osu
                 WindowHeight = size.Height - MenuHeight;
             }
 
-            InputManager.UpdateFrame();
+            // The song's time moves on first, so a click is judged at the time its replay frame is kept under.
             AudioEngine.Update();
+            InputManager.UpdateFrame();
             MTIPCServer.HandleQueuedMessages();
 
             base.Update(gameTime);

@@ -4,8 +4,9 @@
  * replay runs on past a fail. The cursor sprite and its trail flash with the combo burst.
  * In ReplayMode the cursor and buttons follow the replay's frames at the audio time. Every frame passed
  * since the last update is taken in, as the window's clicks are: a button held in any of them counts as
- * held for this update, and a press among them puts the cursor where it was made, so that a press
- * shorter than a game frame still clicks there. Between frames the cursor moves in a straight line.
+ * held for this update, and a press among them puts the cursor where and the song's time when it was
+ * made, so that a press shorter than a game frame still clicks there and is judged as it was in the play
+ * the frames come from. Between frames the cursor moves in a straight line.
  * MouseButtonInstantRelease (a mode that hits on each press) lets a held button count only on the update
  * it goes down.
  */
@@ -65,6 +66,9 @@ namespace osu.Input
                 replayRight |= (next.buttonState & pButtonState.Left2) > 0;
                 current = next;
             }
+
+            if (press != null)
+                AudioEngine.Time = press.time;
 
             Vector2 position = new Vector2((press ?? current).mouseX, (press ?? current).mouseY);
             if (press == null && ReplayFrame + 1 < frames.Count && current.time <= time)

@@ -12,6 +12,7 @@ using System.Windows.Forms;
 using GeckoEngine.Input;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
+using osu.Audio;
 using osu.Configuration;
 using osu.Input.Handlers;
 using ButtonState = Microsoft.Xna.Framework.Input.ButtonState;
@@ -238,6 +239,7 @@ namespace osu.Input
                 }
             }
 
+            int time = AudioEngine.Time;
             if (!ReplayMode)
             {
                 leftButtonLastBool = leftButton == ButtonState.Pressed;
@@ -251,6 +253,9 @@ namespace osu.Input
 
             MouseManager.Update(cursor, windowMouseInside || hasCursor, left ? ButtonState.Pressed : ButtonState.Released,
                 right ? ButtonState.Pressed : ButtonState.Released, wheel, HandleInput);
+            // a replay's press is judged at the time it was made (UpdateReplay); the rest of the frame runs at the song's time
+            if (ReplayMode && AudioEngine.Time < time)
+                AudioEngine.Time = time;
         }
     }
 }
