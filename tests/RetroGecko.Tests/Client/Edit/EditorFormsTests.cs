@@ -178,6 +178,9 @@ public class EditorFormsTests : IDisposable
                 window.Close();
             step = Math.Max(step, 1);
         };
+        // the window works on a pool thread: the servers earlier tests left running in this process hold many
+        ThreadPool.GetMinThreads(out int workers, out int ports);
+        ThreadPool.SetMinThreads(Math.Max(workers, 100), ports);
         try
         {
             using WebServer.Server server = new WebServer.Server(port, data);
