@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Reflection;
 using Microsoft.Xna.Framework;
 using osu;
 using osu.Configuration;
@@ -98,6 +99,31 @@ public class OptionsTests : IDisposable
         finally
         {
             options.Dispose();
+        }
+    }
+
+    [Fact]
+    public void ArrowKeysMoveTheAudioTabsOffset()
+    {
+        if (GameBase.Instance == null)
+            new GameBase(null);
+        OptionsScreensTests.GraphicsDeviceFor.Tabs();
+        ConfigManager.sOffset = 0;
+        GameBase.FadeState = FadeStates.Idle;
+
+        osu.GameModes.Menus.Options options = new osu.GameModes.Menus.Options(GameBase.Instance);
+        try
+        {
+            OptionsTab audio = ((OptionsTab[])typeof(osu.GameModes.Menus.Options).GetField("tabs", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(options))[1];
+            KeyboardHandler.DoKeyPressed(Keys.Right);
+            KeyboardHandler.DoKeyPressed(Keys.Right);
+            audio.Update(new GameTime());
+            Assert.Equal(2, ConfigManager.sOffset);
+        }
+        finally
+        {
+            options.Dispose();
+            ConfigManager.sOffset = 0;
         }
     }
 }

@@ -337,8 +337,8 @@ namespace osu.GameModes.Menus
             spriteManagerAudio.Add(volumeameter);
 
             height += yOffset;
+            // The audio tab's offset slider takes the arrow keys: this section is never shown.
             audioOffset = new pSliderBar(spriteManagerAudio, -300, 300, ConfigManager.sOffset, new Vector2(180, height), 200);
-            audioOffset.KeyboardControl = true;
             audioOffsetText = new pText("", 20, new Vector2(440, height), Vector2.Zero, 1, true, Color.White, true); audioOffsetText.OriginType = OriginTypes.Centre; spriteManagerAudio.Add(audioOffsetText);
 
             height += yOffset;
