@@ -115,6 +115,23 @@ public class OptionsScreensTests : IDisposable
     }
 
     [Fact]
+    public void FrameLimiterShowsTheSavedSetting()
+    {
+        ConfigManager.sFrameSync.Value = FrameSync.Unlimited;
+        GraphicsTab tab = new GraphicsTab(GameBase.Instance);
+        tab.InitializeTab();
+        try
+        {
+            Assert.Equal(FrameSync.Unlimited, field<pDropdown>(tab, "frameLimitDropdown").SelectedObject);
+        }
+        finally
+        {
+            tab.Dispose();
+            ConfigManager.sFrameSync.Value = FrameSync.Limit120;
+        }
+    }
+
+    [Fact]
     public void OutOfRangeDimIsClampedAndAnUnreadableEntryIsRefused()
     {
         GraphicsTab tab = new GraphicsTab(GameBase.Instance);

@@ -165,7 +165,7 @@ namespace osu.GameModes.Options.Tabs
             frameLimitDropdown.AddOption(LocalisationManager.GetString(OsuString.Options_Graphics_FrameLimiter_VSync), FrameSync.VSync);
             frameLimitDropdown.AddOption(LocalisationManager.GetString(OsuString.Options_Graphics_FrameLimiter_120), FrameSync.Limit120);
             frameLimitDropdown.AddOption(LocalisationManager.GetString(OsuString.Options_Graphics_FrameLimiter_Unlim), FrameSync.Unlimited);
-            frameLimitDropdown.SetSelected(ConfigManager.sFrameSync, true);
+            frameLimitDropdown.SetSelected(ConfigManager.sFrameSync.Value, true);
 
             y += h;
             y += h;
