@@ -1,8 +1,13 @@
 using System;
+using System.Linq;
+using System.Threading;
+using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using osu;
 using osu.Graphics.Notifications;
 using osu.Graphics.Sprites;
+using osu.Overlays;
+using osu.Overlays.Drawable;
 using Xunit;
 
 namespace RetroGecko.Tests.Client.Widgets;
@@ -45,5 +50,22 @@ public class NotificationTests : IDisposable
         GameBase.Time = 1000 + 3000 + 500;
         text.Update();
         Assert.Equal(0, text.CurrentAlpha);
+    }
+
+    [Fact]
+    public void AJobsStatusLineShowsInsideTheWindow()
+    {
+        StatusOverlay overlay = new StatusOverlay();
+        Assert.True(SpinWait.SpinUntil(() => overlay.spriteManager.SpriteList.Count == 3, 5000));
+
+        using (new Status(overlay, "Converting... 0/4 done"))
+        {
+            GameBase.SixtyFramesPerSecondFrame = true;
+            overlay.Update(new GameTime());
+            pText line = Assert.Single(overlay.spriteManager.SpriteList.OfType<pText>());
+
+            Assert.Equal("Converting... 0/4 done", line.Text);
+            Assert.InRange(line.FieldToWindow(line.StartPosition, false).Y, 0, GameBase.WindowHeight - 1);
+        }
     }
 }

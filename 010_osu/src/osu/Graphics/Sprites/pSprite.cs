@@ -315,7 +315,7 @@ namespace osu.Graphics.Sprites
                     result = new Vector2(GameBase.WindowWidth / 2f + position.X, position.Y);
                     break;
                 case FieldTypes.NativeSnapBottomCentre:
-                    result = new Vector2(GameBase.WindowWidth / 2f + position.X, GameBase.WindowHeight + position.Y);
+                    result = new Vector2(GameBase.WindowWidth / 2f + position.X, GameBase.WindowHeight - position.Y);
                     break;
                 case FieldTypes.Standard:
                 case FieldTypes.StandardNoScale:
