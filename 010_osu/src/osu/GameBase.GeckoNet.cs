@@ -12,7 +12,8 @@ namespace osu
     {
         /// <summary>
         /// The GeckoNet connection while it is enabled; it starts once bancho has logged in, since the
-        /// server knows the client by its user id, and it goes to the bancho host.
+        /// server knows the client by its user id, and it goes to the bancho host: sBanchoHost, or the host of
+        /// sWebSocketBanchoHost when bancho is reached over the WebSocket (sBanchoHost empty).
         /// </summary>
         public GeckoNetClient GeckoNet { get; private set; }
 
@@ -21,7 +22,7 @@ namespace osu
         public void StartGeckoNet()
         {
             StopGeckoNet();
-            GeckoNet = new GeckoNetClient(ConfigManager.sBanchoHost);
+            GeckoNet = new GeckoNetClient(ConfigManager.sBanchoHost.Length > 0 ? ConfigManager.sBanchoHost : new Uri(ConfigManager.sWebSocketBanchoHost).Host);
         }
 
         public void StopGeckoNet()

@@ -91,6 +91,26 @@ public class GeckoNetTests : IDisposable
     }
 
     [Fact]
+    public void OverTheWebSocketBanchoTheClientJoinsGeckoNetOnItsHost()
+    {
+        GameBase.User.Id = 121;
+        ConfigManager.sBanchoHost = string.Empty;
+        ConfigManager.sWebSocketBanchoHost = "ws://127.0.0.1:" + FreePort.Next();
+        try
+        {
+            GameBase.Instance.StartGeckoNet();
+        }
+        finally
+        {
+            ConfigManager.sBanchoHost = "127.0.0.1";
+        }
+        bool connected = false;
+        GameBase.Instance.GeckoNet.Connected += (_, _) => connected = true;
+
+        waitFor(() => connected);
+    }
+
+    [Fact]
     public void CursorsSentBeforeTheHelloOpenNoSecondSession()
     {
         GameBase.User.Id = 111;
