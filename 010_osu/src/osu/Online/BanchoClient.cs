@@ -111,7 +111,7 @@ internal static class BanchoClient
         IBanchoConnector closing = connector;
         connector = null;
         bool wasConnected = Connected;
-        Connected = false;
+        Connected = GameBase.HasLogin = false;
 
         lock (requests)
             requests.Clear();
@@ -312,7 +312,7 @@ internal static class BanchoClient
                 if (success)
                 {
                     GameBase.User.Id = userId;
-                    Connected = true;
+                    Connected = GameBase.HasLogin = true;
                     UpdateStatus();
                 }
                 else

@@ -96,6 +96,17 @@ public class BanchoClientTests : IDisposable
     }
 
     [Fact]
+    public void APlugInSeesTheUserOnlyWhileLoggedIn()
+    {
+        var game = new osu.PluginSupport.OsuGameInterface(GameBase.Instance);
+        Assert.True(login("fay", "pw"));
+        Assert.Equal(GameBase.User.Id, game.CurrentUser?.Id);
+
+        BanchoClient.DisconnectImmediately();
+        Assert.Null(game.CurrentUser);
+    }
+
+    [Fact]
     public void WebSocketConnectorLogsIn()
     {
         ConfigManager.sBanchoHost = string.Empty;
