@@ -1593,11 +1593,12 @@ namespace osu.GameModes.Play
         private Components.ProgressBar progressBar;
 
         /// <summary>
-        /// How far the song is from the first hit object to the end of the last, below zero before the first.
+        /// How far the song is from the first hit object to the end of the last, below zero before the first;
+        /// one turn of the pie at most either way (a map whose objects all lie at one time has no length).
         /// </summary>
-        private static float songProgress() =>
+        private static float songProgress() => MathHelper.Clamp(
             ((float)AudioEngine.Time - HitObjectManager.hitObjects[0].StartTime) /
-            ((float)HitObjectManager.hitObjects[HitObjectManager.hitObjects.Count - 1].EndTime - HitObjectManager.hitObjects[0].StartTime);
+            Math.Max(1f, HitObjectManager.hitObjects[HitObjectManager.hitObjects.Count - 1].EndTime - HitObjectManager.hitObjects[0].StartTime), -1, 1);
 
         private static string makeProgressString()
         {

@@ -178,6 +178,26 @@ public class PlayerTests : IDisposable
     }
 
     [Fact]
+    public void ThePieOfAMapWithOneObjectStaysWithinOneTurn()
+    {
+        // the first object is the last: a map with no length, whose pie was drawn to an endless angle
+        File.WriteAllText(Path.Combine(BeatmapManager.SongsDirectory, "auto", "one.osu"), map.Replace("Version:Normal", "Version:One")
+            .Substring(0, map.IndexOf("[HitObjects]\n") + 13) + "256,192,600,1,0\n");
+        BeatmapManager.ProcessBeatmaps();
+        BeatmapManager.Current = BeatmapManager.BeatmapAvailable.Find(b => b.Version == "One");
+        start();
+        object pie = typeof(Player).GetField("progressBar", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(player);
+
+        for (int i = 0; i < 3; i++)
+        {
+            player.Update(new GameTime());
+            float value = (float)pie.GetType().GetField("value", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(pie);
+            Assert.InRange(value, -1, 1);
+            AudioEngine.Time += 1000;
+        }
+    }
+
+    [Fact]
     public void EscapePausesAndThePauseMenusBackButtonLeavesForSongSelect()
     {
         start();
