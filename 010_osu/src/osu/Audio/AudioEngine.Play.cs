@@ -65,7 +65,8 @@ namespace osu.Audio
 
         /// <summary>
         /// Follows the beatmap's timing: the beat length and offset of the last timing change at or before
-        /// the current time (the first one before it), and kiai from the point in force.
+        /// the current time (the first one before it), whether the beat is known (a timing change exists),
+        /// and kiai from the point in force.
         /// </summary>
         private static void updateTimingPoint()
         {
@@ -82,6 +83,7 @@ namespace osu.Audio
                     active = p;
             }
 
+            beatSync = timing != null;
             if (timing == null)
                 return;
             beatLength = timing.beatLength;

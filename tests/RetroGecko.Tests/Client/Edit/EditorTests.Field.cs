@@ -1,9 +1,13 @@
+using System.IO;
 using Microsoft.Xna.Framework;
 using osu;
+using osu.Audio;
+using osu.Input.Handlers;
 using osu.GameModes.Edit;
 using osu.GameplayElements.HitObjects.Osu;
 using osu.Graphics.Sprites;
 using Xunit;
+using Keys = Microsoft.Xna.Framework.Input.Keys;
 
 namespace RetroGecko.Tests.Client.Edit;
 
@@ -28,5 +32,21 @@ public partial class EditorTests
 
         editor.LoadMenu(Editor.Menus.Compose);
         Assert.Equal(ratio, GameBase.GamefieldRatio);
+    }
+
+    [Fact]
+    public void TheArrowKeySeeksTheStoppedSongByTheSnappedBeatOfTheMapsTiming()
+    {
+        File.WriteAllBytes(Path.Combine(root, "audio.wav"), AudioTests.Wav(4));
+        AudioEngine.LoadAndPreviewMp3("audio.wav", false);
+        AudioEngine.Pause();
+        AudioEngine.seekTo(1000);
+
+        KeyboardHandler.DoKeyPressed(Keys.Right);
+
+        // The map times a beat at 500 ms: a step of its snapped part, not the untimed 0.4 s.
+        Assert.True(AudioEngine.beatSync);
+        Assert.Equal(1000 + 500 / Editor.beatSnapDivisor, AudioEngine.Time);
+        AudioEngine.FreeMusic();
     }
 }
