@@ -27,4 +27,18 @@ public class TooltipTests
         button.HoverLost();
         Assert.False(tooltip.IsActive);
     }
+
+    [Fact]
+    public void AScreenLeftWhileItsSpriteIsHoveredTakesTheTooltipAway()
+    {
+        GameBase.spriteManagerOverlayHighest ??= new SpriteManager();
+        SpriteManager screen = new SpriteManager();
+        pSprite score = new pSprite(GameBase.WhitePixel, Vector2.Zero, 1, true, Color.White) { ToolTip = "Achieved on ..." };
+        screen.CurrentHoverSprite = score;
+        score.Hover();
+
+        screen.Dispose();
+        pTooltip tooltip = (pTooltip)typeof(GameBase).GetField("tooltip", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+        Assert.False(tooltip.IsActive);
+    }
 }

@@ -196,6 +196,9 @@ namespace osu.Graphics.Sprites
 
         public void Dispose()
         {
+            // The screen leaves with its hovered sprite, and the sprite's tooltip with it.
+            if (CurrentHoverSprite != null && CurrentHoverSprite.Hovering)
+                CurrentHoverSprite.HoverLost();
             foreach (pSprite sprite in SpriteList)
                 sprite.Dispose();
             Clear();
