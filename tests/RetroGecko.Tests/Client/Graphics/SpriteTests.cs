@@ -151,4 +151,12 @@ public class SpriteTests : IDisposable
         Assert.True(hiRes.HitTest(new Vector2(29, 29), aware));
         Assert.False(hiRes.HitTest(new Vector2(31, 29), aware));
     }
+
+    [Fact]
+    public void ATextOfSkinFontCharactersIsDrawn()
+    {
+        // The realtime pp counter's text, one skin image per character.
+        pSpriteText pp = new pSpriteText("12pp", "score", 0, FieldTypes.Standard, OriginTypes.TopLeft, ClockTypes.Game, Vector2.Zero, 1, true, Color.White);
+        Assert.Equal(UpdateResult.Visible, pp.Update());
+    }
 }

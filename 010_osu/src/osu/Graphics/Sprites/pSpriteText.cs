@@ -69,10 +69,19 @@ namespace osu.Graphics.Sprites
                 height = Math.Max(height, t.Height);
             }
 
+            // The first character's image stands as the sprite's texture: with none the sprite is not visible.
+            Texture = renderTextures.Count > 0 ? renderTextures[0] : null;
             lastMeasure = new Vector2(x, height);
             DrawWidth = x;
             DrawHeight = height;
             UpdateTextureAlignment();
+        }
+
+        public override UpdateResult Update()
+        {
+            if (TextChanged)
+                refreshLayout();
+            return base.Update();
         }
 
         public override bool Draw()
