@@ -122,7 +122,9 @@ namespace osu.GameplayElements
                 foreach (HitObject h in hitObjects)
                     lines.Add(ToOsuLine(h));
             }
-            File.WriteAllLines(Beatmap.FilenameFull, lines);
+            // A difficulty or strain calculation reads the file on its own thread under the same lock.
+            lock (Beatmap)
+                File.WriteAllLines(Beatmap.FilenameFull, lines);
             return true;
         }
 

@@ -230,8 +230,12 @@ public static class DifficultyCalculator
         double stars;
         try
         {
-            using var fileBeatmap = _native.LoadDifficultyFromFile(new FileInfo(map.FilenameFull));
-            stars = _native.ComputeDifficulty(fileBeatmap, (int)mode, (uint)mods);
+            // The editor saves the file under the same lock.
+            lock (map)
+            {
+                using var fileBeatmap = _native.LoadDifficultyFromFile(new FileInfo(map.FilenameFull));
+                stars = _native.ComputeDifficulty(fileBeatmap, (int)mode, (uint)mods);
+            }
         }
         catch (Exception ex)
         {
@@ -251,8 +255,11 @@ public static class DifficultyCalculator
 
         try
         {
-            using var fileBeatmap = _native.LoadDifficultyFromFile(new FileInfo(map.FilenameFull));
-            return _native.ComputeStrain(fileBeatmap, (int)mode);
+            lock (map)
+            {
+                using var fileBeatmap = _native.LoadDifficultyFromFile(new FileInfo(map.FilenameFull));
+                return _native.ComputeStrain(fileBeatmap, (int)mode);
+            }
         }
         catch (Exception ex)
         {

@@ -247,6 +247,19 @@ SliderMultiplier:1.4
     }
 
     [Fact]
+    public void SavesRightAfterChangesWhileTheStrainDisplayReadsTheMap()
+    {
+        EditorExtensions.Extensions.OfType<StrainDisplayExtension>().Single().OpenExtensionWindow();
+        // Each change starts a strain calculation that reads the file on its own thread.
+        for (int i = 0; i < 30; i++)
+        {
+            editor.UndoPush();
+            editor.SaveFile();
+        }
+        Assert.False(editor.Dirty);
+    }
+
+    [Fact]
     public void EscapeLeavesForTheEditorsSongList()
     {
         KeyboardHandler.DoKeyPressed(Keys.Escape);
