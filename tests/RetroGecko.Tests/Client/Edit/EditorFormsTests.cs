@@ -178,9 +178,12 @@ public class EditorFormsTests : IDisposable
                 window.Close();
             step = Math.Max(step, 1);
         };
-        // the window works on a pool thread: the servers earlier tests left running in this process hold many
-        ThreadPool.GetMinThreads(out int workers, out int ports);
-        ThreadPool.SetMinThreads(Math.Max(workers, 100), ports);
+        // Mono's WindowsFormsSynchronizationContext posts to one control, made on the thread that first needed it: the window's
+        // BackgroundWorker reports each step's end there, so for this run it is a control of this test's thread, whose loop the window runs.
+        FieldInfo marshal = typeof(WindowsFormsSynchronizationContext).GetField("invoke_control", BindingFlags.NonPublic | BindingFlags.Static);
+        Control earlier = (Control)marshal.GetValue(null), here = new Control();
+        here.CreateControl();
+        marshal.SetValue(null, here);
         try
         {
             using WebServer.Server server = new WebServer.Server(port, data);
@@ -190,6 +193,8 @@ public class EditorFormsTests : IDisposable
         }
         finally
         {
+            marshal.SetValue(null, earlier);
+            here.Dispose();
             driver.Dispose();
             ConfigManager.sWebHost = host;
             ConfigManager.sLoadSubmittedThread = openTopic;
