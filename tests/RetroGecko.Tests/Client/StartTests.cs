@@ -1,8 +1,8 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.IO.Pipes;
 using System.Threading;
-using osu.IPC;
 using Xunit;
 
 namespace RetroGecko.Tests.Client;
@@ -18,12 +18,6 @@ public class StartTests : IDisposable
     public StartTests()
     {
         Directory.CreateDirectory(userFolder);
-        // A game run earlier in this test process leaves its pipe server waiting for one more client before it stops.
-        for (int i = 0; i < 10; i++)
-        {
-            try { using (new IPCClient()) { } }
-            catch { break; }
-        }
     }
 
     public void Dispose()
@@ -41,17 +35,29 @@ public class StartTests : IDisposable
             WorkingDirectory = userFolder,
             UseShellExecute = false
         };
+        // The pipe is a socket under TMPDIR: the starts share theirs, apart from the pipes of the games this test process runs.
+        info.EnvironmentVariables["TMPDIR"] = userFolder;
         return Process.Start(info);
     }
 
-    private static void waitForPipe(Process game)
+    /// <summary>
+    /// Connects to the started client's pipe, as IPCClient does under the client's TMPDIR.
+    /// </summary>
+    private NamedPipeClientStream connect()
+    {
+        NamedPipeClientStream pipe = new NamedPipeClientStream(".", Path.Combine(userFolder, "CoreFxPipe_RetroGecko"), PipeDirection.Out);
+        pipe.Connect(2500);
+        return pipe;
+    }
+
+    private void waitForPipe(Process game)
     {
         DateTime until = DateTime.Now.AddSeconds(60);
         while (DateTime.Now < until && !game.HasExited)
         {
             try
             {
-                using (new IPCClient())
+                using (connect())
                     return;
             }
             catch
@@ -83,8 +89,8 @@ public class StartTests : IDisposable
                 Thread.Sleep(250);
             Assert.True(File.Exists(received));
 
-            using (IPCClient client = new IPCClient())
-                client.Kill();
+            using (StreamWriter client = new StreamWriter(connect()))
+                client.WriteLine("kill");
 
             Assert.True(game.WaitForExit(30000));
             Assert.Equal(0, game.ExitCode);

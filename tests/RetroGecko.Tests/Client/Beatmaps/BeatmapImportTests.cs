@@ -41,10 +41,6 @@ public class BeatmapImportTests : IDisposable
 
     public void Dispose()
     {
-        // The game's pipe server waits for one more client before it sees that it should stop.
-        using (new IPCClient())
-        {
-        }
         GameBase.Instance = oldGame;
         GameBase.RunningGameMode?.Dispose();
         GameBase.RunningGameMode = null;
@@ -55,6 +51,10 @@ public class BeatmapImportTests : IDisposable
         ConfigManager.ConfigFilePath = oldConfig;
         Environment.CurrentDirectory = oldDirectory;
         Directory.Delete(root, true);
+        // The game's pipe server waits for one more client before it sees that it should stop.
+        using (new IPCClient())
+        {
+        }
     }
 
     [Fact]

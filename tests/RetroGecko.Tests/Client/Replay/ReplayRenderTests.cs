@@ -53,10 +53,6 @@ public class ReplayRenderTests : IDisposable
 
     public void Dispose()
     {
-        // The game's pipe server waits for one more client before it sees that it should stop.
-        using (new IPCClient())
-        {
-        }
         GameBase.Instance = oldGame;
         GameBase.RunningGameMode?.Dispose();
         GameBase.RunningGameMode = null;
@@ -73,6 +69,10 @@ public class ReplayRenderTests : IDisposable
         foreach (string folder in new[] { osu.Constants.General.rendererDirectory, analysis })
             if (Directory.Exists(folder))
                 Directory.Delete(folder, true);
+        // The game's pipe server waits for one more client before it sees that it should stop.
+        using (new IPCClient())
+        {
+        }
     }
 
     [Fact]
