@@ -52,8 +52,12 @@ public class WebScreensTests : IDisposable
 
     private static void waitFor(Func<bool> done)
     {
-        for (int i = 0; i < 500 && !done(); i++)
+        // the screens fill their caches on their own threads: a look in the middle of a write is tried again
+        for (int i = 0; i < 500; i++)
+        {
+            try { if (done()) return; } catch (NullReferenceException) { }
             Thread.Sleep(10);
+        }
         Assert.True(done());
     }
 
