@@ -29,7 +29,7 @@ namespace RetroGecko.Tests.Client.Play;
 /// pause menu's back button leaves for song select, and a replay's frames drive the cursor and buttons.
 /// </summary>
 [Collection("Client statics")]
-public class PlayerTests : IDisposable
+public partial class PlayerTests : IDisposable
 {
     private sealed class Window : Form
     {
@@ -96,11 +96,14 @@ public class PlayerTests : IDisposable
     public void Dispose()
     {
         player?.Dispose();
+        osu.Online.StreamingManager.Reset();
         GameBase.Scheduler.Update();
         GameBase.FadeState = FadeStates.Idle;
         GameBase.Mode = OsuModes.Unknown;
         ModManager.Reset();
-        InputManager.ReplayMode = false;
+        InputManager.ReplayMode = InputManager.ReplayStreaming = false;
+        InputManager.ReplayStreamingStart = 0;
+        InputManager.ReplayScore = null;
         AudioEngine.FreeMusic();
         BeatmapManager.BeatmapAvailable.Clear();
         BeatmapManager.Current = null;

@@ -4,108 +4,40 @@ using System.Diagnostics;
 using System.IO;
 using System.Reflection;
 using System.Threading;
-using System.Windows.Forms;
 using Microsoft.Xna.Framework;
 using osu;
 using osu.Audio;
 using osu.GameModes.Play;
 using osu.GameplayElements.Beatmaps;
 using osu.GameplayElements.Scoring;
-using osu.Graphics.Sprites;
 using osu.Input;
 using osu.Online;
 using osu.Online.Drawable;
 using osu.Online.Social;
-using osu_common;
 using osu_common.Bancho;
 using osu_common.Bancho.Objects;
 using osu_common.Bancho.Requests;
 using Xunit;
 
-namespace RetroGecko.Tests.Client.Online;
+namespace RetroGecko.Tests.Client.Play;
 
 /// <summary>
 /// A play that someone watches: its replay lines, taken in by the watcher as they arrive, give the watcher the played judgements.
 /// </summary>
-[Collection("Client statics")]
-public class SpectatingTests : IDisposable
+public partial class PlayerTests
 {
-    private sealed class Window : Form
-    {
-        internal void Mouse(int x, int y, bool down)
-        {
-            MouseEventArgs e = new MouseEventArgs(MouseButtons.Left, 1, x, y, 0);
-            OnMouseMove(e);
-            if (down)
-                OnMouseDown(e);
-            else
-                OnMouseUp(e);
-        }
-    }
-
     // Nine circles; the player clicks only the fourth, on time.
-    private const string map = "osu file format v14\n\n[General]\nAudioFilename: audio.wav\nAudioLeadIn: 0\n\n" +
+    private const string watchedMap = "osu file format v14\n\n[General]\nAudioFilename: audio.wav\nAudioLeadIn: 0\n\n" +
         "[Metadata]\nTitle:Watched\nArtist:Someone\nCreator:Tester\nVersion:Normal\n\n" +
         "[Difficulty]\nHPDrainRate:0\nCircleSize:4\nOverallDifficulty:8\nApproachRate:5\nSliderMultiplier:1.4\nSliderTickRate:1\n\n" +
         "[TimingPoints]\n0,500,4,1,0,100,1,0\n\n" +
         "[HitObjects]\n100,100,600,5,0\n100,100,900,1,0\n100,100,1200,1,0\n256,192,1500,1,0\n100,100,1800,1,0\n100,100,2100,1,0\n" +
         "100,100,2400,1,0\n100,100,2700,1,0\n100,100,3000,1,0\n";
 
-    private readonly string oldDirectory = Environment.CurrentDirectory;
-    private readonly string root = Path.Combine(Path.GetTempPath(), "rg-spectate-" + Guid.NewGuid().ToString("N"));
-    private readonly Window window = new Window();
-    private Player player;
-
-    public SpectatingTests()
-    {
-        Directory.CreateDirectory(root);
-        Environment.CurrentDirectory = root;
-        string dir = Path.Combine(BeatmapManager.SongsDirectory, "watched");
-        Directory.CreateDirectory(dir);
-        File.WriteAllBytes(Path.Combine(dir, "audio.wav"), AudioTests.Wav(5));
-        File.WriteAllText(Path.Combine(dir, "map.osu"), map);
-        BeatmapManager.ProcessBeatmaps();
-        BeatmapManager.Current = BeatmapManager.BeatmapAvailable.Find(b => b.Title == "Watched");
-
-        if (GameBase.Instance == null)
-            new GameBase(null);
-        GameBase.spriteManager ??= new SpriteManager();
-        GameBase.spriteManagerOverlay ??= new SpriteManager();
-        GameBase.spriteManagerOverlayHighest ??= new SpriteManager();
-        GameBase.graphics ??= (GraphicsDeviceManager)GameBase.Instance.Services.GetService(typeof(IGraphicsDeviceManager));
-        InputManager.Initialize(window);
-        InputManager.HandleInput = true;
-        InputManager.ReplayMode = false;
-        GameBase.Mode = OsuModes.Play;
-        GameBase.FadeState = FadeStates.Idle;
-        GameBase.Scheduler.Update();
-        AudioEngine.FreeMusic();
-        AudioEngine.Update();
-        AudioEngine.SetPlaybackRate(1);
-    }
-
-    public void Dispose()
-    {
-        player?.Dispose();
-        StreamingManager.Reset();
-        GameBase.Scheduler.Update();
-        GameBase.FadeState = FadeStates.Idle;
-        GameBase.Mode = OsuModes.Unknown;
-        InputManager.ReplayMode = InputManager.ReplayStreaming = false;
-        InputManager.ReplayStreamingStart = 0;
-        InputManager.ReplayScore = null;
-        AudioEngine.FreeMusic();
-        BeatmapManager.BeatmapAvailable.Clear();
-        BeatmapManager.Current = null;
-        window.Dispose();
-        Environment.CurrentDirectory = oldDirectory;
-        Directory.Delete(root, true);
-    }
-
     /// <summary>
     /// Runs the game loop's frames until the player asks for its results; each frame first hands on what is due.
     /// </summary>
-    private void play(Action<Stopwatch> eachFrame)
+    private void playWatched(Action<Stopwatch> eachFrame)
     {
         player = new Player(GameBase.Instance);
         player.Initialize();
@@ -129,6 +61,13 @@ public class SpectatingTests : IDisposable
     [Fact]
     public void AWatchedPlayEndsOnThePlayedJudgements()
     {
+        string dir = Path.Combine(BeatmapManager.SongsDirectory, "watched");
+        Directory.CreateDirectory(dir);
+        File.WriteAllBytes(Path.Combine(dir, "audio.wav"), AudioTests.Wav(5));
+        File.WriteAllText(Path.Combine(dir, "map.osu"), watchedMap);
+        BeatmapManager.ProcessBeatmaps();
+        BeatmapManager.Current = BeatmapManager.BeatmapAvailable.Find(b => b.Title == "Watched");
+
         // Player A, watched by one spectator: the lines the play sends, and when.
         Queue<KeyValuePair<RequestType, bSerializable>> requests = (Queue<KeyValuePair<RequestType, bSerializable>>)typeof(BanchoClient)
             .GetField("requests", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
@@ -146,7 +85,7 @@ public class SpectatingTests : IDisposable
                     if (requests.Dequeue().Value is bMessage { target: ChatEngine.ChannelReplay } message)
                         lines.Add(new KeyValuePair<long, string>(clock.ElapsedMilliseconds, message.message));
         }
-        play(c =>
+        playWatched(c =>
         {
             clock = c;
             sent();
@@ -170,7 +109,7 @@ public class SpectatingTests : IDisposable
         GameBase.Scheduler.Update(); // the watched play asks for the player
         Assert.True(InputManager.ReplayStreaming);
         int next = 1;
-        play(clock =>
+        playWatched(clock =>
         {
             while (next < lines.Count && lines[next].Key <= clock.ElapsedMilliseconds)
                 ChatEngine.HandleMessage(new bMessage("A", ChatEngine.ChannelReplay, lines[next++].Value));
