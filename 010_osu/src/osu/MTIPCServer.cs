@@ -188,9 +188,8 @@ namespace osu
                                 ret.Write(Editor.beatSnapDivisor);
                                 break;
                             case MTIPC.IpcCommon.MessageType.GetTime:
-                                // Time is cast to int before Offset is added, so the reply is a
-                                // whole number.
-                                ret.Write((int)AudioEngine.Time + AudioEngine.Offset);
+                                // Time holds the universal offset already.
+                                ret.Write((int)AudioEngine.Time);
                                 break;
                             case MTIPC.IpcCommon.MessageType.NewGridSize:
                                 throw new NotImplementedException("GridSize");

@@ -110,8 +110,8 @@ namespace osu.Audio
 
             // Positions fall on whole samples, so the step goes on from where the last one meant to be,
             // unless the music was moved since.
-            if (Math.Abs(manualPosition - Time) > 1)
-                manualPosition = Time;
+            if (Math.Abs(manualPosition - (Time - Offset)) > 1)
+                manualPosition = Time - Offset;
             manualPosition += GameBase.ElapsedMilliseconds * CurrentPlaybackRate / 100;
             if (manualPosition < AudioLength)
                 AudioTrack.Seek(manualPosition);

@@ -2,7 +2,8 @@ global using AudioStates = osu.Audio.AudioEngine.AudioStates;
 
 /*
  * The game's audio: one music track at a time, the interface sounds, the volumes and the audio clock. Time
- * is the position of the music in milliseconds as of the current frame; Update advances it once a frame.
+ * is the position of the music in milliseconds as of the current frame plus the universal offset (sOffset):
+ * the time the game plays and judges at. Update advances it once a frame; seekTo takes a track position.
  * A mode change stops the music unless continuePlayback was set before it.
  */
 using System;
@@ -30,7 +31,7 @@ namespace osu.Audio
         internal static string audioFilename;
 
         /// <summary>
-        /// Position of the music in milliseconds, as of this frame and the last.
+        /// Position of the music in milliseconds plus the universal offset, as of this frame and the last.
         /// </summary>
         internal static int Time;
         internal static int TimeLastFrame;
@@ -185,7 +186,7 @@ namespace osu.Audio
             if (AudioTrack.State == AudioStates.Playing && !AudioTrack.IsPlaying)
                 AudioTrack.State = AudioStates.Stopped;
 
-            Time = (int)AudioTrack.Position;
+            Time = (int)AudioTrack.Position + Offset;
             updateTimingPoint();
             updateSampleCache();
 
@@ -302,7 +303,7 @@ namespace osu.Audio
         }
 
         /// <summary>
-        /// Moves the music to a time in milliseconds.
+        /// Moves the music to a position in milliseconds (a game time less the universal offset).
         /// </summary>
         internal static void seekTo(int time)
         {
@@ -310,7 +311,7 @@ namespace osu.Audio
                 return;
 
             AudioTrack.Seek(time);
-            Time = (int)AudioTrack.Position;
+            Time = (int)AudioTrack.Position + Offset;
             updateTimingPoint();
         }
 

@@ -178,8 +178,8 @@ namespace osu.GameModes.Edit
             // seekbar drag contains
             if (DragCaptured == DragCapture.Seekbar && (GameBase.Time % 125 < 16))
             {
-                if (InputManager.CursorPoint.X < seekbar1.Rectangle.Left) AudioEngine.seekTo((float)AudioEngine.audioTime - 10);
-                if (InputManager.CursorPoint.X > seekbar1.Rectangle.Right) AudioEngine.seekTo((float)AudioEngine.audioTime + 10);
+                if (InputManager.CursorPoint.X < seekbar1.Rectangle.Left) AudioEngine.seekTo((float)AudioEngine.audioTime - ConfigManager.sOffset / 1000f - 10);
+                if (InputManager.CursorPoint.X > seekbar1.Rectangle.Right) AudioEngine.seekTo((float)AudioEngine.audioTime - ConfigManager.sOffset / 1000f + 10);
             }
 
             // seekbar drag to! :D
@@ -266,7 +266,7 @@ namespace osu.GameModes.Edit
                                 timeChange = (float)(timelineDrag2 - TimelineRightBound);
 
                             if (timeChange != 0)
-                                AudioEngine.seekTo((float)AudioEngine.audioTime + timeChange / 1000);
+                                AudioEngine.seekTo((float)AudioEngine.audioTime + (timeChange - ConfigManager.sOffset) / 1000);
                         }
 
                         if (hoveredResizeMode)

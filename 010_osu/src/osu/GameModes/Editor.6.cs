@@ -36,7 +36,7 @@ namespace osu.GameModes.Edit
             }
 
             if (t >= 0)
-                AudioEngine.seekTo(t / 1000f);
+                AudioEngine.seekTo((t - ConfigManager.sOffset) / 1000f);
         }
 
         static void bookmarkNext_OnClick(object sender, EventArgs e)
@@ -45,7 +45,7 @@ namespace osu.GameModes.Edit
             {
                 if (i > AudioEngine.Time + 50)
                 {
-                    AudioEngine.seekTo(i / 1000f);
+                    AudioEngine.seekTo((i - ConfigManager.sOffset) / 1000f);
                     break;
                 }
             }

@@ -298,7 +298,7 @@ namespace osu.GameModes.Edit
             else
             {
                 time = 0.4f * rate;
-                AudioEngine.seekTo(AudioEngine.Time / 1000f - time);
+                AudioEngine.seekTo((AudioEngine.Time - ConfigManager.sOffset) / 1000f - time);
             }
         }
 
@@ -318,7 +318,7 @@ namespace osu.GameModes.Edit
             else
             {
                 time = 0.4f * rate;
-                AudioEngine.seekTo(AudioEngine.Time / 1000f + time);
+                AudioEngine.seekTo((AudioEngine.Time - ConfigManager.sOffset) / 1000f + time);
             }
         }
 
@@ -462,7 +462,7 @@ namespace osu.GameModes.Edit
                     AudioEngine.Play();
                 if (k == Keys.V)
                     if (HitObjectManager.hitObjects.Count > 0 && AudioEngine.Time < HitObjectManager.hitObjects[HitObjectManager.hitObjects.Count - 1].EndTime)
-                        AudioEngine.seekTo(HitObjectManager.hitObjects[HitObjectManager.hitObjects.Count - 1].EndTime / 1000f);
+                        AudioEngine.seekTo((HitObjectManager.hitObjects[HitObjectManager.hitObjects.Count - 1].EndTime - ConfigManager.sOffset) / 1000f);
                     else
                         AudioEngine.seekTo(Math.Max(0f, (float)AudioEngine.audioLength - 5f));
                 if (k == Keys.C || k == Keys.Space)

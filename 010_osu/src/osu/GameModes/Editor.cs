@@ -159,7 +159,7 @@ namespace osu.GameModes.Edit
             GameBase.EditorControl.SliderCurveTypeChanged(SliderCurveType);
             if (GameBase.TestMode)
             {
-                AudioEngine.seekTo((float)GameBase.TestTime / 1000);
+                AudioEngine.seekTo((float)(GameBase.TestTime - ConfigManager.sOffset) / 1000);
                 GameBase.TestMode = false;
             }
         }

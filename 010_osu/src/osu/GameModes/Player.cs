@@ -208,11 +208,11 @@ namespace osu.GameModes.Play
 
             if (GameBase.TestMode && GameBase.TestTime > BeatmapManager.Current.AudioLeadIn)
             {
-                AudioEngine.seekTo(GameBase.TestTime/1000f);
+                AudioEngine.seekTo((GameBase.TestTime - ConfigManager.sOffset)/1000f);
             }
             else if (InputManager.ReplayStreamingStart > 0 && InputManager.ReplayStreaming)
             {
-                AudioEngine.seekTo((InputManager.ReplayStreamingStart + 5) / 1000f);
+                AudioEngine.seekTo((InputManager.ReplayStreamingStart + 5 - ConfigManager.sOffset) / 1000f);
             }
             else
             {
@@ -806,7 +806,7 @@ namespace osu.GameModes.Play
                     GameBase.fadeLevel = 80;
                     GameBase.FadeState = FadeStates.FadeIn;
                     AudioEngine.PlaySample(AudioEngine.s_MenuHit);
-                    AudioEngine.seekTo(skipBoundary/1000f);
+                    AudioEngine.seekTo((skipBoundary - ConfigManager.sOffset)/1000f);
                     ChatEngine.SendSpectateSkip();
 
                     if (leadInActive)
@@ -1135,7 +1135,7 @@ namespace osu.GameModes.Play
             }
 
             if (leadInActive)
-                AudioEngine.Time = (int)leadInAccumulated - BeatmapManager.Current.AudioLeadIn;
+                AudioEngine.Time = (int)leadInAccumulated - BeatmapManager.Current.AudioLeadIn + ConfigManager.sOffset;
 
             if (Paused) return;
             if (Unpausing)

@@ -7,7 +7,9 @@ using System.Collections.Generic;
 using Microsoft.Xna.Framework.Graphics;
 using osu.GameplayElements.Events;
 using osu.GameplayElements.HitObjects;
+using osu.GameplayElements.HitObjects.Osu;
 using osu.GameplayElements.Scoring;
+using osu.Graphics.Skinning;
 
 namespace osu.GameplayElements
 {
@@ -16,10 +18,18 @@ namespace osu.GameplayElements
         internal static List<Color> ComboColours = new List<Color>();
 
         /// <summary>
-        /// Fills ComboColours for a mode whose objects take their colour from it.
+        /// Fills ComboColours for a mode whose objects take their colour from it: the beatmap's or skin's
+        /// Combo1 to Combo5, those that are set.
         /// </summary>
         internal virtual void ComboColoursReset()
         {
+            ComboColours.Clear();
+            for (int i = 1; i < 6; i++)
+            {
+                Color colour = SkinManager.LoadColour("Combo" + i, true);
+                if (colour.A != 0)
+                    ComboColours.Add(colour);
+            }
         }
 
         internal void Add(HitObject h)
@@ -37,8 +47,14 @@ namespace osu.GameplayElements
             Add(s);
         }
 
+        /// <summary>
+        /// The standard mode's circles and sliders take their combo's colour.
+        /// </summary>
         protected virtual void PostProcessing()
         {
+            foreach (HitObject h in hitObjects)
+                if ((h is HitCircleOsu || h is SliderOsu) && ComboColours.Count > 0)
+                    h.SetColour(ComboColours[h.ComboColourIndex]);
         }
 
         internal virtual void UpdateVariables(bool redrawSliders, bool lazy)

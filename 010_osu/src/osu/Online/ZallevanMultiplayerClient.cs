@@ -222,7 +222,7 @@ public static class ZallevanMultiplayerClient
                 if (MatchSetup.Match.hostId == UserId)
                     break;
                 int cur = AudioEngine.Time;
-                AudioEngine.seekTo(sync.Time);
+                AudioEngine.seekTo(sync.Time - ConfigManager.sOffset);
                 NotificationManager.ShowMessageMassive($"Seeking {cur - AudioEngine.Time}ms.", 1000);
                 break;
             case ServerShareCurrentSkinRequest skinRequest:

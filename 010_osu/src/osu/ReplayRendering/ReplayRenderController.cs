@@ -208,10 +208,10 @@ namespace osu.ReplayRendering
             if (AudioEngine.AudioLength <= 0)
                 return false;
 
-            if ((int)AudioEngine.Time >= AudioEngine.AudioLength + RenderEndPadding)
+            if ((int)AudioEngine.Time - AudioEngine.Offset >= AudioEngine.AudioLength + RenderEndPadding)
                 return true;
 
-            if (AudioEngine.AudioState == AudioStates.Stopped && (int)AudioEngine.Time >= AudioEngine.AudioLength - 100)
+            if (AudioEngine.AudioState == AudioStates.Stopped && (int)AudioEngine.Time - AudioEngine.Offset >= AudioEngine.AudioLength - 100)
                 return true;
 
             return false;

@@ -114,6 +114,29 @@ SliderMultiplier:1.4
     }
 
     [Fact]
+    public void WithAnOffsetTheArrowKeysStillLandOnTheSnappedBeat()
+    {
+        osu.Configuration.ConfigManager.sOffset = 30;
+        try
+        {
+            osu.Audio.AudioEngine.LoadAndPreviewMp3(Path.Combine(root, "audio.mp3"), false);
+            osu.Audio.AudioEngine.Pause();
+            // The song 30 ms before the beat at 1000 ms is the game's 1000 ms.
+            osu.Audio.AudioEngine.seekTo(970);
+
+            KeyboardHandler.DoKeyPressed(Keys.Right);
+            Assert.Equal(1000 + 500 / Editor.beatSnapDivisor, osu.Audio.AudioEngine.Time);
+            KeyboardHandler.DoKeyPressed(Keys.Left);
+            Assert.Equal(1000, osu.Audio.AudioEngine.Time);
+        }
+        finally
+        {
+            osu.Configuration.ConfigManager.sOffset = 0;
+            osu.Audio.AudioEngine.FreeMusic();
+        }
+    }
+
+    [Fact]
     public void ComposeStepsAreUndoneAndRedoneOneByOne()
     {
         string[] start = Objects();
@@ -331,7 +354,7 @@ SliderMultiplier:1.4
             Assert.Equal(1000, objects.ReadInt32());
 
             BinaryReader time = askMtipc(server, client, MTIPC.IpcCommon.MessageType.EditorTime);
-            Assert.Equal(osu.Audio.AudioEngine.Time + osu.Audio.AudioEngine.Offset, time.ReadInt32());
+            Assert.Equal(osu.Audio.AudioEngine.Time, time.ReadInt32());
         }
         finally
         {

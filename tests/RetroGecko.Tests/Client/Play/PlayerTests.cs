@@ -7,6 +7,7 @@ using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using Microsoft.Xna.Framework;
+using Color = Microsoft.Xna.Framework.Graphics.Color;
 using osu;
 using osu.Audio;
 using osu.Configuration;
@@ -14,6 +15,7 @@ using osu.GameModes.Play;
 using osu.GameplayElements;
 using osu.GameplayElements.Beatmaps;
 using osu.GameplayElements.HitObjects;
+using osu.GameplayElements.HitObjects.Osu;
 using osu.GameplayElements.Scoring;
 using osu.Graphics.Sprites;
 using osu.Input;
@@ -197,6 +199,71 @@ public partial class PlayerTests : IDisposable
             float value = (float)pie.GetType().GetField("value", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(pie);
             Assert.InRange(value, -1, 1);
             AudioEngine.Time += 1000;
+        }
+    }
+
+    [Theory]
+    [InlineData(0, 0)]
+    [InlineData(300, 1)]
+    public void TheUniversalOffsetMovesThePlayAgainstTheSong(int offset, int greats)
+    {
+        // A click 300 ms into the song falls on the first circle (at 600) only when the offset adds 300 ms.
+        ConfigManager.sOffset = offset;
+        try
+        {
+            start();
+            DateTime until = DateTime.Now.AddSeconds(10);
+            while (AudioEngine.AudioTrack.Position < 300 && DateTime.Now < until)
+            {
+                AudioEngine.Update();
+                InputManager.UpdateFrame();
+                player.Update(new GameTime());
+                Thread.Sleep(2);
+            }
+            Vector2 at = GameBase.GamefieldToDisplay(new Vector2(100, 100));
+            window.Mouse((int)at.X, (int)at.Y, true);
+            InputManager.UpdateFrame();
+            player.Update(new GameTime());
+
+            Assert.Equal(greats, Player.currentScore.count300);
+        }
+        finally
+        {
+            ConfigManager.sOffset = 0;
+            window.Mouse(0, 0, false);
+            InputManager.UpdateFrame();
+        }
+    }
+
+    [Fact]
+    public void StandardCirclesAndSlidersTakeTheSkinsComboColoursAndManiaLeavesThemAlone()
+    {
+        string skin = Path.Combine(root, "Skins", "Combo");
+        Directory.CreateDirectory(skin);
+        File.WriteAllText(Path.Combine(skin, "skin.ini"), "[Colours]\nCombo1: 255,0,0\nCombo2: 0,0,255\n");
+        ConfigManager.sSkin = "Combo";
+        osu.Graphics.Skinning.SkinManager.LoadSkin(true);
+        try
+        {
+            start();
+            List<HitObject> objects = player.hitObjectManager.hitObjects;
+            Color tint(pSprite p) => new Color(p.CurrentColour.R, p.CurrentColour.G, p.CurrentColour.B);
+            // The first combo's three circles are red; the slider starts the second combo, blue, head and body.
+            Assert.All(objects.GetRange(0, 3), h => Assert.Equal(Color.Red, tint(((HitCircleOsu)h).SpriteHitCircle)));
+            SliderOsu slider = (SliderOsu)objects[3];
+            Assert.Equal(Color.Blue, tint(((HitCircleOsu)slider.sliderStartCircle).SpriteHitCircle));
+            Assert.Equal(Color.Blue, HitObjectManager.ComboColours[slider.ComboColourIndex]);
+
+            // The key mode takes no combo colours: its load leaves them as they were.
+            HitObjectManager.ComboColours.Clear();
+            File.WriteAllText(Path.Combine(BeatmapManager.SongsDirectory, "auto", "keys.osu"), map.Replace("AudioLeadIn: 0\n", "AudioLeadIn: 0\nMode: 3\n"));
+            new HitObjectManagerMania(false) { Beatmap = new Beatmap { ContainingFolder = Path.Combine(BeatmapManager.SongsDirectory, "auto"), Filename = "keys.osu" } }.LoadFile();
+            Assert.Empty(HitObjectManager.ComboColours);
+        }
+        finally
+        {
+            ConfigManager.sSkin = "Default";
+            osu.Graphics.Skinning.SkinManager.LoadSkin(true);
         }
     }
 

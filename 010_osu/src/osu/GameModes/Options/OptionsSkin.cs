@@ -327,7 +327,7 @@ namespace osu.GameModes.Options
             //seek start
             if (hitObjectManager.hitObjects.Count > 0 &&
                 hitObjectManager.hitObjects[0].StartTime - 1000 > AudioEngine.Time)
-                AudioEngine.seekTo(hitObjectManager.hitObjects[0].StartTime - 1000);
+                AudioEngine.seekTo(hitObjectManager.hitObjects[0].StartTime - 1000 - AudioEngine.Offset);
 
             //AUTOPLAY
             foreach (HitObject h in hitObjectManager.hitObjectsMinimal)

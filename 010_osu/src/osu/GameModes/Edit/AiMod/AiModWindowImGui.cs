@@ -245,7 +245,7 @@ namespace osu.GameModes.Edit.AiMod
                                             if (report.RelatedHitObjects != null && report.RelatedHitObjects.Count > 0)
                                                 editor.Compose.Select(report.RelatedHitObjects.ToArray());
                                             if (report.Time != -1)
-                                                AudioEngine.seekTo(report.Time);
+                                                AudioEngine.seekTo(report.Time - ConfigManager.sOffset);
                                         }
                                         bool hoveredInfoRow = ImGui.IsItemHovered();
                                         

@@ -51,6 +51,16 @@ namespace osu.GameplayElements.HitObjects.Osu
             }
         }
 
+        /// <summary>
+        /// Tints the circle and its approach circle; the overlay keeps the skin's own colours.
+        /// </summary>
+        internal override void SetColour(Color colour)
+        {
+            Colour = colour;
+            foreach (pSprite p in new[] { SpriteHitCircle, SpriteApproachCircle })
+                p.CurrentColour = new Color(colour.R, colour.G, colour.B, (byte)(p.CurrentAlpha * 255));
+        }
+
         private Transformation fadeOut()
         {
             return new Transformation(TransformationType.Fade, 1, 0, StartTime + HitObjectManager.hitWindow50, StartTime + HitObjectManager.hitWindow50 + 150);

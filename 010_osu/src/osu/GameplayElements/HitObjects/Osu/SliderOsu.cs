@@ -1,7 +1,8 @@
 /*
- * A slider of the standard mode on screen: its body is drawn along the path by the slider renderer the
- * program picks for the back-end (ValbetraSliderRendererGL where GLSL runs), its head a slider start
- * circle, and the follower ball (the skin's sliderb0) moves along the path once per pass, which is also the path autoplay follows.
+ * A slider of the standard mode on screen: its body is drawn along the path, in its combo's colour (grey
+ * without one), by the slider renderer the program picks for the back-end (ValbetraSliderRendererGL where
+ * GLSL runs), its head a slider start circle, and the follower ball (the skin's sliderb0) moves along the
+ * path once per pass, which is also the path autoplay follows.
  */
 using System.Collections.Generic;
 using Microsoft.Xna.Framework;
@@ -45,18 +46,31 @@ namespace osu.GameplayElements.HitObjects.Osu
         private static ISliderRenderer sliderRenderer;
 
         /// <summary>
+        /// The head circle takes the combo's colour; the body reads it by ComboColourIndex as it is drawn.
+        /// </summary>
+        internal override void SetColour(Color colour)
+        {
+            Colour = colour;
+            sliderStartCircle.SetColour(colour);
+        }
+
+        /// <summary>
         /// Draws the body in window pixels while the slider is on screen, below the hit object sprites.
         /// </summary>
         internal override void Draw()
         {
             if (!GameBase.OGL || !GlControl.SupportsGLSL || !IsVisible)
                 return;
-            sliderRenderer ??= new ValbetraSliderRendererGL();
+            if (sliderRenderer == null)
+            {
+                sliderRenderer = new ValbetraSliderRendererGL();
+                sliderRenderer.AsssignColours(HitObjectManager.ComboColours, Color.White, new Color(160, 160, 160), Color.White, HitObjectManager.HitObjectRadius);
+            }
 
             List<Line> body = new List<Line>(sliderCurveSmoothLines.Count);
             for (int i = 1; i < sliderCurveSmoothLines.Count; i++)
                 body.Add(new Line(GameBase.GamefieldToDisplay(sliderCurveSmoothLines[i - 1]), GameBase.GamefieldToDisplay(sliderCurveSmoothLines[i])));
-            sliderRenderer.Draw(body, null, HitObjectManager.HitObjectRadius * GameBase.GamefieldRatio, new Color(160, 160, 160), Color.White);
+            sliderRenderer.Draw(body, null, HitObjectManager.HitObjectRadius * GameBase.GamefieldRatio, ComboColourIndex, Color.White);
             GlControl.ResetState();
         }
     }

@@ -94,7 +94,7 @@ internal class StrainDisplayWindow(GeckoGame game) : WindowComponent(game), IRes
             {
                 var hitObject = Editor.Instance.hitObjectManager.hitObjects[index];
                 Editor.Instance.SelectSingle(hitObject);
-                AudioEngine.seekTo(hitObject.StartTime);
+                AudioEngine.seekTo(hitObject.StartTime - AudioEngine.Offset);
             }
         }
         
