@@ -20,7 +20,11 @@ public class ConfigManagerTests : IDisposable
         ConfigManager.ConfigurationInt.Clear();
     }
 
-    public void Dispose() => File.Delete(path);
+    public void Dispose()
+    {
+        File.Delete(path);
+        ConfigManager.sOffset = 0;
+    }
 
     [Fact]
     public void SettingsAndPluginKeysSurviveSaveAndLoad()

@@ -44,6 +44,7 @@ public class OptionsScreensTests : IDisposable
 
     public void Dispose()
     {
+        ConfigManager.sOffset = 0;
         ConfigManager.sSkin = "Default";
         SkinManager.LoadSkin(true);
         Environment.CurrentDirectory = previousDirectory;

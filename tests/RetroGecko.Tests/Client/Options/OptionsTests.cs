@@ -26,7 +26,11 @@ public class OptionsTests : IDisposable
         ConfigManager.ConfigurationInt.Clear();
     }
 
-    public void Dispose() => File.Delete(path);
+    public void Dispose()
+    {
+        File.Delete(path);
+        ConfigManager.sOffset = 0;
+    }
 
     [Fact]
     public void SettingPickedInDropdownIsSavedAndReadBack()
