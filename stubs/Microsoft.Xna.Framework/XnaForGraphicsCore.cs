@@ -1,6 +1,6 @@
 // Stand-in for the XNA framework: ContentManager and ResourceContentManager, and SpriteEffects. Content is read by
 // asset name (an image file under RootDirectory, or an object of a ResourceManager) and decoded to
-// a Texture2D; each asset is loaded once and kept until Unload. As the game's art is not part of the
+// a Texture2D named after it; each asset is loaded once and kept until Unload. As the game's art is not part of the
 // sources, an asset that cannot be found gives a blank placeholder, a 1x1 transparent texture.
 using System;
 using System.Collections.Generic;
@@ -41,8 +41,9 @@ namespace Microsoft.Xna.Framework.Content
             if (typeof(T) != typeof(Texture2D))
                 throw new ContentLoadException($"Content of type {typeof(T).Name} cannot be read: {assetName}");
 
-            asset = readTexture(ReadAsset(assetName));
-            loaded[assetName] = asset;
+            Texture2D texture = readTexture(ReadAsset(assetName));
+            texture.Name = assetName;
+            loaded[assetName] = asset = texture;
             return (T)asset;
         }
 

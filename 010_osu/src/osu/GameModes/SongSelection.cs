@@ -518,6 +518,7 @@ namespace osu.GameModes
 
             spriteManager.IgnoreHover = true;
             dialog.Closed += dialog_Closed;
+            GameBase.ShowDialog(dialog);
         }
 
         void dialog_Closed(object sender, EventArgs e)
@@ -631,6 +632,7 @@ namespace osu.GameModes
             dialog = new ModSelection();
             spriteManager.IgnoreHover = true;
             dialog.Closed += dialog_Closed;
+            GameBase.ShowDialog(dialog);
         }
 
         void buttonRandom_OnClick(object sender, EventArgs e)

@@ -1,9 +1,12 @@
 /*
  * The game's own textures, looked up by name in the resource store (where a name's hyphens are
  * underscores) and kept once loaded. The high-resolution version (name_2x) is preferred and drawn
- * at half its pixel size. Missing art gives a blank placeholder, a 1x1 transparent texture.
+ * at half its pixel size. Missing art gives a blank placeholder, a 1x1 transparent texture, but
+ * the art of a control the user presses gets the size at which the layout lays that control out, as a
+ * flat half-transparent rectangle, so it shows where it is and takes clicks.
  */
 using System.Collections.Generic;
+using Microsoft.Xna.Framework;
 using osu.Graphics.Skinning;
 
 namespace osu.Graphics
@@ -12,6 +15,52 @@ namespace osu.Graphics
     {
         private static readonly Dictionary<string, pTexture> loaded = new Dictionary<string, pTexture>();
         private static pTexture placeholder;
+
+        /// <summary>
+        /// The size of each pressed control's art, read from the layouts that place it.
+        /// </summary>
+        private static readonly Dictionary<string, Point> controlSizes = new Dictionary<string, Point>
+        {
+            // Song select: three buttons from x 140, 48 apart, from y 426 to the bottom (480); the hover
+            // image lies over each.
+            { "selection-mods", new Point(48, 54) },
+            { "selection-mods-over", new Point(48, 54) },
+            { "selection-random", new Point(48, 54) },
+            { "selection-random-over", new Point(48, 54) },
+            { "selection-options", new Point(48, 54) },
+            { "selection-options-over", new Point(48, 54) },
+            // The back button, its origin 146 above the bottom left corner, left of the mods button.
+            { "menu-back", new Point(140, 146) },
+            // The ranking switch and its page buttons, centred 18 apart.
+            { "rank-online", new Point(16, 16) },
+            { "rank-offline", new Point(16, 16) },
+            { "rank-prev", new Point(16, 16) },
+            { "rank-next", new Point(16, 16) },
+            { "rank-refresh", new Point(16, 16) },
+            // The sort tabs, origin (70, 12) at the middle, 74 apart (they overlap).
+            { "selection-tab", new Point(140, 24) },
+            // A map row of the song list, 40 apart at full scale (a score row: 33 apart at 0.55).
+            { "menu-button-background", new Point(500, 40) },
+            // The start button: its circle's radius is 125.
+            { "menu-osu", new Point(250, 250) },
+            // Mod selection: columns 85 apart, rows 60 apart, grown by 1.2 under the mouse.
+            { "selection-mod-easy", new Point(64, 48) },
+            { "selection-mod-nofail", new Point(64, 48) },
+            { "selection-mod-novideo", new Point(64, 48) },
+            { "selection-mod-hidden", new Point(64, 48) },
+            { "selection-mod-hardrock", new Point(64, 48) },
+            { "selection-mod-suddendeath", new Point(64, 48) },
+            { "selection-mod-doubletime", new Point(64, 48) },
+            { "selection-mod-relax", new Point(64, 48) },
+            // The results screen's buttons, centred at x 520, 60 apart.
+            { "ranking-retry", new Point(200, 50) },
+            { "ranking-replay", new Point(200, 50) },
+            { "ranking-back", new Point(200, 50) },
+            // The pause and fail menu's buttons, centred 110 apart, grown by 1.2 under the mouse.
+            { "pause-continue", new Point(300, 80) },
+            { "pause-retry", new Point(300, 80) },
+            { "pause-back", new Point(300, 80) },
+        };
 
         internal static pTexture Load(string name, SkinSource source = SkinSource.All)
         {
@@ -57,6 +106,24 @@ namespace osu.Graphics
             }
         }
 
+        /// <summary>
+        /// The placeholder of a pressed control's missing art: a flat half-transparent white rectangle of
+        /// the control's size; null for any other name.
+        /// </summary>
+        internal static pTexture ControlPlaceholder(string name)
+        {
+            if (name == null || !controlSizes.TryGetValue(name, out Point size))
+                return null;
+
+            byte[] pixels = new byte[size.X * size.Y * 4];
+            for (int i = 0; i < pixels.Length; i++)
+                pixels[i] = (byte)(i % 4 == 3 ? 80 : 255);
+
+            pTexture texture = new pTexture(size.X, size.Y);
+            texture.SetData(pixels);
+            return texture;
+        }
+
         private static pTexture find(string name)
         {
             // Screens also load their art on background threads (the status overlay does).
@@ -71,6 +138,13 @@ namespace osu.Graphics
                     texture.DpiScale = 2;
                 else
                     texture = pTexture.FromResourceStore(key);
+
+                pTexture control = texture == null || texture.Width * texture.Height == 1 ? ControlPlaceholder(name) : null;
+                if (control != null)
+                {
+                    texture?.Dispose();
+                    texture = control;
+                }
 
                 if (texture != null)
                 {

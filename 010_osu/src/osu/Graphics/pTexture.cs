@@ -120,7 +120,8 @@ namespace osu.Graphics
         {
             return texture == null ? null : fromTexture2D.GetValue(texture, t =>
             {
-                pTexture result = FromTexture2D(t);
+                // Content the client ships no art for is a 1x1 placeholder; a pressed control's is sized.
+                pTexture result = (t.Width * t.Height == 1 ? TextureManager.ControlPlaceholder(t.Name) : null) ?? FromTexture2D(t);
                 t.Disposing += delegate { result.Dispose(); };
                 return result;
             });
