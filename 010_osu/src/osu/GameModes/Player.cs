@@ -1067,8 +1067,9 @@ namespace osu.GameModes.Play
             Mode = chosenMode;
             HitObjectManager.ForcedHit -= hitObjectManager_ForcedHit;
 
+            // A retry builds the next player before this one goes: its own manager, not the current player's.
             if (hitObjectManager != null)
-                HitObjectManager.Dispose();
+                hitObjectManager.Dispose();
             if (eventManager != null)
                 eventManager.Dispose();
             if (spriteManager != null)

@@ -223,6 +223,39 @@ public partial class PlayerTests : IDisposable
         Assert.Equal(GameStates.SelectPlay, pendingMode());
     }
 
+    [Fact]
+    public void AFailedPlayShowsTheFailMenuWhoseRetryButtonTakesAClickAnywhereOnIt()
+    {
+        // Nothing is pressed: the play fails, slows down and opens the fail menu.
+        start();
+        DateTime until = DateTime.Now.AddSeconds(15);
+        while (!Player.Paused && DateTime.Now < until)
+        {
+            AudioEngine.Update();
+            InputManager.UpdateFrame();
+            player.Update(new GameTime());
+            Thread.Sleep(5);
+        }
+        Assert.True(Player.Failed && Player.Paused);
+
+        // The retry button (missing art) lies 300x80 about 320,250; it is pressed near its right end.
+        SpriteManager pauseLayer = (SpriteManager)typeof(Player).GetField("spriteManager", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+        GameBase.Time += 1000;
+        pauseLayer.Update();
+        window.Mouse((int)(450 * GameBase.WindowRatio), (int)(270 * GameBase.WindowRatio), true);
+        InputManager.UpdateFrame();
+        pauseLayer.Update();
+        window.Mouse(0, 0, false);
+        InputManager.UpdateFrame();
+        GameBase.Scheduler.Update();
+        Assert.Equal(GameStates.Play, pendingMode());
+
+        // The game builds the next player before the failed one goes.
+        new Player(GameBase.Instance);
+        player.Dispose();
+        player = null;
+    }
+
     private static GameStates pendingMode()
     {
         OsuModes mode = (OsuModes)typeof(GameBase).GetField("pendingMode", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);

@@ -143,6 +143,23 @@ public class SkinTests : IDisposable
     }
 
     [Fact]
+    public void MissingArtOfAPressedControlTakesTheControlsSizeAndOtherMissingArtStaysBlank()
+    {
+        pTexture retry = SkinManager.Load("pause-retry");
+        Assert.Equal(new[] { 300, 80 }, new[] { retry.Width, retry.Height });
+        pTexture mods = new Microsoft.Xna.Framework.Content.ResourceContentManager(GameBase.Instance.Services, Resource1.ResourceManager)
+            .Load<Microsoft.Xna.Framework.Graphics.Texture2D>("selection-mods");
+        Assert.Equal(new[] { 48, 54 }, new[] { mods.Width, mods.Height });
+        pTexture arrow = SkinManager.Load("play-warningarrow");
+        Assert.Equal(new[] { 1, 1 }, new[] { arrow.Width, arrow.Height });
+
+        // A skin's own image is drawn as it is.
+        image("pause-retry.png", 2, 2);
+        select("[General]\nName: Blue\n");
+        Assert.Equal(2, SkinManager.Load("pause-retry").Width);
+    }
+
+    [Fact]
     public void ManiaSectionIsPickedByItsKeyCount()
     {
         select("[Mania]\nKeys: 4\nColumnWidth: 40,41,42,43\nColumnLine: 1,0,1,1,1\nHitPosition: 300\nSpecialStyle: 1\nKey0: D\nColourHold: 1,2,3\nNoteImage0: custom-note\n[Mania]\nKeys: 7\nHitPosition: 420\n");
