@@ -77,6 +77,30 @@ public partial class EditorTests
     }
 
     [Fact]
+    public void AMeterAndAnEffectChangeAreUndoneAndRedone()
+    {
+        ChangeManager changes = editor.ChangeManager;
+        ControlPoint point = AudioEngine.TimingPoints[0];
+
+        changes.BeginAction(ChangeType.Timing, ActionType.TimingMeter, point);
+        point.TimeSignature = 3;
+        changes.FinishAction(false, false);
+        changes.BeginAction(ChangeType.Timing, ActionType.TimingEffect, point);
+        point.EffectFlags = EffectFlags.Kiai | EffectFlags.OmitFirstBarLine;
+        changes.FinishAction(false, false);
+
+        changes.Undo();
+        Assert.Equal(EffectFlags.None, point.EffectFlags);
+        changes.Undo();
+        Assert.Equal(4, point.TimeSignature);
+
+        changes.Redo();
+        Assert.Equal(3, point.TimeSignature);
+        changes.Redo();
+        Assert.True(point.kiaiMode && point.omitFirstBarLine);
+    }
+
+    [Fact]
     public void NewComboReverseAndRotationGoThroughTheChangeRecords()
     {
         HitObject circle = manager.hitObjects[0];

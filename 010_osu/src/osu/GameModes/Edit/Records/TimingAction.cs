@@ -15,6 +15,8 @@ namespace osu.GameModes.Edit.Records
         protected List<int> volumes;
         protected List<SampleSet> sampleSets;
         protected List<CustomSampleSet> sampleValues;
+        protected List<int> tempos;
+        protected List<EffectFlags> effectFlags;
         protected double sliderTickRate;
         protected double sliderVelocity;
 

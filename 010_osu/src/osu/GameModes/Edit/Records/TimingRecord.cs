@@ -28,11 +28,15 @@ namespace osu.GameModes.Edit.Records
                     return new TimingChangeKiaiAction(this, modifier);
                 case ActionType.TimingVolume:
                     return new TimingChangeVolumeAction(this, modifier);
+                case ActionType.TimingEffect:
+                    return new TimingChangeEffectAction(this, modifier);
                 case ActionType.TimingVelocity:
                 case ActionType.ChangeVelocity:
                     return new TimingChangeVelocityAction(this, modifier);
                 case ActionType.Timing_ChangeTickRate:
                     return new TimingChangeTickRateAction(this, modifier);
+                case ActionType.TimingMeter:
+                    return new TimingChangeSignatureAction(this, modifier);
                 case ActionType.HitSoundSampleType:
                 case ActionType.Timing_ChangeSoundSample:
                     return new TimingChangeSoundSampleAction(this, modifier);

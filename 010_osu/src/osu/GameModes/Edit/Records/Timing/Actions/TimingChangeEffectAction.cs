@@ -49,7 +49,9 @@ namespace osu.GameModes.Edit.Records.Timing.Actions
             int i = 0;
             foreach (ControlPoint p in changedObjects)
             {
-                Helpers.ListHelper.Swap(effectFlags, i, ref p.EffectFlags);
+                EffectFlags flags = p.EffectFlags;
+                Helpers.ListHelper.Swap(effectFlags, i, ref flags);
+                p.EffectFlags = flags;
                 i++;
             }
         }

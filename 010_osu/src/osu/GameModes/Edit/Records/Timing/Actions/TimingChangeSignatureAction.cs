@@ -30,7 +30,7 @@ namespace osu.GameModes.Edit.Records.Timing.Actions
                 throw new Action.NotEnoughObjectsException();
 
             if (initializeStorage)
-                tempos = new List<TimeSignatures>();
+                tempos = new List<int>();
 
             BackupData(delegate(ControlPoint p) { tempos.Add(p.TimeSignature); });
 
@@ -67,7 +67,7 @@ namespace osu.GameModes.Edit.Records.Timing.Actions
             int i = 0;
             foreach (ControlPoint p in changedObjects)
             {
-                ListHelper.Swap<TimeSignatures>(tempos, i, ref p.TimeSignature);
+                ListHelper.Swap<int>(tempos, i, ref p.TimeSignature);
                 i++;
             }
         }
