@@ -1,5 +1,5 @@
 /*
- * What the catch movement skill carries from one fruit to the next: where the catcher stands, how far and
+ * What the catch movement skill carries from one fruit to the next: how far and
  * how quickly it last moved, and whether it is buzzing back and forth.
  */
 namespace osu.GameplayElements.Beatmaps.Difficulty.Rulesets.Catch.Skills
@@ -16,7 +16,6 @@ namespace osu.GameplayElements.Beatmaps.Difficulty.Rulesets.Catch.Skills
         /// </summary>
         private readonly double catcherSpeedMultiplier;
 
-        private float? lastPlayerPosition;
         private float lastDistanceMoved;
         private float lastExactDistanceMoved;
         private double lastStrainTime;

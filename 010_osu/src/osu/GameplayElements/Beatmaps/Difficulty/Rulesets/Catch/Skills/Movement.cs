@@ -1,9 +1,9 @@
 /*
  * Rates how hard catcher movement is in the fruit-catching mode as a strain value for each object,
- * which the base class decays and weights per section. Each call clamps the remembered player
- * position to within 25 units of the object and scores the distance moved. It adds bonuses for
+ * which the base class decays and weights per section. Each call scores the distance the catcher
+ * moved (CatchDifficultyHitObject.DistanceMoved, to within 25 units of the object). It adds bonuses for
  * direction changes and near-hyperdash jumps, zeroes repeated back-and-forth buzzing, and divides
- * by a weighted gap time. The last position, move, exact move and strain time carry over between
+ * by a weighted gap time. The last move, exact move and strain time carry over between
  * calls, so objects must be passed in order.
  */
 using System;
@@ -34,20 +34,8 @@ namespace osu.GameplayElements.Beatmaps.Difficulty.Rulesets.Catch.Skills
         {
             var currentObject = (CatchDifficultyHitObject)current;
 
-            // On the first object, the player starts at the object's last normalized position.
-            lastPlayerPosition = lastPlayerPosition ?? currentObject.LastNormalizedPosition;
-
-            // Calculate the new player position based on the cursor's potential movement.
-            float playerPosition = Helpers.OsuMathHelper.Clamp(
-                lastPlayerPosition.Value,
-                currentObject.NormalizedPosition - 25f,
-                currentObject.NormalizedPosition + 25f
-            );
-
-            float distanceMoved = playerPosition - lastPlayerPosition.Value;
-
-            // Distance from the last position to the exact position of the current object.
-            float exactDistanceMoved = currentObject.NormalizedPosition - lastPlayerPosition.Value;
+            float distanceMoved = currentObject.DistanceMoved;
+            float exactDistanceMoved = currentObject.ExactDistanceMoved;
 
             // Padding the gap keeps very short gaps from inflating strain. At clock rate 1.5, the
             // padding is 13 + 3/1.5 = 15.
@@ -85,7 +73,6 @@ namespace osu.GameplayElements.Beatmaps.Difficulty.Rulesets.Catch.Skills
             if (lastObject != null && lastObject.DistanceToHyperDash <= 20)
             {
                 if (!lastObject.HyperDash) hyperdashBonus = 5.7;
-                else playerPosition = currentObject.NormalizedPosition; //After a hyperdash we ARE in the correct position. Always!
 
                 distanceAddition *= 1 + hyperdashBonus * ((20 - lastObject.DistanceToHyperDash) / 20) * Math.Pow(Math.Min(currentObject.StrainTime * catcherSpeedMultiplier, 265) / 265, 1.5);
             }
@@ -103,7 +90,6 @@ namespace osu.GameplayElements.Beatmaps.Difficulty.Rulesets.Catch.Skills
             else
                 isInBuzzSection = false;
 
-            lastPlayerPosition = playerPosition;
             lastDistanceMoved = distanceMoved;
             lastStrainTime = currentObject.StrainTime;
             lastExactDistanceMoved = exactDistanceMoved;
