@@ -7,6 +7,7 @@ using System.Linq;
 using System.Reflection;
 using System.Threading;
 using GeckoNet.Common;
+using GeckoNet.Common.Data.Ai;
 using GeckoNet.Common.Packets.Bell;
 using GeckoNet.Common.Packets.Cursor;
 using GeckoNet.Common.Packets.Match;
@@ -111,26 +112,19 @@ public class GeckoNetTests : IDisposable
     }
 
     [Fact]
-    public void CursorsSentBeforeTheHelloOpenNoSecondSession()
+    public void APointerMovingAtLoginLeavesTheClientItsSessionAndUser()
     {
         GameBase.User.Id = 111;
         GeckoNetClient client = new GeckoNetClient("127.0.0.1");
         clients.Add(client);
-        int hellos = 0;
-        client.Connected += (_, _) => hellos++;
-        for (int i = 0; i < 30; i++) // the server's hello is only handled on the scheduler, so these go out with session id 0
-        {
-            client.Send(new ClientSharedPosition { X = 100, Y = 100, Type = SharedPositionType.Position });
-            Thread.Sleep(10);
-        }
+        Thread.Sleep(200); // the server's hello waits on the scheduler
 
-        waitFor(() => hellos > 0);
-        for (int i = 0; i < 20; i++)
-        {
-            GameBase.Scheduler.Update();
-            Thread.Sleep(10);
-        }
-        Assert.Equal(1, hellos);
+        // the pointer's positions come faster than the GeckoNet thread writes them, so it is in the middle of a datagram when the hello is handled
+        DateTime end = DateTime.UtcNow.AddMilliseconds(5);
+        for (short x = 0; DateTime.UtcNow < end; x++)
+            client.Send(new ClientSharedPosition { X = x, Y = 100, Type = SharedPositionType.MouseButton0 });
+
+        waitFor(() => client.AiStatus == AiStatus.Online); // told once the server knows the client's user
     }
 
     [Fact]

@@ -35,7 +35,7 @@ namespace osu.Online.GeckoNet
 {
     public class GeckoNetClient : GeckoNetSender, IDisposable
     {
-        private int _sessionId;
+        private volatile int _sessionId;
         private volatile bool _running;
 
         private Socket _socket = new Socket(AddressFamily.InterNetwork, SocketType.Dgram, ProtocolType.Udp);
@@ -43,7 +43,7 @@ namespace osu.Online.GeckoNet
         private readonly string _host;
         private readonly IPAddress _address;
         private readonly List<GeckoNetUser> _users = [];
-        private bool _connected;
+        private volatile bool _connected;
 
         private DateTimeOffset _lastPingTime = DateTimeOffset.UtcNow;
         private DateTimeOffset _lastConnectTime = DateTimeOffset.UtcNow;
@@ -92,7 +92,8 @@ namespace osu.Online.GeckoNet
 
         public override void Send(IPacket packet)
         {
-            if (!_running) return;
+            // until the server's hello has given the session, the bare hello of Connect goes out alone
+            if (!_running || !_connected && packet is not ClientHello) return;
             base.Send(packet);
         }
 
@@ -209,9 +210,9 @@ namespace osu.Online.GeckoNet
                 {
                     ProtocolVersion = hello.ProtocolVersion;
                     ShowConnectionResult($"Connected to {hello.ServerName} b{hello.ProtocolVersion}", false);
+                    _sessionId = hello.SessionId;
                     _connected = true;
                     _connectAttempts = 0;
-                    _sessionId = hello.SessionId;
                     _lastPingTime = DateTimeOffset.UtcNow;
 
                     Send(new ClientHello
