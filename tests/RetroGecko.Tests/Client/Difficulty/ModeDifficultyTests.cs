@@ -97,6 +97,25 @@ SliderTickRate:1
     }
 
     [Fact]
+    public void CatchStarsFollowTheCircleSizeWithTheModsApplied()
+    {
+        Beatmap beatmap = WriteMap(PlayModes.CatchTheBeat);
+        double stars(Mods mods)
+        {
+            using (var calculator = beatmap.CreateDifficultyCalculator(PlayModes.CatchTheBeat))
+                return calculator.GetDifficulty(mods, null, null);
+        }
+
+        double cs4 = stars(Mods.None);
+        double cs4Easy = stars(Mods.Easy);
+        File.WriteAllText(beatmap.FilenameFull, File.ReadAllText(beatmap.FilenameFull).Replace("CircleSize:4", "CircleSize:2"));
+
+        // A smaller circle size makes the catcher wider and the map easier; Easy halves the circle size.
+        Assert.True(stars(Mods.None) < cs4);
+        Assert.Equal(stars(Mods.None), cs4Easy, 6);
+    }
+
+    [Fact]
     public void RankedCriteriaNameTheHardestDifficultyWhoseLimitsTheMapPasses()
     {
         // Circle size 8 passes Expert's limit of 7, so the spacing check is not reached.

@@ -95,7 +95,8 @@ namespace osu.GameplayElements.Beatmaps.Difficulty.Rulesets.Catch
             List<DifficultyHitObject> difficultyHitObjects = new List<DifficultyHitObject>(HitObjects.Count);
             HitObject lastHitObject = null;
 
-            float spawnDistance = 305f / GameBase.GamefieldRatio * HitObjectManager.SpriteRatio * 0.7f;
+            // The catcher's 305 pixel art at 0.7, in field units: a field texture pixel is HitObjectRadius / 64 of them.
+            float spawnDistance = 305f * HitObjectManager.HitObjectRadius / 64 * 0.7f;
             ((HitObjectManagerFruits)this.HitObjectManager).InitializeHyperDash(spawnDistance);
             scalingFactor = spawnDistance / 2;
 
