@@ -95,7 +95,7 @@ namespace osu.GameplayElements.Beatmaps.Difficulty.Rulesets.Catch
             List<DifficultyHitObject> difficultyHitObjects = new List<DifficultyHitObject>(HitObjects.Count);
             HitObject lastHitObject = null;
 
-            // The catcher's 305 pixel art at 0.7, in field units: a field texture pixel is HitObjectRadius / 64 of them.
+            // The catcher's 305 pixel art at 0.7, scaled with the circles as the 128 pixel circle is: HitObjectRadius / 64 units a pixel.
             float spawnDistance = 305f * HitObjectManager.HitObjectRadius / 64 * 0.7f;
             ((HitObjectManagerFruits)this.HitObjectManager).InitializeHyperDash(spawnDistance);
             scalingFactor = spawnDistance / 2;
