@@ -116,6 +116,35 @@ SliderTickRate:1
     }
 
     [Fact]
+    public void MapsRatedOnManyThreadsAtOnceEachKeepTheirOwnCircleSize()
+    {
+        Beatmap cs4 = WriteMap(PlayModes.CatchTheBeat);
+        string dir = Path.Combine(BeatmapManager.SongsDirectory, "cs2");
+        Directory.CreateDirectory(dir);
+        File.WriteAllText(Path.Combine(dir, "map.osu"), File.ReadAllText(cs4.FilenameFull).Replace("CircleSize:4", "CircleSize:2").Replace("Version:Hard", "Version:Easy"));
+        BeatmapManager.ProcessBeatmaps();
+        Beatmap cs2 = BeatmapManager.BeatmapAvailable.Find(b => b.Version == "Easy");
+        double stars(Beatmap map) => osu.Jobs.DifficultyCalculator.CalculateDifficulty(map, PlayModes.CatchTheBeat, Mods.None);
+        double alone2 = stars(cs2), alone4 = stars(cs4);
+
+        // The background jobs run one thread a processor, each rating its own maps.
+        int wrong = 0;
+        Thread[] threads = new Thread[8];
+        for (int t = 0; t < threads.Length; t++)
+            (threads[t] = new Thread(() =>
+            {
+                for (int i = 0; i < 40; i++)
+                    if (stars(cs2) != alone2 | stars(cs4) != alone4)
+                        Interlocked.Increment(ref wrong);
+            })).Start();
+        foreach (Thread thread in threads)
+            thread.Join();
+
+        Assert.NotEqual(alone2, alone4);
+        Assert.Equal(0, wrong);
+    }
+
+    [Fact]
     public void RankedCriteriaNameTheHardestDifficultyWhoseLimitsTheMapPasses()
     {
         // Circle size 8 passes Expert's limit of 7, so the spacing check is not reached.

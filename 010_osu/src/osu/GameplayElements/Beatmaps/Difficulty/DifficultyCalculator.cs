@@ -62,6 +62,15 @@ namespace osu.GameplayElements.Beatmaps.Difficulty
         /// </summary>
         public double GetDifficulty(Mods mods, Dictionary<string, string> categoryDifficulty, Dictionary<string, double[]> strains)
         {
+            // The hit object managers' sizes and windows are static: background jobs rate one map at a time.
+            lock (running)
+                return getDifficulty(mods, categoryDifficulty, strains);
+        }
+
+        private static readonly object running = new object();
+
+        private double getDifficulty(Mods mods, Dictionary<string, string> categoryDifficulty, Dictionary<string, double[]> strains)
+        {
             this.mods = mods;
             this.strains = strains;
             TimeRate = (mods & Mods.DoubleTime) > 0 ? 1.5 : (mods & Mods.HalfTime) > 0 ? 0.75 : 1;
