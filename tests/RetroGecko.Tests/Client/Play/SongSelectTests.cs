@@ -78,6 +78,18 @@ public class SongSelectTests : IDisposable
     }
 
     [Fact]
+    public void AMapRowsTitleStaysAboveItsDifficultyLineOnceTheirTextsAreRendered()
+    {
+        BeatmapTreeItem row = BeatmapTreeManager.MenuItems.First(i => i.Beatmap != null);
+        pSprite title = row.SpriteCollection[1], detail = row.SpriteCollection[2];
+        title.Update();
+        detail.Update();
+
+        Assert.NotNull(title.Texture);
+        Assert.True(title.OriginPosition.Y > 0 && detail.OriginPosition.Y < 0);
+    }
+
+    [Fact]
     public void KeysTypedAfterSongSelectIsLeftDoNotReachTheNextSearch()
     {
         select.Update(new GameTime());

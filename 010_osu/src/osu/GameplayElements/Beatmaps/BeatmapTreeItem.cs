@@ -55,8 +55,8 @@ namespace osu.GameplayElements.Beatmaps
             pSprite background = new pSprite(SkinManager.Load(@"menu-button-background"), FieldTypes.Window, OriginTypes.CentreLeft,
                 ClockTypes.Game, Vector2.Zero, 0.5F, true, UnselectedColour);
             SpriteCollection.Add(background);
-            SpriteCollection.Add(new pText(title, 14, Vector2.Zero, Vector2.Zero, 0.51F, true, Color.White, false) { OriginPosition = new Vector2(-20, 14) });
-            SpriteCollection.Add(new pText(detail, 11, Vector2.Zero, Vector2.Zero, 0.51F, true, Color.White, false) { OriginPosition = new Vector2(-20, -2) });
+            SpriteCollection.Add(new pText(title, 14, Vector2.Zero, Vector2.Zero, 0.51F, true, Color.White, false) { OriginType = OriginTypes.Custom, OriginPosition = new Vector2(-20, 18) });
+            SpriteCollection.Add(new pText(detail, 11, Vector2.Zero, Vector2.Zero, 0.51F, true, Color.White, false) { OriginType = OriginTypes.Custom, OriginPosition = new Vector2(-20, -2) });
         }
 
         /// <summary>
