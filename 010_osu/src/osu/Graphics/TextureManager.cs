@@ -60,6 +60,50 @@ namespace osu.Graphics
             { "pause-continue", new Point(300, 80) },
             { "pause-retry", new Point(300, 80) },
             { "pause-back", new Point(300, 80) },
+            // The skip button, from (505, 389) to the bottom right corner.
+            { "play-skip", new Point(135, 91) },
+            // A replay's end and speed buttons, centred at x 600, 20 apart, reaching the right edge.
+            { "overlay-endreplay", new Point(76, 16) },
+            { "overlay-1x", new Point(76, 16) },
+            { "overlay-2x", new Point(76, 16) },
+            // The music controls (main menu, 20 apart at the top) and the editor's playback buttons
+            // (25 apart in its bottom bar), grown by 1.4 under the mouse.
+            { "editor-button-ff", new Point(16, 16) },
+            { "editor-button-play", new Point(16, 16) },
+            { "editor-button-pause", new Point(16, 16) },
+            { "editor-button-stop", new Point(16, 16) },
+            { "editor-button-test", new Point(16, 16) },
+            // The editor's timeline zoom buttons, centred 16 apart at its left.
+            { "editor-timeline-plus", new Point(12, 12) },
+            { "editor-timeline-minus", new Point(12, 12) },
+            // The editor's playback rates, centred 40 apart in the bottom bar under the rate arrow.
+            { "editor-rate-25", new Point(36, 20) },
+            { "editor-rate-50", new Point(36, 20) },
+            { "editor-rate-75", new Point(36, 20) },
+            { "editor-rate-100", new Point(36, 20) },
+            // Compose: the tools left of the play field (which begins at x 64), the note sounds and snaps
+            // right of it (from x 590), each 60 apart; the break button under the divisor slider (x 450 to 590).
+            { "editor-draw-select", new Point(60, 56) },
+            { "editor-draw-normal", new Point(60, 56) },
+            { "editor-draw-slider", new Point(60, 56) },
+            { "editor-draw-spinner", new Point(60, 56) },
+            { "editor-draw-newcombo", new Point(50, 56) },
+            { "editor-sound-whistle", new Point(50, 56) },
+            { "editor-sound-finish", new Point(50, 56) },
+            { "editor-draw-beatsnap", new Point(50, 56) },
+            { "editor-draw-distsnap", new Point(50, 56) },
+            { "editor-break-time", new Point(140, 20) },
+            // Design: the background and colour buttons, centred 30 apart under its text.
+            { "editor-design-background", new Point(200, 24) },
+            { "editor-design-colour", new Point(200, 24) },
+            // Timing: a selector's arrows, centred 12 in from its ends and 10 below its top (rows 30 apart);
+            // the reset button left of the beat squares (x 512), the tap button under them (x 514 to 636);
+            // the manual timing button right of the selectors (which end at x 394), over two rows.
+            { "editor-beat-selector-buttonleft", new Point(24, 20) },
+            { "editor-beat-selector-buttonright", new Point(24, 20) },
+            { "editor-beat-reset-button", new Point(52, 20) },
+            { "editor-beat-tap-button", new Point(122, 40) },
+            { "editor-timing-manual", new Point(100, 40) },
         };
 
         internal static pTexture Load(string name, SkinSource source = SkinSource.All)
