@@ -137,6 +137,19 @@ SliderMultiplier:1.4
     }
 
     [Fact]
+    public void TheTimingScreensResetForgetsTheBeatAndLeavesTheSongUntimedForTheTimeline()
+    {
+        osu.Audio.AudioEngine.LoadAndPreviewMp3(Path.Combine(root, "audio.mp3"), false);
+        osu.Audio.AudioEngine.seekTo(1000);
+        KeyboardHandler.DoKeyPressed(Keys.F3);
+        KeyboardHandler.DoKeyPressed(Keys.R);
+        osu.Audio.AudioEngine.FreeMusic();
+
+        // The timeline steps by the beat while the song is timed: a forgotten beat is no timed song.
+        Assert.False(osu.Audio.AudioEngine.beatSync && osu.Audio.AudioEngine.beatLength == 0);
+    }
+
+    [Fact]
     public void ComposeStepsAreUndoneAndRedoneOneByOne()
     {
         string[] start = Objects();

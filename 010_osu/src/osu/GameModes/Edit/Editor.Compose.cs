@@ -507,10 +507,11 @@ namespace osu.GameModes.Edit
         }
 
         /// <summary>
-        /// Forgets the tapped beat, so tapping starts afresh.
+        /// Forgets the tapped beat, so tapping starts afresh: the song is untimed until the timing points time it again.
         /// </summary>
         internal void TimingReset()
         {
+            AudioEngine.beatSync = false;
             AudioEngine.beatLength = 0;
             lastBeat = 0;
         }
