@@ -14,6 +14,7 @@ using osu.GameplayElements.HitObjects;
 using osu.GameplayElements.HitObjects.Osu;
 using osu.Input;
 using osu.Input.Handlers;
+using osu.Graphics.Sprites;
 using ButtonState = Microsoft.Xna.Framework.Input.ButtonState;
 using RetroGecko.PluginSdk;
 using RetroGecko.PluginSdk.Editor;
@@ -147,6 +148,25 @@ SliderMultiplier:1.4
 
         // The timeline steps by the beat while the song is timed: a forgotten beat is no timed song.
         Assert.False(osu.Audio.AudioEngine.beatSync && osu.Audio.AudioEngine.beatLength == 0);
+    }
+
+    [Fact]
+    public void TheTimingScreensRepeatingArrowsTakeAClick()
+    {
+        KeyboardHandler.DoKeyPressed(Keys.F3);
+        GameBase.Time += 1000;
+        SpriteManager controls = (SpriteManager)typeof(Editor).GetField("uiManager", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(editor);
+        double velocity = BeatmapManager.Current.DifficultySliderMultiplier;
+
+        // The slider velocity's right arrow, in the window's 640x480 layout.
+        Vector2 arrow = new Vector2(382, 260) * GameBase.WindowRatio;
+        foreach (bool down in new[] { false, true, false })
+        {
+            MouseManager.Update(arrow, true, down ? ButtonState.Pressed : ButtonState.Released, ButtonState.Released, 0, true);
+            controls.Update();
+        }
+
+        Assert.Equal(velocity + 0.1, BeatmapManager.Current.DifficultySliderMultiplier, 6);
     }
 
     [Fact]

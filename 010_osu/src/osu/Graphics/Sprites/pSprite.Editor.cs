@@ -6,7 +6,16 @@ namespace osu.Graphics.Sprites
 {
     public partial class pSprite
     {
-        internal bool IsClickRepeatable;
+        private bool isClickRepeatable;
+
+        /// <summary>
+        /// A control that clicks again while held is a clickable one.
+        /// </summary>
+        internal bool IsClickRepeatable
+        {
+            get => isClickRepeatable;
+            set => IsClickable = isClickRepeatable = value;
+        }
         internal bool Disposable;
     }
 }
