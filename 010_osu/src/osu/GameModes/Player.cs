@@ -1470,7 +1470,7 @@ namespace osu.GameModes.Play
 
                 if (!InputManager.ReplayMode && AudioEngine.Time >= skipBoundary)
                 {
-                    if (Spinning || scorePreviousFrame != currentScore.totalScore || currentFrame % replayFrameSkip == 0 ||
+                    if (Spinning || Mode == PlayModes.OsuMania || scorePreviousFrame != currentScore.totalScore || currentFrame % replayFrameSkip == 0 ||
                     forceReplayFrame || (!EventManager.BreakMode &&
                     (InputManager.leftButton == ButtonState.Pressed || InputManager.rightButton == ButtonState.Pressed ||
                         InputManager.leftButton != lastLeft || InputManager.rightButton != lastRight)))
@@ -1920,6 +1920,15 @@ namespace osu.GameModes.Play
                 new ReplayFrame(AudioEngine.Time, GameBase.DisplayToGamefield(InputManager.CursorPosition),
                                 InputManager.leftButton,
                                 InputManager.rightButton);
+            // As their replays read them: the catcher's x in catch, the columns held (bit n: column n) in mania.
+            if (hitObjectManager is HitObjectManagerFruits fruits)
+                f.position.X = fruits.Catcher.X;
+            else if (hitObjectManager is HitObjectManagerMania mania)
+            {
+                int keys = 0;
+                mania.ManiaStage.Columns.ForEach(c => keys |= c.KeyState ? 1 << (int)c : 0);
+                f.position.X = keys;
+            }
             currentScore.replay.Add(new bReplayFrame(f.time, f.position.X, f.position.Y, Score.pMouseCreate(f.left, f.right)));
             if (firstReplayPush)
             {

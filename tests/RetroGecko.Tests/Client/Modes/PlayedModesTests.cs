@@ -16,6 +16,7 @@ using osu.Input;
 using osu_common;
 using osu.GameplayElements.HitObjects.Mania;
 using Xunit;
+using XKeys = Microsoft.Xna.Framework.Input.Keys;
 
 namespace RetroGecko.Tests.Client.Modes;
 
@@ -184,6 +185,48 @@ public class PlayedModesTests : IDisposable
         Assert.Equal(PlayModes.CatchTheBeat, Player.Mode);
         Assert.True(Player.currentScore.pass);
         Assert.Equal(0, Player.currentScore.countMiss);
+    }
+
+    [Fact]
+    public void ACatchPlaysReplayKeepsTheCatchersPlace()
+    {
+        load("catch", taikoMap.Replace("Mode: 1", "Mode: 2"));
+
+        // Right held for the first 200 ms: the catcher walks from the middle to 456.
+        play(time =>
+        {
+            InputManager.PressedKeys.Remove(XKeys.Right);
+            if (time < 200)
+                InputManager.PressedKeys.Add(XKeys.Right);
+            return Keys.None;
+        });
+
+        float x = ((HitObjectManagerFruits)player.hitObjectManager).Catcher.X;
+        Assert.True(x > 400);
+        Assert.Equal(x, Player.currentScore.replay[Player.currentScore.replay.Count - 1].mouseX);
+    }
+
+    [Fact]
+    public void AManiaPlaysReplayKeepsTheColumnsHeldAsBitsOfItsX()
+    {
+        load("mania", maniaMap);
+        XKeys[] keys = { XKeys.D, XKeys.F, XKeys.J, XKeys.K };
+        int[] times = { 600, 850, 1100, 1350 };
+
+        play(time =>
+        {
+            for (int i = 0; i < 4; i++)
+            {
+                InputManager.PressedKeys.Remove(keys[i]);
+                if (Math.Abs(time - times[i]) < 30)
+                    InputManager.PressedKeys.Add(keys[i]);
+            }
+            return Keys.None;
+        });
+
+        // Each of the four notes was held in its own column, and a frame of the replay says so.
+        for (int i = 0; i < 4; i++)
+            Assert.Contains(Player.currentScore.replay, f => f.mouseX == 1 << i && Math.Abs(f.time - times[i]) < 40);
     }
 
     [Fact]
