@@ -107,6 +107,14 @@ public class SkinTests : IDisposable
     }
 
     [Fact]
+    public void ASkinsOwnComboColoursAreAllTheCombosTake()
+    {
+        select("[Colours]\nCombo1: 255,0,0\nCombo2: 0,0,255\n");
+        new HitObjectManager().ComboColoursReset();
+        Assert.Equal(new[] { new Color(255, 0, 0), new Color(0, 0, 255) }, HitObjectManager.ComboColours);
+    }
+
+    [Fact]
     public void BeatmapColoursComeFirstOnlyWhereAllowed()
     {
         select("[Colours]\nCombo1: 10,20,30\n");

@@ -313,7 +313,8 @@ namespace osu.Graphics.Skinning
             if (allowBeatmap && !IgnoreBeatmapSkin && BeatmapColours.TryGetValue(name, out Color colour))
                 return colour;
 
-            if (Current.Colours.TryGetValue(name, out colour) || defaultColours.TryGetValue(name, out colour))
+            // A skin with combo colours of its own takes none of the default ones.
+            if (Current.Colours.TryGetValue(name, out colour) || (!(name.StartsWith("Combo") && Current.Colours.ContainsKey("Combo1")) && defaultColours.TryGetValue(name, out colour)))
                 return colour;
 
             return Color.TransparentWhite;
