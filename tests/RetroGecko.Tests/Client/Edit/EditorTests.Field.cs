@@ -6,6 +6,9 @@ using osu.Input.Handlers;
 using osu.GameModes.Edit;
 using osu.GameplayElements.HitObjects.Osu;
 using osu.Graphics.Sprites;
+using osu.Graphics.OpenGl;
+using OpenTK.Graphics;
+using OpenTK.Graphics.OpenGL;
 using Xunit;
 using Keys = Microsoft.Xna.Framework.Input.Keys;
 
@@ -48,5 +51,47 @@ public partial class EditorTests
         Assert.True(AudioEngine.beatSync);
         Assert.Equal(1000 + 500 / Editor.beatSnapDivisor, AudioEngine.Time);
         AudioEngine.FreeMusic();
+    }
+
+    [Fact]
+    public void ObjectsTheSongHasPassedShowAgainWhenTheEditorSeeksBackToThem()
+    {
+        OsuModes mode = GameBase.Mode;
+        GameBase.Mode = OsuModes.Edit;
+        try
+        {
+            pSprite circle = ((HitCircleOsu)manager.hitObjects[0]).SpriteHitCircle;
+            pSprite ball = ((SliderOsu)manager.hitObjects[1]).sliderFollower;
+            foreach (int time in new[] { 1000, 2500, 4000 })
+            {
+                AudioEngine.Time = time;
+                editor.Update(new GameTime());
+                circle.Update();
+                ball.Update();
+            }
+
+            AudioEngine.Time = 1000;
+            Assert.Equal(UpdateResult.Visible, circle.Update());
+            Assert.Equal(1, circle.CurrentAlpha);
+            // The slider's ball, seen on its way at 2500, is not shown before the slider begins.
+            Assert.Equal(UpdateResult.NotVisible, ball.Update());
+        }
+        finally
+        {
+            GameBase.Mode = mode;
+        }
+    }
+
+    [Fact]
+    public void TheTimelinesSliderBarLeavesTheFieldsLinesThin()
+    {
+        using (OsuGlControl form = new OsuGlControl(GraphicsMode.Default, 2, 1, GraphicsContextFlags.Default))
+        {
+            Assert.NotEqual(System.IntPtr.Zero, form.Handle);
+            AudioEngine.Time = 2000;
+            editor.Update(new GameTime());
+            editor.Draw(new GameTime());
+            Assert.Equal(1, GL.GetFloat(GetPName.LineWidth));
+        }
     }
 }

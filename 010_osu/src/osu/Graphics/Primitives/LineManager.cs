@@ -27,6 +27,7 @@ namespace osu.Graphics.Primitives
                 GL.Vertex2(l.p2.X, l.p2.Y);
             }
             GL.End();
+            GL.LineWidth(1);
             GL.Enable(EnableCap.Texture2D);
         }
     }

@@ -387,7 +387,8 @@ namespace osu.Graphics.Sprites
 
         /// <summary>
         /// Brings the sprite's values to its clock's time: every transformation that has begun sets its
-        /// values (finished ones their end values, after which they are dropped unless they loop), and
+        /// values (finished ones their end values, after which they are dropped unless they loop or follow the song
+        /// in the editor, which seeks back), and
         /// a value no transformation has yet begun to change takes the start value of the first one
         /// due to change it. A sprite that is not always drawn is discarded once nothing is left to do.
         /// </summary>
@@ -400,6 +401,9 @@ namespace osu.Graphics.Sprites
                 Texture = renderFontText();
 
             int time = getClockTime();
+            bool seeksBack = Clock == ClockTypes.Audio && GameBase.Mode == OsuModes.Edit;
+            if (seeksBack)
+                begun = false;
 
             TransformationType started = TransformationType.None;
             foreach (Transformation t in Transformations)
@@ -438,7 +442,7 @@ namespace osu.Graphics.Sprites
                 begun = true;
                 apply(t, t.Type, t.Progress(time));
 
-                if (time >= t.Time2 && !t.Loop)
+                if (time >= t.Time2 && !t.Loop && !seeksBack)
                     Transformations.RemoveAt(i--);
             }
 
