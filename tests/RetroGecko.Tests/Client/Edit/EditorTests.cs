@@ -211,6 +211,22 @@ SliderMultiplier:1.4
     }
 
     [Fact]
+    public void AnUndoneMoveTakesTheCircleOnScreenBackWithIt()
+    {
+        KeyboardHandler.DoKeyPressed(Keys.D1);
+        mouse(100, 100, false);
+        mouse(100, 100, true);
+        mouse(100, 100, true);
+        mouse(192, 96, true);
+        mouse(192, 96, false);
+
+        editor.Undo();
+        HitCircleOsu circle = (HitCircleOsu)manager.hitObjects[0];
+        Assert.Equal(new Vector2(100, 100), circle.Position);
+        Assert.Equal(circle.Position, circle.SpriteHitCircle.CurrentPosition);
+    }
+
+    [Fact]
     public void AClickThatMovesNothingLeavesNoUndoStep()
     {
         editor.UndoPush();

@@ -74,8 +74,16 @@ namespace osu.GameplayElements.HitObjects
         /// </summary>
         internal virtual void ModifyPosition(Vector2 position)
         {
-            Vector2 offset = position - Position;
             SetBasePosition(position, false);
+        }
+
+        /// <summary>
+        /// Moves the object, its sprites and their movements to a new base position; a slider's curve moves with it.
+        /// </summary>
+        internal virtual void SetBasePosition(Vector2 position, bool snap)
+        {
+            Vector2 offset = position - Position;
+            Position = position;
             foreach (pSprite p in Sprites)
             {
                 p.StartPosition += offset;
@@ -98,13 +106,5 @@ namespace osu.GameplayElements.HitObjects
         }
 
         internal int ComboColourOffset => ComboOffset;
-
-        /// <summary>
-        /// Moves the object to a new base position; a slider's curve moves with it.
-        /// </summary>
-        internal virtual void SetBasePosition(Vector2 position, bool snap)
-        {
-            Position = position;
-        }
     }
 }
