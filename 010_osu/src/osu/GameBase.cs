@@ -417,6 +417,8 @@ namespace osu
             FadeState = FadeStates.WaitingLoad;
 
             Components.Add(next);
+            // Windows that belong to one screen (the editor's extensions) close when it is left, before the GUI lays them out again.
+            Scheduler.Add(() => Gui.RemoveAll(w => w is osu.Gui.Components.IRestrictToMode r && r.RestrictToMode != Mode), true);
 
             PluginLoader.FireEvent(GameEvent.GameSceneChange);
         }

@@ -88,6 +88,30 @@ public class EditorExtensionsTests : IDisposable
         Assert.Single(windows(), w => w is MapInformationWindow);
     }
 
+    [Fact]
+    public void TheEditorsOwnWindowsCloseWhenTheEditorIsLeft()
+    {
+        GameBase.spriteManagerOverlay ??= new osu.Graphics.Sprites.SpriteManager();
+        GameBase.Mode = OsuModes.Edit;
+        GameBase.Instance.Gui.AddWindow(new MapInformationWindow(GameBase.Instance));
+        GameBase.Instance.Gui.AddWindow(new PluginWindowComponent(new CountWindow(new OsuGameInterface(GameBase.Instance))));
+        GameBase.Scheduler.Update();
+
+        GameBase.ChangeModeInstant(OsuModes.FilteredColonThree, true);
+        GameBase.Scheduler.Update();
+        try
+        {
+            Assert.DoesNotContain(windows(), w => w is MapInformationWindow);
+            Assert.Contains(windows(), w => w is PluginWindowComponent);
+        }
+        finally
+        {
+            GameBase.Instance.Components.Remove(GameBase.RunningGameMode);
+            GameBase.RunningGameMode.Dispose();
+            GameBase.Mode = OsuModes.Unknown;
+        }
+    }
+
     private class CountingPlugin(IGameInterface game) : EditorPlugin(game)
     {
         internal int Updates;

@@ -10,6 +10,7 @@ using osu.Graphics.UserInterface;
 using osu.Input;
 using osu.Input.Handlers;
 using Xunit;
+using ButtonState = Microsoft.Xna.Framework.Input.ButtonState;
 using Keys = Microsoft.Xna.Framework.Input.Keys;
 
 namespace RetroGecko.Tests.Client.Options;
@@ -103,6 +104,38 @@ public class OptionsTests : IDisposable
         finally
         {
             options.Dispose();
+        }
+    }
+
+    [Fact]
+    public void ClickWhereAHiddenTabsSliderLiesLeavesItsSettingAlone()
+    {
+        if (GameBase.Instance == null)
+            new GameBase(null);
+        OptionsScreensTests.GraphicsDeviceFor.Tabs();
+        ConfigManager.sOffset = 0;
+        GameBase.FadeState = FadeStates.Idle;
+
+        osu.GameModes.Menus.Options options = new osu.GameModes.Menus.Options(GameBase.Instance);
+        try
+        {
+            OptionsTab[] tabs = (OptionsTab[])typeof(osu.GameModes.Menus.Options).GetField("tabs", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(options);
+            MethodInfo showTab = typeof(osu.GameModes.Menus.Options).GetMethod("pt_OnTabChanged", BindingFlags.Instance | BindingFlags.NonPublic);
+            pSliderBar offset = (pSliderBar)tabs[1].GetType().GetField("audioOffset", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(tabs[1]);
+            // the audio tab was shown, then the graphics tab took its place
+            showTab.Invoke(options, new object[] { tabs[1].SpriteManager, EventArgs.Empty });
+            showTab.Invoke(options, new object[] { tabs[0].SpriteManager, EventArgs.Empty });
+
+            Rectangle track = offset.activeRectangle;
+            MouseManager.Update(new Vector2(track.X + 2, track.Y + track.Height / 2), true, ButtonState.Pressed, ButtonState.Released, 0, true);
+            MouseManager.Update(new Vector2(track.X + 2, track.Y + track.Height / 2), true, ButtonState.Released, ButtonState.Released, 0, true);
+            tabs[1].Update(new GameTime());
+            Assert.Equal(0, ConfigManager.sOffset);
+        }
+        finally
+        {
+            options.Dispose();
+            ConfigManager.sOffset = 0;
         }
     }
 

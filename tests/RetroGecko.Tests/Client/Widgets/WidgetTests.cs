@@ -88,6 +88,7 @@ public class WidgetTests : IDisposable
     public void DraggingSliderSetsValueClampedToItsEnds()
     {
         pSliderBar slider = new pSliderBar(sm, 0, 100, 50, new Vector2(100, 200), 200);
+        sm.Update(); // shown, as a drawn screen shows it
         int changes = 0;
         slider.ValueChanged += (s, e) => changes++;
         try

@@ -170,6 +170,11 @@ namespace osu.Graphics.Sprites
             }
         }
 
+        /// <summary>
+        /// Whether the sprite was among those drawn last, with the manager not faded out (as a hidden tab is).
+        /// </summary>
+        internal bool Shows(pSprite sprite) => Alpha > 0 && visibleSprites.Contains(sprite);
+
         internal void Draw()
         {
             if (!updatedSinceDraw)

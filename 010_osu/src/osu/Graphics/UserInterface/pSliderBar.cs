@@ -1,7 +1,7 @@
 /*
  * A slider: a track of the given length with a knob on it, for a value between min and max. A
  * click on the track or a drag that began there moves the knob under the mouse and sets the value
- * in proportion, clamped to the ends; while it has KeyboardControl, the left and right keys step
+ * in proportion, clamped to the ends (only while its manager shows it); while it has KeyboardControl, the left and right keys step
  * it by KeyboardStep. Each change the user makes is reported through ValueChanged.
  */
 using System;
@@ -166,7 +166,7 @@ namespace osu.Graphics.UserInterface
         {
             Rectangle r = activeRectangle;
             Vector2 m = MouseManager.MousePosition;
-            hovering = visible && Enabled && m.X >= r.Left && m.X < r.Right && m.Y >= r.Top && m.Y < r.Bottom;
+            hovering = visible && Enabled && (spriteManager == null || spriteManager.Shows(line)) && m.X >= r.Left && m.X < r.Right && m.Y >= r.Top && m.Y < r.Bottom;
         }
 
         private void setFromMouse()
