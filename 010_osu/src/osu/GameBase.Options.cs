@@ -5,6 +5,7 @@
 using System;
 using System.IO;
 using System.Threading;
+using System.Threading.Tasks;
 using Microsoft.Win32;
 
 namespace osu
@@ -19,6 +20,14 @@ namespace osu
         internal static void RunBackgroundThread(Action work)
         {
             new Thread(() => work()) { IsBackground = true }.Start();
+        }
+
+        /// <summary>
+        /// Runs asynchronous work (a language download) beside the game; its failure is reported instead of ending the game.
+        /// </summary>
+        internal static void RunBackgroundThread(Func<Task> work)
+        {
+            new Thread(() => work().ContinueWith(t => Instance.ErrorSubmission.Submit(t.Exception.GetBaseException()), TaskContinuationOptions.OnlyOnFaulted)) { IsBackground = true }.Start();
         }
 
         private static bool? isWine;

@@ -44,6 +44,7 @@ public class EditorExtensionsTests : IDisposable
         if (GameBase.graphics == null)
             GameBase.graphics = (GraphicsDeviceManager)typeof(GeckoEngine.GeckoGame).GetProperty("Graphics", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(GameBase.Instance);
         GameBase.FadeState = FadeStates.Idle;
+        GameBase.Mode = OsuModes.Edit;
     }
 
     public void Dispose()
@@ -52,6 +53,7 @@ public class EditorExtensionsTests : IDisposable
         EditorExtensions.Extensions.RemoveAll(e => e is PluginEditorExtension);
         windows().Clear();
         GameBase.RunningGameMode = null;
+        GameBase.Mode = OsuModes.Unknown;
         BeatmapManager.Current = null;
         Directory.Delete(root, true);
     }
@@ -92,7 +94,6 @@ public class EditorExtensionsTests : IDisposable
     public void TheEditorsOwnWindowsCloseWhenTheEditorIsLeft()
     {
         GameBase.spriteManagerOverlay ??= new osu.Graphics.Sprites.SpriteManager();
-        GameBase.Mode = OsuModes.Edit;
         GameBase.Instance.Gui.AddWindow(new MapInformationWindow(GameBase.Instance));
         GameBase.Instance.Gui.AddWindow(new PluginWindowComponent(new CountWindow(new OsuGameInterface(GameBase.Instance))));
         GameBase.Scheduler.Update();
@@ -108,7 +109,6 @@ public class EditorExtensionsTests : IDisposable
         {
             GameBase.Instance.Components.Remove(GameBase.RunningGameMode);
             GameBase.RunningGameMode.Dispose();
-            GameBase.Mode = OsuModes.Unknown;
         }
     }
 

@@ -9,6 +9,7 @@ using osu.Graphics.Sprites;
 using osu.Graphics.UserInterface;
 using osu.Input;
 using osu.Input.Handlers;
+using osu.Localisation;
 using Xunit;
 using ButtonState = Microsoft.Xna.Framework.Input.ButtonState;
 using Keys = Microsoft.Xna.Framework.Input.Keys;
@@ -137,6 +138,35 @@ public class OptionsTests : IDisposable
             options.Dispose();
             ConfigManager.sOffset = 0;
         }
+    }
+
+    [Fact]
+    public void LanguageThatCannotBeDownloadedIsReportedAndTheGameGoesOn()
+    {
+        if (GameBase.Instance == null)
+            new GameBase(null);
+        PropertyInfo submission = typeof(GeckoEngine.GeckoGame).GetProperty("ErrorSubmission");
+        object previous = submission.GetValue(GameBase.Instance);
+        RecordingSubmission recording = new RecordingSubmission();
+        submission.SetValue(GameBase.Instance, recording);
+        try
+        {
+            // the language dropdown's choice: no file here, and its download host cannot be reached
+            Assert.False(LocalisationManager.SetLanguage("zz"));
+            Assert.True(recording.Reported.Wait(TimeSpan.FromSeconds(30)));
+        }
+        finally
+        {
+            submission.SetValue(GameBase.Instance, previous);
+            LocalisationManager.SetLanguage("en");
+        }
+    }
+
+    private class RecordingSubmission : GeckoEngine.Helpers.Exceptions.IErrorSubmissionHandler
+    {
+        internal readonly System.Threading.ManualResetEventSlim Reported = new System.Threading.ManualResetEventSlim();
+
+        public void Submit(Exception e, string feedback = "") => Reported.Set();
     }
 
     [Fact]
