@@ -171,6 +171,7 @@ namespace osu
             base.Initialize();
 
             ConfigManager.LoadConfig();
+            Localisation.LocalisationManager.SetLanguage(ConfigManager.sLanguage);
             GameModes.Play.Rulesets.GaldaRexClicker.GaldaRexDatabase.Initialize();
 
             graphics = Graphics;

@@ -10,6 +10,7 @@ using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
 using GeckoEngine.Helpers;
+using osu.Configuration;
 using osu.Helpers;
 
 namespace osu.Localisation;
@@ -83,6 +84,7 @@ public static class LocalisationManager
             GameBase.Instance.ErrorSubmission.Submit(e);
         }
 
+        ConfigManager.sLanguage = langCode;
         onCompletionAction?.Invoke();
 
         return true;

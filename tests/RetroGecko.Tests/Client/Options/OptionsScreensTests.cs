@@ -18,6 +18,7 @@ using osu.Graphics.Skinning;
 using osu.Graphics.Sprites;
 using osu.Graphics.UserInterface;
 using osu.Input;
+using osu.Localisation;
 using Xunit;
 using Keys = Microsoft.Xna.Framework.Input.Keys;
 
@@ -112,6 +113,30 @@ public class OptionsScreensTests : IDisposable
         finally
         {
             tab.Dispose();
+        }
+    }
+
+    [Fact]
+    public void LanguagePickedInTheGraphicsTabIsKeptAndShownAgain()
+    {
+        Directory.CreateDirectory("Localisation");
+        File.WriteAllText(Path.Combine("Localisation", "de.txt"), "Options_Graphics_Language=Sprache\n");
+        GraphicsTab tab = new GraphicsTab(GameBase.Instance);
+        tab.InitializeTab();
+        try
+        {
+            field<pDropdown>(tab, "languageDropdown").SetSelected("de", false);
+            Assert.Equal("Sprache", LocalisationManager.GetString(OsuString.Options_Graphics_Language));
+            ConfigManager.SaveConfig();
+            ConfigManager.sLanguage = "en";
+            ConfigManager.LoadConfig();
+            Assert.Equal("de", ConfigManager.sLanguage);
+        }
+        finally
+        {
+            tab.Dispose();
+            LocalisationManager.SetLanguage("en");
+            GameBase.FadeState = FadeStates.Idle;
         }
     }
 
