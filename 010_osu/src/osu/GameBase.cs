@@ -419,7 +419,13 @@ namespace osu
 
             Components.Add(next);
             // Windows that belong to one screen (the editor's extensions) close when it is left, before the GUI lays them out again.
-            Scheduler.Add(() => Gui.RemoveAll(w => w is osu.Gui.Components.IRestrictToMode r && r.RestrictToMode != Mode), true);
+            Scheduler.Add(() => Gui.RemoveAll(w =>
+            {
+                if (!(w is osu.Gui.Components.IRestrictToMode r) || r.RestrictToMode == Mode)
+                    return false;
+                w.Close(); // its extension opens a new one when asked again
+                return true;
+            }), true);
 
             PluginLoader.FireEvent(GameEvent.GameSceneChange);
         }

@@ -94,7 +94,8 @@ public class EditorExtensionsTests : IDisposable
     public void TheEditorsOwnWindowsCloseWhenTheEditorIsLeft()
     {
         GameBase.spriteManagerOverlay ??= new osu.Graphics.Sprites.SpriteManager();
-        GameBase.Instance.Gui.AddWindow(new MapInformationWindow(GameBase.Instance));
+        MapInformationWindow info = new MapInformationWindow(GameBase.Instance);
+        GameBase.Instance.Gui.AddWindow(info);
         GameBase.Instance.Gui.AddWindow(new PluginWindowComponent(new CountWindow(new OsuGameInterface(GameBase.Instance))));
         GameBase.Scheduler.Update();
 
@@ -103,6 +104,7 @@ public class EditorExtensionsTests : IDisposable
         try
         {
             Assert.DoesNotContain(windows(), w => w is MapInformationWindow);
+            Assert.False(info.IsOpen); // so its extension opens it again in the editor
             Assert.Contains(windows(), w => w is PluginWindowComponent);
         }
         finally
