@@ -171,6 +171,7 @@ namespace osu
             base.Initialize();
 
             ConfigManager.LoadConfig();
+            Localisation.LocalisationManager.SetLanguage(ConfigManager.sLanguage);
             GameModes.Play.Rulesets.GaldaRexClicker.GaldaRexDatabase.Initialize();
 
             graphics = Graphics;
@@ -417,6 +418,14 @@ namespace osu
             FadeState = FadeStates.WaitingLoad;
 
             Components.Add(next);
+            // Windows that belong to one screen (the editor's extensions) close when it is left, before the GUI lays them out again.
+            Scheduler.Add(() => Gui.RemoveAll(w =>
+            {
+                if (!(w is osu.Gui.Components.IRestrictToMode r) || r.RestrictToMode == Mode)
+                    return false;
+                w.Close(); // its extension opens a new one when asked again
+                return true;
+            }), true);
 
             PluginLoader.FireEvent(GameEvent.GameSceneChange);
         }

@@ -44,6 +44,7 @@ public class EditorExtensionsTests : IDisposable
         if (GameBase.graphics == null)
             GameBase.graphics = (GraphicsDeviceManager)typeof(GeckoEngine.GeckoGame).GetProperty("Graphics", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(GameBase.Instance);
         GameBase.FadeState = FadeStates.Idle;
+        GameBase.Mode = OsuModes.Edit;
     }
 
     public void Dispose()
@@ -52,6 +53,7 @@ public class EditorExtensionsTests : IDisposable
         EditorExtensions.Extensions.RemoveAll(e => e is PluginEditorExtension);
         windows().Clear();
         GameBase.RunningGameMode = null;
+        GameBase.Mode = OsuModes.Unknown;
         BeatmapManager.Current = null;
         Directory.Delete(root, true);
     }
@@ -86,6 +88,30 @@ public class EditorExtensionsTests : IDisposable
         item("Map Information").PerformClick();
         GameBase.Scheduler.Update();
         Assert.Single(windows(), w => w is MapInformationWindow);
+    }
+
+    [Fact]
+    public void TheEditorsOwnWindowsCloseWhenTheEditorIsLeft()
+    {
+        GameBase.spriteManagerOverlay ??= new osu.Graphics.Sprites.SpriteManager();
+        MapInformationWindow info = new MapInformationWindow(GameBase.Instance);
+        GameBase.Instance.Gui.AddWindow(info);
+        GameBase.Instance.Gui.AddWindow(new PluginWindowComponent(new CountWindow(new OsuGameInterface(GameBase.Instance))));
+        GameBase.Scheduler.Update();
+
+        GameBase.ChangeModeInstant(OsuModes.FilteredColonThree, true);
+        GameBase.Scheduler.Update();
+        try
+        {
+            Assert.DoesNotContain(windows(), w => w is MapInformationWindow);
+            Assert.False(info.IsOpen); // so its extension opens it again in the editor
+            Assert.Contains(windows(), w => w is PluginWindowComponent);
+        }
+        finally
+        {
+            GameBase.Instance.Components.Remove(GameBase.RunningGameMode);
+            GameBase.RunningGameMode.Dispose();
+        }
     }
 
     private class CountingPlugin(IGameInterface game) : EditorPlugin(game)
