@@ -37,7 +37,9 @@ public class ConfigManagerTests : IDisposable
         ConfigManager.gTabletAreaSize = new Vector2(152.5f, 95);
         ConfigManager.sGridLineColor1 = System.Drawing.Color.FromArgb(10, 20, 30, 40);
         ConfigManager.Configuration["Plugin_example_volume"] = "0.5";
+        osu.Audio.AudioEngine.SetVolumeMusic(40);
         ConfigManager.SaveConfig();
+        osu.Audio.AudioEngine.SetVolumeMusic(100);
 
         ConfigManager.sOffset = 0;
         ConfigManager.sUsername = string.Empty;
@@ -57,6 +59,8 @@ public class ConfigManagerTests : IDisposable
         Assert.Equal(new Vector2(152.5f, 95), ConfigManager.gTabletAreaSize);
         Assert.Equal(System.Drawing.Color.FromArgb(10, 20, 30, 40).ToArgb(), ConfigManager.sGridLineColor1.ToArgb());
         Assert.Equal("0.5", ConfigManager.Configuration["Plugin_example_volume"]);
+        Assert.Equal(40, osu.Audio.AudioEngine.VolumeMusic);
+        osu.Audio.AudioEngine.SetVolumeMusic(100);
     }
 
     [Fact]

@@ -9,6 +9,7 @@ global using AudioStates = osu.Audio.AudioEngine.AudioStates;
 using System;
 using System.Collections.Generic;
 using System.IO;
+using osu.Configuration;
 using osu.GameplayElements.Beatmaps;
 using RetroGecko.PluginSdk;
 using Un4seen.Bass;
@@ -71,11 +72,11 @@ namespace osu.Audio
         internal static int s_Go;
 
         /// <summary>
-        /// Volumes from 0 to 100: the master volume applies to both the music and the effects.
+        /// Volumes from 0 to 100: the master volume applies to both the music and the effects. They are kept in the config.
         /// </summary>
-        internal static int VolumeUniversal = 100;
-        internal static int VolumeMusicRaw = 100;
-        internal static int VolumeEffectRaw = 100;
+        internal static int VolumeUniversal { get => ConfigManager.sVolumeUniversal; set => ConfigManager.sVolumeUniversal = value; }
+        internal static int VolumeMusicRaw { get => ConfigManager.sVolumeMusic; set => ConfigManager.sVolumeMusic = value; }
+        internal static int VolumeEffectRaw { get => ConfigManager.sVolumeEffect; set => ConfigManager.sVolumeEffect = value; }
 
         /// <summary>
         /// The volume of hit samples at the current point of the music, from 0 to 100.

@@ -158,6 +158,9 @@ namespace osu.Configuration
         internal static int sRankingPanelGenre = 15;
         internal static int sRankingPanelLanguage = 15;
         internal static int sRankingPanelOffset;
+        internal static int sVolumeEffect = 100;
+        internal static int sVolumeMusic = 100;
+        internal static int sVolumeUniversal = 100;
 
         internal static float gGeckoNetNormalCursorAlpha = 1;
         internal static float gGeckoNetTAGCursorAlpha = 1;
