@@ -84,6 +84,7 @@ namespace osu.Audio
             }
 
             beatSync = timing != null;
+            timingPoint = timing;
             if (timing == null)
                 return;
             beatLength = timing.beatLength;

@@ -43,10 +43,14 @@ namespace osu.Audio
 
         /// <summary>
         /// The beat the music is at: length and offset of a beat in milliseconds, and whether they are known
-        /// for the music that plays.
+        /// for the music that plays. While they are, they are the live values of the timing point they come from:
+        /// a change to them changes that point of the beatmap.
         /// </summary>
-        internal static double beatLength;
-        internal static double beatOffset;
+        internal static double beatLength { get => beatLengthValue; set => beatLengthValue = beatPoint == null ? value : beatPoint.beatLength = value; }
+        internal static double beatOffset { get => beatOffsetValue; set => beatOffsetValue = beatPoint == null ? value : beatPoint.offset = value; }
+        private static double beatLengthValue, beatOffsetValue;
+        private static ControlPoint beatPoint => beatSync && TimingPoints.Contains(timingPoint) ? timingPoint : null;
+        private static ControlPoint timingPoint;
         internal static bool beatSync;
         internal static bool KiaiEnabled;
 

@@ -153,20 +153,39 @@ SliderMultiplier:1.4
     [Fact]
     public void TheTimingScreensRepeatingArrowsTakeAClick()
     {
-        KeyboardHandler.DoKeyPressed(Keys.F3);
-        GameBase.Time += 1000;
-        SpriteManager controls = (SpriteManager)typeof(Editor).GetField("uiManager", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(editor);
         double velocity = BeatmapManager.Current.DifficultySliderMultiplier;
 
         // The slider velocity's right arrow, in the window's 640x480 layout.
-        Vector2 arrow = new Vector2(382, 260) * GameBase.WindowRatio;
-        foreach (bool down in new[] { false, true, false })
-        {
-            MouseManager.Update(arrow, true, down ? ButtonState.Pressed : ButtonState.Released, ButtonState.Released, 0, true);
-            controls.Update();
-        }
+        ClickTimingScreen(new Vector2(382, 260));
 
         Assert.Equal(velocity + 0.1, BeatmapManager.Current.DifficultySliderMultiplier, 6);
+    }
+
+    [Fact]
+    public void TheTimingScreensBpmArrowRetimesTheSectionTheSongIsIn()
+    {
+        osu.Audio.AudioEngine.LoadAndPreviewMp3(Path.Combine(root, "audio.mp3"), false);
+        osu.Audio.AudioEngine.seekTo(1000);
+
+        // The BPM's right arrow shortens the beat of the map's timing point, which the next frame takes again.
+        ClickTimingScreen(new Vector2(382, 130));
+        osu.Audio.AudioEngine.UpdateActiveTimingPoint(false);
+        osu.Audio.AudioEngine.FreeMusic();
+
+        Assert.Equal(499.9, BeatmapManager.Current.ControlPoints[0].beatLength, 6);
+        Assert.Equal(499.9, osu.Audio.AudioEngine.beatLength, 6);
+    }
+
+    private void ClickTimingScreen(Vector2 position)
+    {
+        KeyboardHandler.DoKeyPressed(Keys.F3);
+        GameBase.Time += 1000;
+        SpriteManager controls = (SpriteManager)typeof(Editor).GetField("uiManager", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(editor);
+        foreach (bool down in new[] { false, true, false })
+        {
+            MouseManager.Update(position * GameBase.WindowRatio, true, down ? ButtonState.Pressed : ButtonState.Released, ButtonState.Released, 0, true);
+            controls.Update();
+        }
     }
 
     [Fact]
