@@ -143,4 +143,17 @@ public class SongSelectTests : IDisposable
         Assert.Empty(BeatmapManager.BeatmapAvailable.Find(b => b.Title == "Alpha Song").Scores);
         GameBase.RunningGameMode = null;
     }
+
+    [Fact]
+    public void TheRowsReachTheirPlacesWithinASecondAfterASearchIsCleared()
+    {
+        type("alpha");
+        type("");
+        for (int k = 0; k < 60; k++)
+            select.Update(new GameTime(TimeSpan.Zero, TimeSpan.FromMilliseconds(16)));
+
+        float alpha = BeatmapTreeManager.MenuItems.First(i => i.Beatmap?.Title == "Alpha Song").SpriteCollection[0].CurrentPosition.Y;
+        float beta = BeatmapTreeManager.MenuItems.First(i => i.Beatmap?.Title == "Beta Tune").SpriteCollection[0].CurrentPosition.Y;
+        Assert.True(beta - alpha > 30, alpha + " " + beta);
+    }
 }
