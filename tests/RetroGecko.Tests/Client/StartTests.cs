@@ -17,7 +17,12 @@ public class StartTests : IDisposable
 
     public StartTests()
     {
-        Directory.CreateDirectory(userFolder);
+        // One playable map, so that song select (where a handed-over package leads) asks nothing before a kill.
+        string map = Path.Combine(userFolder, "Songs", "map");
+        Directory.CreateDirectory(map);
+        File.WriteAllBytes(Path.Combine(map, "audio.wav"), AudioTests.Wav(2));
+        File.WriteAllText(Path.Combine(map, "map.osu"), "osu file format v14\n\n[General]\nAudioFilename: audio.wav\n\n[Metadata]\nTitle:Map\nVersion:Normal\n\n" +
+            "[TimingPoints]\n0,500,4,1,0,100,1,0\n\n[HitObjects]\n256,192,1000,1,0\n");
     }
 
     public void Dispose()
