@@ -23,6 +23,7 @@ using osu.Configuration;
 using osu.GameModes.Online;
 using osu.Graphics.UserInterface;
 using osu.Input.Handlers;
+using osu_common;
 using Xunit;
 
 namespace RetroGecko.Tests.Client.GeckoNet;
@@ -172,6 +173,37 @@ public class GeckoNetTests : IDisposable
         Microsoft.Xna.Framework.Vector2 shown = cursor.FieldToWindow(cursor.CurrentPosition, false);
         Assert.Equal(GameBase.WindowWidth / 2f, shown.X, 0);
         Assert.Equal(GameBase.WindowHeight / 4f, shown.Y, 0);
+    }
+
+    [Fact]
+    public void AMatchShownBeforeTheSessionIsJoinedOnceConnected()
+    {
+        GeckoNetClient other = connect(432);
+        other.Send(new ClientJoinMatch { MatchId = 43 });
+        MatchSetup.Match = new ClientSideMatch(MatchTypes.Standard, MatchScoringTypes.Score, MatchTeamTypes.HeadToHead, PlayModes.Osu,
+            "game", string.Empty, 8, string.Empty, string.Empty, 0, Mods.None, 431) { matchId = 43 };
+        GameBase.Mode = OsuModes.MatchSetup;
+        MethodInfo update = typeof(GameBase).GetMethod("updateGeckoNet", BindingFlags.NonPublic | BindingFlags.Instance);
+        var cursors = (System.Collections.IDictionary)typeof(MultiCursorsManager).GetField("_cursors", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+        try
+        {
+            using var window = new osu.Graphics.OpenGl.OsuGlControl(OpenTK.Graphics.GraphicsMode.Default, 2, 1, OpenTK.Graphics.GraphicsContextFlags.Default);
+            Assert.NotEqual(IntPtr.Zero, window.Handle); // the cursors' textures load into its GL context
+            GameBase.User.Id = 431;
+            GameBase.Instance.StartGeckoNet();
+            update.Invoke(GameBase.Instance, null); // the match is shown before the server's hello (or after a reconnection)
+
+            waitFor(() =>
+            {
+                update.Invoke(GameBase.Instance, null);
+                return cursors.Contains(431); // the other player is told that 431 joined the room
+            });
+        }
+        finally
+        {
+            MatchSetup.Match = null;
+            GameBase.Mode = OsuModes.Unknown;
+        }
     }
 
     [Fact]
