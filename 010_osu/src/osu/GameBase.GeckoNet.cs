@@ -23,8 +23,12 @@ namespace osu
         {
             StopGeckoNet();
             GeckoNet = new GeckoNetClient(ConfigManager.sBanchoHost.Length > 0 ? ConfigManager.sBanchoHost : new Uri(ConfigManager.sWebSocketBanchoHost).Host);
-            // a new session (the first, or one after a reconnection) is in no room: the next update joins the match's
-            GeckoNet.Connected += (_, _) => geckoNetMatchId = null;
+            // a new session (the first, or one after a reconnection) is in no room and sees no cursors: the next update joins the match's
+            GeckoNet.Connected += (_, _) =>
+            {
+                geckoNetMatchId = null;
+                MultiCursorsManager.Reset();
+            };
         }
 
         public void StopGeckoNet()

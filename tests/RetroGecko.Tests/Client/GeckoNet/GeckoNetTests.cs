@@ -189,6 +189,7 @@ public class GeckoNetTests : IDisposable
         {
             using var window = new osu.Graphics.OpenGl.OsuGlControl(OpenTK.Graphics.GraphicsMode.Default, 2, 1, OpenTK.Graphics.GraphicsContextFlags.Default);
             Assert.NotEqual(IntPtr.Zero, window.Handle); // the cursors' textures load into its GL context
+            MultiCursorsManager.AddUser(439); // a cursor of the room before a reconnection
             GameBase.User.Id = 431;
             GameBase.Instance.StartGeckoNet();
             update.Invoke(GameBase.Instance, null); // the match is shown before the server's hello (or after a reconnection)
@@ -198,6 +199,7 @@ public class GeckoNetTests : IDisposable
                 update.Invoke(GameBase.Instance, null);
                 return cursors.Contains(431); // the other player is told that 431 joined the room
             });
+            Assert.False(cursors.Contains(439));
         }
         finally
         {
