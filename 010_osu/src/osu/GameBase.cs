@@ -427,6 +427,9 @@ namespace osu
                 return true;
             }), true);
 
+            // The server (and Discord) learns what the player now does: playing, editing or in the menus.
+            if (BanchoClient.Connected)
+                BanchoClient.UpdateStatus();
             PluginLoader.FireEvent(GameEvent.GameSceneChange);
         }
 

@@ -15,6 +15,7 @@ using osu.Online.Drawable;
 using osu.Online.Social;
 using osu_common;
 using osu_common.Bancho;
+using osu_common.Bancho.Objects;
 using osu_common.Bancho.Requests;
 using Xunit;
 
@@ -180,6 +181,38 @@ public class UserOptionsAndDiscordTests : IDisposable
         Assert.Equal(1, joins());
         lock (requests)
             requests.Clear();
+    }
+
+    [Fact]
+    public void EnteringAScreenTellsTheServerAndDiscordWhatThePlayerNowDoes()
+    {
+        GameBase.content ??= new Microsoft.Xna.Framework.Content.ResourceContentManager(GameBase.Instance.Services, Resource1.ResourceManager);
+        using DiscordStatusManager discord = startDiscord();
+        GameBase.Discord = discord;
+        Queue<KeyValuePair<RequestType, bSerializable>> requests = field<Queue<KeyValuePair<RequestType, bSerializable>>>(typeof(BanchoClient), "requests");
+        BanchoClient.Connected = true;
+        try
+        {
+            discord.UpdateStatus(PlayModes.Osu, bStatus.Editing, "map");
+            lock (requests)
+                requests.Clear();
+
+            GameBase.ChangeModeInstant(OsuModes.FilteredColonThree, true);
+
+            Assert.Equal("In menus", field<RichPresence>(discord, "presence").State);
+            lock (requests)
+                Assert.Contains(requests, r => r.Key == RequestType.Osu_SendUserStatus && ((bStatusUpdate)r.Value).status == bStatus.Idle);
+        }
+        finally
+        {
+            lock (requests)
+                requests.Clear();
+            GameBase.Discord = null;
+            GameBase.Instance.Components.Remove(GameBase.RunningGameMode);
+            GameBase.RunningGameMode.Dispose();
+            GameBase.RunningGameMode = null;
+            GameBase.Mode = OsuModes.Unknown;
+        }
     }
 
     [Fact]
