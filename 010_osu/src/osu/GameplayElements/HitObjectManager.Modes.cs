@@ -15,7 +15,9 @@ namespace osu.GameplayElements
 {
     public partial class HitObjectManager
     {
-        internal static List<Color> ComboColours = new List<Color>();
+        [System.ThreadStatic] private static List<Color> comboColours;
+
+        internal static List<Color> ComboColours => comboColours ??= new List<Color>();
 
         /// <summary>
         /// Fills ComboColours for a mode whose objects take their colour from it: the beatmap's or skin's

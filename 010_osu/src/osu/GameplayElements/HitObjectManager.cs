@@ -4,9 +4,9 @@
  * clicked, each judgement reported through ForcedHit with the combo-end bonus ("g" geki when the whole
  * combo was 300s, "k" katu when it had no 50 or miss, "b" otherwise). hitObjectsMinimal holds the objects
  * near the current time. Timing windows, pre-empt and circle radius follow the difficulty of the loaded
- * beatmap and are shared (static). A caller whose field is named hitObjectManager reaches the instance
- * members through a member named HitObjectManager, as the editor has. A mania hold (type 128) gives its end
- * time after the sounds; modes without holds leave it out.
+ * beatmap and are shared (static) by the managers of one thread. A caller whose field is named
+ * hitObjectManager reaches the instance members through a member named HitObjectManager, as the editor has.
+ * A mania hold (type 128) gives its end time after the sounds; modes without holds leave it out.
  */
 using System;
 using System.Collections.Generic;
@@ -27,12 +27,13 @@ namespace osu.GameplayElements
 
     public partial class HitObjectManager : IDisposable
     {
-        internal static int PreEmpt = 1200;
-        internal static int hitWindow50 = 150;
-        internal static int hitWindow100 = 100;
-        internal static int hitWindow300 = 50;
-        internal static float HitObjectRadius = 32;
-        internal static double OverallDifficulty = 5;
+        // Each thread has its own: a star rating worked out in the background leaves the play's alone.
+        [ThreadStatic] internal static int PreEmpt = 1200;
+        [ThreadStatic] internal static int hitWindow50 = 150;
+        [ThreadStatic] internal static int hitWindow100 = 100;
+        [ThreadStatic] internal static int hitWindow300 = 50;
+        [ThreadStatic] internal static float HitObjectRadius = 32;
+        [ThreadStatic] internal static double OverallDifficulty = 5;
 
         /// <summary>
         /// The object judged last.

@@ -236,6 +236,25 @@ public partial class PlayerTests : IDisposable
     }
 
     [Fact]
+    public void AStarRatingRunInTheBackgroundLeavesThePlaysCircleSizeAndHitWindows()
+    {
+        File.WriteAllText(Path.Combine(BeatmapManager.SongsDirectory, "auto", "hard.osu"), map.Replace("Version:Normal", "Version:Hard")
+            .Replace("CircleSize:4", "CircleSize:7").Replace("OverallDifficulty:2", "OverallDifficulty:9"));
+        BeatmapManager.ProcessBeatmaps();
+        Beatmap hard = BeatmapManager.BeatmapAvailable.Find(b => b.Version == "Hard");
+        BeatmapManager.Current = BeatmapManager.BeatmapAvailable.Find(b => b.Version == "Normal");
+        start();
+        float radius = HitObjectManager.HitObjectRadius;
+        int window = HitObjectManager.hitWindow300;
+
+        Thread job = new Thread(() => osu.Jobs.DifficultyCalculator.CalculateDifficulty(hard, PlayModes.Osu, Mods.HardRock));
+        job.Start();
+        job.Join();
+
+        Assert.Equal(new object[] { radius, window }, new object[] { HitObjectManager.HitObjectRadius, HitObjectManager.hitWindow300 });
+    }
+
+    [Fact]
     public void StandardCirclesAndSlidersTakeTheSkinsComboColoursAndManiaLeavesThemAlone()
     {
         string skin = Path.Combine(root, "Skins", "Combo");
