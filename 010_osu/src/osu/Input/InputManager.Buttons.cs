@@ -3,7 +3,7 @@
  * hold the left button, the second and fourth the right, beside the mouse's own buttons. leftButton1 and
  * rightButton1 are held by the mouse or the first pair of keys, leftButton2 and rightButton2 by the second
  * pair; the i forms tell that they went down on this update. A key pressed and let go between two updates
- * counts as held for one.
+ * counts as held for one (for the mania columns too).
  */
 using System.Collections.Generic;
 using Microsoft.Xna.Framework.Input;
@@ -18,7 +18,7 @@ namespace osu.Input
 
         private static readonly List<Keys> keysPressedThisFrame = new List<Keys>();
 
-        private static bool keyHeld(Keys k)
+        internal static bool keyHeld(Keys k)
         {
             return GameBase.Mode == OsuModes.Play && (PressedKeys.Contains(k) || keysPressedThisFrame.Contains(k));
         }
@@ -32,7 +32,6 @@ namespace osu.Input
             bool l2 = keyHeld(ConfigManager.sKeyboardBind3);
             bool r1 = right || keyHeld(ConfigManager.sKeyboardBind2);
             bool r2 = keyHeld(ConfigManager.sKeyboardBind4);
-            keysPressedThisFrame.Clear();
 
             leftButton1i = l1 && !leftButton1;
             leftButton2i = l2 && !leftButton2;

@@ -187,6 +187,7 @@ namespace osu.Input
             foreach (InputHandler h in handlers)
                 h.UpdateInput(active);
 
+            keysPressedThisFrame.Clear();
             while (keyEvents.Count > 0)
             {
                 KeyValuePair<Keys, bool> e = keyEvents.Dequeue();

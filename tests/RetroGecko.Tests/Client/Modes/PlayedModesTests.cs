@@ -313,6 +313,20 @@ public class PlayedModesTests : IDisposable
     }
 
     [Fact]
+    public void AManiaKeyPressedAndLetGoBetweenTwoFramesHitsItsNote()
+    {
+        load("mania", maniaMap);
+        int[] times = { 600, 850, 1100, 1350 };
+        Keys[] keys = { Keys.D, Keys.F, Keys.J, Keys.K };
+        int next = 0;
+
+        // Each key goes down and up before the frame that reads it.
+        play(time => next < 4 && time >= times[next] ? keys[next++] : Keys.None);
+
+        Assert.Equal(4, Player.currentScore.TotalSuccessfulHits);
+    }
+
+    [Fact]
     public void NotesGoToTheColumnUnderTheirXAndAHoldLetGoEarlyIsAFifty()
     {
         load("mania", maniaMap);

@@ -9,6 +9,7 @@ using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using osu.Audio;
 using osu.Graphics.Sprites;
+using osu.Input;
 using osu.Input.Handlers;
 
 namespace osu.GameModes.Play.Rulesets.Mania
@@ -115,7 +116,7 @@ namespace osu.GameModes.Play.Rulesets.Mania
 
         internal void UpdateInput()
         {
-            SetKeyState(KeyboardHandler.IsKeyDown(Key));
+            SetKeyState(InputManager.keyHeld(Key));
         }
 
         internal void SetKeyState(bool down)
