@@ -6,9 +6,11 @@
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
+using System.Linq;
 using System.Text;
 using Microsoft.Xna.Framework;
 using osu.Audio;
+using osu.GameplayElements.Events;
 using osu.GameplayElements.HitObjects;
 using osu.GameplayElements.Scoring;
 
@@ -91,20 +93,36 @@ namespace osu.GameplayElements
         }
 
         /// <summary>
-        /// Writes the beatmap's file with these hit objects and the bookmarks in place of its own.
+        /// Writes the beatmap's file with these hit objects, the timing points, the slider velocity and tick rate,
+        /// the background and breaks and the bookmarks in place of its own.
         /// </summary>
         internal bool SaveFile(bool forTest, bool silent, bool newFile)
         {
             List<string> lines = new List<string>();
-            bool inHitObjects = false;
+            List<string> events = new List<string>();
+            if (eventManager?.backgroundEvent != null)
+                events.Add(@"0,0,""" + eventManager.backgroundEvent.Filename + @""",0,0");
+            foreach (EventBreak b in eventManager?.eventBreaks ?? new List<EventBreak>())
+                events.Add(@"2," + b.StartTime + @"," + b.EndTime);
+            bool inHitObjects = false, inEvents = false;
             foreach (string line in File.ReadAllLines(Beatmap.FilenameFull))
             {
                 string trimmed = line.Trim();
                 if (trimmed.StartsWith(@"[") && trimmed.EndsWith(@"]"))
+                {
                     inHitObjects = trimmed == @"[HitObjects]" || trimmed == @"[TimingPoints]";
-                else if (inHitObjects)
+                    inEvents = trimmed == @"[Events]";
+                }
+                else if (inHitObjects || inEvents && new[] { @"0", @"Background", @"2", @"Break" }.Contains(trimmed.Split(',')[0].Trim()))
                     continue;
-                lines.Add(trimmed.StartsWith(@"Bookmarks:") ? @"Bookmarks: " + string.Join(@",", Bookmarks) : line);
+                lines.Add(trimmed.StartsWith(@"Bookmarks:") ? @"Bookmarks: " + string.Join(@",", Bookmarks)
+                    : trimmed.StartsWith(@"SliderMultiplier:") ? @"SliderMultiplier:" + ((float)Beatmap.DifficultySliderMultiplier).ToString(CultureInfo.InvariantCulture)
+                    : trimmed.StartsWith(@"SliderTickRate:") ? @"SliderTickRate:" + ((float)Beatmap.DifficultySliderTickRate).ToString(CultureInfo.InvariantCulture) : line);
+                if (trimmed == @"[Events]")
+                {
+                    lines.AddRange(events);
+                    events.Clear();
+                }
                 if (trimmed == @"[HitObjects]")
                     foreach (HitObject h in hitObjects)
                         lines.Add(ToOsuLine(h));
@@ -115,6 +133,11 @@ namespace osu.GameplayElements
                             (int)p.sampleSet, (int)p.customSamples, p.volume, p.timingChange ? 1 : 0, p.effectFlags));
                     lines.Add(string.Empty);
                 }
+            }
+            if (events.Count > 0)
+            {
+                int at = lines.IndexOf(@"[TimingPoints]");
+                lines.InsertRange(at < 0 ? lines.Count : at, new[] { @"[Events]" }.Concat(events).Concat(new[] { string.Empty }));
             }
             if (!lines.Contains(@"[HitObjects]"))
             {

@@ -10,6 +10,7 @@ using osu.GameModes.Edit;
 using osu.GameModes.Edit.Extensions;
 using osu.GameplayElements;
 using osu.GameplayElements.Beatmaps;
+using osu.GameplayElements.Events;
 using osu.GameplayElements.HitObjects;
 using osu.GameplayElements.HitObjects.Osu;
 using osu.Input;
@@ -335,6 +336,22 @@ SliderMultiplier:1.4
 
         editor.LoadFile();
         Assert.Equal(new[] { 500, 1200 }, HitObjectManager.Bookmarks);
+    }
+
+    [Fact]
+    public void TheSliderVelocityTheBackgroundAndTheBreaksAreSavedOnce()
+    {
+        ClickTimingScreen(new Vector2(382, 260));
+        editor.eventManager.Add("bg.jpg", 0);
+        editor.eventManager.Add(new EventBreak(1200, 1800));
+        editor.SaveFile();
+        editor.SaveFile();
+
+        HitObjectManager reread = new HitObjectManager { Beatmap = new Beatmap { ContainingFolder = root, Filename = "map.osu" } };
+        reread.LoadFile();
+        Assert.Equal(1.5, reread.Beatmap.DifficultySliderMultiplier, 6);
+        Assert.Equal("bg.jpg", reread.eventManager.backgroundEvent.Filename);
+        Assert.Single(File.ReadAllLines(Path.Combine(root, "map.osu")), l => l == "2,1200,1800");
     }
 
     [Fact]

@@ -116,7 +116,7 @@ namespace osu.GameModes.Edit
         }
 
         /// <summary>
-        /// Writes the beatmap's file with the editor's hit objects and bookmarks in place of its own.
+        /// Writes the beatmap's file with the editor's hit objects, timing, background, breaks and bookmarks in place of its own.
         /// </summary>
         internal void SaveFile()
         {
