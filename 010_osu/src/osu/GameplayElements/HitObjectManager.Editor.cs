@@ -100,6 +100,7 @@ namespace osu.GameplayElements
         {
             List<string> lines = new List<string>();
             List<string> events = new List<string>();
+            string bookmarks = @"Bookmarks: " + string.Join(@",", Bookmarks);
             if (eventManager?.backgroundEvent != null)
                 events.Add(@"0,0,""" + eventManager.backgroundEvent.Filename + @""",0,0");
             foreach (EventBreak b in eventManager?.eventBreaks ?? new List<EventBreak>())
@@ -115,7 +116,7 @@ namespace osu.GameplayElements
                 }
                 else if (inHitObjects || inEvents && new[] { @"0", @"Background", @"2", @"Break" }.Contains(trimmed.Split(',')[0].Trim()))
                     continue;
-                lines.Add(trimmed.StartsWith(@"Bookmarks:") ? @"Bookmarks: " + string.Join(@",", Bookmarks)
+                lines.Add(trimmed.StartsWith(@"Bookmarks:") ? bookmarks
                     : trimmed.StartsWith(@"SliderMultiplier:") ? @"SliderMultiplier:" + ((float)Beatmap.DifficultySliderMultiplier).ToString(CultureInfo.InvariantCulture)
                     : trimmed.StartsWith(@"SliderTickRate:") ? @"SliderTickRate:" + ((float)Beatmap.DifficultySliderTickRate).ToString(CultureInfo.InvariantCulture) : line);
                 if (trimmed == @"[Events]")
@@ -134,10 +135,15 @@ namespace osu.GameplayElements
                     lines.Add(string.Empty);
                 }
             }
+            // A file without the section of the background, breaks or bookmarks gets one before its timing points.
             if (events.Count > 0)
+                lines.InsertRange(lines.Contains(@"[TimingPoints]") ? lines.IndexOf(@"[TimingPoints]") : lines.Count, new[] { @"[Events]" }.Concat(events).Concat(new[] { string.Empty }));
+            if (Bookmarks.Count > 0 && !lines.Contains(bookmarks))
             {
-                int at = lines.IndexOf(@"[TimingPoints]");
-                lines.InsertRange(at < 0 ? lines.Count : at, new[] { @"[Events]" }.Concat(events).Concat(new[] { string.Empty }));
+                if (lines.Contains(@"[Editor]"))
+                    lines.Insert(lines.IndexOf(@"[Editor]") + 1, bookmarks);
+                else
+                    lines.InsertRange(lines.Contains(@"[TimingPoints]") ? lines.IndexOf(@"[TimingPoints]") : lines.Count, new[] { @"[Editor]", bookmarks, string.Empty });
             }
             if (!lines.Contains(@"[HitObjects]"))
             {

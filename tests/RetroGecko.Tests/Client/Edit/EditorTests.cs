@@ -339,8 +339,10 @@ SliderMultiplier:1.4
     }
 
     [Fact]
-    public void TheSliderVelocityTheBackgroundAndTheBreaksAreSavedOnce()
+    public void TheSliderVelocityBackgroundBreaksAndBookmarksAreSavedOnce()
     {
+        File.WriteAllText(Path.Combine(root, "map.osu"), Map.Replace("[Editor]", "").Replace("Bookmarks: 500", ""));
+        HitObjectManager.Bookmarks.Add(1200);
         ClickTimingScreen(new Vector2(382, 260));
         editor.eventManager.Add("bg.jpg", 0);
         editor.eventManager.Add(new EventBreak(1200, 1800));
@@ -352,6 +354,8 @@ SliderMultiplier:1.4
         Assert.Equal(1.5, reread.Beatmap.DifficultySliderMultiplier, 6);
         Assert.Equal("bg.jpg", reread.eventManager.backgroundEvent.Filename);
         Assert.Single(File.ReadAllLines(Path.Combine(root, "map.osu")), l => l == "2,1200,1800");
+        editor.LoadFile();
+        Assert.Equal(new[] { 500, 1200 }, HitObjectManager.Bookmarks);
     }
 
     [Fact]
