@@ -198,13 +198,13 @@ namespace osu.GameplayElements
         }
 
         /// <summary>
-        /// Orders the objects by time; with updateCombos the combo numbers follow the new order.
+        /// Orders the objects by time; the combo numbers follow the new order. The editor sorts with false after
+        /// a new combo is toggled, objects are cloned or the placement circle comes and goes, each of which
+        /// moves the combos as well.
         /// </summary>
         internal void Sort(bool updateCombos)
         {
             hitObjects.Sort((a, b) => a.StartTime.CompareTo(b.StartTime));
-            if (!updateCombos)
-                return;
             int combo = 0;
             for (int i = 0; i < hitObjects.Count; i++)
             {

@@ -101,6 +101,19 @@ public partial class EditorTests
     }
 
     [Fact]
+    public void ANewComboToggledWithQNumbersTheCombosAgainAndBackOnUndo()
+    {
+        HitObject slider = manager.hitObjects[1];
+        editor.SelectSingle(slider);
+        editor.Update(new GameTime());
+        KeyboardHandler.DoKeyPressed(Keys.Q);
+        Assert.Equal(2, slider.ComboNumber);
+
+        editor.Undo();
+        Assert.Equal(1, slider.ComboNumber);
+    }
+
+    [Fact]
     public void NewComboReverseAndRotationGoThroughTheChangeRecords()
     {
         HitObject circle = manager.hitObjects[0];
