@@ -508,7 +508,7 @@ namespace osu.GameModes.Edit
                 HitObject h = h1.Clone(HitObjectManager);
                 h.ModifyTime(h.StartTime + offset);
                 HitObjectManager.hitObjects.RemoveAll(o => o.StartTime == h.StartTime);  //Remove any object which would have been overwritten (not the best place for this..)
-                HitObjectManager.Add(h);
+                HitObjectManager.Add(h, false);
                 Select(h);
             }
 
@@ -589,7 +589,7 @@ namespace osu.GameModes.Edit
                 c.ModifyTime(latestEndTime + (h.StartTime - firstStartTime));
 
                 workingSelection.Add(c);
-                HitObjectManager.Add(c);
+                HitObjectManager.Add(c, false);
             }
 
             SelectNone();

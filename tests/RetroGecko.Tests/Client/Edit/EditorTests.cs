@@ -264,6 +264,19 @@ SliderMultiplier:1.4
     }
 
     [Fact]
+    public void PastedAndClonedObjectsAreDrawn()
+    {
+        editor.SelectSingle(manager.hitObjects[1]);
+        editor.CopySelection();
+        editor.CloneSelection();
+        osu.Audio.AudioEngine.Time = 5000;
+        editor.PasteSelection();
+
+        Assert.Equal(4, manager.hitObjects.Count);
+        Assert.All(manager.hitObjects.SelectMany(h => h.Sprites), p => Assert.Contains(p, manager.spriteManager.SpriteList));
+    }
+
+    [Fact]
     public void AnUndoneMoveTakesTheCircleOnScreenBackWithIt()
     {
         KeyboardHandler.DoKeyPressed(Keys.D1);
