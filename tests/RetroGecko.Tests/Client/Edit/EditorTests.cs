@@ -10,6 +10,7 @@ using osu.GameModes.Edit;
 using osu.GameModes.Edit.Extensions;
 using osu.GameplayElements;
 using osu.GameplayElements.Beatmaps;
+using osu.GameplayElements.Events;
 using osu.GameplayElements.HitObjects;
 using osu.GameplayElements.HitObjects.Osu;
 using osu.Input;
@@ -263,6 +264,19 @@ SliderMultiplier:1.4
     }
 
     [Fact]
+    public void PastedAndClonedObjectsAreDrawn()
+    {
+        editor.SelectSingle(manager.hitObjects[1]);
+        editor.CopySelection();
+        editor.CloneSelection();
+        osu.Audio.AudioEngine.Time = 5000;
+        editor.PasteSelection();
+
+        Assert.Equal(4, manager.hitObjects.Count);
+        Assert.All(manager.hitObjects.SelectMany(h => h.Sprites), p => Assert.Contains(p, manager.spriteManager.SpriteList));
+    }
+
+    [Fact]
     public void AnUndoneMoveTakesTheCircleOnScreenBackWithIt()
     {
         KeyboardHandler.DoKeyPressed(Keys.D1);
@@ -333,6 +347,26 @@ SliderMultiplier:1.4
         Assert.Equal(140, ((Slider)reread.hitObjects[2]).sliderLength, 3);
         Assert.Equal("Test Song", reread.Beatmap.Title);
 
+        editor.LoadFile();
+        Assert.Equal(new[] { 500, 1200 }, HitObjectManager.Bookmarks);
+    }
+
+    [Fact]
+    public void TheSliderVelocityBackgroundBreaksAndBookmarksAreSavedOnce()
+    {
+        File.WriteAllText(Path.Combine(root, "map.osu"), Map.Replace("[Editor]", "").Replace("Bookmarks: 500", ""));
+        HitObjectManager.Bookmarks.Add(1200);
+        ClickTimingScreen(new Vector2(382, 260));
+        editor.eventManager.Add("bg.jpg", 0);
+        editor.eventManager.Add(new EventBreak(1200, 1800));
+        editor.SaveFile();
+        editor.SaveFile();
+
+        HitObjectManager reread = new HitObjectManager { Beatmap = new Beatmap { ContainingFolder = root, Filename = "map.osu" } };
+        reread.LoadFile();
+        Assert.Equal(1.5, reread.Beatmap.DifficultySliderMultiplier, 6);
+        Assert.Equal("bg.jpg", reread.eventManager.backgroundEvent.Filename);
+        Assert.Single(File.ReadAllLines(Path.Combine(root, "map.osu")), l => l == "2,1200,1800");
         editor.LoadFile();
         Assert.Equal(new[] { 500, 1200 }, HitObjectManager.Bookmarks);
     }
