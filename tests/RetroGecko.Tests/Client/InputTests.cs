@@ -212,6 +212,32 @@ public class InputTests : IDisposable
     }
 
     [Fact]
+    public void DisabledMouseButtonsDoNotPlayButTheBoundKeysDo()
+    {
+        ConfigManager.sMouseDisableButtons = true;
+        ConfigManager.sKeyboardBind1 = Keys.Z;
+        osu.GameBase.Mode = osu.OsuModes.Play;
+        try
+        {
+            window.Mouse(320, 240, true);
+            InputManager.UpdateFrame();
+            Assert.Equal(ButtonState.Released, InputManager.leftButton);
+
+            window.Key(System.Windows.Forms.Keys.Z, true);
+            InputManager.UpdateFrame();
+            Assert.Equal(ButtonState.Pressed, InputManager.leftButton);
+        }
+        finally
+        {
+            ConfigManager.sMouseDisableButtons = false;
+            osu.GameBase.Mode = osu.OsuModes.Unknown;
+            window.Key(System.Windows.Forms.Keys.Z, false);
+            window.Mouse(320, 240, false);
+            InputManager.UpdateFrame();
+        }
+    }
+
+    [Fact]
     public void RegisteredDriverIsPolledAndTakesTheCursor()
     {
         TestDriver driver = new TestDriver();

@@ -3,7 +3,7 @@
  * hold the left button, the second and fourth the right, beside the mouse's own buttons. leftButton1 and
  * rightButton1 are held by the mouse or the first pair of keys, leftButton2 and rightButton2 by the second
  * pair; the i forms tell that they went down on this update. A key pressed and let go between two updates
- * counts as held for one.
+ * counts as held for one. With sMouseDisableButtons the mouse's own buttons do nothing in play; the keys still do.
  */
 using System.Collections.Generic;
 using Microsoft.Xna.Framework.Input;
@@ -28,6 +28,9 @@ namespace osu.Input
         /// </summary>
         private static void UpdateButtonKeys(ref bool left, ref bool right)
         {
+            if (GameBase.Mode == OsuModes.Play && ConfigManager.sMouseDisableButtons)
+                left = right = false;
+
             bool l1 = left || keyHeld(ConfigManager.sKeyboardBind1);
             bool l2 = keyHeld(ConfigManager.sKeyboardBind3);
             bool r1 = right || keyHeld(ConfigManager.sKeyboardBind2);
