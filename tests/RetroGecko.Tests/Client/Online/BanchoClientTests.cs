@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.IO.Compression;
+using System.Linq;
 using System.Net.Sockets;
 using System.Security.Cryptography;
 using System.Text;
@@ -135,6 +136,34 @@ public class BanchoClientTests : IDisposable
         Assert.Equal("dave", received.sender);
         Assert.Equal(line, received.message);
     }
+
+    [Fact]
+    public void AChannelLineNamingThePlayerIsAnnouncedUnlessTurnedOff()
+    {
+        GameBase.spriteManagerOverlayHighest ??= new osu.Graphics.Sprites.SpriteManager();
+        Assert.True(login("gail", "pw"));
+        using RawClient other = new RawClient("hank");
+        other.Send(RequestType.Osu_ChannelJoin, new bString("#osu"));
+
+        other.Send(RequestType.Osu_SendIrcMessage, new bMessage(null, "#osu", "where is Gail?"));
+        waitFor(() => notices().Contains("hank: where is Gail?"));
+
+        ConfigManager.sChatHighlightName = false;
+        try
+        {
+            other.Send(RequestType.Osu_SendIrcMessage, new bMessage(null, "#osu", "gail, hello"));
+            waitFor(() => ChatEngine.channels.Find(c => c.Name == "#osu")?.messageBuffer.Exists(m => m.Content == "gail, hello") == true);
+            GameBase.Scheduler.Update();
+            Assert.DoesNotContain("hank: gail, hello", notices());
+        }
+        finally
+        {
+            ConfigManager.sChatHighlightName = true;
+        }
+    }
+
+    private static string[] notices() =>
+        GameBase.spriteManagerOverlayHighest.GetTagged("notice").OfType<osu.Graphics.Sprites.pText>().Select(t => t.Text).ToArray();
 
     [Fact]
     public void OneReadHandsOnEveryPacketItHoldsPlainOrGzipped()

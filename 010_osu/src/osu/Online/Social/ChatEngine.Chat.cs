@@ -43,7 +43,7 @@ namespace osu.Online.Social
 
         /// <summary>
         /// Files a received line under its channel; a private line goes to the sender's conversation
-        /// and is announced.
+        /// and is announced, as is a line that names the player while sChatHighlightName is set.
         /// </summary>
         internal static void HandleMessage(bMessage message)
         {
@@ -59,7 +59,9 @@ namespace osu.Online.Social
             lock (channels)
                 channel.messageBuffer.Add(new Message(message.message, message.sender, isPrivate ? Color.Pink : Color.White));
 
-            if (isPrivate)
+            string name = ConfigManager.sUsername.Value;
+            bool named = ConfigManager.sChatHighlightName && name.Length > 0 && message.message.IndexOf(name, System.StringComparison.OrdinalIgnoreCase) >= 0;
+            if (isPrivate || named)
                 GameBase.Scheduler.Add(() => NotificationManager.ShowMessage(message.sender + ": " + message.message, Color.Purple, 5000));
         }
 
