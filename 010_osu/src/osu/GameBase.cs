@@ -78,6 +78,7 @@ namespace osu
         public static SpriteManager spriteManager;
         public static SpriteManager spriteManagerOverlay;
         public static SpriteManager spriteManagerOverlayHighest;
+        private static GameModes.Play.Components.VolumeMetre volumeMetre;
 
         public static User User = new User();
         public static bool HasLogin;
@@ -193,6 +194,9 @@ namespace osu
             createOnScreenLog();
             if (ConfigManager.sFpsCounter)
                 spriteManagerOverlay.Add(fpsDisplay);
+            // the volume keys (bindings VolumeIncrease and VolumeDecrease) and the wheel, on any screen that leaves them
+            volumeMetre?.Dispose();
+            volumeMetre = new GameModes.Play.Components.VolumeMetre(spriteManagerOverlay);
 
             InputManager.Initialize(host.Window.Form);
             AudioEngine.Initialize();

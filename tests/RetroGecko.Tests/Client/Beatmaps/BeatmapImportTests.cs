@@ -5,10 +5,12 @@ using System.Net.Sockets;
 using System.Threading;
 using Timer = System.Threading.Timer;
 using osu;
+using osu.Audio;
 using osu.Configuration;
 using osu.GameModes;
 using osu.GameplayElements.Beatmaps;
 using osu.IPC;
+using osu.Input.Handlers;
 using Xunit;
 
 namespace RetroGecko.Tests.Client.Beatmaps;
@@ -68,11 +70,17 @@ public class BeatmapImportTests : IDisposable
         GameBase game = new GameBase(null);
         string[] listed = null;
         bool connected = false;
+        int volumeBefore = -1, volumeAfter = -1;
         Action watch = null;
         watch = () =>
         {
             if (!connected && GameBase.Mode == OsuModes.Menu && GameBase.FadeState == FadeStates.Idle)
             {
+                // the volume key (binding VolumeDecrease) turns the master volume down in the menu
+                volumeBefore = AudioEngine.VolumeUniversal;
+                KeyboardHandler.DoKeyPressed(Microsoft.Xna.Framework.Input.Keys.Down);
+                volumeAfter = AudioEngine.VolumeUniversal;
+                AudioEngine.SetVolumeUniversal(volumeBefore);
                 new TcpClient("127.0.0.1", ConfigManager.sIpcPort).Close();
                 connected = true;
             }
@@ -89,6 +97,7 @@ public class BeatmapImportTests : IDisposable
             game.Run();
 
         Assert.True(connected);
+        Assert.Equal(volumeBefore - 5, volumeAfter);
         Assert.NotNull(listed);
         Assert.Contains("Tutorial", listed);
         Assert.Contains("loose", listed);
