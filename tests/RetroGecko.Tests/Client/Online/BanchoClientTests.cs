@@ -138,29 +138,37 @@ public class BanchoClientTests : IDisposable
     }
 
     [Fact]
-    public void AChannelLineNamingThePlayerIsAnnouncedUnlessTurnedOff()
+    public void TheOnlineTabsChatTogglesAnnounceLinesThatNameThePlayerAndTickNewLines()
     {
+        GameBase.spriteManagerOverlay ??= new osu.Graphics.Sprites.SpriteManager();
         GameBase.spriteManagerOverlayHighest ??= new osu.Graphics.Sprites.SpriteManager();
         Assert.True(login("gail", "pw"));
         using RawClient other = new RawClient("hank");
         other.Send(RequestType.Osu_ChannelJoin, new bString("#osu"));
 
-        other.Send(RequestType.Osu_SendIrcMessage, new bMessage(null, "#osu", "where is Gail?"));
-        waitFor(() => notices().Contains("hank: where is Gail?"));
-
-        ConfigManager.sChatHighlightName = false;
+        ConfigManager.sTicker = true;
         try
         {
+            other.Send(RequestType.Osu_SendIrcMessage, new bMessage(null, "#osu", "where is Gail?"));
+            waitFor(() => notices().Contains("hank: where is Gail?"));
+            waitFor(() => ticker() == "hank: where is Gail?");
+
+            ConfigManager.sChatHighlightName = ConfigManager.sTicker = false;
             other.Send(RequestType.Osu_SendIrcMessage, new bMessage(null, "#osu", "gail, hello"));
             waitFor(() => ChatEngine.channels.Find(c => c.Name == "#osu")?.messageBuffer.Exists(m => m.Content == "gail, hello") == true);
             GameBase.Scheduler.Update();
             Assert.DoesNotContain("hank: gail, hello", notices());
+            Assert.Equal("hank: where is Gail?", ticker());
         }
         finally
         {
             ConfigManager.sChatHighlightName = true;
+            ConfigManager.sTicker = false;
         }
     }
+
+    private static string ticker() =>
+        GameBase.spriteManagerOverlay.SpriteList.OfType<osu.Graphics.Sprites.pText>().LastOrDefault(t => t.Text.StartsWith("hank: "))?.Text;
 
     private static string[] notices() =>
         GameBase.spriteManagerOverlayHighest.GetTagged("notice").OfType<osu.Graphics.Sprites.pText>().Select(t => t.Text).ToArray();

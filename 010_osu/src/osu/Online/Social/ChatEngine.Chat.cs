@@ -43,7 +43,7 @@ namespace osu.Online.Social
 
         /// <summary>
         /// Files a received line under its channel; a private line goes to the sender's conversation
-        /// and is announced, as is a line that names the player while sChatHighlightName is set.
+        /// and is announced, as is a line that names the player while sChatHighlightName is set; the ticker shows each.
         /// </summary>
         internal static void HandleMessage(bMessage message)
         {
@@ -63,6 +63,8 @@ namespace osu.Online.Social
             bool named = ConfigManager.sChatHighlightName && name.Length > 0 && message.message.IndexOf(name, System.StringComparison.OrdinalIgnoreCase) >= 0;
             if (isPrivate || named)
                 GameBase.Scheduler.Add(() => NotificationManager.ShowMessage(message.sender + ": " + message.message, Color.Purple, 5000));
+            if (ConfigManager.sTicker)
+                GameBase.Scheduler.Add(() => showTicker(message.sender + ": " + message.message));
         }
 
         internal static void CheckFriend(User user)

@@ -2,6 +2,7 @@
  * The chat console over every screen: F8 shows or hides it, F9 lets it fill the screen. It shows the
  * channels (a click picks one), the last lines of the picked channel, the players online (a click on
  * another player opens their options: watch, chat, friend, bell) and a line to type in; Enter sends the line.
+ * While it is hidden, the chat ticker (sTicker) shows each new line for a while in one line at the bottom.
  */
 using System.Collections.Generic;
 using Microsoft.Xna.Framework;
@@ -22,6 +23,7 @@ namespace osu.Online.Social
         private static pTextBox input;
         private static readonly List<pSprite> consoleSprites = new List<pSprite>();
         private static string shownState;
+        private static pText ticker;
 
         internal static void Initialize()
         {
@@ -55,6 +57,17 @@ namespace osu.Online.Social
                     input.Blur();
                 return true;
             };
+        }
+
+        private static void showTicker(string line)
+        {
+            if (IsVisible)
+                return;
+            if (ticker != null)
+                spriteManager.Remove(ticker);
+            ticker = new pText(line, 12, new Vector2(2, 466), 0.96f, false, Color.White) { BackgroundColour = new Color(0, 0, 0, 160) };
+            ticker.FadeOut(500, EasingTypes.None, 5000);
+            spriteManager.Add(ticker);
         }
 
         /// <summary>
