@@ -240,4 +240,38 @@ public class OptionsScreensTests : IDisposable
             ConfigManager.sKeyboardBind3 = previous;
         }
     }
+
+    [Fact]
+    public void OffsetWizardDownloadsItsTutorialSetOnceARun()
+    {
+        int port = FreePort.Next();
+        string web = Path.Combine(userPath, "web");
+        Directory.CreateDirectory(Path.Combine(web, "d"));
+        File.WriteAllBytes(Path.Combine(web, "d", "3756.osz"), new byte[] { 0x50, 0x4b, 5, 6 });
+        string previousHost = ConfigManager.sWebHost;
+        ConfigManager.sWebHost = "http://127.0.0.1:" + port;
+        FieldInfo complete = typeof(OptionsOffsetWizard).GetField("DownloadComplete", BindingFlags.NonPublic | BindingFlags.Static);
+        List<int> downloading = (List<int>)typeof(osu.Online.OsuDirect).GetField("downloading", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+        using WebServer.Server server = new WebServer.Server(port, web);
+        server.Start();
+        try
+        {
+            OptionsOffsetWizard wizard = new OptionsOffsetWizard(GameBase.Instance);
+            wizard.Initialize();
+            Assert.True(SpinWait.SpinUntil(() => (bool)complete.GetValue(null), 5000));
+            wizard.Dispose();
+
+            // the import of a set without the tutorial's file starts the wizard again
+            wizard = new OptionsOffsetWizard(GameBase.Instance);
+            wizard.Initialize();
+            Assert.DoesNotContain(3756, downloading);
+            wizard.Dispose();
+        }
+        finally
+        {
+            complete.SetValue(null, false);
+            typeof(OptionsOffsetWizard).GetField("Downloaded", BindingFlags.NonPublic | BindingFlags.Static)?.SetValue(null, false);
+            ConfigManager.sWebHost = previousHost;
+        }
+    }
 }

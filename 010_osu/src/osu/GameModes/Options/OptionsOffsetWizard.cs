@@ -85,6 +85,11 @@ namespace osu.GameModes.Options
         /// Handed from the download callback to Update, which runs the import once and clears it.
         /// </summary>
         static bool DownloadComplete;
+        /// <summary>
+        /// Set once the set has been downloaded in this run, so that the wizard the import starts again does not
+        /// fetch it again when it holds no file of the tutorial's checksum.
+        /// </summary>
+        static bool Downloaded;
 
         /// <summary>
         /// Beatmap playing on entry, restored in Dispose.
@@ -156,7 +161,7 @@ namespace osu.GameModes.Options
                 BeatmapManager.Current = attempt;
                 AudioEngine.LoadAudio(BeatmapManager.Current, false, false);
             }
-            else
+            else if (!Downloaded)
             {
                 OsuDirectDownload req = new OsuDirectDownload(3756, "tutorial.osz", "osu! tutorial", false, 0);
                 
@@ -178,7 +183,7 @@ namespace osu.GameModes.Options
         void request_onFinish(bool succeeded)
         {
             if (succeeded)
-                DownloadComplete = true;
+                DownloadComplete = Downloaded = true;
         }
 
         void BeatmapManager_NewBeatmapInfo(object sender, EventArgs e)
