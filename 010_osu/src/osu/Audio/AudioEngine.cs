@@ -160,11 +160,22 @@ namespace osu.Audio
         }
 
         /// <summary>
-        /// Loads a sound of the game's resources; 0 when there is none.
+        /// Loads a sound of the game's resources, or the skin's file of that name (with hyphens) while the skin's
+        /// sound samples are used (sSkinSamples); 0 when there is none.
         /// </summary>
         private static int loadSample(string name)
         {
             byte[] data = mellerio.ResourceStore.ResourceManager.GetObject(name) as byte[];
+            if (ConfigManager.sSkinSamples && !Graphics.Skinning.SkinManager.IsDefault)
+                foreach (string extension in new[] { ".wav", ".ogg", ".mp3" })
+                {
+                    string file = Path.Combine(Graphics.Skinning.SkinManager.Current.Directory, name.Replace('_', '-') + extension);
+                    if (File.Exists(file))
+                    {
+                        data = File.ReadAllBytes(file);
+                        break;
+                    }
+                }
             return data == null ? 0 : Bass.BASS_SampleLoad(data, 0, data.Length, 8, BASSFlag.BASS_DEFAULT);
         }
 

@@ -95,6 +95,42 @@ public class OptionsScreensTests : IDisposable
     }
 
     [Fact]
+    public void HitSoundsComeFromThePickedSkinWhileItsSamplesAreUsed()
+    {
+        string folder = Path.Combine(userPath, "Skins", "Loud");
+        Directory.CreateDirectory(folder);
+        File.WriteAllText(Path.Combine(folder, "skin.ini"), "[General]\nName: Loud\n");
+        File.WriteAllBytes(Path.Combine(folder, "normal-hitnormal.wav"), AudioTests.Wav(2));
+        osu.Audio.AudioEngine.Initialize();
+        var named = (Dictionary<string, int>)typeof(osu.Audio.AudioEngine).GetField("namedSamples", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+        Func<double> seconds = () =>
+        {
+            osu.Audio.AudioEngine.PlaySample("normal-hitnormal");
+            int channel = Un4seen.Bass.Bass.BASS_SampleGetChannel(named["normal-hitnormal"], false);
+            return Un4seen.Bass.Bass.BASS_ChannelBytes2Seconds(channel, Un4seen.Bass.Bass.BASS_ChannelGetLength(channel));
+        };
+        bool previous = ConfigManager.sSkinSamples;
+        ConfigManager.sSkinSamples = true;
+        OptionsSkin picker = new OptionsSkin(GameBase.Instance);
+        try
+        {
+            seconds(); // the default skin's, before the pick
+            field<SpriteManager>(picker, "spriteManager").SpriteList.Find(s => Equals(s.Tag, "Loud")).Click();
+            Assert.Equal(2, seconds(), 1);
+
+            // "Use skin's sound samples" cleared: the game's own sound again
+            field<SpriteManager>(picker, "spriteManager").SpriteList.OfType<pText>().First(t => t.Text == "Use skin's sound samples").Click();
+            Assert.False(ConfigManager.sSkinSamples);
+            Assert.NotEqual(2, seconds(), 1);
+        }
+        finally
+        {
+            picker.Dispose();
+            ConfigManager.sSkinSamples = previous;
+        }
+    }
+
+    [Fact]
     public void DimLevelFromTheGraphicsTabIsSavedAndDimsTheBackground()
     {
         GraphicsTab tab = new GraphicsTab(GameBase.Instance);

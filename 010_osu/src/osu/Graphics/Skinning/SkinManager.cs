@@ -135,6 +135,7 @@ namespace osu.Graphics.Skinning
             foreach (pTexture texture in loaded.Values)
                 texture.Dispose();
             loaded.Clear();
+            Audio.AudioEngine.LoadAllSamples(true); // the hit sounds are read again, from this skin where it has them
         }
 
         /// <summary>
