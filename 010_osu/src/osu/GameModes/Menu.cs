@@ -14,6 +14,8 @@ using osu.GameplayElements.Beatmaps;
 using osu.Online;
 using osu.Configuration;
 using osu.Online.Social;
+using osu.Graphics.UserInterface;
+using osu.Localisation;
 
 namespace osu.GameModes
 {
@@ -462,9 +464,36 @@ namespace osu.GameModes
         {
             AudioEngine.PlaySample(AudioEngine.s_MenuHit);
 
-            main.ChangeMode(GameStates.Quit);
+            quit();
 
             fadeButtons(sender);
+        }
+
+        private pDialog confirmExit;
+
+        /// <summary>
+        /// Quits; while sConfirmExit is set, a dialog asks first, and the key that asked closes it again.
+        /// </summary>
+        private void quit()
+        {
+            if (!ConfigManager.sConfirmExit)
+            {
+                main.ChangeMode(GameStates.Quit);
+                return;
+            }
+
+            if (confirmExit != null)
+            {
+                confirmExit.Close();
+                return;
+            }
+
+            confirmExit = new pDialog(LocalisationManager.GetString(OsuString.Options_Input_ConfirmExit), true);
+            confirmExit.AddOption(LocalisationManager.GetString(OsuString.General_Confirm), Color.YellowGreen, delegate { main.ChangeMode(GameStates.Quit); });
+            confirmExit.AddOption(LocalisationManager.GetString(OsuString.General_Cancel), Color.OrangeRed, null);
+            // cleared after this key press, which the dialog may have closed before the menu saw it
+            confirmExit.Closed += delegate { GameBase.Scheduler.Add(() => confirmExit = null, true); };
+            GameBase.ShowDialog(confirmExit);
         }
 
         private bool GameBase_OnKeyRepeat(object sender, Keys k, bool first)
@@ -552,8 +581,8 @@ namespace osu.GameModes
                     break;
                 case Keys.Q:
                 case Keys.Escape:
-                    main.ChangeMode(GameStates.Quit);
-                    break;
+                    quit();
+                    return true;
 
             }
             return false;

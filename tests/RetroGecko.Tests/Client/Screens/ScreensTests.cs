@@ -53,4 +53,28 @@ public class ScreensTests : IDisposable
         GameBase.Scheduler.Update();
         Assert.False(shown());
     }
+
+    [Fact]
+    public void WithConfirmExitTheMenusEscapeAsksAndASecondEscapeStays()
+    {
+        GameBase.spriteManagerOverlay ??= new SpriteManager();
+        osu.Configuration.ConfigManager.sConfirmExit = true;
+        osu.GameModes.Menu menu = new osu.GameModes.Menu(GameBase.Instance);
+        menu.Initialize();
+        try
+        {
+            osu.Input.Handlers.KeyboardHandler.DoKeyPressed(Microsoft.Xna.Framework.Input.Keys.Escape);
+            Assert.NotNull(GameBase.ActiveDialog);
+
+            osu.Input.Handlers.KeyboardHandler.DoKeyPressed(Microsoft.Xna.Framework.Input.Keys.Escape);
+            GameBase.Scheduler.Update();
+            Assert.Null(GameBase.ActiveDialog);
+        }
+        finally
+        {
+            GameBase.ActiveDialog?.Close();
+            menu.Dispose();
+            osu.Configuration.ConfigManager.sConfirmExit = false;
+        }
+    }
 }
