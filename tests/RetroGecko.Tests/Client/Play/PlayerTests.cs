@@ -159,6 +159,40 @@ public partial class PlayerTests : IDisposable
     }
 
     [Fact]
+    public void WithAutoChatHideTheConsoleHidesWhileTheObjectsCome()
+    {
+        if (typeof(osu.Online.Social.ChatEngine).GetField("input", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null) == null)
+            osu.Online.Social.ChatEngine.Initialize();
+        var console = (List<pSprite>)typeof(osu.Online.Social.ChatEngine).GetField("consoleSprites", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+        ConfigManager.sAutoChatHide = true;
+        osu.Online.Social.ChatEngine.IsVisible = true;
+        ModManager.ModStatus = Mods.Autoplay;
+        start();
+        try
+        {
+            osu.Online.Social.ChatEngine.Update();
+            Assert.True(AudioEngine.Time < 600);
+            Assert.NotEmpty(console); // before the first circle (600 ms)
+
+            DateTime until = DateTime.Now.AddSeconds(10);
+            while (AudioEngine.Time < 700 && DateTime.Now < until)
+            {
+                AudioEngine.Update();
+                player.Update(new GameTime());
+                Thread.Sleep(5);
+            }
+            osu.Online.Social.ChatEngine.Update();
+            Assert.Empty(console);
+        }
+        finally
+        {
+            ConfigManager.sAutoChatHide = false;
+            osu.Online.Social.ChatEngine.IsVisible = false;
+            osu.Online.Social.ChatEngine.Update();
+        }
+    }
+
+    [Fact]
     public void TheProgressBarChosenInTheOptionsFollowsTheSongFromTheFirstObjectToTheLast()
     {
         osu.Configuration.ConfigManager.sProgressBarType = osu.GameModes.Play.Components.ProgressBarTypes.TopRight;

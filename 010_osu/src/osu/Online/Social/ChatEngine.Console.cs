@@ -3,11 +3,17 @@
  * channels (a click picks one), the last lines of the picked channel, the players online (a click on
  * another player opens their options: watch, chat, friend, bell) and a line to type in; Enter sends the line.
  * While it is hidden, the chat ticker (sTicker) shows each new line for a while in one line at the bottom.
+ * With sAutoChatHide it hides itself in play while the objects come.
  */
 using System.Collections.Generic;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
+using osu.Audio;
+using osu.Configuration;
+using osu.GameModes.Play;
+using osu.GameplayElements.Events;
+using osu.GameplayElements.HitObjects;
 using osu.Graphics.Sprites;
 using osu.Graphics.UserInterface;
 using osu.Input.Handlers;
@@ -79,12 +85,17 @@ namespace osu.Online.Social
             lock (UsersManager.Users)
                 online = UsersManager.Users.FindAll(u => u.Connected);
 
+            // sAutoChatHide: hidden in play while its objects come, shown in its breaks, before the first object and after the last
+            List<HitObject> objects = GameBase.Mode == OsuModes.Play ? Player.Instance?.hitObjectManager?.hitObjects : null;
+            bool visible = IsVisible && !(ConfigManager.sAutoChatHide && objects != null && objects.Count > 0 && !EventManager.BreakMode &&
+                                          AudioEngine.Time >= objects[0].StartTime && AudioEngine.Time <= objects[objects.Count - 1].EndTime);
+
             string state;
             lock (channels)
             {
                 if (currentChannel == null || !channels.Contains(currentChannel))
                     currentChannel = channels.Count > 0 ? channels[0] : null;
-                state = $"{IsVisible}{IsFullVisible}{channels.Count}{currentChannel?.Name}{currentChannel?.messageBuffer.Count}" +
+                state = $"{visible}{IsFullVisible}{channels.Count}{currentChannel?.Name}{currentChannel?.messageBuffer.Count}" +
                         string.Join(",", online.ConvertAll(u => u.Name + (u == StreamingManager.CurrentlySpectating ? "*" : string.Empty)));
             }
 
@@ -94,7 +105,7 @@ namespace osu.Online.Social
 
             spriteManager.RemoveRange(consoleSprites);
             consoleSprites.Clear();
-            if (!IsVisible)
+            if (!visible)
                 return;
 
             int top = IsFullVisible ? 0 : 300;
