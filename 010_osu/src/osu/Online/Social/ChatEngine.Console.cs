@@ -85,9 +85,9 @@ namespace osu.Online.Social
             lock (UsersManager.Users)
                 online = UsersManager.Users.FindAll(u => u.Connected);
 
-            // sAutoChatHide: hidden in play while its objects come, shown in its breaks, before the first object and after the last
+            // sAutoChatHide: hidden in play while its objects come, shown in its breaks and pause (or fail) menu, before the first object and after the last
             List<HitObject> objects = GameBase.Mode == OsuModes.Play ? Player.Instance?.hitObjectManager?.hitObjects : null;
-            bool visible = IsVisible && !(ConfigManager.sAutoChatHide && objects != null && objects.Count > 0 && !EventManager.BreakMode &&
+            bool visible = IsVisible && !(ConfigManager.sAutoChatHide && objects != null && objects.Count > 0 && !EventManager.BreakMode && !Player.Paused &&
                                           AudioEngine.Time >= objects[0].StartTime && AudioEngine.Time <= objects[objects.Count - 1].EndTime);
 
             string state;
