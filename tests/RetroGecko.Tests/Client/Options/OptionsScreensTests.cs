@@ -95,6 +95,42 @@ public class OptionsScreensTests : IDisposable
     }
 
     [Fact]
+    public void HitSoundsComeFromThePickedSkinWhileItsSamplesAreUsed()
+    {
+        string folder = Path.Combine(userPath, "Skins", "Loud");
+        Directory.CreateDirectory(folder);
+        File.WriteAllText(Path.Combine(folder, "skin.ini"), "[General]\nName: Loud\n");
+        File.WriteAllBytes(Path.Combine(folder, "normal-hitnormal.wav"), AudioTests.Wav(2));
+        osu.Audio.AudioEngine.Initialize();
+        var named = (Dictionary<string, int>)typeof(osu.Audio.AudioEngine).GetField("namedSamples", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+        Func<double> seconds = () =>
+        {
+            osu.Audio.AudioEngine.PlaySample("normal-hitnormal");
+            int channel = Un4seen.Bass.Bass.BASS_SampleGetChannel(named["normal-hitnormal"], false);
+            return Un4seen.Bass.Bass.BASS_ChannelBytes2Seconds(channel, Un4seen.Bass.Bass.BASS_ChannelGetLength(channel));
+        };
+        bool previous = ConfigManager.sSkinSamples;
+        ConfigManager.sSkinSamples = true;
+        OptionsSkin picker = new OptionsSkin(GameBase.Instance);
+        try
+        {
+            seconds(); // the default skin's, before the pick
+            field<SpriteManager>(picker, "spriteManager").SpriteList.Find(s => Equals(s.Tag, "Loud")).Click();
+            Assert.Equal(2, seconds(), 1);
+
+            // "Use skin's sound samples" cleared: the game's own sound again
+            field<SpriteManager>(picker, "spriteManager").SpriteList.OfType<pText>().First(t => t.Text == "Use skin's sound samples").Click();
+            Assert.False(ConfigManager.sSkinSamples);
+            Assert.NotEqual(2, seconds(), 1);
+        }
+        finally
+        {
+            picker.Dispose();
+            ConfigManager.sSkinSamples = previous;
+        }
+    }
+
+    [Fact]
     public void DimLevelFromTheGraphicsTabIsSavedAndDimsTheBackground()
     {
         GraphicsTab tab = new GraphicsTab(GameBase.Instance);
@@ -238,6 +274,40 @@ public class OptionsScreensTests : IDisposable
         finally
         {
             ConfigManager.sKeyboardBind3 = previous;
+        }
+    }
+
+    [Fact]
+    public void OffsetWizardDownloadsItsTutorialSetOnceARun()
+    {
+        int port = FreePort.Next();
+        string web = Path.Combine(userPath, "web");
+        Directory.CreateDirectory(Path.Combine(web, "d"));
+        File.WriteAllBytes(Path.Combine(web, "d", "3756.osz"), new byte[] { 0x50, 0x4b, 5, 6 });
+        string previousHost = ConfigManager.sWebHost;
+        ConfigManager.sWebHost = "http://127.0.0.1:" + port;
+        FieldInfo complete = typeof(OptionsOffsetWizard).GetField("DownloadComplete", BindingFlags.NonPublic | BindingFlags.Static);
+        List<int> downloading = (List<int>)typeof(osu.Online.OsuDirect).GetField("downloading", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+        using WebServer.Server server = new WebServer.Server(port, web);
+        server.Start();
+        try
+        {
+            OptionsOffsetWizard wizard = new OptionsOffsetWizard(GameBase.Instance);
+            wizard.Initialize();
+            Assert.True(SpinWait.SpinUntil(() => (bool)complete.GetValue(null), 5000));
+            wizard.Dispose();
+
+            // the import of a set without the tutorial's file starts the wizard again
+            wizard = new OptionsOffsetWizard(GameBase.Instance);
+            wizard.Initialize();
+            Assert.DoesNotContain(3756, downloading);
+            wizard.Dispose();
+        }
+        finally
+        {
+            complete.SetValue(null, false);
+            typeof(OptionsOffsetWizard).GetField("Downloaded", BindingFlags.NonPublic | BindingFlags.Static)?.SetValue(null, false);
+            ConfigManager.sWebHost = previousHost;
         }
     }
 }

@@ -2,11 +2,18 @@
  * The chat console over every screen: F8 shows or hides it, F9 lets it fill the screen. It shows the
  * channels (a click picks one), the last lines of the picked channel, the players online (a click on
  * another player opens their options: watch, chat, friend, bell) and a line to type in; Enter sends the line.
+ * While it is hidden, the chat ticker (sTicker) shows each new line for a while in one line at the bottom.
+ * With sAutoChatHide it hides itself in play while the objects come.
  */
 using System.Collections.Generic;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
+using osu.Audio;
+using osu.Configuration;
+using osu.GameModes.Play;
+using osu.GameplayElements.Events;
+using osu.GameplayElements.HitObjects;
 using osu.Graphics.Sprites;
 using osu.Graphics.UserInterface;
 using osu.Input.Handlers;
@@ -22,6 +29,7 @@ namespace osu.Online.Social
         private static pTextBox input;
         private static readonly List<pSprite> consoleSprites = new List<pSprite>();
         private static string shownState;
+        private static pText ticker;
 
         internal static void Initialize()
         {
@@ -57,6 +65,17 @@ namespace osu.Online.Social
             };
         }
 
+        private static void showTicker(string line)
+        {
+            if (IsVisible)
+                return;
+            if (ticker != null)
+                spriteManager.Remove(ticker);
+            ticker = new pText(line, 12, new Vector2(2, 466), 0.96f, false, Color.White) { BackgroundColour = new Color(0, 0, 0, 160) };
+            ticker.FadeOut(500, EasingTypes.None, 5000);
+            spriteManager.Add(ticker);
+        }
+
         /// <summary>
         /// Shows the console again when a line, channel or player came or went since the last frame.
         /// </summary>
@@ -66,12 +85,17 @@ namespace osu.Online.Social
             lock (UsersManager.Users)
                 online = UsersManager.Users.FindAll(u => u.Connected);
 
+            // sAutoChatHide: hidden in play while its objects come, shown in its breaks and pause (or fail) menu, before the first object and after the last
+            List<HitObject> objects = GameBase.Mode == OsuModes.Play ? Player.Instance?.hitObjectManager?.hitObjects : null;
+            bool visible = IsVisible && !(ConfigManager.sAutoChatHide && objects != null && objects.Count > 0 && !EventManager.BreakMode && !Player.Paused &&
+                                          AudioEngine.Time >= objects[0].StartTime && AudioEngine.Time <= objects[objects.Count - 1].EndTime);
+
             string state;
             lock (channels)
             {
                 if (currentChannel == null || !channels.Contains(currentChannel))
                     currentChannel = channels.Count > 0 ? channels[0] : null;
-                state = $"{IsVisible}{IsFullVisible}{channels.Count}{currentChannel?.Name}{currentChannel?.messageBuffer.Count}" +
+                state = $"{visible}{IsFullVisible}{channels.Count}{currentChannel?.Name}{currentChannel?.messageBuffer.Count}" +
                         string.Join(",", online.ConvertAll(u => u.Name + (u == StreamingManager.CurrentlySpectating ? "*" : string.Empty)));
             }
 
@@ -81,7 +105,7 @@ namespace osu.Online.Social
 
             spriteManager.RemoveRange(consoleSprites);
             consoleSprites.Clear();
-            if (!IsVisible)
+            if (!visible)
                 return;
 
             int top = IsFullVisible ? 0 : 300;
