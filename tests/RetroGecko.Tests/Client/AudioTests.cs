@@ -4,6 +4,7 @@ using System.Text;
 using System.Threading;
 using osu;
 using osu.Audio;
+using osu.GameplayElements.Beatmaps;
 using AudioStates = osu.Audio.AudioEngine.AudioStates;
 using Un4seen.Bass;
 using Xunit;
@@ -173,6 +174,29 @@ public class AudioTests : IDisposable
         AudioEngine.Update();
 
         Assert.InRange(AudioEngine.Time, 0, 1500);
+    }
+
+    [Fact]
+    public void HitSoundsTakeTheSampleSetAndVolumeOfTheTimingPointInForce()
+    {
+        BeatmapManager.Current = new Beatmap();
+        BeatmapManager.Current.ControlPoints.Add(new ControlPoint(0, 500, 4, SampleSet.Soft, 0, 40, true, false));
+        BeatmapManager.Current.ControlPoints.Add(new ControlPoint(2000, -100, 4, SampleSet.Drum, 0, 80, false, false));
+        try
+        {
+            AudioEngine.LoadAndPreviewMp3(file("song.wav", Wav(3)), false);
+            AudioEngine.seekTo(1000);
+            Assert.Equal(SampleSet.Soft, AudioEngine.CurrentSampleSet);
+            Assert.Equal(40, AudioEngine.VolumeSample);
+
+            AudioEngine.seekTo(2500);
+            Assert.Equal(SampleSet.Drum, AudioEngine.CurrentSampleSet);
+            Assert.Equal(80, AudioEngine.VolumeSample);
+        }
+        finally
+        {
+            BeatmapManager.Current = null;
+        }
     }
 
     [Fact]

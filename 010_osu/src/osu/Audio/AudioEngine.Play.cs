@@ -66,7 +66,7 @@ namespace osu.Audio
         /// <summary>
         /// Follows the beatmap's timing: the beat length and offset of the last timing change at or before
         /// the current time (the first one before it), whether the beat is known (a timing change exists),
-        /// and kiai from the point in force.
+        /// and kiai, the hit sounds' sample set and their volume from the point in force.
         /// </summary>
         private static void updateTimingPoint()
         {
@@ -81,6 +81,12 @@ namespace osu.Audio
                     timing = p;
                 if (p.offset <= Time)
                     active = p;
+            }
+
+            if (active != null)
+            {
+                LoadSampleSet(active.sampleSet);
+                VolumeSample = active.volume;
             }
 
             beatSync = timing != null;
