@@ -175,6 +175,7 @@ namespace osu.GameModes.Edit
             ConfigManager.sGridSize = gridSize;
             ConfigManager.sSliderCurveType = SliderCurveType;
             ConfigManager.sDistanceSpacing = altSpacingFactor;
+            AudioEngine.CurrentPlaybackRate = 100;
             GameBase.Game.Components.Remove(beatDivisorSlider);
             MouseManager.OnClick -= new EventHandler(Game1_OnClick);
             MouseManager.OnDoubleClick -= new EventHandler(Game1_OnDoubleClick);

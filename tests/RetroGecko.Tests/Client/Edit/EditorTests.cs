@@ -393,6 +393,16 @@ SliderMultiplier:1.4
     }
 
     [Fact]
+    public void ThePlaybackRateChosenInTheEditorEndsWithTheEditor()
+    {
+        editor.ChangeAudioRate(50);
+        Assert.Equal(50, osu.Audio.AudioEngine.CurrentPlaybackRate);
+
+        editor.Dispose();
+        Assert.Equal(100, osu.Audio.AudioEngine.CurrentPlaybackRate);
+    }
+
+    [Fact]
     public void EditorPluginsAndExtensionsReceiveEventsAndOpenTheirWindows()
     {
         OsuGameInterface game = new OsuGameInterface(GameBase.Instance);
