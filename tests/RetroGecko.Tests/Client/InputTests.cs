@@ -238,6 +238,35 @@ public class InputTests : IDisposable
     }
 
     [Fact]
+    public void MouseSensitivityScalesThePointersMovesWithinTheWindow()
+    {
+        int width = osu.GameBase.WindowWidth, height = osu.GameBase.WindowHeight;
+        osu.GameBase.WindowWidth = 640;
+        osu.GameBase.WindowHeight = 480;
+        try
+        {
+            window.Mouse(100, 100);
+            InputManager.UpdateFrame();
+
+            ConfigManager.sMouseSpeed = 2;
+            window.Mouse(110, 95);
+            InputManager.UpdateFrame();
+            Assert.Equal(new Microsoft.Xna.Framework.Vector2(120, 90), InputManager.CursorPosition);
+
+            // the pointer was put under the cursor: it moves on from there, and the cursor stops at the window's edge
+            window.Mouse(500, 100);
+            InputManager.UpdateFrame();
+            Assert.Equal(new Microsoft.Xna.Framework.Vector2(639, 110), InputManager.CursorPosition);
+        }
+        finally
+        {
+            ConfigManager.sMouseSpeed = 1;
+            osu.GameBase.WindowWidth = width;
+            osu.GameBase.WindowHeight = height;
+        }
+    }
+
+    [Fact]
     public void RegisteredDriverIsPolledAndTakesTheCursor()
     {
         TestDriver driver = new TestDriver();

@@ -139,6 +139,28 @@ namespace osu.Input
             return drivers.OfType<T>().FirstOrDefault();
         }
 
+        private static Vector2 pointerLast;
+        private static bool pointerWasInside;
+
+        /// <summary>
+        /// The window's mouse under the input options' sensitivity (sMouseSpeed): the game's cursor moves that
+        /// many times as far as the system's pointer did since the last frame, within the window, and the
+        /// pointer is put under it again.
+        /// </summary>
+        private static Vector2 sensitiveCursor()
+        {
+            if (ConfigManager.sMouseSpeed != 1 && windowMouseInside && pointerWasInside)
+            {
+                Vector2 moved = pointerLast + (windowMouse - pointerLast) * (float)ConfigManager.sMouseSpeed;
+                windowMouse = new Vector2(MathHelper.Clamp(moved.X, 0, GameBase.WindowWidth - 1), MathHelper.Clamp(moved.Y, 0, GameBase.WindowHeight - 1));
+                if (window != null && window.Visible)
+                    Cursor.Position = window.PointToScreen(new System.Drawing.Point((int)windowMouse.X, (int)windowMouse.Y + GameBase.MenuHeight));
+            }
+
+            pointerWasInside = windowMouseInside;
+            return pointerLast = windowMouse;
+        }
+
         private static void keyEvent(System.Windows.Forms.Keys key, bool down)
         {
             Keys k;
@@ -218,7 +240,7 @@ namespace osu.Input
                 }
             }
 
-            Vector2 cursor = windowMouse;
+            Vector2 cursor = sensitiveCursor();
             // A press and release between two frames still counts as pressed for one frame.
             bool left = windowLeft || windowLeftClicked;
             bool right = windowRight || windowRightClicked;
