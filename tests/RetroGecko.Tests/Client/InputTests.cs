@@ -253,10 +253,10 @@ public class InputTests : IDisposable
             InputManager.UpdateFrame();
             Assert.Equal(new Microsoft.Xna.Framework.Vector2(120, 90), InputManager.CursorPosition);
 
-            // the pointer was put under the cursor: it moves on from there, and the cursor stops at the window's edge
+            // the cursor stops at the window's edge
             window.Mouse(500, 100);
             InputManager.UpdateFrame();
-            Assert.Equal(new Microsoft.Xna.Framework.Vector2(639, 110), InputManager.CursorPosition);
+            Assert.Equal(new Microsoft.Xna.Framework.Vector2(639, 100), InputManager.CursorPosition);
         }
         finally
         {

@@ -139,7 +139,7 @@ namespace osu.Input
             return drivers.OfType<T>().FirstOrDefault();
         }
 
-        private static Vector2 pointerLast;
+        private static Vector2 pointerLast, cursorLast;
         private static bool pointerWasInside;
 
         /// <summary>
@@ -149,16 +149,21 @@ namespace osu.Input
         /// </summary>
         private static Vector2 sensitiveCursor()
         {
+            Vector2 cursor = windowMouse;
             if (ConfigManager.sMouseSpeed != 1 && windowMouseInside && pointerWasInside)
             {
-                Vector2 moved = pointerLast + (windowMouse - pointerLast) * (float)ConfigManager.sMouseSpeed;
-                windowMouse = new Vector2(MathHelper.Clamp(moved.X, 0, GameBase.WindowWidth - 1), MathHelper.Clamp(moved.Y, 0, GameBase.WindowHeight - 1));
+                Vector2 moved = cursorLast + (windowMouse - pointerLast) * (float)ConfigManager.sMouseSpeed;
+                cursor = new Vector2(MathHelper.Clamp(moved.X, 0, GameBase.WindowWidth - 1), MathHelper.Clamp(moved.Y, 0, GameBase.WindowHeight - 1));
                 if (window != null && window.Visible)
+                {
+                    windowMouse = new Vector2((int)cursor.X, (int)cursor.Y);
                     Cursor.Position = window.PointToScreen(new System.Drawing.Point((int)windowMouse.X, (int)windowMouse.Y + GameBase.MenuHeight));
+                }
             }
 
             pointerWasInside = windowMouseInside;
-            return pointerLast = windowMouse;
+            pointerLast = windowMouse;
+            return cursorLast = cursor;
         }
 
         private static void keyEvent(System.Windows.Forms.Keys key, bool down)
