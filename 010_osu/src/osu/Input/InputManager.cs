@@ -5,7 +5,7 @@
  * wheel from the window's mouse. The handlers (keyboard, joystick, raw keyboard, touch, an Elo touchscreen when
  * sEloTouchscreen is set) start where their device or platform is there and decline elsewhere.
  * Key presses, repeats and releases then reach KeyboardHandler's events in the order they happened, and the
- * cursor and buttons reach MouseManager. In ReplayMode the game's cursor and buttons follow the replay (InputManager.Play).
+ * cursor and buttons reach MouseManager (the window's mouse moving the cursor by the input options' sensitivity). In ReplayMode the game's cursor and buttons follow the replay (InputManager.Play).
  */
 using System;
 using System.Collections.Generic;
