@@ -5,7 +5,7 @@
  * wheel from the window's mouse. The handlers (keyboard, joystick, raw keyboard, touch, an Elo touchscreen when
  * sEloTouchscreen is set) start where their device or platform is there and decline elsewhere.
  * Key presses, repeats and releases then reach KeyboardHandler's events in the order they happened, and the
- * cursor and buttons reach MouseManager. In ReplayMode the game's cursor and buttons follow the replay (InputManager.Play).
+ * cursor and buttons reach MouseManager (the window's mouse moving the cursor by the input options' sensitivity). In ReplayMode the game's cursor and buttons follow the replay (InputManager.Play).
  */
 using System;
 using System.Collections.Generic;
@@ -139,6 +139,33 @@ namespace osu.Input
             return drivers.OfType<T>().FirstOrDefault();
         }
 
+        private static Vector2 pointerLast, cursorLast;
+        private static bool pointerWasInside;
+
+        /// <summary>
+        /// The window's mouse under the input options' sensitivity (sMouseSpeed): the game's cursor moves that
+        /// many times as far as the system's pointer did since the last frame, within the window, and the
+        /// pointer is put under it again.
+        /// </summary>
+        private static Vector2 sensitiveCursor()
+        {
+            Vector2 cursor = windowMouse;
+            if (ConfigManager.sMouseSpeed != 1 && windowMouseInside && pointerWasInside)
+            {
+                Vector2 moved = cursorLast + (windowMouse - pointerLast) * (float)ConfigManager.sMouseSpeed;
+                cursor = new Vector2(MathHelper.Clamp(moved.X, 0, GameBase.WindowWidth - 1), MathHelper.Clamp(moved.Y, 0, GameBase.WindowHeight - 1));
+                if (window != null && window.Visible)
+                {
+                    windowMouse = new Vector2((int)cursor.X, (int)cursor.Y);
+                    Cursor.Position = window.PointToScreen(new System.Drawing.Point((int)windowMouse.X, (int)windowMouse.Y + GameBase.MenuHeight));
+                }
+            }
+
+            pointerWasInside = windowMouseInside;
+            pointerLast = windowMouse;
+            return cursorLast = cursor;
+        }
+
         private static void keyEvent(System.Windows.Forms.Keys key, bool down)
         {
             Keys k;
@@ -218,7 +245,7 @@ namespace osu.Input
                 }
             }
 
-            Vector2 cursor = windowMouse;
+            Vector2 cursor = sensitiveCursor();
             // A press and release between two frames still counts as pressed for one frame.
             bool left = windowLeft || windowLeftClicked;
             bool right = windowRight || windowRightClicked;
