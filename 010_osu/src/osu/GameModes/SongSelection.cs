@@ -1394,6 +1394,7 @@ namespace osu.GameModes
 
                 if (BeatmapTreeManager.MenuItems[hoverIndex].Beatmap == null) return;
 
+                keyCache = 0;
                 if (keyHoverIndex != hoverIndex && keyHoverIndex >= 0)
                 {
                     BeatmapTreeManager.MenuItems[keyHoverIndex].SpriteCollection[0].FadeColour(

@@ -10,6 +10,7 @@ using osu.GameModes.Select;
 using osu.Graphics.Sprites;
 using osu.Graphics.UserInterface;
 using osu.Input;
+using osu.Input.Handlers;
 using ButtonState = Microsoft.Xna.Framework.Input.ButtonState;
 using Xunit;
 
@@ -75,6 +76,23 @@ public class SongSelectTests : IDisposable
 
         type("");
         Assert.Equal(new[] { "Alpha Song", "Beta Tune" }, shown());
+    }
+
+    [Fact]
+    public void EnterStartsTheMapASearchFoundAfterTheArrowKeysLeftAnotherMapWaiting()
+    {
+        type("alpha");
+        type("");
+        KeyboardHandler.DoKeyPressed(Microsoft.Xna.Framework.Input.Keys.Down);
+        KeyboardHandler.DoKeyPressed(Microsoft.Xna.Framework.Input.Keys.Down);
+        type("beta");
+        Assert.Equal("Beta Tune", BeatmapManager.Current.Title);
+
+        KeyboardHandler.DoKeyPressed(Microsoft.Xna.Framework.Input.Keys.Enter);
+        GameBase.Scheduler.Update();
+
+        Assert.Equal(FadeStates.Out, GameBase.FadeState);
+        GameBase.FadeState = FadeStates.Idle;
     }
 
     [Fact]
