@@ -751,6 +751,7 @@ namespace osu.GameModes
                 }
 
             BeatmapTreeManager.SortTree(sort, !PlayMode);
+            if (hoverIndex >= BeatmapTreeManager.MenuItems.Count) hoverIndex = -1;
             foreach (pSprite p in BeatmapTreeManager.TreeSprites)
             {
                 p.OnClick += pb_OnClick;

@@ -96,6 +96,27 @@ public class SongSelectTests : IDisposable
     }
 
     [Fact]
+    public void ARowClickedRightAfterSwitchingToAShorterTabDoesNotReachPastItsList()
+    {
+        GameBase.FavouritesA.Add(BeatmapManager.BeatmapAvailable.Find(b => b.Title == "Alpha Song").BeatmapChecksum);
+        try
+        {
+            type("beta");
+            type("");
+            ((System.Collections.Generic.List<pSprite[]>)typeof(SongSelection).GetField("Tabs", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(select))
+                .First(t => t[0].TagNumeric == (int)TreeSortMode.FavouritesA)[0].Click();
+            BeatmapTreeItem row = Assert.Single(BeatmapTreeManager.MenuItems);
+
+            row.SpriteCollection[0].Click();
+        }
+        finally
+        {
+            GameBase.FavouritesA.Clear();
+            BeatmapTreeManager.CurrentSortMode = TreeSortMode.All;
+        }
+    }
+
+    [Fact]
     public void AMapRowsTitleStaysAboveItsDifficultyLineOnceTheirTextsAreRendered()
     {
         BeatmapTreeItem row = BeatmapTreeManager.MenuItems.First(i => i.Beatmap != null);
