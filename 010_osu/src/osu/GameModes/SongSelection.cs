@@ -719,6 +719,7 @@ namespace osu.GameModes
 
             firstMove = true;
             keyHoverIndex = -1;
+            keyCache = 0;
             hoverLastLoaded1 = -1;
             hoverLastLoaded0 = -1;
 

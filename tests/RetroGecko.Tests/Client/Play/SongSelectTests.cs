@@ -62,6 +62,9 @@ public class SongSelectTests : IDisposable
 
     private string[] shown() => BeatmapTreeManager.MenuItems.Where(i => i.Beatmap != null && !i.SearchHidden).Select(i => i.Beatmap.Title).OrderBy(t => t).ToArray();
 
+    private pSprite tab(TreeSortMode sort) => ((System.Collections.Generic.List<pSprite[]>)typeof(SongSelection).GetField("Tabs", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(select))
+        .First(t => t[0].TagNumeric == (int)sort)[0];
+
     private void type(string text)
     {
         InputManager.TextBox.Text = text;
@@ -103,8 +106,7 @@ public class SongSelectTests : IDisposable
         {
             type("beta");
             type("");
-            ((System.Collections.Generic.List<pSprite[]>)typeof(SongSelection).GetField("Tabs", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(select))
-                .First(t => t[0].TagNumeric == (int)TreeSortMode.FavouritesA)[0].Click();
+            tab(TreeSortMode.FavouritesA).Click();
             BeatmapTreeItem row = Assert.Single(BeatmapTreeManager.MenuItems);
 
             row.SpriteCollection[0].Click();
@@ -112,6 +114,28 @@ public class SongSelectTests : IDisposable
         finally
         {
             GameBase.FavouritesA.Clear();
+            BeatmapTreeManager.CurrentSortMode = TreeSortMode.All;
+        }
+    }
+
+    [Fact]
+    public void EnterAfterTheArrowKeysAndASortTabStartsTheSelectedMap()
+    {
+        type("alpha");
+        type("");
+        KeyboardHandler.DoKeyPressed(Microsoft.Xna.Framework.Input.Keys.Down);
+        KeyboardHandler.DoKeyPressed(Microsoft.Xna.Framework.Input.Keys.Down);
+        tab(TreeSortMode.Artist).Click();
+        try
+        {
+            KeyboardHandler.DoKeyPressed(Microsoft.Xna.Framework.Input.Keys.Enter);
+            GameBase.Scheduler.Update();
+
+            Assert.Equal(FadeStates.Out, GameBase.FadeState);
+        }
+        finally
+        {
+            GameBase.FadeState = FadeStates.Idle;
             BeatmapTreeManager.CurrentSortMode = TreeSortMode.All;
         }
     }
