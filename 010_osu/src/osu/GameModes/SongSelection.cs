@@ -927,7 +927,7 @@ namespace osu.GameModes
 
         void StartRoulette()
         {
-            if (BeatmapTreeManager.MenuItems.Count == 0)
+            if (BeatmapTreeManager.VisibleCount == 0)
                 return;
 
             if (rouletteActive)

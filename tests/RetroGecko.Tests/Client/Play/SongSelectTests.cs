@@ -62,8 +62,9 @@ public class SongSelectTests : IDisposable
 
     private string[] shown() => BeatmapTreeManager.MenuItems.Where(i => i.Beatmap != null && !i.SearchHidden).Select(i => i.Beatmap.Title).OrderBy(t => t).ToArray();
 
-    private pSprite tab(TreeSortMode sort) => ((System.Collections.Generic.List<pSprite[]>)typeof(SongSelection).GetField("Tabs", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(select))
-        .First(t => t[0].TagNumeric == (int)sort)[0];
+    private object field(string name) => typeof(SongSelection).GetField(name, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(select);
+
+    private pSprite tab(TreeSortMode sort) => ((System.Collections.Generic.List<pSprite[]>)field("Tabs")).First(t => t[0].TagNumeric == (int)sort)[0];
 
     private void type(string text)
     {
@@ -138,6 +139,15 @@ public class SongSelectTests : IDisposable
             GameBase.FadeState = FadeStates.Idle;
             BeatmapTreeManager.CurrentSortMode = TreeSortMode.All;
         }
+    }
+
+    [Fact]
+    public void RandomWithNoRowShownLeavesSongSelectRunning()
+    {
+        ((pCheckbox)field("rankedOnlyCheckbox")).Checked = true;
+        ((pSprite)field("buttonRandom")).Click();
+
+        Assert.True(System.Threading.Tasks.Task.Run(() => { select.Update(new GameTime()); select.Update(new GameTime()); }).Wait(5000));
     }
 
     [Fact]
