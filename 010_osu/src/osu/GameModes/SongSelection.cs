@@ -1316,7 +1316,7 @@ namespace osu.GameModes
 
                 if (uniqueSongs.Count == 1)
                 {
-                    if (hoverIndex != lastItem)
+                    if (hoverLastLoaded1 != lastItem)
                     {
                         hoverIndex = lastItem;
                         HoverLoad();

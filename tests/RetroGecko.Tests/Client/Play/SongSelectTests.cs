@@ -151,6 +151,17 @@ public class SongSelectTests : IDisposable
     }
 
     [Fact]
+    public void ASearchSelectsTheOneSongItFindsAlsoWhenThePointerHadPassedOverItsRow()
+    {
+        type("alpha");
+        type("");
+        // The pointer resting on a row for a few frames marks it hovered without loading it.
+        typeof(SongSelection).GetField("hoverIndex", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(select, BeatmapTreeManager.MenuItems.FindIndex(i => i.Beatmap?.Title == "Beta Tune"));
+        type("beta");
+        Assert.Equal("Beta Tune", BeatmapManager.Current.Title);
+    }
+
+    [Fact]
     public void AMapRowsTitleStaysAboveItsDifficultyLineOnceTheirTextsAreRendered()
     {
         BeatmapTreeItem row = BeatmapTreeManager.MenuItems.First(i => i.Beatmap != null);
