@@ -719,6 +719,7 @@ namespace osu.GameModes
 
             firstMove = true;
             keyHoverIndex = -1;
+            keyCache = 0;
             hoverLastLoaded1 = -1;
             hoverLastLoaded0 = -1;
 
@@ -751,6 +752,7 @@ namespace osu.GameModes
                 }
 
             BeatmapTreeManager.SortTree(sort, !PlayMode);
+            if (hoverIndex >= BeatmapTreeManager.MenuItems.Count) hoverIndex = -1;
             foreach (pSprite p in BeatmapTreeManager.TreeSprites)
             {
                 p.OnClick += pb_OnClick;
@@ -925,7 +927,7 @@ namespace osu.GameModes
 
         void StartRoulette()
         {
-            if (BeatmapTreeManager.MenuItems.Count == 0)
+            if (BeatmapTreeManager.VisibleCount == 0)
                 return;
 
             if (rouletteActive)
@@ -1314,7 +1316,7 @@ namespace osu.GameModes
 
                 if (uniqueSongs.Count == 1)
                 {
-                    if (hoverIndex != lastItem)
+                    if (hoverLastLoaded1 != lastItem)
                     {
                         hoverIndex = lastItem;
                         HoverLoad();
@@ -1394,6 +1396,7 @@ namespace osu.GameModes
 
                 if (BeatmapTreeManager.MenuItems[hoverIndex].Beatmap == null) return;
 
+                keyCache = 0;
                 if (keyHoverIndex != hoverIndex && keyHoverIndex >= 0)
                 {
                     BeatmapTreeManager.MenuItems[keyHoverIndex].SpriteCollection[0].FadeColour(

@@ -10,6 +10,7 @@ using osu.GameModes.Select;
 using osu.Graphics.Sprites;
 using osu.Graphics.UserInterface;
 using osu.Input;
+using osu.Input.Handlers;
 using ButtonState = Microsoft.Xna.Framework.Input.ButtonState;
 using Xunit;
 
@@ -61,6 +62,10 @@ public class SongSelectTests : IDisposable
 
     private string[] shown() => BeatmapTreeManager.MenuItems.Where(i => i.Beatmap != null && !i.SearchHidden).Select(i => i.Beatmap.Title).OrderBy(t => t).ToArray();
 
+    private object field(string name) => typeof(SongSelection).GetField(name, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(select);
+
+    private pSprite tab(TreeSortMode sort) => ((System.Collections.Generic.List<pSprite[]>)field("Tabs")).First(t => t[0].TagNumeric == (int)sort)[0];
+
     private void type(string text)
     {
         InputManager.TextBox.Text = text;
@@ -75,6 +80,85 @@ public class SongSelectTests : IDisposable
 
         type("");
         Assert.Equal(new[] { "Alpha Song", "Beta Tune" }, shown());
+    }
+
+    [Fact]
+    public void EnterStartsTheMapASearchFoundAfterTheArrowKeysLeftAnotherMapWaiting()
+    {
+        type("alpha");
+        type("");
+        KeyboardHandler.DoKeyPressed(Microsoft.Xna.Framework.Input.Keys.Down);
+        KeyboardHandler.DoKeyPressed(Microsoft.Xna.Framework.Input.Keys.Down);
+        type("beta");
+        Assert.Equal("Beta Tune", BeatmapManager.Current.Title);
+
+        KeyboardHandler.DoKeyPressed(Microsoft.Xna.Framework.Input.Keys.Enter);
+        GameBase.Scheduler.Update();
+
+        Assert.Equal(FadeStates.Out, GameBase.FadeState);
+        GameBase.FadeState = FadeStates.Idle;
+    }
+
+    [Fact]
+    public void ARowClickedRightAfterSwitchingToAShorterTabDoesNotReachPastItsList()
+    {
+        GameBase.FavouritesA.Add(BeatmapManager.BeatmapAvailable.Find(b => b.Title == "Alpha Song").BeatmapChecksum);
+        try
+        {
+            type("beta");
+            type("");
+            tab(TreeSortMode.FavouritesA).Click();
+            BeatmapTreeItem row = Assert.Single(BeatmapTreeManager.MenuItems);
+
+            row.SpriteCollection[0].Click();
+        }
+        finally
+        {
+            GameBase.FavouritesA.Clear();
+            BeatmapTreeManager.CurrentSortMode = TreeSortMode.All;
+        }
+    }
+
+    [Fact]
+    public void EnterAfterTheArrowKeysAndASortTabStartsTheSelectedMap()
+    {
+        type("alpha");
+        type("");
+        KeyboardHandler.DoKeyPressed(Microsoft.Xna.Framework.Input.Keys.Down);
+        KeyboardHandler.DoKeyPressed(Microsoft.Xna.Framework.Input.Keys.Down);
+        tab(TreeSortMode.Artist).Click();
+        try
+        {
+            KeyboardHandler.DoKeyPressed(Microsoft.Xna.Framework.Input.Keys.Enter);
+            GameBase.Scheduler.Update();
+
+            Assert.Equal(FadeStates.Out, GameBase.FadeState);
+        }
+        finally
+        {
+            GameBase.FadeState = FadeStates.Idle;
+            BeatmapTreeManager.CurrentSortMode = TreeSortMode.All;
+        }
+    }
+
+    [Fact]
+    public void RandomWithNoRowShownLeavesSongSelectRunning()
+    {
+        ((pCheckbox)field("rankedOnlyCheckbox")).Checked = true;
+        ((pSprite)field("buttonRandom")).Click();
+
+        Assert.True(System.Threading.Tasks.Task.Run(() => { select.Update(new GameTime()); select.Update(new GameTime()); }).Wait(5000));
+    }
+
+    [Fact]
+    public void ASearchSelectsTheOneSongItFindsAlsoWhenThePointerHadPassedOverItsRow()
+    {
+        type("alpha");
+        type("");
+        // The pointer resting on a row for a few frames marks it hovered without loading it.
+        typeof(SongSelection).GetField("hoverIndex", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(select, BeatmapTreeManager.MenuItems.FindIndex(i => i.Beatmap?.Title == "Beta Tune"));
+        type("beta");
+        Assert.Equal("Beta Tune", BeatmapManager.Current.Title);
     }
 
     [Fact]
