@@ -3,8 +3,8 @@ namespace osu.Audio
     public partial class ControlPoint
     {
         /// <summary>
-        /// The effects of the section as the .osu file writes them: 1 for kiai time.
+        /// The effects of the section as the .osu file writes them: 1 for kiai time, 8 to leave out the first bar line.
         /// </summary>
-        internal int effectFlags => kiaiMode ? 1 : 0;
+        internal int effectFlags => (int)EffectFlags;
     }
 }

@@ -372,6 +372,23 @@ SliderMultiplier:1.4
     }
 
     [Fact]
+    public void ATimingPointsEffectsAreSavedAsReadAndItsFlagOmitsTheFirstManiaBarLine()
+    {
+        File.WriteAllText(Path.Combine(root, "map.osu"), Map.Replace("1,0\n", "1,0\n1000,500,4,1,0,100,1,9\n1500,500,4,1,0,100,1,8\n"));
+        editor.LoadFile();
+        editor.SaveFile();
+        string[] lines = File.ReadAllLines(Path.Combine(root, "map.osu"));
+        Assert.Contains("1000,500,4,1,0,100,1,9", lines);
+        Assert.Contains("1500,500,4,1,0,100,1,8", lines);
+
+        // In mania the flagged section starts with no bar line.
+        HitObjectManagerMania mania = new HitObjectManagerMania { Beatmap = new Beatmap { ContainingFolder = root, Filename = "map.osu" } };
+        mania.LoadFile();
+        List<pSprite> bars = (List<pSprite>)typeof(HitObjectManagerMania).GetField("barLines", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(mania);
+        Assert.DoesNotContain(bars, b => b.Transformations.Exists(t => t.Time2 == 1000));
+    }
+
+    [Fact]
     public void SavesRightAfterChangesWhileTheStrainDisplayReadsTheMap()
     {
         EditorExtensions.Extensions.OfType<StrainDisplayExtension>().Single().OpenExtensionWindow();

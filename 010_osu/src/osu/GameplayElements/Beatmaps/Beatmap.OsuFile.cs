@@ -207,7 +207,7 @@ namespace osu.GameplayElements.Beatmaps
                 return null;
             int Part(int index, int fallback) => parts.Length > index && int.TryParse(parts[index], out int v) ? v : fallback;
             return new ControlPoint(offset, beatLength, Part(2, 4), (SampleSet)Part(3, 1), Part(4, 0), Part(5, 100),
-                                    parts.Length > 6 ? Part(6, 1) == 1 : beatLength > 0, (Part(7, 0) & 1) > 0);
+                                    parts.Length > 6 ? Part(6, 1) == 1 : beatLength > 0, false) { EffectFlags = (EffectFlags)Part(7, 0) };
         }
 
         /// <summary>
