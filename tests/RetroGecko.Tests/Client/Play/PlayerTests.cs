@@ -419,6 +419,35 @@ public partial class PlayerTests : IDisposable
     }
 
     [Fact]
+    public void AReplayKeptWithHiddenShowsNoApproachCirclesAndFadesTheCirclesBeforeTheirTime()
+    {
+        float alphaBefore(HitCircleOsu c)
+        {
+            AudioEngine.Time = c.StartTime - 100;
+            c.SpriteHitCircle.Update();
+            return c.SpriteHitCircle.CurrentAlpha;
+        }
+
+        start();
+        HitCircleOsu plain = (HitCircleOsu)player.hitObjectManager.hitObjects[0];
+        Assert.Contains(plain.SpriteApproachCircle, plain.Sprites);
+        Assert.Equal(1, alphaBefore(plain));
+        player.Dispose();
+
+        // The mods chosen now are none; the replay's Hidden is what counts.
+        GameBase.content ??= new Microsoft.Xna.Framework.Content.ResourceContentManager(GameBase.Instance.Services, osu.Resource1.ResourceManager);
+        InputManager.ReplayMode = true;
+        InputManager.ReplayScore = new Score("x", "y", 0, 0) { enabledMods = Mods.Hidden };
+        InputManager.ReplayScore.replay = new List<bReplayFrame> { new bReplayFrame(0, 0, 0, pButtonState.None) };
+        start();
+        HitCircleOsu circle = (HitCircleOsu)player.hitObjectManager.hitObjects[0];
+        HitCircleOsu head = (HitCircleOsu)((SliderOsu)player.hitObjectManager.hitObjects[3]).sliderStartCircle;
+        Assert.All(new[] { circle, head }, c => Assert.DoesNotContain(c.SpriteApproachCircle, c.Sprites));
+        Assert.Equal(0, alphaBefore(circle));
+        Assert.Equal(0, alphaBefore(head));
+    }
+
+    [Fact]
     public void APassedPlayIsSubmittedAndSongSelectsOnlineRankingListsItAfterARestart()
     {
         string data = Path.Combine(root, "web");

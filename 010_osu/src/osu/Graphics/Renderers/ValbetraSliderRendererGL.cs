@@ -175,7 +175,8 @@ namespace osu.Graphics.Renderers
 
             DrawPass(lines, radius * BorderRatio, border_colour, false);
 
-            var fillAlpha = (byte)(ConfigManager.sFrostedSliders ? 64 : 255);
+            // The fill fades with the border (a Hidden slider's body).
+            var fillAlpha = (byte)((ConfigManager.sFrostedSliders ? 64 : 255) * border_colour.A / 255);
             var fillColour = new Color(colour.R, colour.G, colour.B, fillAlpha);
             DrawPass(lines, radius * InnerRatio, fillColour, true);
         }

@@ -1,14 +1,18 @@
 /*
  * A circle of the standard mode on screen: the circle fades in as its approach circle closes on it over
- * the pre-empt time, and fades when it is judged or its hit window has passed. The circle, its overlay and
+ * the pre-empt time, and fades when it is judged or its hit window has passed. With Hidden it has no approach
+ * circle, fades in over the first 40% of the pre-empt and out over the next 30%. The circle, its overlay and
  * the approach circle are the skin's (or the beatmap's) hitcircle, hitcircleoverlay and approachcircle;
  * where neither has one, a blank placeholder square stands for it (none for the overlay).
  */
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
+using osu.GameModes.Play;
+using osu.GameplayElements.Scoring;
 using osu.Graphics;
 using osu.Graphics.Skinning;
 using osu.Graphics.Sprites;
+using osu_common;
 
 namespace osu.GameplayElements.HitObjects.Osu
 {
@@ -33,20 +37,21 @@ namespace osu.GameplayElements.HitObjects.Osu
         {
             float diameter = HitObjectManager.HitObjectRadius * 2;
             SpriteHitCircle = CreateSprite(@"hitcircle", Position, diameter, StartTime, 0.6f);
-            SpriteHitCircle.Transformations.Add(fadeOut());
+            fadeOut(SpriteHitCircle);
 
             SpriteApproachCircle = CreateSprite(@"approachcircle", Position, diameter, StartTime, 0.59f);
             float scale = SpriteApproachCircle.CurrentScale;
             SpriteApproachCircle.Transformations.Add(new Transformation(TransformationType.Scale, scale * 3, scale, StartTime - HitObjectManager.PreEmpt, StartTime));
             SpriteApproachCircle.Transformations.Add(new Transformation(TransformationType.Fade, 0.4f, 0, StartTime, StartTime + 50));
 
-            Sprites.Add(SpriteApproachCircle);
+            if (!Hidden)
+                Sprites.Add(SpriteApproachCircle);
             Sprites.Add(SpriteHitCircle);
 
             if (SkinArt(@"hitcircleoverlay") != null)
             {
                 SpriteHitCircleOverlay = CreateSprite(@"hitcircleoverlay", Position, diameter, StartTime, 0.6f + 1e-7f);
-                SpriteHitCircleOverlay.Transformations.Add(fadeOut());
+                fadeOut(SpriteHitCircleOverlay);
                 Sprites.Add(SpriteHitCircleOverlay);
             }
         }
@@ -61,9 +66,21 @@ namespace osu.GameplayElements.HitObjects.Osu
                 p.CurrentColour = new Color(colour.R, colour.G, colour.B, (byte)(p.CurrentAlpha * 255));
         }
 
-        private Transformation fadeOut()
+        /// <summary>
+        /// Whether the play, or the replay shown, has Hidden.
+        /// </summary>
+        internal static bool Hidden => GameBase.Mode == OsuModes.Play && Player.currentScore != null && ModManager.CheckActive(Player.currentScore.enabledMods, Mods.Hidden);
+
+        private void fadeOut(pSprite p)
         {
-            return new Transformation(TransformationType.Fade, 1, 0, StartTime + HitObjectManager.hitWindow50, StartTime + HitObjectManager.hitWindow50 + 150);
+            if (!Hidden)
+            {
+                p.Transformations.Add(new Transformation(TransformationType.Fade, 1, 0, StartTime + HitObjectManager.hitWindow50, StartTime + HitObjectManager.hitWindow50 + 150));
+                return;
+            }
+            int shown = StartTime - HitObjectManager.PreEmpt * 3 / 5;
+            p.Transformations[0] = new Transformation(TransformationType.Fade, 0, 1, StartTime - HitObjectManager.PreEmpt, shown);
+            p.Transformations.Add(new Transformation(TransformationType.Fade, 1, 0, shown, shown + HitObjectManager.PreEmpt * 3 / 10));
         }
 
         /// <summary>

@@ -2,7 +2,7 @@
  * A slider of the standard mode on screen: its body is drawn along the path, in its combo's colour (grey
  * without one), by the slider renderer the program picks for the back-end (ValbetraSliderRendererGL where
  * GLSL runs), its head a slider start circle, and the follower ball (the skin's sliderb0) moves along the
- * path once per pass, which is also the path autoplay follows.
+ * path once per pass, which is also the path autoplay follows. With Hidden the body fades with its head.
  */
 using System.Collections.Generic;
 using Microsoft.Xna.Framework;
@@ -70,7 +70,8 @@ namespace osu.GameplayElements.HitObjects.Osu
             List<Line> body = new List<Line>(sliderCurveSmoothLines.Count);
             for (int i = 1; i < sliderCurveSmoothLines.Count; i++)
                 body.Add(new Line(GameBase.GamefieldToDisplay(sliderCurveSmoothLines[i - 1]), GameBase.GamefieldToDisplay(sliderCurveSmoothLines[i])));
-            sliderRenderer.Draw(body, null, HitObjectManager.HitObjectRadius * GameBase.GamefieldRatio, ComboColourIndex, Color.White);
+            byte alpha = (byte)(HitCircleOsu.Hidden ? ((HitCircleOsu)sliderStartCircle).SpriteHitCircle.CurrentAlpha * 255 : 255);
+            sliderRenderer.Draw(body, null, HitObjectManager.HitObjectRadius * GameBase.GamefieldRatio, ComboColourIndex, new Color(255, 255, 255, alpha));
             GlControl.ResetState();
         }
     }
