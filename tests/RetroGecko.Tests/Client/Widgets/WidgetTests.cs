@@ -68,6 +68,16 @@ public class WidgetTests : IDisposable
     }
 
     [Fact]
+    public void WhiteButtonCaptionIsBlackAndColouredButtonCaptionWhite()
+    {
+        pButton cancel = new pButton("Cancel", new Vector2(100, 100), new Vector2(300, 25), 0.6f, Microsoft.Xna.Framework.Graphics.Color.White, null);
+        pButton clear = new pButton("Clear", new Vector2(100, 130), new Vector2(300, 25), 0.6f, Microsoft.Xna.Framework.Graphics.Color.Pink, null);
+
+        Assert.Equal(Microsoft.Xna.Framework.Graphics.Color.Black, cancel.TextColour);
+        Assert.Equal(Microsoft.Xna.Framework.Graphics.Color.White, clear.TextColour);
+    }
+
+    [Fact]
     public void CheckboxTogglesOnClickAndReportsButQuietChangeIsNotReported()
     {
         pCheckbox checkbox = new pCheckbox(sm, "option", new Vector2(10, 10), 0.8f, false);

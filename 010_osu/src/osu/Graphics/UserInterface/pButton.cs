@@ -1,7 +1,7 @@
 /*
- * A coloured button with a caption: a box of the given size with its text centred on it. Hovering
- * lightens the box, clicking it runs the button's action; a disabled button is greyed and takes no
- * clicks.
+ * A coloured button with a caption: a box of the given size with its text centred on it, black on a
+ * near-white box and white on any other. Hovering lightens the box, clicking it runs the button's
+ * action; a disabled button is greyed and takes no clicks.
  */
 using System;
 using System.Collections.Generic;
@@ -60,6 +60,7 @@ namespace osu.Graphics.UserInterface
             this.text = new pText(text, textSize ?? Math.Min(14, size.Y * 0.6f), position + size / 2, depth + 0.0001f, true, Color.White)
             {
                 OriginType = OriginTypes.Centre,
+                TextColour = colour.R + colour.G + colour.B > 700 ? Color.Black : Color.White,
                 TextBold = textBold,
                 TextShadow = textShadow,
                 ExactCoordinates = exactCoordinates
