@@ -202,7 +202,7 @@ namespace osu.Audio
             if (AudioTrack.State == AudioStates.Playing && !AudioTrack.IsPlaying)
                 AudioTrack.State = AudioStates.Stopped;
 
-            Time = (int)AudioTrack.Position + Offset;
+            Time = (int)Math.Round(AudioTrack.Position) + Offset;
             updateTimingPoint();
             updateSampleCache();
 
@@ -327,7 +327,7 @@ namespace osu.Audio
                 return;
 
             AudioTrack.Seek(time);
-            Time = (int)AudioTrack.Position + Offset;
+            Time = (int)Math.Round(AudioTrack.Position) + Offset;
             updateTimingPoint();
         }
 
@@ -336,7 +336,7 @@ namespace osu.Audio
         /// </summary>
         internal static void seekTo(float seconds)
         {
-            seekTo((int)(seconds * 1000));
+            seekTo((int)Math.Round(seconds * 1000));
         }
 
         /// <summary>

@@ -118,13 +118,14 @@ SliderMultiplier:1.4
     [Fact]
     public void WithAnOffsetTheArrowKeysStillLandOnTheSnappedBeat()
     {
-        osu.Configuration.ConfigManager.sOffset = 30;
+        osu.Configuration.ConfigManager.sOffset = 749;
         try
         {
-            osu.Audio.AudioEngine.LoadAndPreviewMp3(Path.Combine(root, "audio.mp3"), false);
+            File.WriteAllBytes(Path.Combine(root, "audio.wav"), AudioTests.Wav(4));
+            osu.Audio.AudioEngine.LoadAndPreviewMp3(Path.Combine(root, "audio.wav"), false);
             osu.Audio.AudioEngine.Pause();
-            // The song 30 ms before the beat at 1000 ms is the game's 1000 ms.
-            osu.Audio.AudioEngine.seekTo(970);
+            // The song 749 ms before the beat at 1000 ms is the game's 1000 ms (0.251 s, not exact as a float or in samples).
+            osu.Audio.AudioEngine.seekTo(251);
 
             KeyboardHandler.DoKeyPressed(Keys.Right);
             Assert.Equal(1000 + 500 / Editor.beatSnapDivisor, osu.Audio.AudioEngine.Time);
