@@ -143,6 +143,19 @@ public class EditorFormsTests : IDisposable
     }
 
     [Fact]
+    public void ManualTimingBeforeTheFirstSectionChangesThatSection()
+    {
+        AudioEngine.Time = -100;
+        TimingEntry entry = show(new TimingEntry());
+        Assert.Equal(0, field<NumericUpDown>(entry, "offset").Value);
+        field<NumericUpDown>(entry, "bpm").Value = 150;
+        entry.AcceptButton.PerformClick();
+
+        Assert.Equal(2, AudioEngine.TimingPoints.Count);
+        Assert.Equal(400, AudioEngine.TimingPoints[0].beatLength, 6);
+    }
+
+    [Fact]
     public void ASubmissionFromTheEditorUploadsTheSetAndEndsInTheWindowsResult()
     {
         string data = root + "-web";

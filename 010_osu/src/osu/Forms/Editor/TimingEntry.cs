@@ -1,6 +1,6 @@
 /*
- * Manual timing: the beats per minute and offset of the timing section in force, typed in. OK writes
- * them to that section, or adds a section when the beatmap has none.
+ * Manual timing: the beats per minute and offset of the timing section in force (the first one before
+ * it), typed in. OK writes them to that section, or adds a section when the beatmap has none.
  */
 using System;
 using System.Windows.Forms;
@@ -19,7 +19,7 @@ namespace osu.Forms.Editor
             Width = 260;
             Height = 150;
             int active = AudioEngine.activeTimingPoint;
-            ControlPoint point = active >= 0 ? AudioEngine.TimingPoints[active] : null;
+            ControlPoint point = AudioEngine.TimingPoints.Count > 0 ? AudioEngine.TimingPoints[Math.Max(active, 0)] : null;
             bpm.Value = (decimal)(point != null && point.beatLength > 0 ? 60000 / point.beatLength : 120);
             offset.Value = (decimal)(point?.offset ?? AudioEngine.Time);
             Button ok = new Button { Text = @"OK", Top = 75, Left = 100, DialogResult = DialogResult.OK };
