@@ -51,7 +51,7 @@ namespace osu.GameplayElements
 
         internal virtual void updateDifficulty(bool redrawSliders, bool updateActiveTimingPoint, bool setPlayMultipliers = false)
         {
-            UpdateVariables(ModManager.ModStatus);
+            UpdateVariables(PlayMods);
         }
 
         protected virtual void AddCircle(HitCircle h)

@@ -61,7 +61,7 @@ namespace osu.GameplayElements
 
         internal virtual void UpdateVariables(bool redrawSliders, bool lazy)
         {
-            UpdateVariables(ModManager.ModStatus);
+            UpdateVariables(PlayMods);
         }
 
         /// <summary>

@@ -419,7 +419,7 @@ public partial class PlayerTests : IDisposable
     }
 
     [Fact]
-    public void AReplayKeptWithHiddenShowsNoApproachCirclesAndFadesTheCirclesBeforeTheirTime()
+    public void AReplayKeptWithHiddenAndHardRockShowsNoApproachCirclesFadesTheCirclesBeforeTheirTimeAndShrinksThem()
     {
         float alphaBefore(HitCircleOsu c)
         {
@@ -432,12 +432,13 @@ public partial class PlayerTests : IDisposable
         HitCircleOsu plain = (HitCircleOsu)player.hitObjectManager.hitObjects[0];
         Assert.Contains(plain.SpriteApproachCircle, plain.Sprites);
         Assert.Equal(1, alphaBefore(plain));
+        float radius = HitObjectManager.HitObjectRadius;
         player.Dispose();
 
-        // The mods chosen now are none; the replay's Hidden is what counts.
+        // The mods chosen now are none; the replay's are what count.
         GameBase.content ??= new Microsoft.Xna.Framework.Content.ResourceContentManager(GameBase.Instance.Services, osu.Resource1.ResourceManager);
         InputManager.ReplayMode = true;
-        InputManager.ReplayScore = new Score("x", "y", 0, 0) { enabledMods = Mods.Hidden };
+        InputManager.ReplayScore = new Score("x", "y", 0, 0) { enabledMods = Mods.Hidden | Mods.HardRock };
         InputManager.ReplayScore.replay = new List<bReplayFrame> { new bReplayFrame(0, 0, 0, pButtonState.None) };
         start();
         HitCircleOsu circle = (HitCircleOsu)player.hitObjectManager.hitObjects[0];
@@ -445,6 +446,7 @@ public partial class PlayerTests : IDisposable
         Assert.All(new[] { circle, head }, c => Assert.DoesNotContain(c.SpriteApproachCircle, c.Sprites));
         Assert.Equal(0, alphaBefore(circle));
         Assert.Equal(0, alphaBefore(head));
+        Assert.True(HitObjectManager.HitObjectRadius < radius);
     }
 
     [Fact]

@@ -7,7 +7,6 @@
  */
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
-using osu.GameModes.Play;
 using osu.GameplayElements.Scoring;
 using osu.Graphics;
 using osu.Graphics.Skinning;
@@ -69,7 +68,7 @@ namespace osu.GameplayElements.HitObjects.Osu
         /// <summary>
         /// Whether the play, or the replay shown, has Hidden.
         /// </summary>
-        internal static bool Hidden => GameBase.Mode == OsuModes.Play && Player.currentScore != null && ModManager.CheckActive(Player.currentScore.enabledMods, Mods.Hidden);
+        internal static bool Hidden => ModManager.CheckActive(HitObjectManager.PlayMods, Mods.Hidden);
 
         private void fadeOut(pSprite p)
         {
