@@ -12,6 +12,7 @@ using osu.GameModes.Online;
 using osu.GameModes.Play;
 using osu.GameplayElements.Beatmaps;
 using osu.Input;
+using osu.Input.Handlers;
 using osu.Online;
 using osu.Online.Social;
 using osu_common;
@@ -94,6 +95,30 @@ public class BanchoClientTests : IDisposable
         Assert.False(login("alice", "wrong"));
         Assert.False(BanchoClient.Connected);
         Assert.True(BanchoClient.DisableBancho);
+    }
+
+    [Fact]
+    public void TheLoginScreensLogInWithTheRememberedPasswordLogsInWhileOffline()
+    {
+        Assert.True(login("erin", "pw"));
+        BanchoClient.DisconnectImmediately();
+        GameBase.content ??= new Microsoft.Xna.Framework.Content.ResourceContentManager(GameBase.Instance.Services, Resource1.ResourceManager);
+        OnlineLogin screen = new OnlineLogin(GameBase.Instance);
+        screen.Initialize();
+        try
+        {
+            // The password box shows a stand-in for the remembered one; Enter presses Log in.
+            KeyboardHandler.DoKeyPressed(Microsoft.Xna.Framework.Input.Keys.Enter);
+        }
+        finally
+        {
+            screen.Dispose();
+        }
+
+        loginResult = null;
+        BanchoClient.Connect();
+        waitFor(() => loginResult != null);
+        Assert.True(loginResult.Value);
     }
 
     [Fact]

@@ -290,7 +290,8 @@ namespace osu.GameModes.Online
                 return;
             }
 
-            ConfigManager.sPassword = CryptoHelper.GetMd5String(_password.Text);
+            if (_passwordModified)
+                ConfigManager.sPassword = CryptoHelper.GetMd5String(_password.Text);
             BanchoClient.PingTimeout = 0;
             BanchoClient.DisableBancho = false;
         }
