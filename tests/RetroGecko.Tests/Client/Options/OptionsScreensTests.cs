@@ -194,6 +194,22 @@ public class OptionsScreensTests : IDisposable
     }
 
     [Fact]
+    public void TheProgressBarOptionThatPlayShowsAsAPieIsNamedSo()
+    {
+        ConfigManager.sProgressBarType = osu.GameModes.Play.Components.ProgressBarTypes.Pie;
+        GraphicsTab tab = new GraphicsTab(GameBase.Instance);
+        tab.InitializeTab();
+        try
+        {
+            Assert.Equal("Pie", field<pDropdown>(tab, "progressBarDisplay").SelectedString);
+        }
+        finally
+        {
+            tab.Dispose();
+        }
+    }
+
+    [Fact]
     public void OutOfRangeDimIsClampedAndAnUnreadableEntryIsRefused()
     {
         GraphicsTab tab = new GraphicsTab(GameBase.Instance);
