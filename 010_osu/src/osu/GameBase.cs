@@ -176,6 +176,8 @@ namespace osu
             GameModes.Play.Rulesets.GaldaRexClicker.GaldaRexDatabase.Initialize();
 
             graphics = Graphics;
+            if (ConfigManager.sFullscreen)
+                ToggleFullscreen();
             content = new ResourceContentManager(Services, Resource1.ResourceManager);
 
             spriteManager = new SpriteManager();
