@@ -124,12 +124,13 @@ public partial class PlayerTests : IDisposable
     /// <summary>
     /// Runs frames as the game loop does until the player asks for another screen.
     /// </summary>
-    private void playUntilModeChange(int timeoutMs)
+    private void playUntilModeChange(int timeoutMs, Action eachFrame = null)
     {
         DateTime until = DateTime.Now.AddMilliseconds(timeoutMs);
         while (GameBase.FadeState != FadeStates.Out && DateTime.Now < until)
         {
             AudioEngine.Update();
+            eachFrame?.Invoke();
             InputManager.UpdateFrame();
             player.Update(new GameTime());
             GameBase.Scheduler.Update();
@@ -156,6 +157,23 @@ public partial class PlayerTests : IDisposable
         Assert.Equal(8, score.maxCombo);
         Assert.Equal(1f, score.accuracy);
         Assert.Equal(Rankings.X, score.ranking);
+    }
+
+    [Fact]
+    public void WithRelaxTheCursorAloneFollowsSlidersWithNoButtonHeld()
+    {
+        ModManager.ModStatus = Mods.Relax;
+        start();
+
+        playUntilModeChange(15000, () =>
+        {
+            HitObject h = player.hitObjectManager.hitObjects.Find(o => !o.IsHit);
+            Vector2 at = GameBase.GamefieldToDisplay(h is Slider s ? s.PositionAtTime(AudioEngine.Time) : h?.Position ?? Vector2.Zero);
+            window.Move((int)at.X, (int)at.Y);
+        });
+
+        // The slider's head, tick and end were followed, no button ever pressed: five 300s.
+        Assert.Equal(5, Player.currentScore.count300);
     }
 
     [Fact]

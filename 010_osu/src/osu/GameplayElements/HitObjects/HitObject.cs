@@ -92,9 +92,9 @@ namespace osu.GameplayElements.HitObjects
         }
 
         /// <summary>
-        /// Whether a button is held, as a slider or spinner needs.
+        /// Whether a button is held, as a slider or spinner needs; with Relax, where no button is pressed, always.
         /// </summary>
-        internal static bool ButtonHeld => InputManager.leftButton == ButtonState.Pressed || InputManager.rightButton == ButtonState.Pressed;
+        internal static bool ButtonHeld => InputManager.leftButton == ButtonState.Pressed || InputManager.rightButton == ButtonState.Pressed || GameModes.Play.Player.Relaxing;
 
         /// <summary>
         /// A position in window pixels on the 512x384 gamefield, which the 640x480 field centres with three
