@@ -836,6 +836,10 @@ namespace osu.GameModes
 
         bool GameBase_OnKeyRepeat(object sender, Key k, bool first)
         {
+            //keys typed into the chat (or another focused text box) are its own
+            if (pTextBox.Focused != null)
+                return false;
+
             //move up list on up key
             if (k == Key.Up)
             {

@@ -100,6 +100,29 @@ public class SongSelectTests : IDisposable
     }
 
     [Fact]
+    public void EnterInTheChatConsoleIsTheChatsAndStartsNoMap()
+    {
+        type("beta");
+        osu.Online.Social.ChatEngine.Initialize();
+        KeyboardHandler.DoKeyPressed(Microsoft.Xna.Framework.Input.Keys.F8);
+        SongSelection opened = new SongSelection(GameBase.Instance);
+        opened.Initialize();
+        try
+        {
+            KeyboardHandler.DoKeyPressed(Microsoft.Xna.Framework.Input.Keys.Enter);
+            GameBase.Scheduler.Update();
+
+            Assert.Equal(FadeStates.Idle, GameBase.FadeState);
+        }
+        finally
+        {
+            KeyboardHandler.DoKeyPressed(Microsoft.Xna.Framework.Input.Keys.F8);
+            opened.Dispose();
+            GameBase.FadeState = FadeStates.Idle;
+        }
+    }
+
+    [Fact]
     public void ARowClickedRightAfterSwitchingToAShorterTabDoesNotReachPastItsList()
     {
         GameBase.FavouritesA.Add(BeatmapManager.BeatmapAvailable.Find(b => b.Title == "Alpha Song").BeatmapChecksum);
