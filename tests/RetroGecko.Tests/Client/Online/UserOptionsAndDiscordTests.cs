@@ -77,6 +77,11 @@ public class UserOptionsAndDiscordTests : IDisposable
         Assert.Equal("bob", field<Channel>(typeof(ChatEngine), "currentChannel").Name);
         Assert.Empty(UserProfile.ActiveProfiles);
         Assert.Null(GameBase.ActiveDialog);
+
+        // The line typed next goes to the conversation.
+        foreach (Microsoft.Xna.Framework.Input.Keys key in new[] { Microsoft.Xna.Framework.Input.Keys.H, Microsoft.Xna.Framework.Input.Keys.I, Microsoft.Xna.Framework.Input.Keys.Enter })
+            osu.Input.Handlers.KeyboardHandler.DoKeyPressed(key);
+        Assert.Equal(new[] { "hi" }, ChatEngine.channels.Find(c => c.Name == "bob").messageBuffer.ConvertAll(m => m.Content));
     }
 
     [Fact]

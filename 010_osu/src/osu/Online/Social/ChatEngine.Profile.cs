@@ -10,12 +10,13 @@ namespace osu.Online.Social
     internal static partial class ChatEngine
     {
         /// <summary>
-        /// Opens (or finds) the private conversation named after the user and shows it in the console.
+        /// Opens (or finds) the private conversation named after the user and shows it in the console, its line taking the keys.
         /// </summary>
         internal static void StartChat(User user)
         {
             currentChannel = AddChannel(new Channel(user.Name));
             IsVisible = true;
+            input.Focus(false);
         }
 
         internal static void ToggleFriend(User user, bool friend)
