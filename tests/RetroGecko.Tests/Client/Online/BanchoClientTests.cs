@@ -20,7 +20,9 @@ using osu_common.Bancho.Objects;
 using osu_common.Bancho.Requests;
 using osu_common.Helpers;
 using WebSocketSharp.Server;
+using osu.Graphics.UserInterface;
 using Xunit;
+using Keys = Microsoft.Xna.Framework.Input.Keys;
 
 namespace RetroGecko.Tests.Client.Online;
 
@@ -94,6 +96,33 @@ public class BanchoClientTests : IDisposable
         Assert.False(login("alice", "wrong"));
         Assert.False(BanchoClient.Connected);
         Assert.True(BanchoClient.DisableBancho);
+    }
+
+    [Fact]
+    public void AfterARefusedLoginTheLoginScreensPasswordTypedNextReplacesTheWrongOne()
+    {
+        Assert.True(login("gina", "right"));
+        BanchoClient.DisconnectImmediately();
+        ConfigManager.sPassword = string.Empty;
+        GameBase.content ??= new Microsoft.Xna.Framework.Content.ResourceContentManager(GameBase.Instance.Services, osu.Resource1.ResourceManager);
+        OnlineLogin screen = new OnlineLogin(GameBase.Instance);
+        screen.Initialize();
+        try
+        {
+            loginResult = null;
+            foreach (Keys key in new[] { Keys.X, Keys.Enter })
+                osu.Input.Handlers.KeyboardHandler.DoKeyPressed(key);
+            waitFor(() => loginResult == false);
+
+            foreach (Keys key in new[] { Keys.R, Keys.I, Keys.G, Keys.H, Keys.T })
+                osu.Input.Handlers.KeyboardHandler.DoKeyPressed(key);
+            Assert.Equal("right", ((pTextBox[])typeof(OnlineLogin).GetField("_focusOrder",
+                System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(screen))[1].Text);
+        }
+        finally
+        {
+            screen.Dispose();
+        }
     }
 
     [Fact]

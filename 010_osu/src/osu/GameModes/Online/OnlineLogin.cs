@@ -218,7 +218,7 @@ namespace osu.GameModes.Online
             _password.InputControl.SelectionStart = 0;
             _password.InputControl.SelectionLength = _password.Text.Length;
 
-            _password.Focus(false);
+            _password.Focus(true);
         }
 
         private void LoginSuccess()
