@@ -54,9 +54,9 @@ public partial class PlayerTests : IDisposable
         internal void Move(int x, int y) => OnMouseMove(new MouseEventArgs(MouseButtons.Left, 1, x, y, 0));
     }
 
-    // Three circles in one combo, a slider with one tick, and a circle starting a new combo.
+    // Three circles in one combo, a slider with one tick, and a circle starting a new combo; its file knows no online id (BeatmapID:0).
     private const string map = "osu file format v14\n\n[General]\nAudioFilename: audio.wav\nAudioLeadIn: 0\n\n" +
-        "[Metadata]\nTitle:Auto\nArtist:Someone\nCreator:Tester\nVersion:Normal\n\n" +
+        "[Metadata]\nTitle:Auto\nArtist:Someone\nCreator:Tester\nVersion:Normal\nBeatmapID:0\n\n" +
         "[Difficulty]\nHPDrainRate:5\nCircleSize:4\nOverallDifficulty:2\nApproachRate:5\nSliderMultiplier:1.4\nSliderTickRate:1\n\n" +
         "[TimingPoints]\n0,500,4,1,0,100,1,0\n\n" +
         "[HitObjects]\n100,100,600,5,0\n200,100,900,1,0\n300,100,1200,1,0\n100,250,1500,6,0,L|300:250,1,200\n400,300,2500,5,0\n";

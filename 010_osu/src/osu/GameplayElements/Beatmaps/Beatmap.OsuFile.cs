@@ -182,7 +182,8 @@ namespace osu.GameplayElements.Beatmaps
                 case @"Version": Version = value; break;
                 case @"Source": Source = value; break;
                 case @"Tags": Tags = value; break;
-                case @"BeatmapID": BeatmapId = (int)number; break;
+                // 0 says the file knows no online id: the one the server gave for the map's checksum stays.
+                case @"BeatmapID": if (number > 0) BeatmapId = (int)number; break;
                 case @"BeatmapSetID": BeatmapSetId = (int)number; break;
                 case @"HPDrainRate": DifficultyHpDrainRate = number; break;
                 case @"CircleSize": DifficultyCircleSize = number; break;
