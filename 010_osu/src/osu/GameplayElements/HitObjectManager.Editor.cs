@@ -93,8 +93,8 @@ namespace osu.GameplayElements
         }
 
         /// <summary>
-        /// Writes the beatmap's file with these hit objects, the timing points, the slider velocity and tick rate,
-        /// the background and breaks and the bookmarks in place of its own.
+        /// Writes the beatmap's file with these hit objects, the timing points, the song setup's metadata and difficulty,
+        /// the slider velocity and tick rate, the background and breaks and the bookmarks in place of its own.
         /// </summary>
         internal bool SaveFile(bool forTest, bool silent, bool newFile)
         {
@@ -105,6 +105,14 @@ namespace osu.GameplayElements
                 events.Add(@"0,0,""" + eventManager.backgroundEvent.Filename + @""",0,0");
             foreach (EventBreak b in eventManager?.eventBreaks ?? new List<EventBreak>())
                 events.Add(@"2," + b.StartTime + @"," + b.EndTime);
+            Dictionary<string, object> values = new Dictionary<string, object>
+            {
+                { @"Title", Beatmap.Title }, { @"Artist", Beatmap.Artist }, { @"Creator", Beatmap.Creator }, { @"Version", Beatmap.Version },
+                { @"Source", Beatmap.Source }, { @"Tags", Beatmap.Tags }, { @"HPDrainRate", Beatmap.DifficultyHpDrainRate },
+                { @"CircleSize", Beatmap.DifficultyCircleSize }, { @"OverallDifficulty", Beatmap.DifficultyOverall },
+                { @"ApproachRate", Beatmap.DifficultyApproachRate }, { @"SliderMultiplier", (float)Beatmap.DifficultySliderMultiplier },
+                { @"SliderTickRate", (float)Beatmap.DifficultySliderTickRate }
+            };
             bool inHitObjects = false, inEvents = false;
             foreach (string line in File.ReadAllLines(Beatmap.FilenameFull))
             {
@@ -116,9 +124,9 @@ namespace osu.GameplayElements
                 }
                 else if (inHitObjects || inEvents && new[] { @"0", @"Background", @"2", @"Break" }.Contains(trimmed.Split(',')[0].Trim()))
                     continue;
+                string key = trimmed.Split(':')[0].Trim();
                 lines.Add(trimmed.StartsWith(@"Bookmarks:") ? bookmarks
-                    : trimmed.StartsWith(@"SliderMultiplier:") ? @"SliderMultiplier:" + ((float)Beatmap.DifficultySliderMultiplier).ToString(CultureInfo.InvariantCulture)
-                    : trimmed.StartsWith(@"SliderTickRate:") ? @"SliderTickRate:" + ((float)Beatmap.DifficultySliderTickRate).ToString(CultureInfo.InvariantCulture) : line);
+                    : trimmed.Contains(@":") && values.TryGetValue(key, out object value) ? key + @":" + System.Convert.ToString(value, CultureInfo.InvariantCulture) : line);
                 if (trimmed == @"[Events]")
                 {
                     lines.AddRange(events);

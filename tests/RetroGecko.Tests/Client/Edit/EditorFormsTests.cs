@@ -156,6 +156,32 @@ public class EditorFormsTests : IDisposable
     }
 
     [Fact]
+    public void TheSongSetupChangesTheMetadataAndDifficultyThatTheSaveWrites()
+    {
+        System.Windows.Forms.Timer driver = new System.Windows.Forms.Timer { Interval = 50 };
+        driver.Tick += (s, e) =>
+        {
+            Form setup = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Text == "Song Setup");
+            if (setup == null)
+                return;
+            driver.Stop();
+            object shown = setup.Controls.OfType<PropertyGrid>().Single().SelectedObject;
+            System.ComponentModel.TypeDescriptor.GetProperties(shown)["Title"].SetValue(shown, "Renamed");
+            System.ComponentModel.TypeDescriptor.GetProperties(shown)["CircleSize"].SetValue(shown, 6.5f);
+            setup.Close();
+        };
+        driver.Start();
+        editor.ShowSongSetup();
+        driver.Dispose();
+        editor.SaveFile();
+
+        Beatmap reread = new Beatmap { ContainingFolder = root, Filename = "map.osu" };
+        reread.ApplySections(reread.ReadSections());
+        Assert.Equal("Renamed", reread.Title);
+        Assert.Equal(6.5f, reread.DifficultyCircleSize);
+    }
+
+    [Fact]
     public void ASubmissionFromTheEditorUploadsTheSetAndEndsInTheWindowsResult()
     {
         string data = root + "-web";

@@ -536,12 +536,31 @@ namespace osu.GameModes.Edit
             GameBase.MenuActive = true;
             using (Form form = new Form { Text = @"Song Setup", Width = 400, Height = 500 })
             {
-                form.Controls.Add(new PropertyGrid { Dock = DockStyle.Fill, SelectedObject = BeatmapManager.Current });
+                form.Controls.Add(new PropertyGrid { Dock = DockStyle.Fill, SelectedObject = new SongSetup(BeatmapManager.Current) });
                 form.ShowDialog(GameBase.Form);
             }
             GameBase.MenuActive = false;
             HitObjectManager.UpdateStaticVars(true);
             changed();
+        }
+
+        /// <summary>
+        /// The beatmap's metadata and difficulty as properties, which the song setup's grid shows (the beatmap keeps them in fields).
+        /// </summary>
+        private class SongSetup
+        {
+            private readonly Beatmap b;
+            internal SongSetup(Beatmap beatmap) => b = beatmap;
+            public string Artist { get => b.Artist; set => b.Artist = value; }
+            public string Title { get => b.Title; set => b.Title = value; }
+            public string Creator { get => b.Creator; set => b.Creator = value; }
+            public string Version { get => b.Version; set => b.Version = value; }
+            public string Source { get => b.Source; set => b.Source = value; }
+            public string Tags { get => b.Tags; set => b.Tags = value; }
+            public float HPDrainRate { get => b.DifficultyHpDrainRate; set => b.DifficultyHpDrainRate = value; }
+            public float CircleSize { get => b.DifficultyCircleSize; set => b.DifficultyCircleSize = value; }
+            public float OverallDifficulty { get => b.DifficultyOverall; set => b.DifficultyOverall = value; }
+            public float ApproachRate { get => b.DifficultyApproachRate; set => b.DifficultyApproachRate = value; }
         }
 
         /// <summary>
