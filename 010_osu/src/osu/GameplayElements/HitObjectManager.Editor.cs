@@ -224,7 +224,7 @@ namespace osu.GameplayElements
         }
 
         /// <summary>
-        /// One object as a [HitObjects] line, the form ParseHitObject reads.
+        /// One object as a [HitObjects] line with its own samples, the form ParseHitObject reads.
         /// </summary>
         internal static string ToOsuLine(HitObject h)
         {
@@ -248,8 +248,15 @@ namespace osu.GameplayElements
                     for (int i = 0; i < s.SoundTypeList.Count; i++)
                         line.Append(i == 0 ? "" : "|").Append((int)s.SoundTypeList[i]);
                 }
+                // The edge sets and the slider's own samples follow its edge sounds, when it has them.
+                if (s.SampleSetList.Count == 0 || s.SampleSetAdditionList.Count == 0 || s.SoundTypeList == null || s.SoundTypeList.Count == 0)
+                    return line.ToString();
+                line.Append(',');
+                for (int i = 0; i < s.SampleSetList.Count && i < s.SampleSetAdditionList.Count; i++)
+                    line.Append(i == 0 ? "" : "|").Append((int)s.SampleSetList[i]).Append(':').Append((int)s.SampleSetAdditionList[i]);
             }
-            return line.ToString();
+            return line.Append(string.Format(CultureInfo.InvariantCulture, ",{0}:{1}:{2}:{3}:{4}", (int)h.SampleSet, (int)h.SampleSetAdditions,
+                (int)h.CustomSampleSet, h.SampleVolume, h.SampleFile)).ToString();
         }
     }
 }

@@ -138,7 +138,7 @@ namespace osu.GameplayElements
 
         /// <summary>
         /// One [HitObjects] line: x,y,time,type,sounds and, for a slider, curve|points,repeats,length,edge
-        /// sounds; for a spinner, its end time. Null when the line cannot be read.
+        /// sounds,edge sets; for a spinner, its end time; then the object's own samples. Null when the line cannot be read.
         /// </summary>
         internal HitObject ParseHitObject(string line)
         {
@@ -155,10 +155,10 @@ namespace osu.GameplayElements
                 int comboOffset = (int.Parse(parts[3]) >> 4) & 7;
 
                 if ((type & HitObjectType.Normal) > 0)
-                    return hitFactory.CreateHitCircle(pos, time, newCombo, sound, comboOffset);
+                    return withSamples(hitFactory.CreateHitCircle(pos, time, newCombo, sound, comboOffset), parts, 5);
 
                 if ((type & HitObjectType.Spinner) > 0)
-                    return hitFactory.CreateSpinner(time, int.Parse(parts[5]), sound);
+                    return withSamples(hitFactory.CreateSpinner(time, int.Parse(parts[5]), sound), parts, 6);
 
                 if ((type & HitObjectType.Hold) > 0)
                     return hitFactory.CreateHold(pos, time, int.Parse(parts[5].Split(':')[0]), sound);
@@ -188,13 +188,36 @@ namespace osu.GameplayElements
                             soundTypes.Add((HitObjectSoundType)int.Parse(s));
                     if (points.Count < 2 || repeatCount < 1)
                         return null;
-                    return hitFactory.CreateSlider(pos, time, newCombo, sound, curveType, repeatCount, length, points, soundTypes, comboOffset);
+                    Slider slider = hitFactory.CreateSlider(pos, time, newCombo, sound, curveType, repeatCount, length, points, soundTypes, comboOffset);
+                    if (parts.Length > 9)
+                        foreach (string s in parts[9].Split('|'))
+                        {
+                            slider.SampleSetList.Add((SampleSet)int.Parse(s.Split(':')[0]));
+                            slider.SampleSetAdditionList.Add((SampleSet)int.Parse(s.Split(':')[1]));
+                        }
+                    return withSamples(slider, parts, 10);
                 }
             }
             catch (Exception e) when (e is FormatException || e is OverflowException || e is IndexOutOfRangeException)
             {
             }
             return null;
+        }
+
+        /// <summary>
+        /// The object's own sample set, addition set, custom set, volume and file, from the line's "set:addition:custom:volume:file" part.
+        /// </summary>
+        private static HitObject withSamples(HitObject h, string[] parts, int index)
+        {
+            string[] samples = parts.Length > index ? parts[index].Split(':') : new string[0];
+            if (samples.Length < 5)
+                return h;
+            h.SampleSet = (SampleSet)int.Parse(samples[0]);
+            h.SampleSetAdditions = (SampleSet)int.Parse(samples[1]);
+            h.CustomSampleSet = (CustomSampleSet)int.Parse(samples[2]);
+            h.SampleVolume = int.Parse(samples[3]);
+            h.SampleFile = samples[4].Length > 0 ? samples[4] : null;
+            return h;
         }
 
         /// <summary>

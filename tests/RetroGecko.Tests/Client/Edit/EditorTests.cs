@@ -390,6 +390,16 @@ SliderMultiplier:1.4
     }
 
     [Fact]
+    public void TheObjectsOwnSamplesAndASlidersEdgeSetsAreSavedAsRead()
+    {
+        string[] read = { "300,200,1500,1,2,2:3:1:70:hit.wav", "100,200,2000,6,0,L|240:200,2,140,2|0|8,1:2|0:0|2:0,3:0:0:40:", "256,192,3000,12,0,4000,1:0:0:0:" };
+        File.WriteAllText(Path.Combine(root, "map.osu"), Map.Replace("100,200,2000,6,0,L|240:200,1,140\n", string.Join("\n", read) + "\n"));
+        editor.LoadFile();
+        editor.SaveFile();
+        Assert.Equal(read, File.ReadAllLines(Path.Combine(root, "map.osu")).Where(l => read.Contains(l)));
+    }
+
+    [Fact]
     public void SavesRightAfterChangesWhileTheStrainDisplayReadsTheMap()
     {
         EditorExtensions.Extensions.OfType<StrainDisplayExtension>().Single().OpenExtensionWindow();
