@@ -247,6 +247,7 @@ namespace osu.GameModes.Play
             if (ModManager.CheckActive(currentScore.enabledMods, Mods.Easy)) Recoveries = 2;
             if (Relaxing) Recoveries = 5;
 
+            hitObjectManager.ActiveMods = currentScore.enabledMods;
             HitObjectManager.LoadFile();
 
             eventManager = HitObjectManager.eventManager;

@@ -24,7 +24,7 @@ namespace RetroGecko.Tests.Client.Modes;
 /// The drum, fruits and key modes as a user plays them: a taiko map through the player with the bound keys
 /// (the first and third for a don, the second and fourth for a kat) to its results, and failed with no input;
 /// the drum rule that the wrong key misses; autoplay of the drum and fruits modes; a 4-key map with Autoplay
-/// to its results with a mania score, failed with no input, the judgement of holds, and its star rating.
+/// to its results with a mania score, HardRock's windows, failed with no input, the judgement of holds, and its star rating.
 /// </summary>
 [Collection("Client statics")]
 public class PlayedModesTests : IDisposable
@@ -296,6 +296,31 @@ public class PlayedModesTests : IDisposable
         ScoreProcessorMania processor = Assert.IsType<ScoreProcessorMania>(score.Processor);
         Assert.Equal(800000, processor.AccuracyScore, 3);
         Assert.Equal(200000, processor.ComboScore, 3);
+    }
+
+    [Fact]
+    public void HardRockNarrowsTheManiaJudgementWindows()
+    {
+        load("mania", maniaMap);
+        ModManager.ModStatus = Mods.HardRock;
+        XKeys[] keys = { XKeys.D, XKeys.F, XKeys.J, XKeys.K };
+        int[] times = { 600, 850, 1100, 1350 };
+
+        // Each note held from 70 ms late: a 200 at this OD, a 100 with its windows 1.4 times narrower (a slow frame
+        // may make one later still, never a 200).
+        play(time =>
+        {
+            for (int i = 0; i < 4; i++)
+            {
+                InputManager.PressedKeys.Remove(keys[i]);
+                if (time - times[i] >= 70 && time - times[i] < 100)
+                    InputManager.PressedKeys.Add(keys[i]);
+            }
+            return Keys.None;
+        });
+
+        Assert.Equal(0, Player.currentScore.CountKatu);
+        Assert.InRange(Player.currentScore.Count100, 1, 4);
     }
 
     [Fact]
