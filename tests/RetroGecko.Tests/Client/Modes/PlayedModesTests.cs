@@ -22,7 +22,7 @@ namespace RetroGecko.Tests.Client.Modes;
 
 /// <summary>
 /// The drum, fruits and key modes as a user plays them: a taiko map through the player with the bound keys
-/// (the first and third for a don, the second and fourth for a kat) to its results, and failed with no input;
+/// (the first and third for a don, the second and fourth for a kat) to its results, with Relax, and failed with no input;
 /// the drum rule that the wrong key misses; autoplay of the drum and fruits modes; a 4-key map with Autoplay
 /// to its results with a mania score, HardRock's windows, failed with no input, the judgement of holds, and its star rating.
 /// </summary>
@@ -227,6 +227,18 @@ public class PlayedModesTests : IDisposable
         // Each of the four notes was held in its own column, and a frame of the replay says so.
         for (int i = 0; i < 4; i++)
             Assert.Contains(Player.currentScore.replay, f => f.mouseX == 1 << i && Math.Abs(f.time - times[i]) < 40);
+    }
+
+    [Fact]
+    public void RelaxStrikesEveryDrumHitWithNoKey()
+    {
+        load("taiko", taikoMap);
+        ModManager.ModStatus = Mods.Relax;
+
+        play(time => Keys.None);
+
+        Assert.Equal(0, Player.currentScore.countMiss);
+        Assert.Equal(4, Player.currentScore.count300);
     }
 
     [Fact]

@@ -2,7 +2,7 @@
  * A drum hit of the taiko mode: a don (red), or a kat (blue) when it sounds a whistle or clap, big with a
  * finish, drawn with the skin's hitcircle. It scrolls to the hit point with the others (HitFactoryTaiko) and is hit by time alone: a press
  * of the left button (the first and third key) hits a don, of the right button (the second and fourth) a
- * kat, judged by how far from its time it comes; the wrong button misses it.
+ * kat, judged by how far from its time it comes; the wrong button misses it. Relax's own click strikes the right drum.
  */
 using System;
 using Microsoft.Xna.Framework;
@@ -39,7 +39,7 @@ namespace osu.GameplayElements.HitObjects
             bool right = InputManager.rightButton == ButtonState.Pressed && !InputManager.rightButtonLastBool;
             IsHit = true;
             Disarm();
-            return scoreValue = (Kat ? right : left) ? Judge(AudioEngine.Time - StartTime) : IncreaseScoreType.Miss;
+            return scoreValue = (Kat ? right : left) || GameModes.Play.Player.Relaxing ? Judge(AudioEngine.Time - StartTime) : IncreaseScoreType.Miss;
         }
     }
 }
