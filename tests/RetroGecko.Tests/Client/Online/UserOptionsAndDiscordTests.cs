@@ -13,6 +13,9 @@ using osu.Graphics.UserInterface;
 using osu.Online;
 using osu.Online.Drawable;
 using osu.Online.Social;
+using osu.Input;
+using Microsoft.Xna.Framework;
+using ButtonState = Microsoft.Xna.Framework.Input.ButtonState;
 using osu_common;
 using osu_common.Bancho;
 using osu_common.Bancho.Objects;
@@ -82,6 +85,15 @@ public class UserOptionsAndDiscordTests : IDisposable
         foreach (Microsoft.Xna.Framework.Input.Keys key in new[] { Microsoft.Xna.Framework.Input.Keys.H, Microsoft.Xna.Framework.Input.Keys.I, Microsoft.Xna.Framework.Input.Keys.Enter })
             osu.Input.Handlers.KeyboardHandler.DoKeyPressed(key);
         Assert.Equal(new[] { "hi" }, ChatEngine.channels.Find(c => c.Name == "bob").messageBuffer.ConvertAll(m => m.Content));
+
+        // A click on the conversation's tab (the click first takes the keys from the line) gives the line the keys again.
+        MouseManager.Update(Vector2.One, true, ButtonState.Pressed, ButtonState.Released, 0, true);
+        MouseManager.Update(Vector2.One, true, ButtonState.Released, ButtonState.Released, 0, true);
+        ChatEngine.Update();
+        field<List<pSprite>>(typeof(ChatEngine), "consoleSprites").Find(s => s is pText t && t.Text == "bob").Click();
+        foreach (Microsoft.Xna.Framework.Input.Keys key in new[] { Microsoft.Xna.Framework.Input.Keys.O, Microsoft.Xna.Framework.Input.Keys.Enter })
+            osu.Input.Handlers.KeyboardHandler.DoKeyPressed(key);
+        Assert.Equal(new[] { "hi", "o" }, ChatEngine.channels.Find(c => c.Name == "bob").messageBuffer.ConvertAll(m => m.Content));
     }
 
     [Fact]

@@ -120,7 +120,7 @@ namespace osu.Online.Social
                     Channel picked = channel;
                     pText tab = new pText(channel.Name, 12, new Vector2(x, top + 2), 0.96f, true, channel == currentChannel ? Color.YellowGreen : Color.LightGray);
                     tab.IsClickable = true;
-                    tab.OnClick += delegate { currentChannel = picked; };
+                    tab.OnClick += delegate { currentChannel = picked; input.Focus(false); };
                     consoleSprites.Add(tab);
                     x += tab.MeasureText().X + 10;
                 }
