@@ -1,8 +1,10 @@
 /*
- * Text typed into the game's window. While FullText is on, the characters the window receives are
- * written to TextBox (backspace takes the last one off); FullTextFinished ends the entry and empties it.
+ * Text typed into the game's window. While FullText is on and no text box has the focus, the characters
+ * the window receives are written to TextBox (backspace takes the last one off); FullTextFinished ends
+ * the entry and empties it.
  */
 using System.Windows.Forms;
+using osu.Graphics.UserInterface;
 
 namespace osu.Input
 {
@@ -30,7 +32,7 @@ namespace osu.Input
 
         private static void textEvent(char c)
         {
-            if (!FullText)
+            if (!FullText || pTextBox.Focused != null)
                 return;
 
             if (c == '\b')

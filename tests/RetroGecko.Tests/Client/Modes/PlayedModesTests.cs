@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Threading;
 using System.Windows.Forms;
@@ -391,6 +392,29 @@ public class PlayedModesTests : IDisposable
         HitCircleManiaLong missed = new HitCircleManiaLong(hom, 1, 1600, 2400, 0);
         Assert.Equal(IncreaseScoreType.MissHpOnly, missed.HitStart());
         Assert.Equal(IncreaseScoreType.Miss, missed.Hit());
+    }
+
+    [Fact]
+    public void ManiaBarLinesCrossTheStageAndTheNotesFallInTheirColumns()
+    {
+        load("mania", maniaMap);
+        HitObjectManagerMania shown = new HitObjectManagerMania();
+        shown.LoadFile();
+        SpriteManager notes = shown.ManiaStage.SpriteManagerNotes;
+        float drawnLeft(pSprite s) => s.FieldToWindow(s.CurrentPosition - s.ViewOffsetIn(notes), true).X - s.OriginPosition.X * s.DrawScale.X;
+
+        // Each bar line spans the stage's area; a note lies under its column.
+        List<pSprite> bars = ((List<pSprite>)typeof(HitObjectManagerMania).GetField("barLines", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+            .GetValue(shown)).FindAll(b => b.OriginType == OriginTypes.CentreLeft);
+        Assert.NotEmpty(bars);
+        osu.Graphics.Primitives.RectangleF area = notes.ViewRectangleScaled;
+        foreach (pSprite bar in bars)
+        {
+            Assert.Equal(area.Left, drawnLeft(bar), 1);
+            Assert.Equal(area.Width, bar.DrawWidth * bar.DrawScale.X, 1);
+        }
+        HitCircleMania note = (HitCircleMania)shown.hitObjects[1];
+        Assert.Equal(note.Column.Left * GameBase.WindowRatio, drawnLeft(note.s_note), 1);
     }
 
     [Fact]

@@ -123,6 +123,29 @@ public class SongSelectTests : IDisposable
     }
 
     [Fact]
+    public void ALineTypedIntoTheChatConsoleStaysOutOfTheSearchAndTypingWithItClosedSearches()
+    {
+        // Characters as the window hands them on.
+        void typeKeys(string text)
+        {
+            foreach (char c in text)
+                typeof(InputManager).GetMethod("textEvent", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).Invoke(null, new object[] { c });
+            select.Update(new GameTime());
+        }
+        osu.Online.Social.ChatEngine.Initialize();
+        select.Update(new GameTime());
+
+        KeyboardHandler.DoKeyPressed(Microsoft.Xna.Framework.Input.Keys.F8);
+        typeKeys("beta");
+        KeyboardHandler.DoKeyPressed(Microsoft.Xna.Framework.Input.Keys.F8);
+        select.Update(new GameTime());
+        Assert.Equal(new[] { "Alpha Song", "Beta Tune" }, shown());
+
+        typeKeys("beta");
+        Assert.Equal(new[] { "Beta Tune" }, shown());
+    }
+
+    [Fact]
     public void ARowClickedRightAfterSwitchingToAShorterTabDoesNotReachPastItsList()
     {
         GameBase.FavouritesA.Add(BeatmapManager.BeatmapAvailable.Find(b => b.Title == "Alpha Song").BeatmapChecksum);

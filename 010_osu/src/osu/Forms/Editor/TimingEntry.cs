@@ -23,9 +23,9 @@ namespace osu.Forms.Editor
             bpm.Value = (decimal)(point != null && point.beatLength > 0 ? 60000 / point.beatLength : 120);
             offset.Value = (decimal)(point?.offset ?? AudioEngine.Time);
             Button ok = new Button { Text = @"OK", Top = 75, Left = 100, DialogResult = DialogResult.OK };
-            Controls.Add(new Label { Text = @"BPM", Top = 12, Left = 10 });
+            Controls.Add(new Label { Text = @"BPM", Top = 12, Left = 10, AutoSize = true });
             Controls.Add(bpm);
-            Controls.Add(new Label { Text = @"Offset (ms)", Top = 42, Left = 10 });
+            Controls.Add(new Label { Text = @"Offset (ms)", Top = 42, Left = 10, AutoSize = true });
             Controls.Add(offset);
             Controls.Add(ok);
             AcceptButton = ok;

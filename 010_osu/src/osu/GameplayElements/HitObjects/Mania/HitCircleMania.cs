@@ -47,7 +47,7 @@ namespace osu.GameplayElements.HitObjects.Mania
             StageMania stage = Column.Host;
             pTexture texture = stage.Skin.Load(imageName, defaultName, stage.SkinSource);
             bool art = texture != null && texture.Source != SkinSource.Osu;
-            pSprite sprite = new pSprite(art ? texture : GameBase.WhitePixel, FieldTypes.NativeFullscreen, stage.FlipOrigin(OriginTypes.BottomLeft), ClockTypes.Audio, new Vector2(Column.Left, -100), 0.7f, false, art ? Color.White : new Color(200, 220, 255));
+            pSprite sprite = new pSprite(art ? texture : GameBase.WhitePixel, FieldTypes.NativeFullscreen, stage.FlipOrigin(OriginTypes.BottomLeft), ClockTypes.Audio, new Vector2(Column.Left - stage.Left, -100), 0.7f, false, art ? Color.White : new Color(200, 220, 255));
             sprite.VectorScale = art ? new Vector2(Column.Width * 1.6f / texture.Width, Column.Width * 1.6f / texture.Width) : new Vector2(Column.Width * 1.6f, height * 1.6f);
             sprite.FlipVertical = stage.UpsideDown;
             return sprite;

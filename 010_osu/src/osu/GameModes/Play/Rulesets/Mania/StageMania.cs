@@ -204,6 +204,8 @@ namespace osu.GameModes.Play.Rulesets.Mania
             if (!minimal)
             {
                 SpriteManagerNotes.SetVisibleArea(new RectangleF(Left, Top, Width, Height));
+                // The notes, bar lines and warnings stand relative to the stage; they are drawn in its area.
+                SpriteManagerNotes.ViewOffset = new Vector2(-Left, -Top);
                 SpriteManagerNotes.ForwardPlayOptimisations = true;
             }
 
