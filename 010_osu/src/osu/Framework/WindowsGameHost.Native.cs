@@ -2,7 +2,8 @@
  * The native part of WindowsGameHost: the exit flag and the two user32 calls of its message loop.
  * Away from Windows (Mono's X11 WinForms) there is no user32; there PeekMessage lets WinForms
  * handle what is queued and answers whether the loop must hand control back (an exit was asked
- * for, the window closed, or a modal dialog runs its own loop), and GetForegroundWindow answers with the active form.
+ * for, the window closed, or a modal dialog runs its own loop, which then takes its messages itself:
+ * handled here, its close would go unseen), and GetForegroundWindow answers with the active form.
  */
 using System;
 using System.Linq;
@@ -40,11 +41,11 @@ namespace osu.Framework
                 return PeekMessageNative(out message, handle, filterMin, filterMax, flags);
 
             message = default;
-            if (exitRequested)
+            if (exitRequested || Application.OpenForms.Cast<Form>().Any(f => f.Modal))
                 return true;
 
             Application.DoEvents();
-            return Window.Form.IsDisposed || Window.Form.OwnedForms.Length > 0 || !Window.Form.Enabled || Application.OpenForms.Cast<Form>().Any(f => f.Modal);
+            return Window.Form.IsDisposed || Window.Form.OwnedForms.Length > 0 || !Window.Form.Enabled;
         }
 
         private static IntPtr GetForegroundWindow()
