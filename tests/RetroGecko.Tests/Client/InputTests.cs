@@ -146,6 +146,21 @@ public class InputTests : IDisposable
     }
 
     [Fact]
+    public void AKeyHeldWhenADialogTakesTheKeysIsLetGoAndItsNextPressIsAPress()
+    {
+        window.Key(System.Windows.Forms.Keys.F6, true);
+        InputManager.UpdateFrame();
+        typeof(Form).GetMethod("OnLostFocus", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(window, new object[] { EventArgs.Empty });
+        InputManager.UpdateFrame();
+        log.Clear();
+
+        window.Key(System.Windows.Forms.Keys.F6, true);
+        InputManager.UpdateFrame();
+
+        Assert.Equal(new[] { "first F6", "press F6" }, log);
+    }
+
+    [Fact]
     public void LatestHandlerGetsKeysFirstUnlessControlAndShiftAreHeld()
     {
         List<string> got = new List<string>();

@@ -70,6 +70,8 @@ namespace osu.Input
             form.KeyDown += (sender, e) => keyEvent(e.KeyCode, true);
             form.KeyUp += (sender, e) => keyEvent(e.KeyCode, false);
             form.KeyPress += (sender, e) => textEvent(e.KeyChar);
+            // A key held when another window (a dialog) takes the keys is let go: its release goes to that window.
+            form.LostFocus += (sender, e) => PressedKeys.ForEach(k => keyEvents.Enqueue(new KeyValuePair<Keys, bool>(k, false)));
             form.MouseMove += (sender, e) =>
             {
                 windowMouse = new Vector2(e.X, e.Y - GameBase.MenuHeight);
