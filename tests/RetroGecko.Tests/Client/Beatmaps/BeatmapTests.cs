@@ -126,7 +126,7 @@ SliderTickRate:1
         Assert.Equal(2000, b.PreviewTime);
         Assert.Equal(4, b.ObjectCount);
         Assert.Equal(120, b.BeatsPerMinute, 3);
-        Assert.Equal(8000, b.DrainLength);
+        Assert.Equal(8, b.DrainLength);
         Assert.Same(b, BeatmapManager.GetBeatmapByChecksum(b.BeatmapChecksum));
         Assert.Same(b, BeatmapManager.GetBeatmapById(77));
 

@@ -45,7 +45,7 @@ namespace osu.GameplayElements.Beatmaps
         public int countSpinner;
 
         /// <summary>
-        /// Length in milliseconds from the first object to the last, and from the start to the last object.
+        /// Length in seconds from the first object to the last, and in milliseconds from the start to the last object.
         /// </summary>
         public int DrainLength;
         public int TotalLength;
@@ -68,7 +68,7 @@ namespace osu.GameplayElements.Beatmaps
         /// is unrounded.
         /// </summary>
         public double DifficultyStarsRaw => (DifficultyHpDrainRate + DifficultyCircleSize + DifficultyOverall +
-                                             Math.Max(0, Math.Min(16, DrainLength <= 0 ? 0 : ObjectCount / (DrainLength / 1000.0) * 8))) / 38 * 5;
+                                             Math.Max(0, Math.Min(16, DrainLength <= 0 ? 0 : ObjectCount / (double)DrainLength * 8))) / 38 * 5;
 
         public double DifficultyStars => Math.Round(DifficultyStarsRaw);
 
@@ -156,7 +156,7 @@ namespace osu.GameplayElements.Beatmaps
                     if (first < 0 || time < first) first = (int)time;
                     last = Math.Max(last, Math.Max((int)time, end));
                 }
-            DrainLength = first < 0 ? 0 : last - first;
+            DrainLength = first < 0 ? 0 : (last - first) / 1000;
             TotalLength = last;
         }
 
