@@ -132,6 +132,7 @@ namespace osu.GameModes.Edit
             }
 
             eventManager.Add(Path.GetFileName(fd.FileName), 0);
+            changed();
         }
         #endregion
 
@@ -182,6 +183,7 @@ namespace osu.GameModes.Edit
 
             GameBase.MenuActive = false;
             HitObjectManager.UpdateSliders();
+            Instance?.changed();
         }
 
         #region sliderVelocity
@@ -283,6 +285,7 @@ namespace osu.GameModes.Edit
             }
 
             HitObjectManager.UpdateSliders();
+            changed();
         }
 
         void bpmDecrease()
@@ -296,6 +299,7 @@ namespace osu.GameModes.Edit
             }
 
             HitObjectManager.UpdateSliders();
+            changed();
         }
 
         void offsetIncrease()
@@ -304,6 +308,7 @@ namespace osu.GameModes.Edit
                 AudioEngine.beatOffset += 10;
             else
                 AudioEngine.beatOffset += 2;
+            changed();
         }
 
         void offsetDecrease()
@@ -312,6 +317,7 @@ namespace osu.GameModes.Edit
                 AudioEngine.beatOffset -= 10;
             else
                 AudioEngine.beatOffset -= 2;
+            changed();
         }
 
         void resetButton_OnClick(object sender, EventArgs e)

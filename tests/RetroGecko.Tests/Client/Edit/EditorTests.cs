@@ -176,6 +176,8 @@ SliderMultiplier:1.4
 
         Assert.Equal(499.9, BeatmapManager.Current.ControlPoints[0].beatLength, 6);
         Assert.Equal(499.9, osu.Audio.AudioEngine.beatLength, 6);
+        // A change to keep: leaving asks to save it.
+        Assert.True(editor.Dirty);
     }
 
     private void ClickTimingScreen(Vector2 position)
@@ -304,6 +306,42 @@ SliderMultiplier:1.4
         mouse(304, 304, true);
         mouse(304, 304, false);
 
+        editor.Undo();
+        Assert.Equal(2, manager.hitObjects.Count);
+    }
+
+    [Fact]
+    public void ASlidersPointsDragOnAndOffItsBodyAndEachDragIsOneUndoStep()
+    {
+        File.WriteAllText(Path.Combine(root, "map.osu"), Map.Replace("L|240:200,1,140", "B|170:120|240:200,1,140"));
+        editor.LoadFile();
+        editor.UndoPush();
+        manager.Add(manager.ParseHitObject("400,100,1500,1,0"), true, true);
+        osu.Audio.AudioEngine.Time = 2000;
+        Slider slider = manager.hitObjects.OfType<Slider>().Single();
+        KeyboardHandler.DoKeyPressed(Keys.D1);
+        mouse(100, 200, false);
+        mouse(100, 200, true);
+        mouse(100, 200, false);
+
+        // Its end point, on the body, then its middle point, off it.
+        foreach (Vector2 point in new[] { new Vector2(240, 200), new Vector2(170, 120) })
+        {
+            mouse(point.X, point.Y, false);
+            mouse(point.X, point.Y, true);
+            mouse(point.X, point.Y, true);
+            mouse(point.X, point.Y + 40, true);
+            mouse(point.X, point.Y + 40, false);
+        }
+        Assert.InRange(Vector2.Distance(new Vector2(170, 160), slider.sliderCurvePoints[1]), 0, 1.5f);
+
+        editor.Undo();
+        slider = manager.hitObjects.OfType<Slider>().Single();
+        Assert.Equal(new Vector2(170, 120), slider.sliderCurvePoints[1]);
+        editor.Undo();
+        slider = manager.hitObjects.OfType<Slider>().Single();
+        Assert.Equal(new Vector2(240, 200), slider.sliderCurvePoints[2]);
+        // The step before the drags comes next: the circle placed goes.
         editor.Undo();
         Assert.Equal(2, manager.hitObjects.Count);
     }

@@ -342,8 +342,11 @@ namespace osu.GameModes.Edit
                         ChangeManager.BeginAction(ChangeType.HitObject, ActionType.Move, Modifier.WithObjects, null);
                         ChangeManager.BackupData(selectedObjects, false);
                     }
-                    else if (!controlPressed)
+                    else if (!controlPressed && selectedSliderIndex < 0)
                         SelectNone();
+                    // A drag of a selected slider's point past its head changes its curve, which a move does not keep.
+                    if (selectedSliderIndex > 0)
+                        dragUndo = new UndoState(this);
                     break;
                 case ComposeTools.Normal:
                     if (mouseCircle == null)

@@ -33,7 +33,8 @@ namespace osu.GameModes.Edit
             if (!ChangeManager.StateDirty)
                 return;
             ChangeManager.FinishAction(false, false);
-            if (!kept)
+            // A step that changed nothing leaves the change manager with no record: it takes no place here either.
+            if (!kept || ChangeManager.CurrentChangeType == ChangeType.Error)
                 return;
             HistoryBackward.Add(null);
             HistoryForward.Clear();
