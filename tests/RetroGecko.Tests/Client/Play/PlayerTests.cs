@@ -339,6 +339,29 @@ public partial class PlayerTests : IDisposable
     }
 
     [Fact]
+    public void TheSkipButtonFadesOutOnceTheSkipIsTaken()
+    {
+        string dir = Path.Combine(BeatmapManager.SongsDirectory, "auto");
+        File.WriteAllBytes(Path.Combine(dir, "audio.wav"), AudioTests.Wav(10));
+        File.WriteAllText(Path.Combine(dir, "map.osu"), map.Substring(0, map.IndexOf("[HitObjects]")) + "[HitObjects]\n400,300,8000,5,0\n");
+        start();
+        pSprite skip = (pSprite)typeof(Player).GetField("skip", BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static).GetValue(player);
+
+        // Frames as the game runs them: the player's update, then its sprites' at the same song time.
+        window.Key(Keys.Space);
+        for (DateTime until = DateTime.Now.AddSeconds(1); DateTime.Now < until; Thread.Sleep(5))
+        {
+            AudioEngine.Update();
+            InputManager.UpdateFrame();
+            player.Update(new GameTime());
+            skip.Update();
+        }
+
+        Assert.True(AudioEngine.Time > 5000);
+        Assert.Equal(0, skip.CurrentAlpha);
+    }
+
+    [Fact]
     public void EscapePausesAndThePauseMenusBackButtonLeavesForSongSelect()
     {
         start();

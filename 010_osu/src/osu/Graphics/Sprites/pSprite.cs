@@ -640,6 +640,9 @@ namespace osu.Graphics.Sprites
         internal void FadeTo(float alpha, int duration, EasingTypes easing = EasingTypes.None, int delay = 0)
         {
             int now = getClockTime() + delay;
+            // A fade to the same alpha under way, ending no later, goes on: a caller asking each frame would restart it at its first step.
+            if (Transformations.Exists(t => (t.Type & TransformationType.Fade) > 0 && t.EndFloat == alpha && t.Time1 <= now && t.Time2 <= now + Math.Max(1, duration)))
+                return;
             Transformations.RemoveAll(t => (t.Type & TransformationType.Fade) > 0);
             if (duration <= 0 && delay <= 0)
             {
