@@ -12,7 +12,7 @@ namespace Microsoft.Xna.Framework.Graphics
             FontName = fontName;
             Size = size;
             Bold = bold;
-            LineSpacing = (int)Math.Ceiling(size * 1.2f);
+            LineSpacing = (int)Math.Ceiling(size * 2);
         }
 
         public string FontName { get; }
@@ -22,7 +22,8 @@ namespace Microsoft.Xna.Framework.Graphics
         public bool Bold { get; }
 
         /// <summary>
-        /// The height of one line of text, in pixels.
+        /// The distance from one line's top to the next's, in pixels: twice the size, the rendered line
+        /// (about 1.6 times the size) and the gap below it.
         /// </summary>
         public int LineSpacing { get; }
     }

@@ -12,7 +12,7 @@ namespace osu
     {
         internal static readonly LineManager lineManager = new LineManager();
 
-        internal static readonly SpriteFont HitCircleFont = new SpriteFont("Tahoma", 30, true);
+        internal static readonly SpriteFont HitCircleFont = new SpriteFont("Tahoma", 20, true);
         internal static readonly SpriteFont SmallFont = new SpriteFont("Tahoma", 10);
         internal static readonly SpriteFont NormalFont = new SpriteFont("Tahoma", 14);
 

@@ -7,6 +7,7 @@ using Microsoft.Xna.Framework;
 using osu;
 using osu.Audio;
 using osu.GameModes.Play;
+using osu.GameModes.Play.Rulesets.Mania;
 using osu.GameplayElements;
 using osu.GameplayElements.Beatmaps;
 using osu.GameplayElements.HitObjects;
@@ -362,6 +363,32 @@ public class PlayedModesTests : IDisposable
         play(time => next < 4 && time >= times[next] ? keys[next++] : Keys.None);
 
         Assert.Equal(4, Player.currentScore.TotalSuccessfulHits);
+    }
+
+    [Fact]
+    public void AHoldsColumnStaysLitWhileItIsHeldAndGoesDarkOnceItIsLetGoAndJudged()
+    {
+        load("mania", maniaMap);
+        pSprite light = null;
+        float heldAlpha = 0;
+
+        // F held through the hold (1600 to 2400) and let go just after its end, which judges it.
+        play(time =>
+        {
+            light ??= (pSprite)typeof(ColumnMania).GetField("light", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                .GetValue(((HitObjectManagerMania)player.hitObjectManager).ManiaStage.Columns[1]);
+            light.Update();
+            if (time > 1900 && time < 2300)
+                heldAlpha = light.CurrentAlpha;
+            InputManager.PressedKeys.Remove(XKeys.F);
+            if (time >= 1600 && time < 2450)
+                InputManager.PressedKeys.Add(XKeys.F);
+            return Keys.None;
+        });
+        light.Update();
+
+        Assert.Equal(0.6f, heldAlpha);
+        Assert.Equal(0, light.CurrentAlpha);
     }
 
     [Fact]

@@ -339,6 +339,21 @@ public partial class PlayerTests : IDisposable
     }
 
     [Fact]
+    public void ThePlaysScoreEndsInsideTheWindowAndItsComboKeepsTheOriginThatLiftsItIntoTheWindow()
+    {
+        start();
+        pSprite sprite(string name) => (pSprite)typeof(Player).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(player);
+        pSprite score = sprite("s_score"), combo = sprite("s_hitCombo");
+
+        // The sprites render their text as the game's sprite managers update them.
+        score.Update();
+        combo.Update();
+
+        Assert.InRange(score.FieldToWindow(score.CurrentPosition, false).X + score.DrawWidth * score.DrawScale.X, 0, GameBase.WindowWidth);
+        Assert.Equal(new Vector2(0, GameBase.HitCircleFont.LineSpacing - 20), combo.OriginPosition);
+    }
+
+    [Fact]
     public void TheSkipButtonFadesOutOnceTheSkipIsTaken()
     {
         string dir = Path.Combine(BeatmapManager.SongsDirectory, "auto");

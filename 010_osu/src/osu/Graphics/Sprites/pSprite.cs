@@ -398,7 +398,13 @@ namespace osu.Graphics.Sprites
                 return UpdateResult.NotVisible;
 
             if (Font != null && TextChanged)
+            {
+                // A top-left text sprite keeps the origin its caller set (the player lifts its combo by one).
+                Vector2 origin = OriginPosition;
                 Texture = renderFontText();
+                if (originType == OriginTypes.TopLeft)
+                    OriginPosition = origin;
+            }
 
             int time = getClockTime();
             bool seeksBack = Clock == ClockTypes.Audio && GameBase.Mode == OsuModes.Edit;

@@ -76,6 +76,8 @@ namespace osu.GameModes.Play.Rulesets.Mania
                 hasLongHitLight = value;
                 if (light != null && value)
                     light.Alpha = 0.6f;
+                else if (light != null && !KeyState)
+                    putOutLight();
             }
         }
 
@@ -123,8 +125,18 @@ namespace osu.GameModes.Play.Rulesets.Mania
         {
             KeyStateLast = KeyState;
             KeyState = down;
-            if (light != null && !down && KeyStateLast && !hasLongHitLight && light.Transformations.Count == 0)
-                light.Alpha = 0;
+            if (light != null && !down && KeyStateLast && !hasLongHitLight)
+                putOutLight();
+        }
+
+        /// <summary>
+        /// Puts out the hold's light, after the flash of a hit if one is running.
+        /// </summary>
+        private void putOutLight()
+        {
+            light.Alpha = 0;
+            foreach (Transformation t in light.Transformations)
+                t.EndAlpha = 0;
         }
     }
 }
