@@ -59,7 +59,9 @@ namespace osu_common.Osz
             if (!_isosz)
                 throw new Exception("cannot save metadata for non-osz files");
 
-            using (FileStream dest = new FileStream("_" + _path, FileMode.Create))
+            string tempPath = Path.Combine(Path.GetDirectoryName(_path), "_" + Path.GetFileName(_path));
+
+            using (FileStream dest = new FileStream(tempPath, FileMode.Create))
             using (FileStream src = new FileStream(_path, FileMode.Open, FileAccess.Read, FileShare.Read))
             {
                 int headerlength = 12 + 4 * _filenames.Count
@@ -107,7 +109,7 @@ namespace osu_common.Osz
             }
 
             File.Delete(_path);
-            File.Move("_" + _path, _path);
+            File.Move(tempPath, _path);
         }
 
         public OszContainer(string path) :
@@ -346,17 +348,18 @@ namespace osu_common.Osz
 
         public byte[] GetBytes(string filename)
         {
-            Stream str = GetStream(filename);
-
-            if (str == null)
-                return null;
-            else
+            using (Stream str = GetStream(filename))
             {
-                byte[] data = new byte[str.Length];
+                if (str == null)
+                    return null;
+                else
+                {
+                    byte[] data = new byte[str.Length];
 
-                str.Read(data, 0, (int)str.Length);
+                    str.Read(data, 0, (int)str.Length);
 
-                return data;
+                    return data;
+                }
             }
         }
 
@@ -397,7 +400,6 @@ namespace osu_common.Osz
                         Array.Copy(output, buf, end + 1);
 
                         _virtualfiles.Add(filename, buf);
-                        _oszfiles.Remove(filename);
 
                         br.Close();
                     }
@@ -465,7 +467,7 @@ namespace osu_common.Osz
 
                             while ((line = sr.ReadLine()) != null)
                             {
-                                splitline = line.Split(':');
+                                splitline = line.Split(new char[] { ':' }, 2);
 
                                 switch (splitline[0].ToLower())
                                 {
