@@ -66,7 +66,10 @@ public class GeckoNetTransfer
                 throw new InvalidOperationException("The transfer must be complete to use the stream.");
 
             lock (_stream)
+            {
+                _stream.Position = 0;
                 return _stream;
+            }
         }
     }
 
