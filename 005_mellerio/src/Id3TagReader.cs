@@ -27,7 +27,14 @@ public class Id3TagReader
             int extendedHeaderSize = 0;
             if (hasExtendedHeader)
             {
-                extendedHeaderSize = this.ReadSyncsafeInt32(data, this.offset);
+                if (this.majorVersion == 3)
+                {
+                    extendedHeaderSize = ((Marshal.ReadByte(data, this.offset) << 0x18) | (Marshal.ReadByte(data, this.offset + 1) << 0x10) | (Marshal.ReadByte(data, this.offset + 2) << 8) | Marshal.ReadByte(data, this.offset + 3)) + 4;
+                }
+                else
+                {
+                    extendedHeaderSize = this.ReadSyncsafeInt32(data, this.offset);
+                }
             }
             this.tagData = new byte[size + 10];
             Marshal.Copy(data, this.tagData, 0, size + 10);
@@ -173,12 +180,12 @@ public class Id3TagReader
             int index = 4;
             if ((buffer[0] == 1) && (length > 6))
             {
-                if ((buffer[index + 1] == 0xfe) && (buffer[index + 2] == 0xff))
+                if ((buffer[index] == 0xfe) && (buffer[index + 1] == 0xff))
                 {
                     commentEncoding = Encoding.BigEndianUnicode;
                     index += 2;
                 }
-                else if ((buffer[index + 1] == 0xff) && (buffer[index + 2] == 0xfe))
+                else if ((buffer[index] == 0xff) && (buffer[index + 1] == 0xfe))
                 {
                     commentEncoding = Encoding.Unicode;
                     index += 2;
@@ -205,12 +212,12 @@ public class Id3TagReader
             int valueStart = 1;
             if ((buffer[0] == 1) && (length > 6))
             {
-                if ((buffer[valueStart + 1] == 0xfe) && (buffer[valueStart + 2] == 0xff))
+                if ((buffer[valueStart] == 0xfe) && (buffer[valueStart + 1] == 0xff))
                 {
                     valueEncoding = Encoding.BigEndianUnicode;
                     valueStart += 2;
                 }
-                else if ((buffer[valueStart + 1] == 0xff) && (buffer[valueStart + 2] == 0xfe))
+                else if ((buffer[valueStart] == 0xff) && (buffer[valueStart + 1] == 0xfe))
                 {
                     valueEncoding = Encoding.Unicode;
                     valueStart += 2;
