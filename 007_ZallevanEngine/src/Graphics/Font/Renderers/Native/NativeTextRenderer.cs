@@ -99,7 +99,7 @@ namespace Zallevan.Engine.Graphics.Font.Renderers.Native
                     if (spacePrefix == text.Length) spacePostfix += spacePrefix;
 
                     Vector2 measurement = new Vector2(
-                        calc.Width + spacePostfix * 5.145f * fontSize / 12f,
+                        calc.Width + spacePostfix * 5.145f * fontSize * scale / 12f,
                         calc.Height
                     );
                     return new MeasuredText
@@ -197,26 +197,30 @@ namespace Zallevan.Engine.Graphics.Font.Renderers.Native
         public void AddFont(byte[] fontData, FontStyle style)
         {
             PrivateFontCollection pfc = new PrivateFontCollection();
+            nint ptrFontData = 0;
 
             try
             {
                 if (fontData.Length > 0)
                 {
-                    // get font data to unmanaged memory
-                    var dataHandle = GCHandle.Alloc(fontData, GCHandleType.Pinned);
-                    nint ptrFontData = dataHandle.AddrOfPinnedObject();
+                    // copy font data to unmanaged memory, which stays valid while the font is in use.
+                    ptrFontData = Marshal.AllocCoTaskMem(fontData.Length);
+                    Marshal.Copy(fontData, 0, ptrFontData, fontData.Length);
                     // add byte memory font to pfc, so we can create a font later
                     pfc.AddMemoryFont(ptrFontData, fontData.Length);
-                    dataHandle.Free(); // release unmanaged memory.
                 }
             }
-            catch
+            catch (Exception e)
             {
-                // ignored
+                Console.WriteLine(e);
             }
 
             if (pfc.Families.Length == 0)
+            {
+                pfc.Dispose();
+                if (ptrFontData != 0) Marshal.FreeCoTaskMem(ptrFontData);
                 return;
+            }
 
             FontCollectionItem fontInfo = new FontCollectionItem
            {
@@ -229,7 +233,7 @@ namespace Zallevan.Engine.Graphics.Font.Renderers.Native
 
         private System.Drawing.Font getFont(string fontFace, float size, FontStyle fs)
         {
-            string key = fontFace + size + (int)fs;
+            string key = fontFace + "|" + size + "|" + (int)fs;
 
             if (fontCache.TryGetValue(key, out System.Drawing.Font value))
                 return value;
@@ -308,8 +312,9 @@ namespace Zallevan.Engine.Graphics.Font.Renderers.Native
                 // check if we are rendering with rounded corners.
                 if (cornerBounds != Vector4.Zero)
                 {
-                    fillRoundedRectangle(g, new Rectangle(0, 0, calc.Width, calc.Height),
-                        new SolidBrush(ColorHelper.CConvert(background)), cornerBounds);
+                    using (var backgroundBrush = new SolidBrush(ColorHelper.CConvert(background)))
+                        fillRoundedRectangle(g, new Rectangle(0, 0, calc.Width, calc.Height),
+                            backgroundBrush, cornerBounds);
 
                     if (borderWidth > 0)
                     {
@@ -318,8 +323,9 @@ namespace Zallevan.Engine.Graphics.Font.Renderers.Native
                             calc.Width - (int)Math.Ceiling(borderWidth / 2f),
                             calc.Height - (int)Math.Ceiling(borderWidth / 2f)
                         );
+                        using var borderPen = new Pen(ColorHelper.CConvert(border), borderWidth);
                         drawRoundedRectangle(g, borderRect,
-                            new Pen(ColorHelper.CConvert(border), borderWidth),
+                            borderPen,
                             cornerBounds
                         );
                     }
@@ -330,12 +336,13 @@ namespace Zallevan.Engine.Graphics.Font.Renderers.Native
                     g.Clear(ColorHelper.CConvert(background));
 
                     if (borderWidth > 0)
-                        g.DrawRectangle(new Pen(ColorHelper.CConvert(border), borderWidth),
-                            new Rectangle(borderWidth / 2,
-                                borderWidth / 2,
-                                calc.Width - borderWidth,
-                                calc.Height - borderWidth)
-                        );
+                        using (var borderPen = new Pen(ColorHelper.CConvert(border), borderWidth))
+                            g.DrawRectangle(borderPen,
+                                new Rectangle(borderWidth / 2,
+                                    borderWidth / 2,
+                                    calc.Width - borderWidth,
+                                    calc.Height - borderWidth)
+                            );
                 }
             }
             else
@@ -389,6 +396,7 @@ namespace Zallevan.Engine.Graphics.Font.Renderers.Native
                                 padding.Y - calc.Offset, restrictBounds.X,
                                 restrictBounds.Y),
                             sf);
+                        if (borderBrush != greyBrush) borderBrush.Dispose();
                         break;
                 }
 
@@ -422,6 +430,7 @@ namespace Zallevan.Engine.Graphics.Font.Renderers.Native
                             padding.Y - calc.Offset);
                         g.DrawString(text, calc.Font, borderBrush, padding.X - calc.Offset,
                             padding.Y - calc.Offset);
+                        if (borderBrush != greyBrush) borderBrush.Dispose();
                         break;
                 }
 
@@ -451,6 +460,9 @@ namespace Zallevan.Engine.Graphics.Font.Renderers.Native
             var regions = new RectangleF[text.Length];
             int chunks = text.Length / 32 + 1;
 
+            if (restrictBounds == Vector2.Zero)
+                sf.Alignment = StringAlignment.Near; // unrestricted text is drawn without a layout format
+
             for (int chunk = 0; chunk < chunks; ++chunk)
             {
                 int startIndex = chunk * 32;
@@ -467,14 +479,15 @@ namespace Zallevan.Engine.Graphics.Font.Renderers.Native
                     graphics.MeasureCharacterRanges(text, f,
                         new RectangleF(padding.X,
                             padding.Y,
-                            restrictBounds.X == 0 ? float.PositiveInfinity : restrictBounds.X,
-                            restrictBounds.Y == 0 ? float.PositiveInfinity : restrictBounds.Y)
+                            restrictBounds.X == 0 ? float.PositiveInfinity : restrictBounds.X - padding.X * 2,
+                            restrictBounds.Y == 0 ? float.PositiveInfinity : restrictBounds.Y - padding.Y * 2)
                         , sf);
 
                 for (int i = 0; i < chunkLength; ++i)
                 {
                     var r = rangeRegions[i];
                     regions[i + startIndex] = r.GetBounds(graphics);
+                    r.Dispose();
                 }
             }
 
