@@ -85,7 +85,7 @@ public abstract class Drawable : IStoresDependencyContainer
 
     public Color Color = Color.White;
 
-    public Vector2 DrawPosition => (Size * RelativeAnchorPosition) + Position;
+    public Vector2 DrawPosition => AnchorPosition + Position;
 
     public DrawInfo DrawInfo
     {
