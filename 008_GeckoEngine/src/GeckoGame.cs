@@ -426,6 +426,9 @@ public class GeckoGame : Game, IStoresDependencyContainer
             _xrManager?.EndFrame();
         }
 
+        // Wait for the update thread to finish its current Update before shutting down.
+        _updateThread?.Join();
+
         EndRun();
         AfterLoop();
     }
