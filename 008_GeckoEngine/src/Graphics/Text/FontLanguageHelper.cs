@@ -57,6 +57,20 @@ internal static class FontLanguageHelper
                (c >= 0x2F800 && !(c > 0x2FA1F)); // CJK Compatibility Ideographs Supplement
     }
 
+    // Extension B and the Compatibility Supplement lie outside the BMP and arrive as surrogate pairs
+    private static bool checkCjkSupplementary(string str)
+    {
+        for (int i = 0; i < str.Length - 1; i++)
+        {
+            if (!char.IsSurrogatePair(str[i], str[i + 1]))
+                continue;
+            int cp = char.ConvertToUtf32(str[i], str[i + 1]);
+            if ((cp >= 0x20000 && cp <= 0x2A6DF) || (cp >= 0x2F800 && cp <= 0x2FA1F))
+                return true;
+        }
+        return false;
+    }
+
     // https://unicode-explorer.com/blocks/Cyrillic
     // https://unicode-explorer.com/blocks/Cyrillic-Supplement
     // https://unicode-explorer.com/blocks/Cyrillic-Extended-A
@@ -88,6 +102,8 @@ internal static class FontLanguageHelper
             
             cjkFound |= checkCjkCharacter(c);
         }
+
+        cjkFound = cjkFound || checkCjkSupplementary(str);
 
         if (!cjkFound)
             return FontLanguage.English;
