@@ -20,6 +20,7 @@ public class GdiTextRenderer : ITextRenderer
 	private readonly GraphicsDevice _graphicsDevice;
 	private readonly List<FontCollectionItem> _fontCollection = [];
 	private readonly Dictionary<string, Font> _fontCache = [];
+	private readonly List<GCHandle> _pinnedFontData = [];
 	private static readonly object _renderLock = new();
 	private static readonly System.Drawing.Brush _shadowBrush = new SolidBrush(System.Drawing.Color.FromArgb(100, 0, 0, 0));
 	private static readonly System.Drawing.Brush _greyBrush = new SolidBrush(System.Drawing.Color.FromArgb(160, 20, 20, 20));
@@ -112,7 +113,7 @@ public class GdiTextRenderer : ITextRenderer
 				}
 
 				// range spaces measurements return 0 width, so calculate these manually with space width * 5.145f at font size 12
-				float calculatedWidth = calcs.Value.Width + endSpaces * 5.145f * fontSize / 12f;
+				float calculatedWidth = calcs.Value.Width + endSpaces * 5.145f * fontSize * scale / 12f;
 				Vector2 measurements = new(calculatedWidth, calcs.Value.Height);
 
 				return new MeasuredText()
@@ -229,7 +230,7 @@ public class GdiTextRenderer : ITextRenderer
 					// We HAVE to do this to register the font to the system (Weird .NET Quirk!)
 					privateFontCollection.AddMemoryFont(pointer, fontData.Length);
 
-					pinnedArray.Free();
+					_pinnedFontData.Add(pinnedArray);
 				}
 			}
 		}
@@ -253,7 +254,7 @@ public class GdiTextRenderer : ITextRenderer
 
 	private Font GetFont(string fontFace, float size, System.Drawing.FontStyle fs)
 	{
-		string key = fontFace + size + (int)fs;
+		string key = fontFace + "|" + size + "|" + (int)fs;
 		if (_fontCache.TryGetValue(key, out Font? font))
 			return font;
 
@@ -312,11 +313,13 @@ public class GdiTextRenderer : ITextRenderer
 		{
 			if (cornerBounds != Vector4.Zero)
 			{
-				FillRoundedRectangle(targetGraphics, new Rectangle(0, 0, calc.Width, calc.Height), new SolidBrush(ColourHelper.Convert(background)), cornerBounds);
+				using var backgroundBrush = new SolidBrush(ColourHelper.Convert(background));
+				FillRoundedRectangle(targetGraphics, new Rectangle(0, 0, calc.Width, calc.Height), backgroundBrush, cornerBounds);
 
 				if(borderWidth > 0)
 				{
-					DrawRoundedRectangle(targetGraphics, new Rectangle(0, 0, calc.Width - (int)Math.Ceiling(borderWidth / 2f), calc.Height - (int)Math.Ceiling(borderWidth / 2f)), new Pen(ColourHelper.Convert(border), borderWidth), cornerBounds);
+					using var borderPen = new Pen(ColourHelper.Convert(border), borderWidth);
+					DrawRoundedRectangle(targetGraphics, new Rectangle(0, 0, calc.Width - (int)Math.Ceiling(borderWidth / 2f), calc.Height - (int)Math.Ceiling(borderWidth / 2f)), borderPen, cornerBounds);
 				}
 				
 			}
@@ -326,7 +329,8 @@ public class GdiTextRenderer : ITextRenderer
 				
 				if(borderWidth > 0)
 				{
-					targetGraphics.DrawRectangle(new Pen(ColourHelper.Convert(border), borderWidth), new Rectangle(borderWidth / 2, borderWidth / 2, calc.Width - borderWidth, calc.Height - borderWidth));
+					using var borderPen = new Pen(ColourHelper.Convert(border), borderWidth);
+					targetGraphics.DrawRectangle(borderPen, new Rectangle(borderWidth / 2, borderWidth / 2, calc.Width - borderWidth, calc.Height - borderWidth));
 				}
 			}
 		}
@@ -362,6 +366,10 @@ public class GdiTextRenderer : ITextRenderer
                         targetGraphics.DrawString(text, calc.Font, brush, new RectangleF(padding.X + calc.Offset, padding.Y - calc.Offset, restrictBounds.X, restrictBounds.Y), sf);
                         targetGraphics.DrawString(text, calc.Font, brush, new RectangleF(padding.X - calc.Offset, padding.Y + calc.Offset, restrictBounds.X, restrictBounds.Y), sf);
                         targetGraphics.DrawString(text, calc.Font, brush, new RectangleF(padding.X - calc.Offset, padding.Y - calc.Offset, restrictBounds.X, restrictBounds.Y), sf);
+                        if (brush != _greyBrush)
+                        {
+                            brush.Dispose();
+                        }
                         break;
                 }
 
@@ -387,6 +395,10 @@ public class GdiTextRenderer : ITextRenderer
                         targetGraphics.DrawString(text, calc.Font, brush, padding.X - calc.Offset, padding.Y + calc.Offset);
                         targetGraphics.DrawString(text, calc.Font, brush, padding.X + calc.Offset, padding.Y - calc.Offset);
                         targetGraphics.DrawString(text, calc.Font, brush, padding.X - calc.Offset, padding.Y - calc.Offset);
+                        if (brush != _greyBrush)
+                        {
+                            brush.Dispose();
+                        }
                         break;
                 }
 
@@ -422,6 +434,11 @@ public class GdiTextRenderer : ITextRenderer
 
 		int iterations = text.Length / 32 + 1; // measurable range limitations are 32 maximum
 
+		if (restrictBounds == Vector2.Zero)
+		{
+			sf.Alignment = StringAlignment.Near; // unrestricted text is drawn without a layout format
+		}
+
 		for (int i = 0; i < iterations; i++)
 		{
 			int startIndex = i * 32;
@@ -435,11 +452,12 @@ public class GdiTextRenderer : ITextRenderer
 
 			sf.SetMeasurableCharacterRanges(ranges);
 
-			Region[] regions = graphics.MeasureCharacterRanges(text, f, new RectangleF(padding.X, padding.Y, restrictBounds.X == 0 ? float.PositiveInfinity : restrictBounds.X, restrictBounds.Y == 0 ? float.PositiveInfinity : restrictBounds.Y), sf);
+			Region[] regions = graphics.MeasureCharacterRanges(text, f, new RectangleF(padding.X, padding.Y, restrictBounds.X == 0 ? float.PositiveInfinity : restrictBounds.X - padding.X * 2, restrictBounds.Y == 0 ? float.PositiveInfinity : restrictBounds.Y - padding.Y * 2), sf);
 			for (int ri = 0; ri < remainder; ri++)
 			{
 				Region r = regions[ri];
 				rectangles[ri + startIndex] = r.GetBounds(graphics);
+				r.Dispose();
 			}
 		}
 
