@@ -24,6 +24,7 @@ public partial class ImGuiManager(GeckoGame game) : DrawableGameComponent(game)
     public bool UsingKeyboard { get; private set; }
 
     private readonly List<WindowComponent> _windows = [];
+    private bool _windowBegun;
     private readonly List<Action> _renderCallbacks = [];
     private float _scale = 1f;
     
@@ -178,7 +179,11 @@ public partial class ImGuiManager(GeckoGame game) : DrawableGameComponent(game)
                 _game.Logger.LogError(GeckoCategory.Window,
                     $"Failed to update ImGui window '{windowTitle}': {e}".AsSpan());
                 _game.ErrorSubmission.Submit(e, "ImGui window update of " + windowTitle);
-                ImGui.End();
+                if (_windowBegun)
+                {
+                    ImGui.End();
+                    _windowBegun = false;
+                }
                 RemoveWindow(window);
             }
         }
@@ -232,6 +237,7 @@ public partial class ImGuiManager(GeckoGame game) : DrawableGameComponent(game)
             visible = ImGui.Begin(window.WorkingWindowTitle, window.Flags);
         }
 
+        _windowBegun = true;
         window.BeforeLayout();
 
         if (visible)
@@ -240,6 +246,7 @@ public partial class ImGuiManager(GeckoGame game) : DrawableGameComponent(game)
         }
 
         ImGui.End();
+        _windowBegun = false;
         window.AfterLayout(visible);
 
         if (!window.IsOpen)
