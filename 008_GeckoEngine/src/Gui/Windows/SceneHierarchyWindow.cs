@@ -74,12 +74,7 @@ public class SceneHierarchyWindow : WindowComponent
         // Scoping by hash code keeps IDs apart for siblings that share a type name.
         ImGui.PushID(d.GetHashCode());
 
-        // A collapsed node pushes no tree level, so only the ID is popped.
-        if (!ImGui.TreeNodeEx(d.GetType().Name, flags))
-        {
-            ImGui.PopID();
-            return;
-        }
+        bool open = ImGui.TreeNodeEx(d.GetType().Name, flags);
 
         if (ImGui.IsItemHovered())
         {
@@ -93,14 +88,21 @@ public class SceneHierarchyWindow : WindowComponent
             }
             else if (ImGui.IsMouseClicked(ImGuiMouseButton.Right))
             {
-                // This node's tree level and ID are popped before the new root is drawn, which
+                // This node's tree level (when open) and ID are popped before the new root is drawn, which
                 // keeps ImGui's stacks balanced.
                 _root = d;
-                ImGui.TreePop();
+                if (open) ImGui.TreePop();
                 ImGui.PopID();
                 Node(_root, true);
                 return;
             }
+        }
+
+        // A collapsed node pushes no tree level, so only the ID is popped.
+        if (!open)
+        {
+            ImGui.PopID();
+            return;
         }
 
         if (composite != null)
