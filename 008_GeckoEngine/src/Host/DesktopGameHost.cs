@@ -76,5 +76,5 @@ public class DesktopGameHost : IGameHost
         Present(exeName);
     }
 
-    public string? MainAssembly => Assembly.GetEntryAssembly()?.Location ?? Environment.ProcessPath;
+    public string? MainAssembly => Assembly.GetEntryAssembly()?.Location is { Length: > 0 } location ? location : Environment.ProcessPath;
 }
