@@ -17,6 +17,7 @@ namespace Silk.NET.OpenXR
         TypeFrameState = 44,
         TypeFrameBeginInfo = 46,
         TypeFrameEndInfo = 12,
+        TypeEventDataBuffer = 16,
         TypeEventDataSessionStateChanged = 18,
         TypeReferenceSpaceCreateInfo = 37,
         TypeFrameWaitInfo = 33,

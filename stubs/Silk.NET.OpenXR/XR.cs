@@ -17,6 +17,7 @@ namespace Silk.NET.OpenXR
         public Result CreateReferenceSpace(Session session, ReferenceSpaceCreateInfo* createInfo, ref Space space) => Result.ErrorRuntimeUnavailable;
         public Result PollEvent(Instance instance, ref EventDataBuffer eventData) => Result.EventUnavailable;
         public Result BeginSession(Session session, ref SessionBeginInfo beginInfo) => Result.ErrorRuntimeUnavailable;
+        public Result EndSession(Session session) => Result.ErrorRuntimeUnavailable;
         public Result WaitFrame(Session session, FrameWaitInfo* frameWaitInfo, FrameState* frameState) => Result.ErrorRuntimeUnavailable;
         public Result BeginFrame(Session session, FrameBeginInfo* frameBeginInfo) => Result.ErrorRuntimeUnavailable;
         public Result EndFrame(Session session, FrameEndInfo* frameEndInfo) => Result.ErrorRuntimeUnavailable;

@@ -127,6 +127,7 @@ public class XRManager : IDisposable
         EventDataBuffer eventData = default;
         while (true)
         {
+            eventData.Type = StructureType.TypeEventDataBuffer;
             Result eventResult = _xr.PollEvent(_instance, ref eventData);
             if (eventResult == Result.EventUnavailable)
             {
@@ -147,6 +148,15 @@ public class XRManager : IDisposable
                 if (stateChangedEvent->State == SessionState.Ready)
                 {
                     BeginSession();
+                }
+                else if (stateChangedEvent->State == SessionState.Stopping)
+                {
+                    ThrowIfFailure(_xr.EndSession(_session));
+                    _running = false;
+                }
+                else if (stateChangedEvent->State == SessionState.Exiting || stateChangedEvent->State == SessionState.LossPending)
+                {
+                    _running = false;
                 }
             }
         }
