@@ -252,9 +252,9 @@ internal sealed partial class DynamicDelegateFactory : DelegateFactory
     public override Func<T, object> CreatePropertyGetter<T>(PropertyInfo propertyInfo)
     {
         string name = Resources.goj(1644578720) + propertyInfo.Name;
-        Type returnType = typeof(T);
+        Type returnType = typeof(object);
         Type[] parameterTypes = new Type[1];
-        parameterTypes[0] = typeof(object);
+        parameterTypes[0] = typeof(T);
         DynamicMethod dynamicMethod = CreateDynamicMethod(name, returnType, parameterTypes, propertyInfo.DeclaringType);
         ILGenerator generator = dynamicMethod.GetILGenerator();
         EmitPropertyGetter(propertyInfo, generator);
@@ -298,9 +298,9 @@ internal sealed partial class DynamicDelegateFactory : DelegateFactory
         else
         {
             string name = Resources.goj(1644578720) + fieldInfo.Name;
-            Type returnType = typeof(T);
+            Type returnType = typeof(object);
             Type[] parameterTypes = new Type[1];
-            parameterTypes[0] = typeof(object);
+            parameterTypes[0] = typeof(T);
             DynamicMethod dynamicMethod = CreateDynamicMethod(name, returnType, parameterTypes, fieldInfo.DeclaringType);
             ILGenerator generator = dynamicMethod.GetILGenerator();
             EmitFieldGetter(fieldInfo, generator);
