@@ -660,6 +660,7 @@ namespace FloppyBord
             RefreshButtons();
             RefreshText();
             RefreshOsuCoinDisplay();
+            SetStoreButtonsInteractive(false);
             RefreshExchangePopup();
         }
 
