@@ -219,7 +219,7 @@ namespace GeckoNet.Common.Transfer {
 
         private void HandleIncomingMetadataUpdate(TransferMetadataUpdate upd) {
             GeckoNetTransfer transfer =
-                GetActiveTransferById(upd.TransactionId) ?? GetQueuedTransferById(upd.TransactionId);
+                GetActiveTransferById(upd.TransactionId) ?? _queuedTransfers.Find(t => t.Id == upd.TransactionId);
 
             if (transfer == null)
                 return;
