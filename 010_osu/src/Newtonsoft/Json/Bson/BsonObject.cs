@@ -13,6 +13,8 @@ namespace Newtonsoft.Json.Bson
 {
     internal sealed class BsonObject : BsonToken, IEnumerable<BsonProperty>
     {
+        private readonly List<BsonProperty> _children;
+
         public BsonObject()
         {
             _children = new List<BsonProperty>();
