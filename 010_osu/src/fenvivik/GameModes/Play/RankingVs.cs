@@ -123,7 +123,7 @@ namespace osu.GameModes.Play
                 if (elapsedRanking <= 4000 || drawingGraph)
                 {
                     drawList.Clear();
-                    double pL = graphLength * Math.Min(4000f, elapsedRanking / 4000f);
+                    double pL = graphLength * Math.Max(0f, Math.Min(1f, elapsedRanking / 4000f));
                     int i = 0;
 
                     do
@@ -586,7 +586,7 @@ namespace osu.GameModes.Play
             if (bg != null)
             {
                 pSprite crown = new pSprite(bg, OriginTypes.Centre, new Vector2(457.5f, 142), 0.410f, true, Color.White);
-                crown.CurrentScale = 185 / Math.Max(crown.Width, crown.Height);
+                crown.CurrentScale = 185f / Math.Max(crown.Width, crown.Height);
                 
                 spriteManager.Add(crown);
                 crown.MoveToRelative(new Vector2(0, 200), 2000, EasingTypes.In);
