@@ -148,7 +148,7 @@ namespace ns57
 			this.labelRenderer.Top = this.checkBoxFullScreen.Top + this.checkBoxFullScreen.Height + 20;
 			this.labelRenderer.Left = (this.Width / 2 - this.labelRenderer.Width) / 2;
 			this.labelFrameLimiter.Top = this.labelRenderer.Top;
-			this.labelFrameLimiter.Left = (this.Width / 2 - this.labelRenderer.Width) / 2 + this.Width / 2;
+			this.labelFrameLimiter.Left = (this.Width / 2 - this.labelFrameLimiter.Width) / 2 + this.Width / 2;
 			this.comboBoxRenderer.Width = this.MeasureComboBoxWidth(ref this.comboBoxRenderer);
 			this.comboBoxFrameLimiter.Width = this.MeasureComboBoxWidth(ref this.comboBoxFrameLimiter);
 			if (this.comboBoxFrameLimiter.Width < this.comboBoxRenderer.Width)
@@ -343,6 +343,13 @@ namespace ns57
 							this.resolutionLists[1][j].SetWidth(width);
 							this.resolutionLists[1][j].SetHeight(height);
 						}
+					}
+				}
+				for (int i = 0; i < this.resolutionLists[1].Count; i++)
+				{
+					if (this.desktopResolution.Matches(this.resolutionLists[1][i]))
+					{
+						this.defaultWindowedIndex = i;
 					}
 				}
 			}
