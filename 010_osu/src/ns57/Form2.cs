@@ -49,8 +49,10 @@ namespace ns57
 		}
 		protected override void OnPaint(System.Windows.Forms.PaintEventArgs pevent)
 		{
-			System.Drawing.Bitmap splash = Resources.splash;
-			pevent.Graphics.DrawImage(splash, new System.Drawing.Rectangle(0, 0, splash.Width, splash.Height));
+			using (System.Drawing.Bitmap splash = Resources.splash)
+			{
+				pevent.Graphics.DrawImage(splash, new System.Drawing.Rectangle(0, 0, splash.Width, splash.Height));
+			}
 		}
 		protected override void Dispose(bool disposing)
 		{
