@@ -62,6 +62,7 @@ namespace osu.Framework
             catch (OutOfMemoryException oe)
             {
                 e = oe;
+                throw;
             }
             finally
             {
