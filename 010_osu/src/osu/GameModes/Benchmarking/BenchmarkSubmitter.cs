@@ -93,7 +93,7 @@ public class BenchmarkSubmitter
         if (entry.Id != -1 || entry.User != null)
             throw new UnauthorizedAccessException("Attempted to submit existing/other users' score");
         
-        var content = new MultipartFormDataContent(boundary);
+        using var content = new MultipartFormDataContent(boundary);
         content.Add(new StringContent(ConfigManager.sUsername), "u");
         content.Add(new StringContent(ConfigManager.sPassword), "p");
         content.Add(new StringContent(entry.Smoothness.ToString(CultureInfo.InvariantCulture)), "s");
@@ -103,7 +103,7 @@ public class BenchmarkSubmitter
         
         content.Add(JsonContent.Create(entry.Hardware), "h");
 
-        var response = await _client.PostAsync("/web/osu-benchmark.php", content);
+        using var response = await _client.PostAsync("/web/osu-benchmark.php", content);
 
         if (!response.IsSuccessStatusCode)
             throw new HttpRequestException($"Response code {response.StatusCode} was invalid (response was {await response.Content.ReadAsStringAsync()})");
