@@ -218,6 +218,7 @@ namespace osu.GameModes.Edit.AIMod
             checkErrors.TabIndex = 6;
             checkErrors.Text = "Errors";
             checkErrors.UseVisualStyleBackColor = true;
+            checkErrors.CheckedChanged += rerunModding;
             //
             // checkSpacing
             //
