@@ -51,9 +51,9 @@ namespace osu.GameModes.Edit.AiMod.Rulesets
                 {
                     HitObject h0 = h[i - 1];
                     // Fires when an object starts under 10 ms after the previous one ends, e.g. an
-                    // end at 1000 and a start at 1008; the attached check only compares the two
-                    // start times.
-                    Reports.Add(new AIReportTwoObjects(h0, h1, () => h0.StartTime != h1.StartTime, Severity.Error, "These two objects are less than 10ms apart!", -1));
+                    // end at 1000 and a start at 1008; the attached check holds once the gap
+                    // reaches 10 ms.
+                    Reports.Add(new AIReportTwoObjects(h0, h1, () => h1.StartTime >= h0.EndTime + 10, Severity.Error, "These two objects are less than 10ms apart!", -1));
                 }
 
                 bool isSpinner = (h1 is Spinner);
