@@ -57,7 +57,7 @@ namespace osu.GameModes.Edit.AiMod.Rulesets.Osu
         private bool asciiOnly(string str)
         {
             foreach (char c in str)
-                if (c> 256)
+                if (c > 127)
                     return false;
             return true;
         }
