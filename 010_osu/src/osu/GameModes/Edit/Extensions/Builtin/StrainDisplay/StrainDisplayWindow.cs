@@ -90,9 +90,10 @@ internal class StrainDisplayWindow(GeckoGame game) : WindowComponent(game), IRes
         if (SeekingAllowed)
         {
             var index = (int)Math.Round(mousePos.X);
-            if (index >= 0 && index < _strain.First().Value.Length)
+            var hitObjects = Editor.Instance.hitObjectManager.hitObjects;
+            if (index >= 0 && index < _strain.First().Value.Length && index < hitObjects.Count)
             {
-                var hitObject = Editor.Instance.hitObjectManager.hitObjects[index];
+                var hitObject = hitObjects[index];
                 Editor.Instance.SelectSingle(hitObject);
                 AudioEngine.seekTo(hitObject.StartTime - AudioEngine.Offset);
             }
