@@ -20,6 +20,7 @@ namespace osu.GameModes.Edit.Forms
         private Color initialColor1;
         private Color initialColor2;
         private bool initialDrawBelow;
+        private bool confirmed;
 
         private System.ComponentModel.IContainer components;
         private System.Windows.Forms.Button buttonCancel;
@@ -102,6 +103,13 @@ namespace osu.GameModes.Edit.Forms
             return Math.Max(min, Math.Min(max, value));
         }
 
+        protected override void OnFormClosing(FormClosingEventArgs e)
+        {
+            if (!confirmed)
+                ConfigManager.sGridRotationAngle = initialAngle;
+            base.OnFormClosing(e);
+        }
+
         private void buttonOK_Click(object sender, EventArgs e)
         {
             UpdateRotation();
@@ -113,6 +121,7 @@ namespace osu.GameModes.Edit.Forms
             ConfigManager.sGridLineColor2 = c2;
             ConfigManager.sDrawGridLinesBelowObjects = chkDrawBelow.Checked;
             Editor.UpdateGridColors();
+            confirmed = true;
             Close();
         }
 
