@@ -247,6 +247,15 @@ namespace osu.GameModes.Edit.Forms
             if (effective == null)
                 return false;
 
+            // Inherited point already at this exact offset: update it in place
+            if (effective.offset == time && !effective.timingChange)
+            {
+                point = effective;
+                point.sampleSet = desiredSampleSet;
+                point.customSamples = desiredCustom;
+                return true;
+            }
+
             // Clone effective point for new timing point
             ControlPoint clone = (ControlPoint)effective.Clone();
             clone.offset = time;
