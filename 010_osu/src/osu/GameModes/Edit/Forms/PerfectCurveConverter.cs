@@ -48,6 +48,7 @@ namespace osu.GameModes.Edit.Forms
         private Button buttonCancelOperation;
         private BackgroundWorker backgroundWorker;
         private bool isProcessing = false;
+        private bool closeConfirmed = false;
 
         // Store selected sliders and their original state
         private List<SliderOsu> selectedSliders;
@@ -847,6 +848,7 @@ namespace osu.GameModes.Edit.Forms
             // Show a notification about the conversion
             int slidersConverted = CountConvertedSliders();
             Editor.Instance.Dirty = true;
+            closeConfirmed = true;
 
             if (slidersConverted > 0)
             {
@@ -902,14 +904,14 @@ namespace osu.GameModes.Edit.Forms
         private int CountConvertedSliders()
         {
             int count = 0;
-            foreach (var slider in selectedSliders)
+            foreach (var data in GetValidSliders())
             {
-                bool isConverted = (originalPointsMap.TryGetValue(slider, out var originalPoints) &&
-                                  originalCurveTypeMap.TryGetValue(slider, out var originalCurveType) &&
-                                  originalPoints.Count == 3 &&
-                                  originalCurveType == CurveTypes.PerfectCurve) ||
+                var slider = data.Slider;
+                bool isConverted = !slider.sliderCurvePoints.SequenceEqual(data.OriginalPoints) ||
+                                 (originalCurveTypeMap.TryGetValue(slider, out var originalCurveType) &&
+                                  slider.CurveType != originalCurveType) ||
                                  (originalBSplineDegreeMap.TryGetValue(slider, out var degree) &&
-                                  degree.HasValue && degree.Value > 0);
+                                  slider.BSplineDegree != degree);
 
                 if (isConverted)
                 {
@@ -1006,6 +1008,10 @@ namespace osu.GameModes.Edit.Forms
                 {
                     e.Cancel = true;
                 }
+            }
+            else if (!closeConfirmed)
+            {
+                RevertAllSliders();
             }
 
             base.OnFormClosing(e);
