@@ -210,7 +210,7 @@ namespace osu.GameModes.Edit.Forms
                                     ControlPoint inherited = (ControlPoint)point.Clone();
                                     inherited.timingChange = false;
                                     inherited.beatLength = -100.0 / (property.Multiplier + property.Additive);
-                                    AudioEngine.ControlPoints.Add(inherited);
+                                    AudioEngine.ControlPoints.Insert(index + 1, inherited);
                                     added = true;
                                 }
                             }
