@@ -437,7 +437,7 @@ namespace osu.GameModes.Edit.Records
                 updateCurrentRecord(type);
 
             // A record refused through SetAllowChange takes no further actions.
-            if (currentRecord.AllowChanges == false)
+            if (currentRecord == null || currentRecord.AllowChanges == false)
                 return;
 
             // The manager's buffer setting is copied onto the record just before pushing, so the
