@@ -63,7 +63,7 @@ namespace osu.GameModes.Edit.Records
                             anySelected = true;
                     }
                 }
-                catch (IndexOutOfRangeException) { ;}
+                catch (ArgumentOutOfRangeException) { ;}
             }
 
             // A list holding only -1 markers still counts as nothing selected.
