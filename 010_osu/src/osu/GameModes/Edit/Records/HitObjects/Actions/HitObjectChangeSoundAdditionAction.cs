@@ -78,7 +78,7 @@ namespace osu.GameModes.Edit.Records.HitObjects.Actions
                     if (s != null)
                     {
                         data = soundAdditionsList[idxList];
-                        if (s.SampleSetList.Count != data.SoundTypes.Count)
+                        if (s.SoundTypeList.Count != data.SoundTypes.Count)
                             return true;
                         if (checkSoundList(s.SoundTypeList, data))
                             return true;
