@@ -3,7 +3,7 @@
  * each non-spinner's base position is stored in startPositions, and ChangeState swaps stored and
  * current positions one by one. Otherwise, only the first non-spinner's position is stored.
  * ChangeState measures how far that object moved from the stored point and shifts every changed
- * object back by that distance. Spinners are skipped when indexing, so startPositions is indexed
+ * non-spinner back by that distance. Spinners are skipped when indexing, so startPositions is indexed
  * by a counter that advances only for non-spinners.
  */
 using System.Collections.Generic;
@@ -84,9 +84,9 @@ namespace osu.GameModes.Edit.Records.HitObjects.Actions
                 }
                 foreach (HitObject h in changedObjects)
                 {
-                    // Every non-spinner is compared with the single stored position, not with its
-                    // own start.
-                    if (!(h is SpinnerOsu) && h.BasePosition != firstPosition) return true;
+                    // Only the first non-spinner is compared with the single stored position, as it
+                    // is the one whose start was kept.
+                    if (!(h is SpinnerOsu)) return h.BasePosition != firstPosition;
                 }
                 return false;
             }
@@ -140,7 +140,8 @@ namespace osu.GameModes.Edit.Records.HitObjects.Actions
 
                 //Move the rest of the hitobjects according to that offset.
                 foreach (HitObject h in changedObjects)
-                    h.SetBasePosition(new Vector2(h.BasePosition.X - xChange, h.BasePosition.Y - yChange), false);
+                    if (!(h is SpinnerOsu))
+                        h.SetBasePosition(new Vector2(h.BasePosition.X - xChange, h.BasePosition.Y - yChange), false);
 
                 ActiveManager.hitObjectManager.Update();
             }
