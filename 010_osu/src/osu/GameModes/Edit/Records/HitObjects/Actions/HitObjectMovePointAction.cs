@@ -119,13 +119,16 @@ namespace osu.GameModes.Edit.Records.HitObjects.Actions
 
                 Vector2 newPosition = pointOriginalPosition - difference;
 
+                //the twin of a red point still matches it only before the point moves.
+                bool isRed = data.IsRed;
+
                 //move point
                 controlPoints[pIndex] = newPosition;
 
                 //move linked inheritedPoint.
-                if(data.IsRed)
+                if(isRed)
                 {
-                    if (pIndex >= 1 && controlPoints[pIndex - 1] == data.Position)
+                    if (pIndex >= 1 && controlPoints[pIndex - 1] == pointOriginalPosition)
                         controlPoints[pIndex - 1] = newPosition;
                     else
                         controlPoints[pIndex + 1] = newPosition;
