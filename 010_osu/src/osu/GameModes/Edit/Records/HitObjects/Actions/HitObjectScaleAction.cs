@@ -77,6 +77,7 @@ namespace osu.GameModes.Edit.Records.HitObjects.Actions
             {
                 int selectionIndex = 0;
                 int sliderPointIndex = 0;
+                int curvePointOffset = 0;
 
                 // selectionIndex counts every object and sliderPointIndex counts only sliders,
                 // matching how startPositions and spatialData were filled.
@@ -86,10 +87,11 @@ namespace osu.GameModes.Edit.Records.HitObjects.Actions
                     {
                         SliderOsu slider = h as SliderOsu;
 
-                        if (!slider.sliderCurvePoints.CompareTo(sliderPoints)) return true;
+                        if (!slider.sliderCurvePoints.CompareTo(sliderPoints.GetRange(curvePointOffset, slider.sliderCurvePoints.Count))) return true;
                         if (slider.sliderLength != spatialData[sliderPointIndex]) return true;
 
                         sliderPointIndex++;
+                        curvePointOffset += slider.sliderCurvePoints.Count;
                     }
                     else
                     {
