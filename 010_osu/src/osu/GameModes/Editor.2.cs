@@ -652,7 +652,7 @@ namespace osu.GameModes.Edit
             currStanza = ((int)((AudioEngine.Time - AudioEngine.beatOffset) / AudioEngine.beatLength) / (int)AudioEngine.timeSignature);
             if (AudioEngine.Time - AudioEngine.beatOffset < 0) //Correct for timing prior to the offset.
             {
-                currBeat = 3 + currBeat;
+                currBeat = (int)AudioEngine.timeSignature - 1 + currBeat;
                 currStanza--;
             }
 
