@@ -380,7 +380,7 @@ namespace osu.GameModes.Edit
 
                 mod %= size * 2;
                 while (mod < 0)
-                    mod += size;
+                    mod += size * 2;
 
                 if (mod >= size)
                 {
