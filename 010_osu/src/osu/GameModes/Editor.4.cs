@@ -60,7 +60,7 @@ namespace osu.GameModes.Edit
 
                 double snap = pt.beatLength / beatSnapDivisor;
 
-                double max = (i < end - 1) ? AudioEngine.TimingPoints[i + 1].offset : AudioEngine.audioLength * 1000d;
+                double max = (i < AudioEngine.TimingPoints.Count - 1) ? AudioEngine.TimingPoints[i + 1].offset : AudioEngine.audioLength * 1000d;
 
                 List<HitObject> fitted = new List<HitObject>();
 
