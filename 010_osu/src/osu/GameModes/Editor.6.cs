@@ -95,7 +95,7 @@ namespace osu.GameModes.Edit
 
         static void changeColour_OnClick(object sender, EventArgs e)
         {
-            ColorDialog cd = new ColorDialog();
+            using ColorDialog cd = new ColorDialog();
             if (System.Windows.Forms.DialogResult.OK == cd.ShowDialog(GameBase.Form))
             {
                 System.Drawing.Color c = cd.Color;
@@ -110,7 +110,7 @@ namespace osu.GameModes.Edit
 
         void InsertBackground()
         {
-            OpenFileDialog fd = new OpenFileDialog();
+            using OpenFileDialog fd = new OpenFileDialog();
             fd.RestoreDirectory = true;
             if (System.Windows.Forms.DialogResult.Cancel == fd.ShowDialog(GameBase.Form))
                 return;
@@ -180,6 +180,7 @@ namespace osu.GameModes.Edit
             GameBase.MenuActive = true;
             osu.Forms.Editor.TimingEntry t = new osu.Forms.Editor.TimingEntry();
             t.ShowDialog(GameBase.Form);
+            t.Dispose();
 
             GameBase.MenuActive = false;
             HitObjectManager.UpdateSliders();
@@ -575,6 +576,7 @@ namespace osu.GameModes.Edit
         internal void CloneSelection()
         {
             if (selectedObjects.Count < 1) return;
+            UndoPush();
             List<HitObject> workingSelection = new List<HitObject>();
 
             int latestEndTime = selectedObjects[0].EndTime, firstStartTime = selectedObjects[0].StartTime;
