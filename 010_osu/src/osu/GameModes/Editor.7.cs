@@ -125,7 +125,7 @@ namespace osu.GameModes.Edit
             else
             {
                 //Ignore initial 0-tick.
-                tickFirst = TimelineLeftBound / TickSpacing + TickSpacing;
+                tickFirst = (int)(TimelineLeftBound / TickSpacing) * TickSpacing + TickSpacing;
             }
 
             /* Special fix for timing setup. Shouldn't be applied during normal editing as it would shift ticks
