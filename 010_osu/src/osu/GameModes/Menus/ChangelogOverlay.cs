@@ -153,9 +153,8 @@ namespace osu.GameModes.Menus
 
         public void Close()
         {
-            IsVisible = false;
             area.SpriteManager.SpriteList.ForEach(s => s.FadeOut(100));
-            GameBase.Scheduler.AddDelayed(() => { area.Hide(); }, 100);
+            GameBase.Scheduler.AddDelayed(() => { IsVisible = false; area.Hide(); }, 100);
         }
 
         private void ClearContent()
@@ -219,6 +218,8 @@ namespace osu.GameModes.Menus
         {
             GameBase.Scheduler.Add(delegate
             {
+                ClearContent();
+
                 float num = startHeight * 2 - 2;
 
                 AddHeaderTextWeb(ref num);
@@ -356,7 +357,7 @@ namespace osu.GameModes.Menus
 
                 area.SpriteManager.Add(textSprite);
 
-                textSprite = new pText(parts[2], 10, new Microsoft.Xna.Framework.Vector2(30, yOffset), new Microsoft.Xna.Framework.Vector2(Width - 30, 0), 0.9f, true, Microsoft.Xna.Framework.Graphics.Color.White, false);
+                textSprite = new pText(parts[parts.Length > 2 ? 2 : 1], 10, new Microsoft.Xna.Framework.Vector2(30, yOffset), new Microsoft.Xna.Framework.Vector2(Width - 30, 0), 0.9f, true, Microsoft.Xna.Framework.Graphics.Color.White, false);
             }
 
             textSprite.TextBorder = true;
