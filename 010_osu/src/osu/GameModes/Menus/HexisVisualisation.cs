@@ -57,6 +57,8 @@ namespace osu.GameModes.Menus
         private float beatEnergy;
         private float beatEnergySmooth;
 
+        private bool motionUpdatedThisFrame;
+
         public HexisVisualisation()
         {
             NeedsFrequencySpectrum = true;
@@ -68,8 +70,8 @@ namespace osu.GameModes.Menus
             if (blocksCreated)
                 return;
 
-            blocksCreated = true;
             CreateBlocks();
+            blocksCreated = blocks.Count > 0;
         }
 
         private void ClearBlocks()
@@ -97,6 +99,8 @@ namespace osu.GameModes.Menus
                 VectorScale = new Vector2(GameBase.WindowWidthScaled, GameBase.WindowHeightScaled),
                 CurrentScale = 1.6f
             };
+
+            spriteManager.Add(background);
 
             float totalWidth = GameBase.WindowWidth + 260f;
 
@@ -169,6 +173,7 @@ namespace osu.GameModes.Menus
             UpdateAudioLevels();
             UpdateMotion();
             ApplyBlocks();
+            motionUpdatedThisFrame = true;
         }
 
         private void UpdateAudioLevels()
@@ -348,8 +353,13 @@ namespace osu.GameModes.Menus
         {
             EnsureBlocksCreated();
 
-            UpdateMotion();
-            ApplyBlocks();
+            if (!motionUpdatedThisFrame)
+            {
+                UpdateMotion();
+                ApplyBlocks();
+            }
+
+            motionUpdatedThisFrame = false;
 
             if (spriteManager != null)
                 spriteManager.Draw();
