@@ -41,9 +41,8 @@ namespace osu.GameModes.Menus
         {
             if (blocksCreated)
                 return;
-            blocksCreated = true;
-
             CreateBlocks();
+            blocksCreated = blocks.Count > 0;
         }
 
         private void ClearBlocks()
