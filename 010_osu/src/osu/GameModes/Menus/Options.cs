@@ -556,7 +556,7 @@ namespace osu.GameModes.Menus
                 });
                 diag.AddOption("Cancel", Color.OrangeRed, delegate(object obj, EventArgs e)
                 {
-                    (sender as pCheckbox).SetStatusQuietly(false);
+                    (sender as pCheckbox).SetStatusQuietly(ConfigManager.sFrameSync.Value != FrameSync.Unlimited);
                 });
                 GameBase.ShowDialog(diag);
             }
@@ -666,6 +666,7 @@ namespace osu.GameModes.Menus
             spriteManagerAudio.Dispose();
             spriteManagerGraphics.Dispose();
             spriteManagerInput.Dispose();
+            spriteManagerOnline.Dispose();
             foreach (OptionsTab tab in tabs)
                 tab.Dispose();
 
