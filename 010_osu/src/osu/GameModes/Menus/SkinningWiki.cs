@@ -127,6 +127,7 @@ namespace osu.GameModes.Menus
                 pSprite background = Menu.MakeBackgroundSprite();
                 background.StartColour = new Color(45, 45, 45);
                 background.CurrentAlpha = 0.25f;
+                localBackground = background;
                 spriteManager.Add(background);
             }
         }
