@@ -156,7 +156,7 @@ namespace osu.GameModes.Online
                 _input.ReadOnly = false;
                 _input.Focus(false);
                 
-                _height += _pippiStream.MeasureText().Y + height_padding;
+                _height += (_pippiStream?.MeasureText().Y ?? 0f) + height_padding;
                 CheckAgainstFilter(_pippiText ?? "");
                 _pippiText = null;
                 _pippiStream = null;
@@ -214,7 +214,7 @@ namespace osu.GameModes.Online
                 true,
                 isSystem ? Color.LightGray : Color.White)
             {
-                TextBounds = new Vector2(_area.DisplayRectangle.Width - measure.X + 1, 0)
+                TextBounds = new Vector2(_area.DisplayRectangle.Width - measure.X - 1, 0)
             };
             
             if (source != MessageSource.Pippi)
