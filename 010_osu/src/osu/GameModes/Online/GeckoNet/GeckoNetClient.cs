@@ -159,6 +159,7 @@ namespace osu.GameModes.Online.GeckoNet
             _connectAttempts++;
             _totalConnectAttempts++;
             _connected = false;
+            _lastConnectTimeUtc = DateTime.UtcNow;
 
             try
             {
@@ -185,7 +186,13 @@ namespace osu.GameModes.Online.GeckoNet
         {
             _running = true;
 
-            Connect(false);
+            try
+            {
+                Connect(false);
+            }
+            catch (Exception)
+            {
+            }
 
             byte[] buffer = new byte[60 * 1024];
 
