@@ -18,6 +18,9 @@ namespace osu.GameModes.Online.GeckoNet
         private pTexture _cursor1Tex;
         private pTexture _cursor2Tex;
 
+        private pTexture _custom1Tex;
+        private pTexture _custom2Tex;
+
         private readonly pSprite _cursor1;
         private readonly pSprite _cursor2;
 
@@ -65,6 +68,11 @@ namespace osu.GameModes.Online.GeckoNet
 
             _cursor1.Texture = _cursor1Tex;
             _cursor2.Texture = _cursor2Tex;
+
+            _custom1Tex?.Dispose();
+            _custom1Tex = custom1;
+            _custom2Tex?.Dispose();
+            _custom2Tex = custom2;
 
             _cursor1.CurrentScale = Metadata.Scale;
             _cursor2.CurrentScale = Metadata.Scale;
