@@ -111,7 +111,7 @@ namespace osu.GameModes.Options
             // second
             pText sortText2 = new pText("Date Format", 22, new Vector2(x + 90, 0), 0.86f, true, new Color(146, 195, 230))
             {
-                OriginType = OriginTypes.BottomLeft
+                OriginType = OriginTypes.TopLeft
             };
             spriteManager.Add(sortText2);
 
@@ -239,6 +239,7 @@ namespace osu.GameModes.Options
             if (disposing)
             {
                 scrollableArea?.Dispose();
+                scrollableArea = null;
                 spriteManager.Dispose();
                 spriteManagerOverlay.Dispose();
                 KeyboardHandler.OnKeyPressed -= GameBase_OnKeyPressed;
@@ -278,7 +279,7 @@ namespace osu.GameModes.Options
                 int page = 1;
                 bool hasMorePages = true;
 
-                while (hasMorePages)
+                while (hasMorePages && scrollableArea != null)
                 {
                     bool requestCompleted = false;
 
@@ -334,6 +335,8 @@ namespace osu.GameModes.Options
             {
                 GameBase.Scheduler.Add(() =>
                 {
+                    if (scrollableArea == null)
+                        return;
                     var pageScores = (List<BenchmarkScoreEntry>)e.UserState;
                     allScores.AddRange(pageScores);
                     ApplyFilter();
