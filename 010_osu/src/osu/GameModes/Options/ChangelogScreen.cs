@@ -91,6 +91,7 @@ namespace osu.GameModes.Options
 
                 pSprite bg2 = Menu.MakeBackgroundSprite();
                 bg2.StartColour = new Color(80, 80, 80);
+                localBackground = bg2;
                 spriteManager.Add(bg2);
             }
             else
