@@ -342,7 +342,10 @@ namespace osu.GameModes.Options.Tabs
         {
             ConfigManager.sComboFire = status;
             if (status && !_fireRenderer.Initialize())
+            {
+                ConfigManager.sComboFire = false;
                 ((pCheckbox)sender).SetStatusQuietly(false);
+            }
         }
 
         public override void Update(GameTime gameTime)
