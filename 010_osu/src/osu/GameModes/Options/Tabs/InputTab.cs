@@ -93,6 +93,7 @@ namespace osu.GameModes.Options.Tabs
                 {
                     if (!InputManager.RegisterDriver(new WiimoteHandler()))
                     {
+                        ConfigManager.sWiimote = false;
                         WiiOptions.SetStatusQuietly(false);
                         return;
                     }
