@@ -44,6 +44,7 @@ public class TabletTab(GeckoGame game) : OptionsTab(game)
                 if (!InputManager.RegisterDriver(driver))
                 {
                     // At the moment, we don't provide any method of going deeper into an error.
+                    ConfigManager.gTabletEnabled = false;
                     tabletEnabled.SetStatusQuietly(false);
                 }
             }
