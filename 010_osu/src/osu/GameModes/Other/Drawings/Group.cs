@@ -42,11 +42,12 @@ namespace osu.GameModes.Other.Drawings
             // 65 is 'A' in ASCII, so group 0 is named 'A' and group 1 is named 'B'.
             name = (char) (65 + groupID);
             
-            // Each column holds groupsPerColumn - 1 groups. For example, if groupsPerColumn is 4,
-            // groups 0 to 2 sit at x 38.5 and group 3 starts the next column at 114.5.
-            xPos = 38.5f + (float)Math.Floor((float)groupID / (float)(Group.groupsPerColumn - 1)) * 76;
+            // Each column holds groupsPerColumn - 1 groups (the title gaps take the rest), but at least one.
+            // For example, if groupsPerColumn is 4, groups 0 to 2 sit at x 38.5 and group 3 starts the next column at 114.5.
+            int perColumn = Math.Max(1, Group.groupsPerColumn - 1);
+            xPos = 38.5f + (float)Math.Floor((float)groupID / (float)perColumn) * 76;
             // From here groupID holds the row within its column, not the original index.
-            groupID = groupID % (Group.groupsPerColumn - 1);
+            groupID = groupID % perColumn;
             yPos = 6 + (11 * groupID); //size of group name + padding
             // Each row is pushed down by one full group height, on top of its 11-unit title gap.
             yPos += groupID * Group.totalGroupHeight;
