@@ -48,7 +48,7 @@ namespace osu.GameModes.Play.Components
                 isFading = true;
                 s_hitCombo.Transformations.Add(new Transformation(Color.White, holdColour, GameBase.Time, GameBase.Time + 300));
             }
-            else
+            else if (!Player.IsSliding)
             {
                 isFading = false;
                 s_hitCombo.StartColour = Color.White;
