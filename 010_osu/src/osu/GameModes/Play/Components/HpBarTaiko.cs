@@ -85,7 +85,6 @@ namespace osu.GameModes.Play.Components
                 gleeSprites.Add(sprite);
 
                 s_kiIcon.Additive = true;
-                gleeSprites.Add(sprite);
 
                 spriteManager.Add(gleeSprites);
             }
