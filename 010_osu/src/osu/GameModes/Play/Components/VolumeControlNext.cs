@@ -284,6 +284,7 @@ namespace osu.GameModes.Play.Components {
             spriteManager.Dispose();
             spriteManagerFg.Dispose();
             spriteManagerText.Dispose();
+            Instances.Remove(this);
         }
 
         protected override void Dispose(bool isDisposing) {
