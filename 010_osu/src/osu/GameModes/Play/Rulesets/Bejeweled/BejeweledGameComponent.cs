@@ -148,6 +148,7 @@ namespace osu.GameModes.Play.Rulesets.Bejeweled
                 Menu.BackgroundChanged += OnGlobalBackgroundChanged;
                 pSprite globalBg = Menu.MakeBackgroundSprite();
                 globalBg.StartColour = new Color(80, 80, 80);
+                localBackground = globalBg;
                 spriteManager.Add(globalBg);
             }
             else
