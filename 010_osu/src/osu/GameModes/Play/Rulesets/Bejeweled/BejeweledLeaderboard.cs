@@ -72,6 +72,7 @@ namespace osu.GameModes.Play.Rulesets.Bejeweled
                 Menu.BackgroundChanged += OnGlobalBackgroundChanged;
                 pSprite backdropImage = Menu.MakeBackgroundSprite();
                 backdropImage.StartColour = new Color(80, 80, 80);
+                localBackground = backdropImage;
                 spriteManager.Add(backdropImage);
             }
             else
@@ -301,6 +302,7 @@ namespace osu.GameModes.Play.Rulesets.Bejeweled
                 if (e.Error != null)
                     return;
                 // Refresh the list with whatever has been received
+                lastOnlineRequest = DateTime.Now;
                 FillEntries(mode);
             };
             onlineScoreWorker.RunWorkerAsync();
