@@ -108,6 +108,7 @@ namespace osu.GameModes.Play.Rulesets.Bejeweled
                 pSprite bg = Menu.MakeBackgroundSprite();
                 bg.StartColour = new Color(80, 80, 80);
                 spriteManager.Add(bg);
+                localBackground = bg;
             }
             else
             {
