@@ -28,6 +28,12 @@ namespace osu.GameModes.Play.Rulesets.Bejeweled
                 Directory.CreateDirectory(Path.GetDirectoryName(ScoreFilePath));
 
                 List<ScoreRecord> allScores = LoadAllScores();
+                if (cachedScores == null)
+                {
+                    // existing score file could not be read; keep it as it is
+                    osu.Online.BejeweledClient.SubmitScore(score);
+                    return;
+                }
 
                 uint highestId = 0;
                 foreach (ScoreRecord s in allScores)
@@ -97,8 +103,7 @@ namespace osu.GameModes.Play.Rulesets.Bejeweled
             }
             catch (Exception)
             {
-                cachedScores = new List<ScoreRecord>();
-                return cachedScores;
+                return new List<ScoreRecord>();
             }
         }
 
