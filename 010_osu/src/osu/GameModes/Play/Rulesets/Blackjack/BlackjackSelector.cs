@@ -74,6 +74,7 @@ namespace osu.GameModes.Play.Rulesets.Blackjack
 
                 pSprite backdrop = Menu.MakeBackgroundSprite();
                 backdrop.StartColour = new Color(80, 80, 80);
+                localBackground = backdrop;
                 return backdrop;
             }
 
@@ -184,7 +185,7 @@ namespace osu.GameModes.Play.Rulesets.Blackjack
 
         void blackjack2017_OnHover(object sender, EventArgs e)
         {
-            spriteManagerBg.GetTagged(@"glow").ForEach(delegate (pSprite p)
+            spriteManagerModes.SpriteManager.GetTagged(@"glow").ForEach(delegate (pSprite p)
             {
                 if (p.IsVisible)
                     p.MoveTo(blackjack2017.CurrentPosition, 4000, EasingTypes.In);
@@ -209,11 +210,12 @@ namespace osu.GameModes.Play.Rulesets.Blackjack
 
             bj.ShowDialog();
             GameBase.MenuActive = false;
+            bj.Dispose();
         }
 
         void blackjack2026_OnHover(object sender, EventArgs e)
         {
-            spriteManagerBg.GetTagged(@"glow").ForEach(delegate (pSprite p)
+            spriteManagerModes.SpriteManager.GetTagged(@"glow").ForEach(delegate (pSprite p)
             {
                 if (p.IsVisible)
                     p.MoveTo(blackjack2026.CurrentPosition, 4000, EasingTypes.In);
@@ -286,6 +288,8 @@ namespace osu.GameModes.Play.Rulesets.Blackjack
 
                     if (blackjack2017.Hovering)
                         pSpriteLocal.MoveTo(blackjack2017.CurrentPosition, 4000, EasingTypes.In);
+                    else if (blackjack2026.Hovering)
+                        pSpriteLocal.MoveTo(blackjack2026.CurrentPosition, 4000, EasingTypes.In);
                 }
             }
 
