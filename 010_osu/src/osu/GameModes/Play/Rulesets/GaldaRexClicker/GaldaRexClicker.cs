@@ -110,6 +110,7 @@ internal class GaldaRexClicker : DrawableGameComponent
 
         pSprite bg = Menu.MakeBackgroundSprite();
         bg.StartColour = new Color(80, 80, 80);
+        localBackground = bg;
         spriteManagerBackground.Add(bg);
         Menu.BackgroundChanged += OnGlobalBackgroundChanged;
         galdaRexCookie = new pSprite(SkinManager.LoadCurrentMode("menu24-osu"), FieldTypes.StandardSnapCentre, OriginTypes.Centre, ClockTypes.Game, Vector2.Zero, 0.98f,
@@ -1155,12 +1156,14 @@ internal class GaldaRexClicker : DrawableGameComponent
 
     protected override void Dispose(bool disposing)
     {
-        disposed = true;
         SaveClickData();
-        if (sessionId != null && clicksUpdaterWebClient != null && !clicksUpdaterWebClient.IsBusy)
+        bool endSessionSent = sessionId != null && clicksUpdaterWebClient != null && !clicksUpdaterWebClient.IsBusy;
+        if (endSessionSent)
         {
             SetClicksAsync(endSession: true);
         }
+
+        disposed = true;
 
         try
         {
@@ -1177,7 +1180,7 @@ internal class GaldaRexClicker : DrawableGameComponent
 
             if (clicksUpdaterWebClient != null)
             {
-                if (clicksUpdaterWebClient.IsBusy)
+                if (clicksUpdaterWebClient.IsBusy && !endSessionSent)
                 {
                     clicksUpdaterWebClient.CancelAsync();
                 }
