@@ -90,6 +90,7 @@ namespace osu.GameModes.Play.Rulesets.GaldaRexClicker
 
                 pSprite tempBackground = Menu.MakeBackgroundSprite();
                 tempBackground.StartColour = new Microsoft.Xna.Framework.Graphics.Color(80, 80, 80);
+                localBackground = tempBackground;
                 spriteManager.Add(tempBackground);
             }
             else
@@ -314,8 +315,16 @@ namespace osu.GameModes.Play.Rulesets.GaldaRexClicker
                     return;
                 }
 
-                NotificationManager.ShowMessage(LocalisationManager.GetString(OsuString.GaldaRexClickerLeaderboard_UpdateUsernameSuccess), Microsoft.Xna.Framework.Graphics.Color.Green, TIME_WINDOW);
-                ReloadLeaderboard();
+                GameBase.Scheduler.Add(delegate
+                {
+                    if (disposed)
+                    {
+                        return;
+                    }
+
+                    NotificationManager.ShowMessage(LocalisationManager.GetString(OsuString.GaldaRexClickerLeaderboard_UpdateUsernameSuccess), Microsoft.Xna.Framework.Graphics.Color.Green, TIME_WINDOW);
+                    ReloadLeaderboard();
+                });
             };
 
             NameValueCollection data = new NameValueCollection
