@@ -248,6 +248,10 @@ namespace osu.GameModes.Play.Rulesets.GaldaRexClicker
                         }
                         FloppyBordUnlockedHats[0] |= 0b_00000001; // first hat always unlocked
                     }
+                    else
+                    {
+                        FloppyBordUnlockedHats = new byte[] { 0b_00000001 }; // first hat always unlocked
+                    }
                 }
                 return true;
             }
