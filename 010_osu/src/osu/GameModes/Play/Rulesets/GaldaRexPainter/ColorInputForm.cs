@@ -1154,7 +1154,7 @@ namespace osu.GameModes.Play.Rulesets.GaldaRexPainter
 
             // Fallback: WinForms-level colors
             Color named = Color.FromName(name.Trim());
-            if (named.IsKnownColor || named.IsNamedColor)
+            if (named.IsKnownColor)
             {
                 gdi = named;
                 return true;
@@ -1163,7 +1163,7 @@ namespace osu.GameModes.Play.Rulesets.GaldaRexPainter
             // This second lookup gives spaced or hyphenated input a match against System.Drawing
             // names.
             named = Color.FromName(key);
-            if (named.IsKnownColor || named.IsNamedColor)
+            if (named.IsKnownColor)
             {
                 gdi = named;
                 return true;
