@@ -129,8 +129,10 @@ namespace osu.GameModes.Play.Rulesets.GaldaRexPainter
                 };
                 bgSpriteManager.Add(bgTint);
 
+                Menu.BackgroundChanged -= OnGlobalBackgroundChanged;
                 Menu.BackgroundChanged += OnGlobalBackgroundChanged;
                 pSprite globalBg = Menu.MakeBackgroundSprite();
+                localBackground = globalBg;
                 bgSpriteManager.Add(globalBg);
             }
 
@@ -550,6 +552,7 @@ namespace osu.GameModes.Play.Rulesets.GaldaRexPainter
             var exportSizeText = new pText("Export size", ZOOM_MAX, new Vector2(midX - 2, baseY - 17), 0.71f, true, Color.White);
             uiSpriteManager.Add(exportSizeText);
 
+            try { _exportSizeDropdown?.Dispose(); } catch { }
             _exportSizeDropdown = DropdownFactory.Create(
                 DropdownStyle.ClassicPreferred,
                 uiSpriteManager,
@@ -582,6 +585,7 @@ namespace osu.GameModes.Play.Rulesets.GaldaRexPainter
             var exportFormatText = new pText("Format", ZOOM_MAX, new Vector2(midX - 2, baseY - 17), 0.71f, true, Color.White);
             uiSpriteManager.Add(exportFormatText);
 
+            try { _exportFormatDropdown?.Dispose(); } catch { }
             _exportFormatDropdown = DropdownFactory.Create(
                 DropdownStyle.ClassicPreferred,
                 uiSpriteManager,
@@ -800,6 +804,7 @@ namespace osu.GameModes.Play.Rulesets.GaldaRexPainter
 
             // ---------- Row: Zoom dropdown ----------
 
+            try { _zoomDropdown?.Dispose(); } catch { }
             _zoomDropdown = DropdownFactory.Create(
                 DropdownStyle.ClassicPreferred,
                 uiSpriteManager,
