@@ -532,8 +532,13 @@ namespace osu.GameModes.Play.Rulesets.GaldaRexPainter
                     int last;
                     // With four parts the first is alpha, so "128,255,0,0" gives A=128, R=255,
                     // G=0, B=0; with three parts alpha is 255.
-                    if (parts.Length == 4 && int.TryParse(parts[3], NumberStyles.Integer, CultureInfo.InvariantCulture, out last))
+                    if (parts.Length == 4)
                     {
+                        if (!int.TryParse(parts[3], NumberStyles.Integer, CultureInfo.InvariantCulture, out last))
+                        {
+                            return false;
+                        }
+
                         a = r;
                         R = g;
                         G = b;
