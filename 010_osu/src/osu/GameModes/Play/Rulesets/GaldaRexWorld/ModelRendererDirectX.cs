@@ -189,7 +189,11 @@ namespace osu.GameModes.Play.Rulesets.GaldaRexWorld
             FillMode    oldFill  = dev.RenderState.FillMode;
             bool        oldDepth = dev.RenderState.DepthBufferEnable;
             bool        oldBlend = dev.RenderState.AlphaBlendEnable;
-            SamplerState oldS0   = dev.SamplerStates[0];
+            TextureAddressMode oldS0AddressU  = dev.SamplerStates[0].AddressU;
+            TextureAddressMode oldS0AddressV  = dev.SamplerStates[0].AddressV;
+            TextureFilter      oldS0MagFilter = dev.SamplerStates[0].MagFilter;
+            TextureFilter      oldS0MinFilter = dev.SamplerStates[0].MinFilter;
+            TextureFilter      oldS0MipFilter = dev.SamplerStates[0].MipFilter;
 
             // ---- Render states ----
             dev.RenderState.AlphaBlendEnable       = false;
@@ -295,11 +299,11 @@ namespace osu.GameModes.Play.Rulesets.GaldaRexWorld
             dev.RenderState.FillMode             = oldFill;
             dev.RenderState.DepthBufferEnable    = oldDepth;
             dev.RenderState.AlphaBlendEnable     = oldBlend;
-            dev.SamplerStates[0].AddressU        = oldS0.AddressU;
-            dev.SamplerStates[0].AddressV        = oldS0.AddressV;
-            dev.SamplerStates[0].MagFilter       = oldS0.MagFilter;
-            dev.SamplerStates[0].MinFilter       = oldS0.MinFilter;
-            dev.SamplerStates[0].MipFilter       = oldS0.MipFilter;
+            dev.SamplerStates[0].AddressU        = oldS0AddressU;
+            dev.SamplerStates[0].AddressV        = oldS0AddressV;
+            dev.SamplerStates[0].MagFilter       = oldS0MagFilter;
+            dev.SamplerStates[0].MinFilter       = oldS0MinFilter;
+            dev.SamplerStates[0].MipFilter       = oldS0MipFilter;
         }
 
         // ----------------------------------------------------------------
