@@ -342,6 +342,7 @@ namespace osu.GameModes.Play.Rulesets.GaldaRexWorld
 
         private static void DrawAxisGizmo(float s)
         {
+            bool wasTexturing = GlControl.Texturing;
             GlControl.Texturing = false;
             GL.Begin(PrimitiveType.Lines);
             GL.Color4(1f, 0f, 0f, 1f); GL.Vertex3(0, 0, 0); GL.Vertex3(s, 0f, 0f);    // +X red
@@ -349,7 +350,7 @@ namespace osu.GameModes.Play.Rulesets.GaldaRexWorld
             GL.Color4(0f, 0f, 1f, 1f); GL.Vertex3(0, 0, 0); GL.Vertex3(0f, 0f, s);    // +Z blue
             GL.End();
 
-            GlControl.Texturing = true;
+            GlControl.Texturing = wasTexturing;
             GL.Color4(1f, 1f, 1f, 1f);
         }
 
