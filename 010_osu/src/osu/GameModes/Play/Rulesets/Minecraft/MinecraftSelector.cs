@@ -168,6 +168,7 @@ namespace osu.GameModes.Play.Rulesets.Minecraft
 
                 pSprite fgTemp = Menu.MakeBackgroundSprite();
                 fgTemp.StartColour = new Color(80, 80, 80);
+                localBackground = fgTemp;
                 return fgTemp;
             }
             pTexture _background = SkinManager.Load(@"special-background", SkinSource.All);
@@ -192,7 +193,7 @@ namespace osu.GameModes.Play.Rulesets.Minecraft
 
         void classicSharp_OnHover(object sender, EventArgs e)
         {
-            spriteManagerBg.GetTagged("glow").ForEach(p =>
+            spriteManagerModes.SpriteManager.GetTagged("glow").ForEach(p =>
             {
                 if (p.IsVisible)
                     p.MoveTo(classicSharp.CurrentPosition, 4000, EasingTypes.In);
@@ -203,7 +204,7 @@ namespace osu.GameModes.Play.Rulesets.Minecraft
 
         void betaSharp_OnHover(object sender, EventArgs e)
         {
-            spriteManagerBg.GetTagged("glow").ForEach(p =>
+            spriteManagerModes.SpriteManager.GetTagged("glow").ForEach(p =>
             {
                 if (p.IsVisible)
                     p.MoveTo(betaSharp.CurrentPosition, 4000, EasingTypes.In);
