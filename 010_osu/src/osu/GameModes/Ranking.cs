@@ -144,7 +144,7 @@ namespace osu.GameModes.Ranking
                 if (i <= 4000 || drawingGraph)
                 {
                     drawList.Clear();
-                    double length = graphLength * Math.Min(4000f, i / 4000f);
+                    double length = graphLength * Math.Max(0f, Math.Min(1f, i / 4000f));
 
                     int index = 0;
                     do
