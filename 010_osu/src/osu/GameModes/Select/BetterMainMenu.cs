@@ -68,13 +68,13 @@ namespace osu.GameModes.Select
         {
             if (BeatmapManager.Beatmaps.Count > 0)
             {
-                Beatmap b = BeatmapManager.Beatmaps[RNG.Next(0, BeatmapManager.Beatmaps.Count - 1)];
+                Beatmap b = BeatmapManager.Beatmaps[RNG.Next(0, BeatmapManager.Beatmaps.Count)];
 
                 int retries = 0;
                 if (BeatmapManager.Current != null)
                     while (b.SortTitle == BeatmapManager.Current.SortTitle || !b.AudioPresent)
                     {
-                        b = BeatmapManager.Beatmaps[RNG.Next(0, BeatmapManager.Beatmaps.Count - 1)];
+                        b = BeatmapManager.Beatmaps[RNG.Next(0, BeatmapManager.Beatmaps.Count)];
                         if (retries++ > 5) break; //dont get caught in a loop if there *are* no other maps with audio.
                     }
 
