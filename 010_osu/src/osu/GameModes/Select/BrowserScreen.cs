@@ -135,8 +135,8 @@ namespace osu.GameModes.Select
 
         private void PopupButton_OnClick(object sender, EventArgs e)
         {
-            BrowserPopup popup = new BrowserPopup(GetSelectedQuickLinkUrl());
-            popup.ShowDialog();
+            using (BrowserPopup popup = new BrowserPopup(GetSelectedQuickLinkUrl()))
+                popup.ShowDialog();
         }
 
         private void quickLink_OnSelect(object sender, EventArgs e)
