@@ -165,6 +165,11 @@ namespace osu.GameModes.Select
         {
             _beatmapMaxCombo = Math.Max(0, maxCombo);
             InitializeComponent();
+            Disposed += (s, e) =>
+            {
+                RosuStarRatingCalculator.FreeDifficultyAttrs(_attrs);
+                _attrs = IntPtr.Zero;
+            };
             CustomizeFormAppearance();
 
             switch (currentMode)
@@ -353,17 +358,17 @@ namespace osu.GameModes.Select
 
         private void buttonTaiko_Click(object sender, EventArgs e)
         {
-            ShowTaikoCalculator(false, false, false, false, false, false, false, 0, 0, 0, 0);
+            ShowTaikoCalculator(false, false, false, false, false, false, false, _beatmapMaxCombo, 0, 0, 0);
         }
 
         private void buttonCtB_Click(object sender, EventArgs e)
         {
-            ShowCtBCalculator(false, false, 0, 0, 0, 0);
+            ShowCtBCalculator(false, false, _beatmapMaxCombo, 0, 0, 0);
         }
 
         private void buttonMania_Click(object sender, EventArgs e)
         {
-            ShowManiaCalculator(false, false, 0, 0);
+            ShowManiaCalculator(false, false, _beatmapMaxCombo, 0);
         }
 
         private void ShowCtBCalculator(bool hd, bool fl, int maxCombo, double starRating, double od, double ar)
@@ -626,7 +631,9 @@ namespace osu.GameModes.Select
                 //   acc = (2*n300 + n100) / (2 * hitObjects)
                 // => n100 ≈ 2*hitObjects*(1-acc), clamp to [0..hitObjects]
                 double accF = accuracy / 100.0;
-                uint n100 = (uint)Math.Round(Math.Max(0.0, Math.Min((double)hitObjects, 2.0 * hitObjects * (1.0 - accF))));
+                uint n100 = checkBoxTaikoSpecify100Count.Checked
+                    ? (uint)Math.Min(Math.Max(0, int.Parse(textBoxTaiko100Count.Text)), (int)hitObjects)
+                    : (uint)Math.Round(Math.Max(0.0, Math.Min((double)hitObjects, 2.0 * hitObjects * (1.0 - accF))));
                 uint n300 = hitObjects - n100;
 
                 double pp = RosuStarRatingCalculator.CalcPPFromAttrs(
