@@ -338,12 +338,14 @@ namespace osu.GameModes.Select
             ex =>
             {
                 NotificationManager.ShowMessage("Failed to load set metadata: " + ex.Message, Color.Red, 4000);
+                StartNominationLoad(firstResponse.SetId);
             });
         }
 
         private void FirstLookupError(Exception ex)
         {
             NotificationManager.ShowMessage("Failed to lookup first beatmap: " + ex.Message, Color.Red, 4000);
+            StartBeatmapStatusLoad();
         }
 
         private void StartNominationLoad(int setId)
@@ -433,7 +435,12 @@ namespace osu.GameModes.Select
 
             // determine what to display based on the counted statuses
             string str;
-            if (Total == Ranked)
+            if (Total == 0)
+            {
+                str = @"Failed to load the status of this Beatmap Set!";
+                BeatmapStats.TextColour = Color.Red;
+            }
+            else if (Total == Ranked)
             {
                 str = @"This Beatmap Set is Ranked!";
                 BeatmapStats.TextColour = Color.LightGreen;
@@ -605,6 +612,11 @@ namespace osu.GameModes.Select
             }
             catch (WebException webex)
             {
+                if (webex.Response == null)
+                {
+                    NotificationManager.ShowMessage(webex.Message, Color.Red, 5000);
+                    return;
+                }
                 //massive hack, pls remove if u want
                 using (StreamReader rdr = new StreamReader(webex.Response.GetResponseStream()))
                 {
@@ -634,6 +646,11 @@ namespace osu.GameModes.Select
             }
             catch (WebException webex)
             {
+                if (webex.Response == null)
+                {
+                    NotificationManager.ShowMessage(webex.Message, Color.Red, 5000);
+                    return;
+                }
                 //massive hack, pls remove if u want
                 using (StreamReader rdr = new StreamReader(webex.Response.GetResponseStream()))
                 {
@@ -662,6 +679,11 @@ namespace osu.GameModes.Select
             }
             catch (WebException webex)
             {
+                if (webex.Response == null)
+                {
+                    NotificationManager.ShowMessage(webex.Message, Color.Red, 5000);
+                    return;
+                }
                 //massive hack, pls remove if u want
                 using (StreamReader rdr = new StreamReader(webex.Response.GetResponseStream()))
                 {
@@ -691,6 +713,11 @@ namespace osu.GameModes.Select
             }
             catch (WebException webex)
             {
+                if (webex.Response == null)
+                {
+                    NotificationManager.ShowMessage(webex.Message, Color.Red, 5000);
+                    return;
+                }
                 //massive hack, pls remove if u want
                 using (StreamReader rdr = new StreamReader(webex.Response.GetResponseStream()))
                 {
@@ -723,6 +750,11 @@ namespace osu.GameModes.Select
 
             catch (WebException webex)
             {
+                if (webex.Response == null)
+                {
+                    NotificationManager.ShowMessage(webex.Message, Color.Red, 5000);
+                    return;
+                }
                 //massive hack, pls remove if u want
                 using (Stream stream = webex.Response.GetResponseStream())
                 {
@@ -773,6 +805,11 @@ namespace osu.GameModes.Select
             }
             catch (WebException webex)
             {
+                if (webex.Response == null)
+                {
+                    NotificationManager.ShowMessage(webex.Message, Color.Red, 5000);
+                    return;
+                }
                 using (Stream stream = webex.Response.GetResponseStream())
                 using (StreamReader rdr = new StreamReader(stream))
                 using (JsonTextReader jsonReader = new JsonTextReader(rdr))
@@ -889,6 +926,9 @@ namespace osu.GameModes.Select
 
                 Total++;
             }
+
+            foreach (Action a in uiActions)
+                a();
 
             // show ui stuff
             FinalizeStatusUI();
