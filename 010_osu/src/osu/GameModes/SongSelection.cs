@@ -67,6 +67,7 @@ namespace osu.GameModes
         TreeSortMode loadedMode = TreeSortMode.None;
 
         string newBeatmapName;
+        Beatmap updatingBeatmap;
         bool newFiles;
         bool OnlineScoreDisplay;
         bool OnlineScoresPending;
@@ -416,7 +417,7 @@ namespace osu.GameModes
             if (hoverIndex >= 0)
             {
                 int selectedIndex = hoverIndex;
-                for (int i = selectedIndex; i > 0; i--)
+                for (int i = selectedIndex; i >= 0; i--)
                 {
                     if (BeatmapTreeManager.MenuItems[i].Level == 0)
                     {
@@ -939,7 +940,7 @@ namespace osu.GameModes
 
             rouletteActive = true;
             s_Osu2.IsClickable = false;
-            hoverIndex = GameBase.random.Next(0, BeatmapTreeManager.MenuItems.Count - 1);
+            hoverIndex = GameBase.random.Next(0, BeatmapTreeManager.MenuItems.Count);
         }
 
         internal static void Refresh()
@@ -1031,7 +1032,16 @@ namespace osu.GameModes
                 AudioEngine.LoadAndPreviewMp3(BeatmapManager.Current.AudioFilename, true);
             }
 
-            if (keyCache > 0 && keyCache == 0) HoverLoad();
+            if (keyCache > 0)
+            {
+                keyCache -= (int)GameBase.ElapsedMilliseconds;
+                if (keyCache <= 0)
+                {
+                    keyCache = 0;
+                    hoverIndex = keyHoverIndex;
+                    HoverLoad();
+                }
+            }
 
             if (rouletteActive)
             {
@@ -1495,6 +1505,7 @@ namespace osu.GameModes
                 Transformation t2 = new Transformation(TransformationType.Scale, 1F, 0.8F, GameBase.Time,
                                                           GameBase.Time + 500);
                 t2.Easing = EasingTypes.In;
+                rankedHeart.Transformations.Add(t2);
             }
         }
 
@@ -1842,6 +1853,7 @@ namespace osu.GameModes
                     string file = BeatmapManager.Current.Filename + "_";
 
                     newBeatmapName = file;
+                    updatingBeatmap = BeatmapManager.Current;
                     FileRequest fnr =
                         new FileRequest(BeatmapManager.Current.Filename + "_",
                                         "http://beatmaps.example/web/maps/" +
@@ -1862,12 +1874,12 @@ namespace osu.GameModes
                 File.Delete(newBeatmapName.Trim('_'));
                 File.Move(newBeatmapName, newBeatmapName.Trim('_'));
 
-                string oldChecksum = BeatmapManager.Current.BeatmapChecksum;
-                bool favA = GameBase.FavouritesA.Contains(BeatmapManager.Current.BeatmapChecksum), favB = GameBase.FavouritesB.Contains(BeatmapManager.Current.BeatmapChecksum);
-                BeatmapManager.ProcessHeaders(BeatmapManager.Current);
+                string oldChecksum = updatingBeatmap.BeatmapChecksum;
+                bool favA = GameBase.FavouritesA.Contains(updatingBeatmap.BeatmapChecksum), favB = GameBase.FavouritesB.Contains(updatingBeatmap.BeatmapChecksum);
+                BeatmapManager.ProcessHeaders(updatingBeatmap);
 
-                if (favA) { GameBase.FavouritesA.Remove(oldChecksum); GameBase.FavouritesA.Add(BeatmapManager.Current.BeatmapChecksum); }
-                if (favB) { GameBase.FavouritesB.Remove(oldChecksum); GameBase.FavouritesB.Add(BeatmapManager.Current.BeatmapChecksum); }
+                if (favA) { GameBase.FavouritesA.Remove(oldChecksum); GameBase.FavouritesA.Add(updatingBeatmap.BeatmapChecksum); }
+                if (favB) { GameBase.FavouritesB.Remove(oldChecksum); GameBase.FavouritesB.Add(updatingBeatmap.BeatmapChecksum); }
 
                 RefreshScores();
             }
