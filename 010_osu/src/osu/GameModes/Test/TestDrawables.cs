@@ -22,6 +22,7 @@ public class TestDrawables : DrawableGameComponent
 
     protected override void Dispose(bool disposing)
     {
+        KeyboardHandler.OnKeyPressed -= KeyboardHandler_OnKeyPressed;
         GameBase.Instance.Root.Remove(_drawable);
         base.Dispose(disposing);
     }
