@@ -48,7 +48,11 @@ namespace osu.GameplayElements.Beatmaps
                     break;
             }
 
-            if (dispose) HitObjectManager.Dispose();
+            if (dispose)
+            {
+                HitObjectManager.Dispose();
+                HitObjectManager = null;
+            }
 
             return returnDifficulty;
         }
