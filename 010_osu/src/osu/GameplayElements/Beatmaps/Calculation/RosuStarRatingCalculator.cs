@@ -87,8 +87,10 @@ namespace osu.GameplayElements.Beatmaps.Calculation
                         map = rosu_pp_parse(pBytes, bytes.Length);
                     }
 
+                    if (map == IntPtr.Zero) continue;
+
                     // Convert to the target mode
-                    rosu_pp_convert(map, (byte)m, 0);
+                    if (!rosu_pp_convert(map, (byte)m, 0)) continue;
 
                     DebugStarRatingLog($"Calculating stars for map in mode {mode}");
                     var relevantMods = GetRelevantMods(mode);
