@@ -33,7 +33,7 @@ namespace osu.GameplayElements.Beatmaps.Calculation
             PowerLineStatus powerMode = Environment.OSVersion.Platform == PlatformID.Win32NT ? SystemInformation.PowerStatus.PowerLineStatus : PowerLineStatus.Unknown;
             UsingBatteryPower = powerMode == PowerLineStatus.Offline;
             if(UsingBatteryPower)
-                MaxJobCount /= 2; //Real senpai will run it on high performance anyway
+                MaxJobCount = Math.Max(1, MaxJobCount / 2); //Real senpai will run it on high performance anyway
 
             Pool.MaxThreads = MaxJobCount;
 
