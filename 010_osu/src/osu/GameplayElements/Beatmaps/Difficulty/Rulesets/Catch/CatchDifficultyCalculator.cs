@@ -66,7 +66,7 @@ namespace osu.GameplayElements.Beatmaps.Difficulty.Rulesets.Catch
                 categoryDifficulty.Add("Star Rating", attributes.StarRating.ToString(@"0.00", GameBase.nfi));
                 double Preempt = HitObjectManager.PreEmpt / TimeRate;
                 double CS = Preempt > 1200 ? (-(Preempt - 1800)) / 120 : -(Preempt - 1200) / 150 + 5;
-                categoryDifficulty.Add("Circle Size", CS.ToString(@"0.00", GameBase.nfi));
+                categoryDifficulty.Add("Approach Rate", CS.ToString(@"0.00", GameBase.nfi));
                 categoryDifficulty.Add("Hit Objects", HitObjects.Count.ToString(GameBase.nfi));
             }
 
