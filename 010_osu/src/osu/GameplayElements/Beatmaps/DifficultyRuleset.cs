@@ -76,24 +76,27 @@ namespace osu.GameplayElements.Beatmaps
             }
 
 
-            if (beatmap.DifficultySliderMultiplier * msPerBeat > minimumSliderVeocity)
+            if (beatmap.DifficultySliderMultiplier / msPerBeat > minimumSliderVeocity)
             {
                 if (!bsc.CollectReports)
                     return true;
 
-                bsc.Reports.Add(new AIReportDifficulty(Difficulty, string.Format("Slider Velocity multiplier {0} is greater than {1}.", beatmap.DifficultySliderMultiplier, System.Math.Round(minimumSliderVeocity / msPerBeat, 2))));
+                bsc.Reports.Add(new AIReportDifficulty(Difficulty, string.Format("Slider Velocity multiplier {0} is greater than {1}.", beatmap.DifficultySliderMultiplier, System.Math.Round(minimumSliderVeocity * msPerBeat, 2))));
                 insane = true;
             }
             else
             {
-                ControlPoint test = AudioEngine.ControlPoints.Find(c => c.bpmMultiplier > 0);
+                ControlPoint test = null;
+                foreach (ControlPoint c in AudioEngine.ControlPoints)
+                    if (c.bpmMultiplier > 0 && (test == null || c.bpmMultiplier < test.bpmMultiplier))
+                        test = c;
 
-                if (test != null && beatmap.DifficultySliderMultiplier * msPerBeat * test.bpmMultiplier > minimumSliderVeocity)
+                if (test != null && beatmap.DifficultySliderMultiplier / msPerBeat / test.bpmMultiplier > minimumSliderVeocity)
                 {
                     if (!bsc.CollectReports)
                         return true;
 
-                    bsc.Reports.Add(new AIReportDifficulty(Difficulty, string.Format("Slider Velocity multiplier {0} is greater than {1} during inheriting section ({2}x).", beatmap.DifficultySliderMultiplier, System.Math.Round(minimumSliderVeocity / msPerBeat, 2), test.bpmMultiplier)));
+                    bsc.Reports.Add(new AIReportDifficulty(Difficulty, string.Format("Slider Velocity multiplier {0} is greater than {1} during inheriting section ({2}x).", beatmap.DifficultySliderMultiplier, System.Math.Round(minimumSliderVeocity * msPerBeat * test.bpmMultiplier, 2), test.bpmMultiplier)));
                     insane = true;
                 }
             }
