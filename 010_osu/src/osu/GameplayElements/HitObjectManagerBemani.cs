@@ -189,7 +189,7 @@ internal class HitObjectManagerBemani : HitObjectManager
 
     protected virtual void SpecialPosAdjust(HitCircleBemani h)
     {
-        if (ModManager.CheckActive(Player.currentScore.enabledMods, osu_common.Mods.Random))
+        if (Player.currentScore != null && ModManager.CheckActive(Player.currentScore.enabledMods, osu_common.Mods.Random))
         {
             h.SetColumn(randomIndex[h.Column]);
         }
