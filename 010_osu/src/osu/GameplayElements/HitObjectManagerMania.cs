@@ -183,7 +183,7 @@ namespace osu.GameplayElements
                 HitWindow200 = VariablesCalcu(MapDifficultyRange(Beatmap.DifficultyOverall, 97, 82, 67));
                 HitWindow100 = VariablesCalcu(MapDifficultyRange(Beatmap.DifficultyOverall, 127, 112, 97));
                 HitWindow50 = VariablesCalcu(MapDifficultyRange(Beatmap.DifficultyOverall, 151, 136, 121));
-                hitWindowEarly = (int)MapDifficultyRange(Beatmap.DifficultyOverall, 188, 173, 158);
+                hitWindowEarly = VariablesCalcu(MapDifficultyRange(Beatmap.DifficultyOverall, 188, 173, 158));
                 return;
             }
 
@@ -354,7 +354,13 @@ namespace osu.GameplayElements
             List<ControlPoint> controlPoints = (Beatmap.PlayMode != PlayModes.OsuMania) ? Beatmap.TimingPoints : Beatmap.ControlPoints;
 
             if (controlPoints.Count == 0 || hitObjects.Count == 0)
+            {
+                foreach (StageMania stage in ManiaStage)
+                    stage.SpriteManagerNotes.ForwardPlayOptimisedAdd = false;
+                if (pausedAudio)
+                    AudioEngine.TogglePause();
                 return;
+            }
 
             speedChanges = new List<ControlPoint>();
             timingChanges = new List<ControlPoint>();
