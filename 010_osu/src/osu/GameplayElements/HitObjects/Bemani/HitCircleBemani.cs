@@ -89,7 +89,6 @@ namespace osu.GameplayElements.HitObjects.Bemani
         internal virtual void PlaySoundOnly()
         {
             if (Player.IgnoreSample) return;
-            HitObjectManager.OnHitSound(SoundType);
             ControlPoint controlPointAtBin = AudioEngine.controlPointAtBin(StartTime + 2);
             if (controlPointAtBin == null) return;
             int volume = SampleVolume != 0 ? SampleVolume : controlPointAtBin.volume;
