@@ -219,7 +219,7 @@ namespace osu.GameplayElements.HitObjects.Bemani
                 hitValue = IncreaseScoreType.BemaniHit100;
             else
                 hitValue = IncreaseScoreType.BemaniHit50;
-            if ((int)hitValue >= (int)IncreaseScoreType.BemaniHit50 && hasHoldBreak)
+            if ((int)hitValue > (int)IncreaseScoreType.BemaniHit200 && hasHoldBreak)
                 hitValue = IncreaseScoreType.BemaniHit200;
 
             if ((int)hitValue > (int)IncreaseScoreType.ComboAddition)
