@@ -69,7 +69,7 @@ namespace osu.GameplayElements.HitObjects.Bemani
         {
             int col = HitFactoryBemani.random.Next(start, ConfigMania.Column);
 
-            if (((int)convertType & 2) > 0)
+            if (((int)convertType & 2) > 0 && System.Array.IndexOf(lastRow, false, start, ConfigMania.Column - start) >= 0)
                 while (lastRow[col])
                     col = HitFactoryBemani.random.Next(start, ConfigMania.Column);
 
