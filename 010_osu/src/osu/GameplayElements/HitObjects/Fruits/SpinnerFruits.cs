@@ -25,6 +25,7 @@ namespace osu.GameplayElements.HitObjects.Fruits
                 Fruits.Add(hitCircleFruit);
                 newCombo = false;
                 i++;
+                if (count <= 0) break;
             }
         }
     }
