@@ -98,7 +98,7 @@ namespace osu.GameplayElements.HitObjects.Mania
             Random r = (hitObjectManager.hitFactory as HitFactoryMania).random;
             int column = r.Next(start, hitObjectManager.ManiaStage.Columns.Count);
 
-            if ((convertType & ManiaConvertType.ForceNotStack) > 0)
+            if ((convertType & ManiaConvertType.ForceNotStack) > 0 && Array.IndexOf(lastRow, false, start) >= 0)
             {
                 while (lastRow[column])
                     column = r.Next(start, hitObjectManager.ManiaStage.Columns.Count);
