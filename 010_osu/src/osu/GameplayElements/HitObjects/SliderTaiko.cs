@@ -81,7 +81,7 @@ namespace osu.GameplayElements.HitObjects
 
                 if (Colour != newColour)
                 {
-                    sliderStartCircle.SetColour(Colour);
+                    sliderStartCircle.SetColour(newColour);
 
                     Colour = newColour;
 
