@@ -48,7 +48,7 @@ namespace osu.Graphics.DirectX11
                 if (data.Stride >= 0)
                     src = new IntPtr(data.Scan0.ToInt64() + y * data.Stride);
                 else
-                    src = new IntPtr(data.Scan0.ToInt64() + (height - 1 - y) * (-data.Stride));
+                    src = new IntPtr(data.Scan0.ToInt64() + (long)y * data.Stride);
 
                 Marshal.Copy(src, pixels, y * width * 4, width * 4);
             }
@@ -205,6 +205,7 @@ namespace osu.Graphics.DirectX11
             if (x < 0 || y < 0 || x >= Width || y >= Height)
                 return;
 
+            int srcRowSize = width * 4;
             width = Math.Min(width, Width - x);
             height = Math.Min(height, Height - y);
 
@@ -216,7 +217,7 @@ namespace osu.Graphics.DirectX11
 
             for (int row = 0; row < height; row++)
             {
-                int src = startIndex + row * rowSize;
+                int src = startIndex + row * srcRowSize;
                 int dst = ((y + row) * Width + x) * 4;
 
                 if (src < 0 || src + rowSize > data.Length || dst + rowSize > pixelsBgra.Length)
@@ -231,19 +232,20 @@ namespace osu.Graphics.DirectX11
                 return;
             }
 
-            GCHandle handle = GCHandle.Alloc(data, GCHandleType.Pinned);
+            GCHandle handle = GCHandle.Alloc(pixelsBgra, GCHandleType.Pinned);
 
             try
             {
+                int offset = (y * Width + x) * 4;
                 IntPtr basePtr = handle.AddrOfPinnedObject();
                 IntPtr ptr = IntPtr.Size == 8
-                    ? new IntPtr(basePtr.ToInt64() + startIndex)
-                    : new IntPtr(basePtr.ToInt32() + startIndex);
+                    ? new IntPtr(basePtr.ToInt64() + offset)
+                    : new IntPtr(basePtr.ToInt32() + offset);
 
                 SharpDX.DataBox box = new SharpDX.DataBox(
                     ptr,
-                    rowSize,
-                    rowSize * height);
+                    Width * 4,
+                    Width * 4 * height);
 
                 ResourceRegion region = new ResourceRegion
                 {
