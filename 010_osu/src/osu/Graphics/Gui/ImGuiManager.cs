@@ -54,13 +54,20 @@ namespace osu.Graphics.Gui
                 {
                     if (callback != null && _imguiRenderCallbacks.Contains(callback))
                     {
-                        callback();
+                        try
+                        {
+                            callback();
+                        }
+                        catch (Exception e)
+                        {
+                            System.Diagnostics.Debug.WriteLine(e.ToString());
+                        }
                     }
                 }
             }
-            catch (Exception)
+            catch (Exception e)
             {
-               
+                System.Diagnostics.Debug.WriteLine(e.ToString());
             }
             finally
             {
