@@ -34,7 +34,8 @@ public struct SDFTrailVertex : IEquatable<SDFTrailVertex>
         return Position.Equals(other.Position)
             && TexturePosition.Equals(other.TexturePosition)
             && Colour.Equals(other.Colour)
-            && Time.Equals(other.Time);
+            && Time.Equals(other.Time)
+            && Extent.Equals(other.Extent);
     }
 
     public static void Bind()
