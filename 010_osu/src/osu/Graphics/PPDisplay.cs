@@ -119,6 +119,7 @@ namespace osu.Graphics
             {
                 lastPosition = newPosition;
                 CreatePPText();
+                ppText.Text = ((int)Math.Round(displayPP)).ToString() + "pp";
             }
         }
 
@@ -166,8 +167,8 @@ namespace osu.Graphics
                 ppText.Text = ppTextValue;
             }
 
-            // Runs after the text update, so a corner change recreates the sprite showing "0pp"
-            // until the next value change.
+            // Runs after the text update; a corner change recreates the sprite showing the
+            // current displayed value.
             UpdatePosition();
         }
 
