@@ -371,10 +371,11 @@ namespace osu.Graphics.Renderers
             if (_disabled)
                 return;
 
-            bool isFallback = ConfigManager.sUseCrossMenuBarRendererD3DFallback == CrossMenuBarRendererD3DFallback.True;
+            bool useFallback = ConfigManager.sUseCrossMenuBarRendererD3DFallback == CrossMenuBarRendererD3DFallback.True;
 
-            Effect fx = isFallback ? (_xmbFallback ?? _xmbEffect)
+            Effect fx = useFallback ? (_xmbFallback ?? _xmbEffect)
                                    : (_xmbEffect ?? _xmbFallback);
+            bool isFallback = ReferenceEquals(fx, _xmbFallback);
 
             if (fx == null)
             {
@@ -430,6 +431,7 @@ namespace osu.Graphics.Renderers
         private static int  uResolution, uTime, uTopColor, uBottomColor, uWidthFactor;
         private static bool shaderReady;
         private static bool _glColoursPrimed;
+        private static bool _glShaderFailed;
 
         private static void InitializeOpenGL()
         {
@@ -530,7 +532,12 @@ void main()
             int status;
             GL.GetProgram(prog, GetProgramParameterName.LinkStatus, out status);
             if (status == 0)
-                throw new exception("Link failed: " + GL.GetProgramInfoLog(prog));
+            {
+                string log = GL.GetProgramInfoLog(prog);
+                DisposeGl();
+                _glShaderFailed = true;
+                throw new exception("Link failed: " + log);
+            }
 
             uResolution  = GL.GetUniformLocation(prog, "uResolution");
             uTime        = GL.GetUniformLocation(prog, "uTime");
@@ -606,7 +613,7 @@ void main()
                 _glColoursPrimed = true;
             }
 
-            if (!shaderReady && GlControl.SupportsGLSL)
+            if (!shaderReady && !_glShaderFailed && GlControl.SupportsGLSL)
                 EnsureGlShader();
 
             if (shaderReady)
