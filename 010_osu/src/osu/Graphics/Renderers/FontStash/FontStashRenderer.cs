@@ -20,7 +20,7 @@ public class FontStashRenderer : IZallevanFontStashRenderer, IFontStashRenderer2
     {
         Position = new Vector2(fontStash.Position.X, fontStash.Position.Y),
         TexturePosition = new Vector2(fontStash.TextureCoordinate.X, fontStash.TextureCoordinate.Y),
-        Colour = new Color(fontStash.Color.R, fontStash.Color.G, fontStash.Color.B)
+        Colour = new Color(fontStash.Color.R, fontStash.Color.G, fontStash.Color.B, fontStash.Color.A)
     };
 
     public void DrawQuad(object texture,
@@ -42,11 +42,11 @@ public class FontStashRenderer : IZallevanFontStashRenderer, IFontStashRenderer2
         batch ??= new QuadBatch<TexturedVertex2d>(64, 512);
 
         batch.ResetCounters();
-        texture?.TextureGl?.Bind();
     }
 
     public void End()
     {
+        texture?.TextureGl?.Bind();
         batch.Draw();
     }
 }
