@@ -102,9 +102,15 @@ namespace osu.Graphics.Renderers {
                 return;
             }
 
-            kawaseDownProgram = CreateProgram(FullscreenVertexSource, KawaseDownFragmentSource);
-            kawaseUpProgram = CreateProgram(FullscreenVertexSource, KawaseUpFragmentSource);
-            textureBlurredProgram = CreateProgram(SpriteVertexSource, TextureBlurredFragmentSource);
+            try {
+                kawaseDownProgram = CreateProgram(FullscreenVertexSource, KawaseDownFragmentSource);
+                kawaseUpProgram = CreateProgram(FullscreenVertexSource, KawaseUpFragmentSource);
+                textureBlurredProgram = CreateProgram(SpriteVertexSource, TextureBlurredFragmentSource);
+            }
+            catch {
+                Dispose();
+                throw;
+            }
 
             kawaseDownHalfPixelLoc = GL.GetUniformLocation(kawaseDownProgram, "m_HalfPixel");
             kawaseDownSamplerLoc = GL.GetUniformLocation(kawaseDownProgram, "m_Sampler");
@@ -135,6 +141,7 @@ namespace osu.Graphics.Renderers {
             GL.DeleteShader(fragmentShader);
 
             if (linkStatus == 0) {
+                GL.DeleteProgram(program);
                 throw new Exception("Frosted slider shader link failed:\n" + log);
             }
 
