@@ -8,6 +8,7 @@
  */
 using System;
 using System.Drawing;
+using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using osu.Configuration;
 using osu.Graphics.OpenGl;
@@ -26,6 +27,9 @@ namespace osu.Graphics.Renderers
         private const uint PFD_SUPPORT_OPENGL = 32;
         private const int PFD_TYPE_RGBA = 0;
         private const int PFD_MAIN_PLANE = 0;
+
+        [DllImport("user32.dll")]
+        private static extern int ReleaseDC(uint hWnd, uint hDC);
 
         /// <summary> 
         /// Required designer variable.
@@ -75,6 +79,12 @@ namespace osu.Graphics.Renderers
                 {
                     WGL.wglDeleteContext(m_uint_RC);
                     m_uint_RC = 0;
+                }
+
+                if (m_uint_DC != 0)
+                {
+                    ReleaseDC(m_uint_HWND, m_uint_DC);
+                    m_uint_DC = 0;
                 }
 
 
