@@ -107,8 +107,9 @@ namespace osu.Graphics.Renderers
                                     if (background.A > 0)
                                         bitmapGraphics.Clear(OsuMathHelper.CConvert(background));
                                     if (background.A > 0 && borderWidth > 0)
-                                        bitmapGraphics.DrawRectangle(new Pen(OsuMathHelper.CConvert(border), borderWidth),
-                                            new Rectangle(borderWidth / 2, borderWidth / 2, width - borderWidth, height - borderWidth));
+                                        using (Pen borderPen = new Pen(OsuMathHelper.CConvert(border), borderWidth))
+                                            bitmapGraphics.DrawRectangle(borderPen,
+                                                new Rectangle(borderWidth / 2, borderWidth / 2, width - borderWidth, height - borderWidth));
 
                                     using (Brush b2 = new SolidBrush(OsuMathHelper.CConvert(color)))
                                     {
