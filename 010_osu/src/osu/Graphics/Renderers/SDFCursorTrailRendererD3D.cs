@@ -338,6 +338,7 @@ namespace osu.Graphics.Renderers
 
             UnhookDevice();
 
+            _deviceResettingOrDisposing = false;
             _hookedDevice = gd;
 
             if (_hookedDevice != null)
