@@ -45,7 +45,10 @@ public static class TextManager
         Type type = RendererTypes.FirstOrDefault(t => t.Name == rendererName);
 
         if (type == null)
+        {
+            InitializeFonts();
             return;
+        }
 
         SetTextRenderer(type);
     }
