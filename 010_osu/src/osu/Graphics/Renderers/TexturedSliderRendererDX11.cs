@@ -486,7 +486,7 @@ namespace osu.Graphics.Renderers
                     new Vector2(0, 0)
                 );
             }
-            vertices[numVertices_quad + MAXRES] = new Dx11Renderer.Dx11PositionNormalTextureVertex(new Vector3(0, 1, 0), new Vector3(0, 0, 1), new Vector2(0, 0));
+            vertices[numVertices_quad + MAXRES + 1] = new Dx11Renderer.Dx11PositionNormalTextureVertex(new Vector3(0, 1, 0), new Vector3(0, 0, 1), new Vector2(0, 0));
             // Triangle i joins the centre with rim slots i + 1 and i + 2. Drawing only the first n
             // triangles therefore fills a wedge of n * 7.5 degrees starting from the -y edge.
             for (int i = 0; i < MAXRES; i++)
