@@ -212,7 +212,9 @@ namespace osu.Graphics.Renderers
             else
             {
                 Color c;
-                if (colour_index >= 0 && colour_index < colours.Count)
+                if (colour_index == -2)
+                    c = tag;
+                else if (colour_index >= 0 && colour_index < colours.Count)
                     c = colours[colour_index];
                 else
                     c = grey;
