@@ -17,7 +17,15 @@ namespace osu.Graphics.Shaders
         public SimpleShader(string vsSrc, string fsSrc)
         {
             vs = Compile(ShaderType.VertexShader, vsSrc);
-            fs = Compile(ShaderType.FragmentShader, fsSrc);
+            try
+            {
+                fs = Compile(ShaderType.FragmentShader, fsSrc);
+            }
+            catch
+            {
+                Cleanup();
+                throw;
+            }
 
             prog = GL.CreateProgram();
             GL.AttachShader(prog, vs);
