@@ -285,7 +285,7 @@ namespace osu.Graphics.Skinning
                 return false;
 
             string partialFlipName = flipName + "WhenUpsideDown" + flipPostfix;
-            flipName = $"{flipName}{flipNumber}WhenUpsideDown{flipPostfix}";
+            flipName = $"{flipName}WhenUpsideDown{flipNumber}{flipPostfix}";
 
             bool? returnBool = flip[flipName];
 
