@@ -94,7 +94,7 @@ public static class SkinScreenshotter
 
                     Directory.CreateDirectory(subFolder);
 
-                    using (Stream fileStream = File.OpenWrite(filePath))
+                    using (Stream fileStream = File.Create(filePath))
                     {
                         stream.CopyTo(fileStream);
 
@@ -142,6 +142,7 @@ public static class SkinScreenshotter
 
         PlayModes oldMode = Player.Mode;
         OsuModes gameMode = GameBase.Mode;
+        Mods oldMods = ModManager.ModStatus;
 
         Player.Mode = PlayModes.OsuStandard;
 
@@ -158,9 +159,9 @@ public static class SkinScreenshotter
         GameBase.Scheduler.Add(() =>
         {
             mods = new ModSelection(ModSelectionType.All);
-            goToDialog(mods);
         }, false);
         waitForFrames(1);
+        goToDialog(mods);
 
         screenshot(folderName, "mods");
         GameBase.Scheduler.Add(() => mods?.Close(false), false);
@@ -232,6 +233,7 @@ public static class SkinScreenshotter
 
         //Change back to default mode & random map
         Player.Mode = oldMode;
+        ModManager.ModStatus = oldMods;
         GameBase.ChangeMode(gameMode, false);
 
         GameBase.Scheduler.AddDelayed(() =>
