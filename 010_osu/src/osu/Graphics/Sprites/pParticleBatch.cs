@@ -36,7 +36,7 @@ namespace osu.Graphics.Sprites
         {
             base.Dispose(isDisposing);
 
-            if (!isDisposing && vertexBuffer != null)
+            if (isDisposing && vertexBuffer != null)
             {
                 vertexBuffer.Dispose();
                 vertexBuffer = null;
@@ -45,7 +45,7 @@ namespace osu.Graphics.Sprites
 
         public override UpdateResult Update()
         {
-            if (getClockTime() - startTime > maxTime)
+            if (getClockTime() - startTime > Duration)
                 AlwaysDraw = false;
             return base.Update();
         }
