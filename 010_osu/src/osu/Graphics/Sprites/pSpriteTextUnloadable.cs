@@ -102,6 +102,8 @@ namespace osu.Graphics.Sprites
             int totalWidth = 0;
             int lineHeight = 0;
             int width = 0;
+            int pendingSpace = 0;
+            List<int> spaceOffsets = new List<int>();
 
             string textStr = Text ?? string.Empty;
 
@@ -113,6 +115,7 @@ namespace osu.Graphics.Sprites
                 if (textStr[i] == ' ')
                 {
                     totalWidth += spaceWidth;
+                    pendingSpace += spaceWidth;
                     continue;
                 }
 
@@ -158,6 +161,8 @@ namespace osu.Graphics.Sprites
                 }
 
                 renderTextures.Add(fontTexture);
+                spaceOffsets.Add(pendingSpace);
+                pendingSpace = 0;
                 if (TextConstantSpacing)
                     renderCoordinates.Add(new Vector2(totalWidth - st, 0));
                 else
@@ -173,6 +178,7 @@ namespace osu.Graphics.Sprites
                 totalWidth = 0;
                 for (int i = 0; i < renderCoordinates.Count; i++)
                 {
+                    totalWidth += spaceOffsets[i];
                     float tempX = renderCoordinates[i].X;
                     if (tempX == 0)
                     {
@@ -185,6 +191,7 @@ namespace osu.Graphics.Sprites
                         totalWidth += (int)tempX - SpacingOverlap;
                     }
                 }
+                totalWidth += pendingSpace;
             }
 
             width = totalWidth;
