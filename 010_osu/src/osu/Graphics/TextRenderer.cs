@@ -51,6 +51,7 @@ namespace osu.Graphics
 
 
             Bitmap b = new Bitmap(iWidth, iHeight, PixelFormat.Format32bppArgb);
+            g.Dispose();
             g = System.Drawing.Graphics.FromImage(b);
 
             g.TextRenderingHint = forceAa ? System.Drawing.Text.TextRenderingHint.AntiAlias : System.Drawing.Text.TextRenderingHint.AntiAliasGridFit;
@@ -63,7 +64,8 @@ namespace osu.Graphics
                 g.Clear(GeneralHelper.CConvert(background));
 
             if (border != Color.TransparentWhite)
-                g.DrawRectangle(new Pen(GeneralHelper.CConvert(border), borderWidth), new Rectangle(0, 0, iWidth - borderWidth, iHeight - borderWidth));
+                using (Pen p = new Pen(GeneralHelper.CConvert(border), borderWidth))
+                    g.DrawRectangle(p, new Rectangle(0, 0, iWidth - borderWidth, iHeight - borderWidth));
 
             if (restrictBounds != Vector2.Zero)
             {
@@ -90,7 +92,11 @@ namespace osu.Graphics
             t.SetData(bytes);
 
             b.UnlockBits(bd);
+            g.Dispose();
             b.Dispose();
+            bu.Dispose();
+            f.Dispose();
+            sf.Dispose();
 
 
 
