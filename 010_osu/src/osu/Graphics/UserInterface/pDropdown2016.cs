@@ -50,7 +50,7 @@ namespace osu.Graphics.UserInterface
             if (enabled)
             {
                 pt.IsClickable          = _enabled;
-                ClickRequiresConfirmation = true;
+                pt.ClickRequiresConfirmation = true;
                 pt.OnClick              += optionClicked;
 
                 if (value != null)
