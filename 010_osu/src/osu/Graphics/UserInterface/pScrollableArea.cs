@@ -370,7 +370,7 @@ namespace osu.Graphics.UserInterface
 
         internal double ClampingForceFactor = 1;
 
-        private Vector2 clampedPosition => new Vector2(0, OsuMathHelper.Clamp(ScrollPosition.Y, ClampingStart, Math.Max(ClampingStart, ContentDimensions.Y - ActualDisplayHeight)));
+        private Vector2 clampedPosition => new Vector2(ScrollPosition.X, OsuMathHelper.Clamp(ScrollPosition.Y, ClampingStart, Math.Max(ClampingStart, ContentDimensions.Y - ActualDisplayHeight)));
 
         /// <summary>
         /// Updates scroll state for next Draw call.
