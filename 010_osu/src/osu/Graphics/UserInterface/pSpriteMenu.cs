@@ -50,6 +50,8 @@ namespace osu.Graphics.UserInterface
         {
             m_visible = true;
             m_opening_click = true;
+            MouseManager.OnClick -= MouseHandler_OnClick;
+            MouseManager.OnClick += MouseHandler_OnClick;
             int m_offset = 0;
             foreach (pSpriteMenuItem item in Items)
             {
@@ -84,6 +86,8 @@ namespace osu.Graphics.UserInterface
             }
 
             m_opening_click = false;
+            if (!Visible)
+                MouseManager.OnClick -= MouseHandler_OnClick;
 
         }
     }
