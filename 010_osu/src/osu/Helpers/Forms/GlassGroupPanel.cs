@@ -31,6 +31,10 @@ namespace osu.Helpers.Forms
             g.DrawRectangle(black, 1, 1, w-3, h-3);
             g.DrawRectangle(white, 2, 2, w-5, h-5);
 
+            white.Dispose();
+            black.Dispose();
+            light.Dispose();
+
             g.DrawImage(m_corner, new Rectangle(0, 0, 4, 4), new Rectangle(0, 0, 4, 4), GraphicsUnit.Pixel);
             g.DrawImage(m_corner, new Rectangle(Width - 4, 0, 4, 4), new Rectangle(4, 0, 4, 4), GraphicsUnit.Pixel);
             g.DrawImage(m_corner, new Rectangle(0, Height - 4, 4, 4), new Rectangle(0, 4, 4, 4), GraphicsUnit.Pixel);
