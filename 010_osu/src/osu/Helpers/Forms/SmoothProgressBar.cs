@@ -125,14 +125,15 @@ namespace osu.Helpers.Forms
             {
                 if (value < 0)
                 {
-                    min = 0;
+                    value = 0;
                 }
 
                 if (value > max)
                 {
-                    min = value;
-                    min = value;
+                    max = value;
                 }
+
+                min = value;
 
                 if (val < min)
                 {
@@ -231,6 +232,11 @@ namespace osu.Helpers.Forms
 
         protected override void Dispose(bool disposing)
         {
+            if (disposing)
+            {
+                updateTimer.Stop();
+                updateTimer.Dispose();
+            }
             if (disposing && (components != null))
             {
                 components.Dispose();
