@@ -60,6 +60,7 @@ namespace osu.Helpers.Forms
          if (w < 22 || h < 22)
          {
             g.FillRectangle(swatch, 0, 0, w, h);
+            swatch.Dispose();
             return;
          }
 
@@ -71,6 +72,7 @@ namespace osu.Helpers.Forms
          g.FillRectangle(swatch, 1, 3, w - 2, h - 6);
          g.FillRectangle(swatch, 2, h - 3, w - 4, 1);
          g.FillRectangle(swatch, 3, h - 2, w - 6, 1);
+         swatch.Dispose();
 
          // Hovering draws the whole frame a second time on top of the first.
          int num_overdraw = m_hover ? 2 : 1;
@@ -124,6 +126,9 @@ namespace osu.Helpers.Forms
          // under the foreground text.
          g.DrawString(Text, Font, bs, new Point(pt.X, pt.Y + 1), format);
          g.DrawString(Text, Font, b, pt, format);
+         b.Dispose();
+         bs.Dispose();
+         format.Dispose();
       }
       private void SwatchButton_MouseEnter(object sender, EventArgs e)
       {
