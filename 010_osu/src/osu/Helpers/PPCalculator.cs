@@ -104,10 +104,10 @@ namespace osu.Helpers
                 else if ((mods & Mods.HalfTime) != 0)
                     clockRate = 0.75;
 
-                // Rate is applied before HardRock or Easy, so HR multiplies the already
-                // rate-adjusted AR and OD.
-                double appliedAR = CalculateRateAdjustedAR(beatmap.DifficultyApproachRate, clockRate);
-                double appliedOD = CalculateRateAdjustedOD(beatmap.DifficultyOverall, clockRate);
+                // HardRock or Easy is applied first, and the rate then adjusts the resulting
+                // AR and OD.
+                double appliedAR = beatmap.DifficultyApproachRate;
+                double appliedOD = beatmap.DifficultyOverall;
                 double appliedCS = beatmap.DifficultyCircleSize;
                 double appliedHP = beatmap.DifficultyHpDrainRate;
 
@@ -126,6 +126,9 @@ namespace osu.Helpers
                     appliedCS *= 0.5;
                     appliedHP *= 0.5;
                 }
+
+                appliedAR = CalculateRateAdjustedAR(appliedAR, clockRate);
+                appliedOD = CalculateRateAdjustedOD(appliedOD, clockRate);
 
                 // Aim, speed and flashlight are fixed shares of the star rating rather than
                 // separate measurements.
