@@ -64,8 +64,8 @@ namespace osu.IPC
         {
             try
             {
-                var client = new IPCClient();
-                client.Kill();
+                using (var client = new IPCClient())
+                    client.Kill();
 
                 return true;
             }
