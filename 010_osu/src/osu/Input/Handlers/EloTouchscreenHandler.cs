@@ -190,7 +190,7 @@ namespace osu.Input.Handlers
                 if (isTouch && tp.Z > largeZ)
                     largeZ = tp.Z;
 
-                state = (ButtonState)(tp.Status == GetPointsStatus.Contact ? 0 : 1);
+                state = (ButtonState)(tp.Status == GetPointsStatus.Contact ? 1 : 0);
                 lastZ = tp.Z;
             }
         }
