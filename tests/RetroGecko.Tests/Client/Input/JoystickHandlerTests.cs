@@ -49,11 +49,12 @@ public class JoystickHandlerTests
 
             Assert.Equal(new[] { Keys.Joy1 + 2, Keys.JoyAxis0A }, down.ToArray());
             Assert.True(JoystickHandler.IsKeyDown(Keys.Button0 + 2));
-            Assert.Null(pressed);
+            Assert.Equal(new[] { Keys.Joy1 + 2, Keys.JoyAxis0A }, pressed.ToArray());
 
+            pressed = null;
             update.Invoke(handler, new[] { caps, state(s => { }), rest });
 
-            Assert.Equal(new[] { Keys.Joy1 + 2, Keys.JoyAxis0A }, pressed.ToArray());
+            Assert.Null(pressed);
             Assert.False(JoystickHandler.IsKeyDown(Keys.Joy1 + 2));
             Assert.True(JoystickHandler.IsLastKeyDown(Keys.Joy1 + 2));
         }

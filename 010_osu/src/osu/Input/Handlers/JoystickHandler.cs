@@ -190,7 +190,7 @@ namespace osu.Input.Handlers
                 List<Keys> pressed = new List<Keys>(78);
                 for (int i = 0; i < 78; i++)
                 {
-                    if (lastButtons[i] && !buttons[i])
+                    if (!lastButtons[i] && buttons[i])
                         pressed.Add((Keys)(Keys.Joy1 + i));
                 }
                 if (pressed.Count > 0)
