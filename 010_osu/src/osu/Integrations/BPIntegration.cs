@@ -263,12 +263,14 @@ public class BPIntegration : IDisposable
         client.StopAllDevicesAsync();
         background = 0;
         Absolute = -1;
+        mutex.WaitOne();
         next = 0;
         nextLength = 0;
         nextPriority = BPPriority.None;
         curr = 0;
         currLengthLeft = 0;
         priority = BPPriority.None;
+        mutex.ReleaseMutex();
     }
 
     internal void HandleHit(IncreaseScoreType type)
