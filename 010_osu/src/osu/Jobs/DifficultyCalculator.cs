@@ -176,31 +176,40 @@ public static class DifficultyCalculator
     private static readonly Queue<BackgroundDifficultyCalculationJob> _jobs = [];
     private static BackgroundDifficultyCalculationJob? _activeJob;
     private static bool _jobsBeingProcessed;
+    private static readonly Lock _jobsLock = new();
 
     private static void ProcessJobs()
     {
-        if (_jobsBeingProcessed) return;
+        using (_jobsLock.EnterScope())
+        {
+            if (_jobsBeingProcessed) return;
+            // Set before the runner starts, so that jobs scheduled meanwhile do not start a second one.
+            _jobsBeingProcessed = true;
+        }
 
         var thread = new Thread(ProcessJobThread)
         {
             Name = "Difficulty Calculation Job Runner"
         };
 
-        // Set before the runner starts, so that jobs scheduled meanwhile do not start a second one.
-        _jobsBeingProcessed = true;
         thread.Start();
     }
 
     private static void ProcessJobThread()
     {
-        _jobsBeingProcessed = true;
-
         try
         {
             while (_jobsBeingProcessed)
             {
-                if (!_jobs.TryDequeue(out var job))
-                    break;
+                BackgroundDifficultyCalculationJob? job;
+                using (_jobsLock.EnterScope())
+                {
+                    if (!_jobs.TryDequeue(out job))
+                    {
+                        _jobsBeingProcessed = false;
+                        break;
+                    }
+                }
 
                 _activeJob = job;
                 job.Start();
@@ -211,11 +220,12 @@ public static class DifficultyCalculator
         catch (Exception e)
         {
             Console.WriteLine("Exception while processing beatmaps: " + e);
+            using (_jobsLock.EnterScope())
+                _jobsBeingProcessed = false;
         }
         finally
         {
             _activeJob = null;
-            _jobsBeingProcessed = false;
         }
     }
 
@@ -270,22 +280,27 @@ public static class DifficultyCalculator
 
     public static void CancelAllJobs()
     {
-        _jobsBeingProcessed = false;
-        _jobs.Clear();
+        using (_jobsLock.EnterScope())
+        {
+            _jobsBeingProcessed = false;
+            _jobs.Clear();
+        }
         _activeJob?.Stop(true);
     }
 
     private static void ScheduleCalculationJob(IEnumerable<Beatmap> maps, OsuMode mode, Mods mods)
     {
         mods &= ModManager.ModsApplicableForDifficulty;
-        _jobs.Enqueue(new BackgroundDifficultyCalculationJob(maps, mode, mods));
+        using (_jobsLock.EnterScope())
+            _jobs.Enqueue(new BackgroundDifficultyCalculationJob(maps, mode, mods));
         ProcessJobs();
     }
 
     internal static void ScheduleJobForMap(Beatmap map, OsuMode mode, Mods mods)
     {
         mods &= ModManager.ModsApplicableForDifficulty;
-        _jobs.Enqueue(new BackgroundDifficultyCalculationJob([map], mode, mods));
+        using (_jobsLock.EnterScope())
+            _jobs.Enqueue(new BackgroundDifficultyCalculationJob([map], mode, mods));
         ProcessJobs();
     }
 
