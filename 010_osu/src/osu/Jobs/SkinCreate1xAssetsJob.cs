@@ -231,9 +231,11 @@ namespace osu.Jobs
                 return;
             }
 
-            EncoderParameters ep = new EncoderParameters(1);
-            ep.Param[0] = new EncoderParameter(Encoder.Quality, quality);
-            image.Save(filename, jpegCodec, ep);
+            using (EncoderParameters ep = new EncoderParameters(1))
+            {
+                ep.Param[0] = new EncoderParameter(Encoder.Quality, quality);
+                image.Save(filename, jpegCodec, ep);
+            }
         }
 
         public void Dispose()
