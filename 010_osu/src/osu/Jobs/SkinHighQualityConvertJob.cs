@@ -41,7 +41,7 @@ namespace osu.Jobs
 
             foreach (var file in Directory.GetFiles(skin.Directory, "*.*", SearchOption.AllDirectories))
             {
-                if (file.EndsWith("@2x.png") || file.EndsWith("@2x.jpg"))
+                if (file.EndsWith("@2x.png", StringComparison.OrdinalIgnoreCase) || file.EndsWith("@2x.jpg", StringComparison.OrdinalIgnoreCase) || file.EndsWith("@2x.jpeg", StringComparison.OrdinalIgnoreCase))
                 {
                     _assetQueue.Enqueue(file);
                 }
@@ -99,12 +99,13 @@ namespace osu.Jobs
                 try
                 {
                     string extension = Path.GetExtension(path);
-                    string fileName = Path.GetFileNameWithoutExtension(path).Replace("@2x", "");
+                    string fileName = System.Text.RegularExpressions.Regex.Replace(Path.GetFileNameWithoutExtension(path), "@2x", "", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
                     string outputPath = Path.Combine(Path.GetDirectoryName(path) ?? "", fileName + extension);
 
                     GameBase.Instance.Logger.LogTrace(GeckoCategory.AssetLoading, $"Converting {path} -> {outputPath}");
 
-                    using var image = NetVips.Image.NewFromFile(path).Resize(0.5d, NetVips.Enums.Kernel.Lanczos3); // better quality
+                    using var source = NetVips.Image.NewFromFile(path);
+                    using var image = source.Resize(0.5d, NetVips.Enums.Kernel.Lanczos3); // better quality
                     // Q is the save quality option, and the output format follows the file
                     // extension.
                     image.WriteToFile(outputPath, new NetVips.VOption { { "Q", 99 } });
