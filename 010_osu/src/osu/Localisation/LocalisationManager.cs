@@ -42,7 +42,7 @@ public static class LocalisationManager
             // Attempt to read language from system
 
             var culture = currentThread.CurrentUICulture.Name;
-            var currentTwoLetterIsoLanguageName = culture[..2];
+            var currentTwoLetterIsoLanguageName = culture.Length >= 2 ? culture[..2] : "en";
 
             if (currentTwoLetterIsoLanguageName != "ms" &&
                            currentTwoLetterIsoLanguageName != "vi" &&
@@ -80,7 +80,7 @@ public static class LocalisationManager
         }
         catch (Exception e)
         {
-            Console.WriteLine($"Error while setting UI Culture:\\n{e}");
+            Console.WriteLine($"Error while setting UI Culture:\n{e}");
             GameBase.Instance.ErrorSubmission.Submit(e);
         }
 
