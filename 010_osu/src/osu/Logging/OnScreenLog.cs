@@ -76,5 +76,6 @@ internal class OnScreenLog : pDrawableComponent
     {
         base.Dispose(disposing);
         Logger.OnLog -= onLoggerLog;
+        Trace.Listeners.Remove(_traceListener);
     }
 }
