@@ -47,7 +47,7 @@ internal class OsuTraceListener : TraceListener
     {
         lock (pendingLines)
         {
-            var consoleMessage = $"ASSERT: {message}\\n{new StackTrace()}";
+            var consoleMessage = $"ASSERT: {message}\n{new StackTrace()}";
 
             pendingLines.Add(consoleMessage);
             if (detailMessage != null)
