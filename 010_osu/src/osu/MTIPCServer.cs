@@ -62,9 +62,14 @@ namespace osu
 
             try
             {
-                while (msgQueue.Count > 0)
+                while (true)
                 {
-                    var msgBytes = msgQueue.Dequeue();
+                    byte[] msgBytes;
+                    lock (msgQueue)
+                    {
+                        if (msgQueue.Count == 0) break;
+                        msgBytes = msgQueue.Dequeue();
+                    }
 
                     using (BinaryReader reader = new BinaryReader(new MemoryStream(msgBytes.ToArray())))
                     using (BinaryWriter ret = new BinaryWriter(new MemoryStream()))
@@ -228,7 +233,7 @@ namespace osu
                 server = new NamedPipeServerStream("mtipc", PipeDirection.InOut, 1, PipeTransmissionMode.Message, PipeOptions.Asynchronous);
                 // Drops requests left over from an earlier client so a new client is not answered
                 // with them.
-                msgQueue.Clear();
+                lock (msgQueue) msgQueue.Clear();
                 // Returns at once; clientHandler runs on a pool thread when a client connects.
                 server.BeginWaitForConnection(clientHandler, null);
             }
@@ -258,7 +263,7 @@ namespace osu
 
                     if (server.IsMessageComplete)
                     {
-                        msgQueue.Enqueue(msg.ToArray());
+                        lock (msgQueue) msgQueue.Enqueue(msg.ToArray());
                         msg.Clear();
                     }
 
