@@ -11,6 +11,7 @@ namespace osu.Managers
 
         internal static void ChangeMode(IAsyncResult ar)
         {
+            tcp.EndAcceptSocket(ar).Close();
             if (GameBase.GameState == GameStates.SelectPlay)
             {
                 SongSelection.Refresh();
