@@ -180,6 +180,8 @@ public static class MultiCursorsManager
         GameBase.Instance.Logger.LogDebug(GeckoCategory.GeckoNet,
             "Clearing cursors!".AsSpan());
         _spriteManager.Clear();
+        foreach (var cursor in _cursors.Values)
+            cursor.Dispose();
         _cursors.Clear();
     }
 
