@@ -28,9 +28,6 @@ public static class LazerClient
     
     public static void Initialize()
     {
-        if (string.IsNullOrWhiteSpace(ConfigManager.sRefreshToken))
-            return;
-
         tokenManager.RequestProgress += status => GameBase.OnlineStatus.WaitingForRequest = status;
         tokenManager.AuthenticationStateChanged += () =>
         {
@@ -45,6 +42,9 @@ public static class LazerClient
             OnConnect?.Invoke();
         };
         
+        if (string.IsNullOrWhiteSpace(ConfigManager.sRefreshToken))
+            return;
+
         tokenManager.LoadExistingToken(new LazerToken
         {
             AccessToken = ConfigManager.sAccessToken.Value,
@@ -212,7 +212,7 @@ public static class LazerClient
 
     public static LazerExtendedBeatmap LookupBeatmap(string checksum, string filename, int? id)
     {
-        var request = createRequest($"/beatmaps/lookup?checksum={checksum}&filename={filename}&id={id}");
+        var request = createRequest($"/beatmaps/lookup?checksum={checksum}&filename={Uri.EscapeDataString(filename ?? "")}&id={id}");
         request.BlockingPerform();
 
         return request.ReadResponseAsObject<LazerExtendedBeatmap>();
