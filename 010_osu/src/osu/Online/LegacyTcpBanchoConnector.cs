@@ -44,8 +44,7 @@ public class LegacyTcpBanchoConnector : IBanchoConnector
     public void Connect()
     {
         _client = ClientHelper.Connect(ConfigManager.sBanchoHost, ConfigManager.sBanchoPort);
-        _client.LingerState.Enabled = true;
-        _client.LingerState.LingerTime = 2000;
+        _client.LingerState = new LingerOption(true, 2000);
         _client.ReceiveTimeout = 32000;
         _client.SendTimeout = 32000;
 
