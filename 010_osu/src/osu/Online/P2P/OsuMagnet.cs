@@ -47,7 +47,9 @@ namespace osu.Online.P2P
                     BeatmapHash = InternalBeatmap.hash_body;
                     BeatmapInstalled = true;
 
-                    for (int i = 0; i < 32; i++)
+                    if (BeatmapHash.Length != MagnetHash.Length)
+                        BeatmapMagnetSynced = false;
+                    for (int i = 0; BeatmapMagnetSynced && i < BeatmapHash.Length; i++)
                     {
                         if (BeatmapHash[i] != MagnetHash[i])
                         {
