@@ -115,7 +115,7 @@ namespace osu.Online.P2P
             pWebRequest request = new pWebRequest($"https://game.server.example/web/osu-gethashes.php?s={beatmapID}");
             request.Finished += delegate (pWebRequest r, Exception E)
             {
-                string[] responseSplit = r.ResponseString.Split('|');
+                string[] responseSplit = E != null || string.IsNullOrEmpty(r.ResponseString) ? new string[0] : r.ResponseString.Split('|');
 
                 if (string.IsNullOrEmpty(r.ResponseString) || r.ResponseString[0] != '1' || responseSplit.Length != 3 ||
                     responseSplit[1].Length != 32)
