@@ -79,6 +79,7 @@ namespace osu.Online.P2P
             TotalDownloadSpeed = engine.TotalDownloadSpeed;
             TotalUploadSpeed = engine.TotalUploadSpeed;
             OpenConnections = engine.ConnectionManager.OpenConnections;
+            lock (TorrentsLock)
             {
                 Dictionary<string, TorrentInfo>.ValueCollection.Enumerator enumerator = Torrents.Values.GetEnumerator();
                 int len = Torrents.Count;
@@ -87,7 +88,7 @@ namespace osu.Online.P2P
                     enumerator.MoveNext();
 
                     TorrentInfo info = enumerator.Current;
-                    TorrentManager t = torrents[i];
+                    TorrentManager t = (TorrentManager)info.UnsafeTorrentReference;
                     info.Progress = t.Progress;
                     ConnectionMonitor m = t.Monitor;
                     info.DownloadSpeed = m.DownloadSpeed;
