@@ -81,6 +81,7 @@ namespace osu.Tests
                 
                 pSprite bg = osu.GameModes.Menu.MakeBackgroundSprite();
                 bg.StartColour = new Microsoft.Xna.Framework.Graphics.Color(80, 80, 80);
+                localBackground = bg;
                 spriteManager.Add(bg);
             }
             else
