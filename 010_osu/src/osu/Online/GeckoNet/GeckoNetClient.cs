@@ -120,6 +120,7 @@ namespace osu.Online.GeckoNet
             _connectAttempts++;
             _totalConnectAttempts++;
             _connected = false;
+            _lastConnectTime = DateTimeOffset.UtcNow;
 
             string attemptsText = $"try {_connectAttempts}/{max_connect_attempts}";
             string statusText = reconnection ? $"Reconnecting to GeckoNet... {attemptsText}" : "Connecting to GeckoNet...";
@@ -147,7 +148,8 @@ namespace osu.Online.GeckoNet
             const int buffer_size = 2048 * 30;
             _running = true;
 
-            Connect();
+            try { Connect(); }
+            catch (SocketException) { }
             
             byte[] buffer = new byte[buffer_size];
             while (_running)
