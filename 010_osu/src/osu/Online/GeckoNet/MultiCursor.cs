@@ -23,6 +23,7 @@ namespace osu.Online.GeckoNet
     {
         private readonly int _userId;
         private pTexture _cursor1Tex, _cursor2Tex;
+        private pTexture _custom1Tex, _custom2Tex;
         private readonly pSprite _cursor1, _cursor2;
         public readonly List<pSprite> SpriteCollection;
 
@@ -61,14 +62,19 @@ namespace osu.Online.GeckoNet
 
         public void UpdateTexturesAndSettings()
         {
-            _cursor1Tex = MultiCursorsManager.Cache.GetCursorAsTexture(_userId, "cursor")
-                          ?? TextureManager.Load(@"cursor", SkinSource.Osu);
-            _cursor2Tex = MultiCursorsManager.Cache.GetCursorAsTexture(_userId, "cursormiddle")
-                          ?? TextureManager.Load(@"cursormiddle", SkinSource.Osu);
+            pTexture custom1 = MultiCursorsManager.Cache.GetCursorAsTexture(_userId, "cursor");
+            pTexture custom2 = MultiCursorsManager.Cache.GetCursorAsTexture(_userId, "cursormiddle");
+            _cursor1Tex = custom1 ?? TextureManager.Load(@"cursor", SkinSource.Osu);
+            _cursor2Tex = custom2 ?? TextureManager.Load(@"cursormiddle", SkinSource.Osu);
             
             _cursor2.Bypass = (Metadata.Settings & CursorSettings.ShowMiddle) == 0;
             _cursor1.Texture = _cursor1Tex;
             _cursor2.Texture = _cursor2Tex;
+
+            _custom1Tex?.Dispose();
+            _custom1Tex = custom1;
+            _custom2Tex?.Dispose();
+            _custom2Tex = custom2;
 
             _cursor1.CurrentScale = Metadata.Scale;
             _cursor2.CurrentScale = Metadata.Scale;
