@@ -201,7 +201,7 @@ namespace osu.GameplayElements.HitObjects.Bemani
             bool[] columnFlag = new bool[ConfigMania.Column];
             int tempCol = ConfigMania.ColumnAt(Position, true);
 
-            if (((int)convertType & 2) > 0 && lastCount < ConfigMania.Column)
+            if (((int)convertType & 2) > 0 && System.Array.IndexOf(lastRow, false, ConfigMania.RandomStart, ConfigMania.Column - ConfigMania.RandomStart) >= 0)
                 while (lastRow[tempCol])
                     tempCol = HitFactoryBemani.random.Next(ConfigMania.RandomStart, ConfigMania.Column);
 
@@ -298,7 +298,7 @@ namespace osu.GameplayElements.HitObjects.Bemani
         {
             int tempCol = ConfigMania.ColumnAt(Position, true);
 
-            if (((int)convertType & 2) > 0 && lastCount < ConfigMania.Column)
+            if (((int)convertType & 2) > 0 && System.Array.IndexOf(lastRow, false, ConfigMania.RandomStart, ConfigMania.Column - ConfigMania.RandomStart) >= 0)
                 while (lastRow[tempCol])
                     tempCol = HitFactoryBemani.random.Next(ConfigMania.RandomStart, ConfigMania.Column);
 
@@ -341,7 +341,7 @@ namespace osu.GameplayElements.HitObjects.Bemani
         {
             int longColumn = ConfigMania.ColumnAt(Position, true);
 
-            if (((int)convertType & 2) > 0 && lastCount < ConfigMania.Column)
+            if (((int)convertType & 2) > 0 && System.Array.IndexOf(lastRow, false, ConfigMania.RandomStart, ConfigMania.Column - ConfigMania.RandomStart) >= 0)
                 while (lastRow[longColumn])
                     longColumn = HitFactoryBemani.random.Next(ConfigMania.RandomStart, ConfigMania.Column);
 
