@@ -54,7 +54,7 @@ public sealed class ColourShader2D : IDisposable
     {
         if(!GlControl.SupportsGLSL) throw new Exception("ColourShader2D requires GLSL support");
         vs = Compile(ShaderType.VertexShader, vsSrc);
-        fs = Compile(ShaderType.FragmentShader, fsSrc);
+        try { fs = Compile(ShaderType.FragmentShader, fsSrc); } catch { Cleanup(); throw; }
         prog = GL.CreateProgram();
         GL.AttachShader(prog, vs);
         GL.AttachShader(prog, fs);
