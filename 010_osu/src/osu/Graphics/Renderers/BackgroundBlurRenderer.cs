@@ -849,8 +849,16 @@ namespace osu.Graphics.Renderers
                 if (kawaseDownProgram != 0 && kawaseUpProgram != 0)
                     return;
 
-                kawaseDownProgram = CreateProgram(FullscreenVertexSource, KawaseDownFragmentSource);
-                kawaseUpProgram = CreateProgram(FullscreenVertexSource, KawaseUpFragmentSource);
+                try
+                {
+                    kawaseDownProgram = CreateProgram(FullscreenVertexSource, KawaseDownFragmentSource);
+                    kawaseUpProgram = CreateProgram(FullscreenVertexSource, KawaseUpFragmentSource);
+                }
+                catch
+                {
+                    Dispose();
+                    throw;
+                }
 
                 kawaseDownHalfPixelLoc = GL.GetUniformLocation(kawaseDownProgram, "m_HalfPixel");
                 kawaseDownSamplerLoc = GL.GetUniformLocation(kawaseDownProgram, "m_Sampler");
@@ -879,7 +887,10 @@ namespace osu.Graphics.Renderers
                 GL.DeleteShader(fragmentShader);
 
                 if (linkStatus == 0)
+                {
+                    GL.DeleteProgram(program);
                     throw new Exception("Background blur OpenGL shader link failed:\n" + infoLog);
+                }
 
                 return program;
             }
