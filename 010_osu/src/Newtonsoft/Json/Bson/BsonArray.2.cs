@@ -6,6 +6,8 @@ namespace Newtonsoft.Json.Bson
 {
     internal sealed class BsonArray : BsonToken, IEnumerable<BsonToken>
     {
+        private readonly List<BsonToken> _children;
+
         public BsonArray()
         {
             _children = new List<BsonToken>();

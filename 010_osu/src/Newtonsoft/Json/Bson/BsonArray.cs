@@ -7,6 +7,8 @@ namespace Newtonsoft.Json.Bson
 {
 	internal sealed partial class BsonArray : BsonToken, IEnumerable<BsonToken>, IEnumerable
 	{
+		private readonly List<BsonToken> _children;
+
 		public override BsonType Type
 		{
 			get
