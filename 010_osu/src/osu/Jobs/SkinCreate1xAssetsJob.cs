@@ -130,7 +130,7 @@ namespace osu.Jobs
                 {
                     var ext = Path.GetExtension(file);
                     // ③ 读取 @2x 取出的 name（去掉 @2x），比如 "button@2x.png" -> "button.png"
-                    var name = Path.GetFileNameWithoutExtension(file).Replace("@2x", "");
+                    var name = System.Text.RegularExpressions.Regex.Replace(Path.GetFileNameWithoutExtension(file), "@2x", "", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
                     var outputPathFile = Path.Combine(Path.GetDirectoryName(file) ?? "", name + ext);
                     if (File.Exists(outputPathFile))
                         continue; // Already downscaled
