@@ -92,6 +92,33 @@ public class OszContainerTests : IDisposable
         Assert.False(File.Exists(Path.Combine(_root, "escaped.txt")));
     }
 
+    [Fact]
+    public void MetadataSavedAfterTheBeatmapWasReadKeepsEveryFile()
+    {
+        string osz = ExportSource(out byte[] key);
+        OszContainer container = new OszContainer(osz, key);
+        Assert.NotNull(container.GetBytes("map.osu"));
+        container.Title = "Renamed";
+        container.SaveMetadata();
+
+        OszContainer reopened = new OszContainer(osz, key);
+        Assert.Equal("Renamed", reopened.Title);
+        string dest = Path.Combine(_root, "out");
+        reopened.ExtractAll(dest);
+        Assert.Equal(Map, File.ReadAllText(Path.Combine(dest, "map.osu")));
+        Assert.Equal(_audio, File.ReadAllBytes(Path.Combine(dest, "audio.mp3")));
+        Assert.Equal(_background, File.ReadAllBytes(Path.Combine(dest, "sb", "bg.jpg")));
+    }
+
+    [Fact]
+    public void TitleWithAColonIsReadWhole()
+    {
+        File.WriteAllText(Path.Combine(_root, "source", "map.osu"), Map.Replace("Sakura \u00e9t\u00e9 \u6a3a", "Re:Zero"));
+        string osz = ExportSource(out byte[] key);
+
+        Assert.Equal("Re:Zero", new OszContainer(osz, key).Title);
+    }
+
     private static int IndexOf(byte[] haystack, byte[] needle)
     {
         for (int i = 0; i + needle.Length <= haystack.Length; i++)

@@ -205,6 +205,22 @@ SliderTickRate:1
     }
 
     [Fact]
+    public void SliderVelocityLimitsGoByHowFastTheSlidersMove()
+    {
+        // At 60 BPM a multiplier of 1.4 moves at half its 120 BPM speed (0.7), under Normal's limit of 2: Easy.
+        Beatmap slow = writeSpacedMap("slow", 100, 200, 300, 400);
+        File.WriteAllText(slow.FilenameFull, File.ReadAllText(slow.FilenameFull)
+            .Replace("0,500,4,1,0,100,1,0", "0,1000,4,1,0,100,1,0").Replace("SliderMultiplier:1", "SliderMultiplier:1.4"));
+        Assert.Equal(BeatmapDifficulty.Easy, new BeatmapStarCalculator(slow, false).GetStars());
+
+        // A -40 section (2.5 times as fast) takes a multiplier of 1 at 120 BPM past Normal's 2 but not Hard's 2.6.
+        Beatmap fast = writeSpacedMap("fast", 100, 200, 300, 400);
+        File.WriteAllText(fast.FilenameFull, File.ReadAllText(fast.FilenameFull)
+            .Replace("0,500,4,1,0,100,1,0", "0,500,4,1,0,100,1,0\n2000,-40,4,1,0,100,0,0"));
+        Assert.Equal(BeatmapDifficulty.Normal, new BeatmapStarCalculator(fast, false).GetStars());
+    }
+
+    [Fact]
     public void SongSelectAsksForEachMapsStarsInTheModeItIsPlayedIn()
     {
         Beatmap taiko = WriteMap(PlayModes.Taiko);

@@ -129,6 +129,17 @@ public class EditorFormsTests : IDisposable
     }
 
     [Fact]
+    public void ASliderVelocitySetOnATimingPointAddsItsInheritedPointRightAfterIt()
+    {
+        PropertyTransformer transformer = show(new PropertyTransformer(editor, new List<ControlPoint> { AudioEngine.TimingPoints[0] }));
+        box(transformer, 1, "tbMultiplier").Text = "2";
+        field<Button>(transformer, "btnOk").PerformClick();
+
+        Assert.Equal(new[] { 0d, 0, 2000 }, AudioEngine.TimingPoints.Select(p => p.offset));
+        Assert.Equal(-50, AudioEngine.TimingPoints[1].beatLength);
+    }
+
+    [Fact]
     public void AnExpressionThatIsNoNumberBlocksOk()
     {
         PropertyTransformer transformer = show(new PropertyTransformer(editor, AudioEngine.TimingPoints.ToList()));

@@ -131,6 +131,19 @@ SliderMultiplier:1.4
     }
 
     [Fact]
+    public void ObjectsTooCloseStayUnfixedUntilTenMillisecondsApart()
+    {
+        open(CleanMap);
+        objects[1].ModifyTime(1005);
+        AIReport report = Assert.Single(new AIErrors(editor).Run(), r => r.Information == "These two objects are less than 10ms apart!");
+        Func<bool> isFixed = () => (bool)field<Delegate>(report, "corrected").DynamicInvoke();
+
+        Assert.False(isFixed());
+        objects[1].ModifyTime(1010);
+        Assert.True(isFixed());
+    }
+
+    [Fact]
     public void SpacingFlagsAJumpInsideACombo()
     {
         open(CleanMap);

@@ -99,6 +99,25 @@ public class MinigameScreenTests : IDisposable
     }
 
     /// <summary>
+    /// A score is saved as the Bejeweled screen's stats view saves it; the storage's cache is emptied first and after,
+    /// as on a fresh start.
+    /// </summary>
+    [Fact]
+    public void A_score_file_that_cannot_be_read_is_kept_when_a_score_is_saved()
+    {
+        FieldInfo cache = typeof(BejeweledScoreStorage).GetField("cachedScores", BindingFlags.NonPublic | BindingFlags.Static);
+        cache.SetValue(null, null);
+        string path = Path.Combine("Data", "GaldaRexBlitz", "scores.json");
+        Directory.CreateDirectory(Path.GetDirectoryName(path));
+        File.WriteAllText(path, "{ not json");
+
+        BejeweledScoreStorage.SaveScore(new ScoreRecord { Score = 100, TotalMatches = 3, UserName = "a", Mode = BejeweledGameMode.Blitz, GemCount = 5 });
+
+        Assert.Equal("{ not json", File.ReadAllText(path));
+        cache.SetValue(null, null);
+    }
+
+    /// <summary>
     /// The 2026 table made as GameBase.createMode makes it for OsuModes.Blackjack (the selector's 2026 button).
     /// </summary>
     [Fact]

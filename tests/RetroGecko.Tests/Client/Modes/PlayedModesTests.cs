@@ -11,6 +11,7 @@ using osu.GameModes.Play.Rulesets.Mania;
 using osu.GameplayElements;
 using osu.GameplayElements.Beatmaps;
 using osu.GameplayElements.HitObjects;
+using osu.GameplayElements.HitObjects.Fruits;
 using osu.GameplayElements.Scoring;
 using osu.GameplayElements.Scoring.Processors;
 using osu.Graphics.Sprites;
@@ -187,6 +188,18 @@ public class PlayedModesTests : IDisposable
         Assert.Equal(PlayModes.CatchTheBeat, Player.Mode);
         Assert.True(Player.currentScore.pass);
         Assert.Equal(0, Player.currentScore.countMiss);
+    }
+
+    [Fact]
+    public void AZeroLengthCatchSpinnerLoadsAsOneBanana()
+    {
+        load("catch", taikoMap.Replace("Mode: 1", "Mode: 2") + "256,192,3000,12,0,3000\n");
+        HitObjectManager hom = new HitObjectManagerFruits();
+
+        // Loaded aside, so that a spinner whose bananas never end fails the test instead of hanging it.
+        System.Threading.Tasks.Task loading = System.Threading.Tasks.Task.Run(() => hom.LoadFile());
+        Assert.True(loading.Wait(5000), "loading the map never ends");
+        Assert.Single(hom.hitObjects.FindAll(h => h is HitCircleFruitsSpin));
     }
 
     [Fact]

@@ -1,3 +1,5 @@
+using System.Globalization;
+using System.Threading;
 using osu.Localisation;
 using Xunit;
 
@@ -14,5 +16,24 @@ public class LocalisationTests
 
         Assert.Equal("Audio", LocalisationManager.GetString(OsuString.Options_TabAudio));
         Assert.Contains("{0}", LocalisationManager.GetString(OsuString.AIMapset_ConflictingTitle));
+    }
+
+    [Fact]
+    public void WithAnInvariantSystemCultureTheLanguageFallsBackToEnglish()
+    {
+        CultureInfo previous = Thread.CurrentThread.CurrentUICulture;
+        try
+        {
+            Thread.CurrentThread.CurrentUICulture = CultureInfo.InvariantCulture;
+            LocalisationManager.IsInitialised = false;
+
+            Assert.True(LocalisationManager.SetLanguage());
+            Assert.Equal("en", LocalisationManager.CurrentLanguage);
+            Assert.Equal("Audio", LocalisationManager.GetString(OsuString.Options_TabAudio));
+        }
+        finally
+        {
+            Thread.CurrentThread.CurrentUICulture = previous;
+        }
     }
 }

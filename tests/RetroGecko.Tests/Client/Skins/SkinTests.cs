@@ -211,6 +211,21 @@ public class SkinTests : IDisposable
     }
 
     [Fact]
+    public async System.Threading.Tasks.Task HighQualityJobConvertsAnUpperCaseNameAndKeepsItsSource()
+    {
+        image("big@2X.png", 40, 20);
+        select("[General]\nName: Blue\n");
+        GameBase.Status ??= new osu.Overlays.Drawable.StatusOverlay();
+
+        await SkinHighQualityConvertJob.RunJobAsync();
+
+        using (Bitmap bitmap = new Bitmap(Path.Combine(skinFolder, "big.png")))
+            Assert.Equal(new Size(20, 10), bitmap.Size);
+        using (Bitmap bitmap = new Bitmap(Path.Combine(skinFolder, "big@2X.png")))
+            Assert.Equal(new Size(40, 20), bitmap.Size);
+    }
+
+    [Fact]
     public void MaintenanceTabRunsTheHighQualityJobOnTheSkin()
     {
         image("button@2x.png", 40, 20);
