@@ -44,11 +44,7 @@ public class OszContainerTests : IDisposable
         Assert.Equal(1, container.NumberOfOsuFiles);
         Assert.Equal("audio.mp3", container.AudioFilename);
 
-        string dest = Path.Combine(_root, "out");
-        container.ExtractAll(dest);
-        Assert.Equal(Map, File.ReadAllText(Path.Combine(dest, "map.osu")));
-        Assert.Equal(_audio, File.ReadAllBytes(Path.Combine(dest, "audio.mp3")));
-        Assert.Equal(_background, File.ReadAllBytes(Path.Combine(dest, "sb", "bg.jpg")));
+        AssertEveryFileExtracts(container);
     }
 
     [Fact]
@@ -103,11 +99,7 @@ public class OszContainerTests : IDisposable
 
         OszContainer reopened = new OszContainer(osz, key);
         Assert.Equal("Renamed", reopened.Title);
-        string dest = Path.Combine(_root, "out");
-        reopened.ExtractAll(dest);
-        Assert.Equal(Map, File.ReadAllText(Path.Combine(dest, "map.osu")));
-        Assert.Equal(_audio, File.ReadAllBytes(Path.Combine(dest, "audio.mp3")));
-        Assert.Equal(_background, File.ReadAllBytes(Path.Combine(dest, "sb", "bg.jpg")));
+        AssertEveryFileExtracts(reopened);
     }
 
     [Fact]
@@ -117,6 +109,15 @@ public class OszContainerTests : IDisposable
         string osz = ExportSource(out byte[] key);
 
         Assert.Equal("Re:Zero", new OszContainer(osz, key).Title);
+    }
+
+    private void AssertEveryFileExtracts(OszContainer container)
+    {
+        string dest = Path.Combine(_root, "out");
+        container.ExtractAll(dest);
+        Assert.Equal(Map, File.ReadAllText(Path.Combine(dest, "map.osu")));
+        Assert.Equal(_audio, File.ReadAllBytes(Path.Combine(dest, "audio.mp3")));
+        Assert.Equal(_background, File.ReadAllBytes(Path.Combine(dest, "sb", "bg.jpg")));
     }
 
     private static int IndexOf(byte[] haystack, byte[] needle)
