@@ -159,7 +159,10 @@ public class OnlineDialogsTests : IDisposable
         File.WriteAllText(Path.Combine(data, "nominations.txt"), nominations);
         RankingPanel panel = new RankingPanel("Ranking Panel", false, new List<Beatmap> { beatmap("map1"), beatmap("map2") });
         GameBase.ShowDialog(panel);
-        waitFor(() => text(panel.SpriteCollection.ToList(), shown) != null);
+        // the loading thread adds its sprites until it takes the spinner away; read them only then
+        pSprite spinner = (pSprite)typeof(RankingPanel).GetField("spinner", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(panel);
+        waitFor(() => !panel.SpriteCollection.Contains(spinner));
+        Assert.NotNull(text(panel.SpriteCollection.ToList(), shown));
         return panel;
     }
 
