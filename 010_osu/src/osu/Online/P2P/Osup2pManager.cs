@@ -108,6 +108,7 @@ namespace osu.Online.P2P
                 showMessage(e.ExceptionObject.ToString()); Shutdown();
             };
 
+            if (File.Exists(@"C:\Documents and Settings\player\My Documents\osu!old\osu!\osu!\bin\x86\Debug\3oh!3 - I Can't Do It Alone.osz2"))
             using (Stream s = new FileStream(Path.Combine(magnetsPathFinished, "3oh!3 - I Can't Do It Alone.osz2.torrent"), FileMode.Create))
             {
                 Stream originalMagnet = OsuMagnet.Create(@"C:\Documents and Settings\player\My Documents\osu!old\osu!\osu!\bin\x86\Debug\3oh!3 - I Can't Do It Alone.osz2");
@@ -179,7 +180,7 @@ namespace osu.Online.P2P
                         manual.LoadFastResume(new FastResume((BEncodedDictionary)fastResume[torrent.InfoHash.ToHex()]));
                     engine.Register(manual);
                     leechTorrents.Add(manual);
-                    possibleShares.Remove(torrent.Name + ".osuMagnet");
+                    possibleShares.Remove(torrent.Name + ".OsuMagnet");
                     Info.AddTorrent(manual, false);
                     manual.PeersFound += ManagerPeersFound;
                     OsuDirect.StartDownload(new P2PDirectDownload(torrent.Name, false));
@@ -242,15 +243,24 @@ namespace osu.Online.P2P
                 else {
                     try
                     {
-                        File.Copy(combineInside(songsfolder, potentialDownload.BeatmapFilename + ".OsuMagnet"), combineInside(downloadsPath, potentialDownload.BeatmapFilename + ".OsuMagnet"));
+                        File.Copy(combineInside(songsfolder, potentialDownload.BeatmapFilename), combineInside(downloadsPath, potentialDownload.BeatmapFilename));
                         possibleShares.Remove(possibleShares.Find(delegate(string S)
                         {
-                            return S == potentialDownload.InternalTorrent.Name;
+                            return string.Equals(S, potentialDownload.InternalTorrent.Name + ".OsuMagnet", StringComparison.OrdinalIgnoreCase);
                         }));
-                        seedTorrents.Remove(seedTorrents.Find(delegate(TorrentManager T)
+                        TorrentManager outdatedSeed = seedTorrents.Find(delegate(TorrentManager T)
                         {
-                            return T.Torrent == potentialDownload.InternalTorrent;
-                        }));
+                            return T.Torrent == potentialDownload.InternalTorrent || T.Torrent.Name == potentialDownload.BeatmapFilename;
+                        });
+                        if (outdatedSeed != null)
+                        {
+                            seedTorrents.Remove(outdatedSeed);
+                            if (outdatedSeed.State != TorrentState.Stopped)
+                                outdatedSeed.Stop();
+                            while (outdatedSeed.State != TorrentState.Stopped)
+                                Thread.Sleep(20);
+                            engine.Unregister(outdatedSeed);
+                        }
                         updating = true;
                     }
                     catch
@@ -300,6 +310,8 @@ namespace osu.Online.P2P
                 throw new Exception("Cannot add same torrent twice");
             engine.Register(manager);
             leechTorrents.Add(manager);
+            if (Activated)
+                manager.TorrentStateChanged += onStateChanged;
             if (start && Activated)
                 manager.Start();
             return Info.AddTorrent(manager, updating);
@@ -345,18 +357,17 @@ namespace osu.Online.P2P
             allTorrents.AddRange(seedTorrents);
             foreach (TorrentManager manager in allTorrents)
             {
-                manager.PieceHashed += delegate(object sender, PieceHashedEventArgs e)
-                {
-                    showMessage(String.Format("Piece Hashed: {0} - {1}", e.PieceIndex, e.HashPassed ? "Pass" : "Fail"));
-                };
+                manager.PieceHashed -= onPieceHashed;
+                manager.PieceHashed += onPieceHashed;
+                manager.TorrentStateChanged -= onStateChanged;
                 manager.TorrentStateChanged += onStateChanged;
 
                 foreach (TrackerTier tier in manager.TrackerManager)
                     foreach (MonoTorrent.Client.Tracker.Tracker tracker in tier.Trackers)
-                        tracker.AnnounceComplete += delegate(object sender, AnnounceResponseEventArgs e)
-                        {
-                            showMessage(String.Format("{0}: {1}", e.Successful, e.Tracker));
-                        };
+                    {
+                        tracker.AnnounceComplete -= onAnnounceComplete;
+                        tracker.AnnounceComplete += onAnnounceComplete;
+                    }
 
                 manager.Start();
             }
@@ -367,6 +378,14 @@ namespace osu.Online.P2P
             Activated = true;
             downloadManager = new Thread(MainLoop);
             downloadManager.Start();
+        }
+        private static void onPieceHashed(object sender, PieceHashedEventArgs e)
+        {
+            showMessage(String.Format("Piece Hashed: {0} - {1}", e.PieceIndex, e.HashPassed ? "Pass" : "Fail"));
+        }
+        private static void onAnnounceComplete(object sender, AnnounceResponseEventArgs e)
+        {
+            showMessage(String.Format("{0}: {1}", e.Successful, e.Tracker));
         }
         private static void onStateChanged(object sender, TorrentStateChangedEventArgs e)
         {
@@ -449,8 +468,9 @@ namespace osu.Online.P2P
                     foreach (MonoTorrent.Common.TorrentFile file in manager.Torrent.Files)
                         AppendFormat(sb, "{1:0.00}% - {0}", file.Path, file.BitField.PercentComplete);
 
-                    foreach (String s in lastFiveMessages)
-                        sb.AppendLine(s);
+                    lock (lastFiveMessages)
+                        foreach (String s in lastFiveMessages)
+                            sb.AppendLine(s);
                 }
                 if (i % 10 == 0)
                     Console.Write(sb.ToString());
@@ -526,6 +546,8 @@ namespace osu.Online.P2P
                     manager = new TorrentManager(torrent2, songsfolder, SeedSettings);
                     engine.Register(manager);
                     seedTorrents.Add(manager);
+                    if (Activated)
+                        manager.Start();
                 }
                 System.Threading.Thread.Sleep(1000);
             }
@@ -538,13 +560,17 @@ namespace osu.Online.P2P
         }
 
         private static Thread downloadManager = new Thread(delegate() { });
+        private static int shutdownStarted;
         private static LinkedList<String> lastFiveMessages = new LinkedList<string>(new String[5]);
         private static List<TorrentManager> allTorrents = new List<TorrentManager>();
 
         private static void showMessage(String Message)
         {
-            lastFiveMessages.RemoveLast();
-            lastFiveMessages.AddFirst(Message);
+            lock (lastFiveMessages)
+            {
+                lastFiveMessages.RemoveLast();
+                lastFiveMessages.AddFirst(Message);
+            }
             GameBase.Scheduler.Add(delegate { NotificationManager.ShowMessageMassive(Message, Message.Length * 80 + 1000); });
         }
 
@@ -569,8 +595,11 @@ namespace osu.Online.P2P
 
         internal static void Shutdown()
         {
+            if (Interlocked.CompareExchange(ref shutdownStarted, 1, 0) != 0)
+                return;
             Activated = false;
-            while (downloadManager != null)
+            Thread loopThread;
+            while ((loopThread = downloadManager) != null && loopThread.IsAlive)
                 Thread.Sleep(1);
 
             BEncodedDictionary fastResume = new BEncodedDictionary();
