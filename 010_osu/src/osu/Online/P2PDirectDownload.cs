@@ -54,6 +54,8 @@ namespace osu.Online
             request = new FileNetRequest(destination, string.Format("http://files.example/{0}", filename));
             request.onFinish += (location, e) =>
             {
+                if (Status == DownloadStatus.Completed)
+                    return;
                 Osup2pManager.LoadMagnet(destination, req_onStart);
             };
 
