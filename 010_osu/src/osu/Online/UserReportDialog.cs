@@ -96,6 +96,7 @@ namespace osu.Online
         {
             reportReasonInfo?.Dispose();
             reportReason?.Dispose();
+            base.Dispose(disposing);
         }
 
         private void InputControl_OnKey(object sender, System.Windows.Forms.KeyEventArgs e)
