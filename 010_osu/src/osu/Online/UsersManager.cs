@@ -24,6 +24,7 @@ internal static class UsersManager
         ChatEngine.HandleUserQuit(user.Id, QuitNewState.Quit);
         user.Connected = false;
 
+        lock (Users) Users.Remove(user);
         lock (UserDictionary) UserDictionary.Remove(user.Id);
     }
 
@@ -32,7 +33,8 @@ internal static class UsersManager
         lock (Users)
             Users.Clear();
 
-        UserDictionary.Clear();
+        lock (UserDictionary)
+            UserDictionary.Clear();
 
         ChatEngine.ResetUsers();
     }
