@@ -308,9 +308,10 @@ public static class ZallevanMultiplayerClient
             GameBase.Scheduler.Add(() => onPacket(packet), false);
         });
 
+        WebsocketClient pingClient = client;
         GameBase.RunBackgroundThread(() =>
         {
-            while (client != null)
+            while (client != null && client == pingClient)
             {
                 sendPacket(new ClientPing());
                 Thread.Sleep(ws_ping_interval_seconds * 1000);
