@@ -6,7 +6,6 @@ using Microsoft.Xna.Framework;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Threading.Tasks;
 
 namespace osu.Overlays.Drawable
 {
@@ -23,7 +22,7 @@ namespace osu.Overlays.Drawable
 
         public StatusOverlay()
         {
-            Task.Run(InitializeSprites);
+            InitializeSprites();
         }
 
         private void InitializeSprites()
@@ -68,11 +67,13 @@ namespace osu.Overlays.Drawable
 
         internal void UnregisterStatus(Status status)
         {
-            if (status == _statuses.FirstOrDefault(s => s is { Visible: true }))
-                _message?.Text = status.Text;
-
             lock(_statuses)
+            {
+                if (status == _statuses.FirstOrDefault(s => s is { Visible: true }))
+                    _message?.Text = status.Text;
+
                 _statuses.Remove(status);
+            }
         }
 
         internal override void Update(GameTime gameTime)
@@ -84,7 +85,9 @@ namespace osu.Overlays.Drawable
             if (spriteManager.SpriteList.Count == 0)
                 return;
 
-            Status? displayStatus = _statuses.FirstOrDefault(s => s is { Visible: true });
+            Status? displayStatus;
+            lock(_statuses)
+                displayStatus = _statuses.FirstOrDefault(s => s is { Visible: true });
 
             if (displayStatus == null)
             {
