@@ -83,16 +83,48 @@ namespace osu.ReplayRendering
                 }
             }
 
-            ReplayRenderFfmpeg.StartRawVideoWriter(
-                baseDir,
-                videoPath,
-                width,
-                height,
-                framerate,
-                "rgba",
-                null,
-                out ffmpegProcess,
-                out videoStream);
+            try
+            {
+                ReplayRenderFfmpeg.StartRawVideoWriter(
+                    baseDir,
+                    videoPath,
+                    width,
+                    height,
+                    framerate,
+                    "rgba",
+                    null,
+                    out ffmpegProcess,
+                    out videoStream);
+            }
+            catch
+            {
+                try
+                {
+                    if (captureAudio)
+                    {
+                        if (screenRecording)
+                        {
+                            AudioEngine.EndScreenRecordAudio();
+                        }
+                        else
+                        {
+                            AudioEngine.EndReplayRenderAudio();
+                        }
+                    }
+                }
+                catch
+                {
+                }
+
+                if (stagingTexture != null)
+                {
+                    stagingTexture.Dispose();
+                    stagingTexture = null;
+                }
+
+                throw;
+            }
+
             initialized = true;
         }
 
@@ -210,15 +242,24 @@ namespace osu.ReplayRendering
             catch
             {
             }
+            finally
+            {
+                if (ffmpegProcess != null)
+                {
+                    ffmpegProcess.Dispose();
+                }
+            }
 
             ffmpegProcess = null;
 
+            Exception finishError = null;
             try
             {
                 ReplayRenderFfmpeg.FinishOutput(outputFormat, baseDir, videoPath, audioPath, outputPath);
             }
-            catch (Exception)
+            catch (Exception e)
             {
+                finishError = e;
             }
 
             if (stagingTexture != null)
@@ -231,6 +272,11 @@ namespace osu.ReplayRendering
             screenRecording = false;
             captureAudio = false;
             outputFormat = ScreenRecordController.EditorRecorderFormat.Mp4;
+
+            if (finishError != null)
+            {
+                throw new Exception("Final output could not be created.", finishError);
+            }
         }
 
         void CreateStagingTexture(Device device)
