@@ -79,6 +79,7 @@ namespace osu.ReplayRendering
         public float ScoreY;
 
         private float lastScoreY;
+        private int lastScoreMoveTime;
 
         private bool scoreSpritesInitialized;
         private List<pSprite> scoreSprites;
@@ -419,11 +420,12 @@ namespace osu.ReplayRendering
             if (scoreSprites == null)
                 return;
 
-            if (GameBase.Time % 250 == 0 && this.ScoreY != lastScoreY)
+            if (GameBase.Time - lastScoreMoveTime >= 250 && this.ScoreY != lastScoreY)
             {
                 foreach (pSprite s in scoreSprites)
                     s.MoveToY(this.ScoreY, 250, EasingTypes.Out);
                 this.lastScoreY = this.ScoreY;
+                this.lastScoreMoveTime = GameBase.Time;
             }
 
             if (!cursorColor.HasValue)
