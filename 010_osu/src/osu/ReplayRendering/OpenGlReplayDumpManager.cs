@@ -98,6 +98,14 @@ namespace osu.ReplayRendering
             if (frameOutput == null || videoStream == null)
                 return;
 
+            if (usePbos && framesCaptured > framesWritten)
+            {
+                GameBase.GlControl.MakeCurrent(false);
+                FlushDelayedFrames();
+                framesCaptured = 0;
+                framesWritten = 0;
+            }
+
             videoStream.Write(frameOutput, 0, frameOutput.Length);
         }
 
@@ -275,7 +283,7 @@ namespace osu.ReplayRendering
                 pendingFrames = PboCount - 1;
 
             for (int i = 1; i <= pendingFrames; i++)
-                MapAndWritePbo((pboWriteIndex + i) % PboCount);
+                MapAndWritePbo((pboWriteIndex - pendingFrames + i - 1 + PboCount) % PboCount);
 
             GL.BindBuffer(BufferTarget.PixelPackBuffer, 0);
         }
