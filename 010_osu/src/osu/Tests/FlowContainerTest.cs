@@ -9,6 +9,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using GeckoEngine.Helpers;
 using Microsoft.Xna.Framework;
 using osu.Graphics.Sprites;
 using osu.Graphics.UserInterface;
@@ -31,6 +32,10 @@ namespace osu.Tests
         /// it again.
         /// </summary>
         private bool isTestRunning;
+        /// <summary>
+        /// The repeating task that adds the boxes; StopTest and the next RunTest cancel it.
+        /// </summary>
+        private ScheduledDelegate addBoxes;
 
         public FlowContainerTest(pScrollableArea scrollableArea)
         {
@@ -44,7 +49,8 @@ namespace osu.Tests
         public void RunTest()
         {
             isTestRunning = true;
-            GameBase.Scheduler.AddDelayed(() => {
+            addBoxes?.Cancel();
+            addBoxes = GameBase.Scheduler.AddDelayed(() => {
                 if (!isTestRunning) return;
 
                 if (scrollableArea != null)
@@ -98,6 +104,7 @@ namespace osu.Tests
         public void StopTest()
         {
             isTestRunning = false;
+            addBoxes?.Cancel();
 
             // Clear all active boxes from the scrollable area
             foreach (var box in activeBoxes)
