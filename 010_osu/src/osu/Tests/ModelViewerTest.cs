@@ -74,6 +74,8 @@ namespace osu.Tests
             rotYSlider.Dispose();
             rotZSlider.Dispose();
             scaleSlider.Dispose();
+            panXSlider.Dispose();
+            panYSlider.Dispose();
             KeyboardHandler.OnKeyPressed -= GameBase_OnKeyPressed;
         }
 
@@ -601,11 +603,10 @@ namespace osu.Tests
 
                 double savedScalingMul = renderer != null ? renderer.UserScaleMultiplier : 1.0;
 
-                // Dispose + recreate
+                // Recreate
                 if (renderer != null)
                 {
                     try { savedScalingMul = renderer.UserScaleMultiplier; } catch { }
-                    try { renderer.Dispose(); } catch { }
                 }
 
                 var replacement = ModelRendererFactory.Create();
@@ -620,9 +621,14 @@ namespace osu.Tests
                 replacement.AutoSpinEnabled = savedAutoSpin;
 
                 string texForLoad = savedForceNoTex ? null : selectedTex;
-                replacement.Load(selectedObj, texForLoad);
+                try { replacement.Load(selectedObj, texForLoad); }
+                catch { replacement.Dispose(); throw; }
 
                 // Wire
+                if (renderer != null)
+                {
+                    try { renderer.Dispose(); } catch { }
+                }
                 renderer = replacement;
 
                 renderer.UserScaleMultiplier = (float)savedScalingMul;
