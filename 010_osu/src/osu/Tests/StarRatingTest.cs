@@ -86,7 +86,7 @@ namespace osu.Tests
                 sumTicks += curr;
             }
 
-            double avgTicks = ticks.Count > 0 ? sumTicks / ticks.Count : 0;
+            double avgTicks = ticks.Count > 0 ? (double)sumTicks / ticks.Count : 0;
 
             string message = String.Format("Test complete:\nMin ms: {0}\nMax ms: {1}\nAvg: {2}\n\nSum:{3}\nCheck console for individual results", minTicks, maxTicks, avgTicks, sumTicks);
 
