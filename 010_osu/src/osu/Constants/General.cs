@@ -57,6 +57,7 @@ namespace osu.Constants
         internal const string FONT_FACE_EXO_THINITALIC = "Exo Thin Italic";
         internal const string FONT_FACE_VENERA_EXTRATHIN = "Venera ExtraThin";
         internal const string FONT_FACE_VENERA_THIN = "Venera Thin";
+        internal const string FONT_FACE_VENERA_REGULAR = "Venera";
         internal const string FONT_FACE_VENERA_MEDIUM = "Venera Medium";
         internal const string FONT_FACE_VENERA_BOLD = "Venera Bold";
         internal const string FONT_FACE_04_03__ = "04b03";

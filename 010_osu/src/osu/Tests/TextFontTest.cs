@@ -48,7 +48,7 @@ namespace osu.Tests
                 new FontCategory("Exo Thin Italic", null, General.FONT_FACE_EXO_THINITALIC),
                 new FontCategory("Venera Extra Thin", null, General.FONT_FACE_VENERA_EXTRATHIN),
                 new FontCategory("Venera Thin", null, General.FONT_FACE_VENERA_THIN),
-                new FontCategory("Venera Regular", null, General.FONT_FACE_VENERA_THIN),
+                new FontCategory("Venera Regular", null, General.FONT_FACE_VENERA_REGULAR),
                 new FontCategory("Venera Medium", null, General.FONT_FACE_VENERA_MEDIUM),
                 new FontCategory("Venera Bold", null, General.FONT_FACE_VENERA_BOLD),
             };
