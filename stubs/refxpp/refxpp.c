@@ -1,5 +1,5 @@
 /*
- * Stand-in for the refxpp native pp library: calculate_score (an accuracy) and calculate_score_full (hit counts) read
+ * Stand-in for the refxpp native pp library: calculate_score (an accuracy in percent) and calculate_score_full (hit counts) read
  * the map at the path and rate the play through the rosu_pp stand-in, whose calls the client's own managed difficulty
  * and pp calculators answer (osu.Native.Bindings.Rosu). A map that cannot be read or converted gives 0 pp.
  */
@@ -50,7 +50,7 @@ CalculateResult calculate_score(const char *beatmapPath, uint32_t mode, uint32_t
     /* The objects played, of which the misses are lost and the rest of the accuracy goes to 100s. */
     uint32_t objects = passedObjects.is_some ? passedObjects.value : rosu_pp_attrs_max_combo(attrs);
     uint32_t hit = objects > missCount ? objects - missCount : 0;
-    double lost = accuracy < 1 ? objects * (1 - accuracy) * 1.5 : 0;
+    double lost = accuracy < 100 ? objects * (1 - accuracy / 100) * 1.5 : 0;
     uint32_t n100 = lost < hit ? (uint32_t)(lost + 0.5) : hit;
     uint32_t combo = maxCombo < rosu_pp_attrs_max_combo(attrs) ? maxCombo : rosu_pp_attrs_max_combo(attrs);
 

@@ -110,7 +110,7 @@ namespace osu.valvafen.Performance
                 (uint)score.PlayMode,
                 (uint)_mods,
                 MaxCombo,
-                accuracy / 100.0,
+                accuracy,
                 (uint)score.CountMiss,
                 passed,
                 false,
