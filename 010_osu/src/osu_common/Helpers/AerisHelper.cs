@@ -107,6 +107,7 @@ namespace osu_common.Helpers
                 {
                     new Connection
                     {
+                        Protocol = "https://",
                         Avatar = "a.gameserver.example",
                         Bancho = "c.gameserver.example",
                         ServerName = "Example Server",
