@@ -194,14 +194,20 @@ namespace osu.ReplayRendering
                     ffmpegProcess.WaitForExit();
             }
             catch {}
+            finally
+            {
+                ffmpegProcess?.Dispose();
+            }
             ffmpegProcess = null;
 
+            Exception finishError = null;
             try
             {
                 ReplayRenderFfmpeg.FinishOutput(outputFormat, baseDir, videoPath, audioPath, outputPath);
             }
-            catch (Exception)
+            catch (Exception e)
             {
+                finishError = e;
             }
 
             if (usePbos)
@@ -214,6 +220,9 @@ namespace osu.ReplayRendering
             screenRecording = false;
             captureAudio = false;
             outputFormat = ScreenRecordController.EditorRecorderFormat.Mp4;
+
+            if (finishError != null)
+                throw new Exception("Final output could not be created.", finishError);
         }
 
         private void InitializeVideo()
