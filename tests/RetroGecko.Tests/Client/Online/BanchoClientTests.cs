@@ -189,6 +189,10 @@ public class BanchoClientTests : IDisposable
         bMessage received = new bMessage(other.Read(RequestType.Bancho_SendMessage));
         Assert.Equal("dave", received.sender);
         Assert.Equal(line, received.message);
+
+        // A player who quits is no longer found by name.
+        other.Dispose();
+        waitFor(() => UsersManager.GetUserByName("erin") == null);
     }
 
     [Fact]
