@@ -69,6 +69,16 @@ namespace osu.ReplayRendering
                 ? null
                 : ReplayRenderController.Score;
             outputPath = ReplayRenderFileNames.CreateOutputPath(score, rendererName, outputFormat);
+            ReplayRenderFfmpeg.StartRawVideoWriter(
+                baseDir,
+                videoPath,
+                width,
+                height,
+                framerate,
+                "rgba",
+                null,
+                out ffmpegProcess,
+                out videoStream);
             CreateStagingTexture(renderer.Device);
 
             if (captureAudio)
@@ -81,48 +91,6 @@ namespace osu.ReplayRendering
                 {
                     AudioEngine.BeginReplayRenderAudio(audioPath, framerate);
                 }
-            }
-
-            try
-            {
-                ReplayRenderFfmpeg.StartRawVideoWriter(
-                    baseDir,
-                    videoPath,
-                    width,
-                    height,
-                    framerate,
-                    "rgba",
-                    null,
-                    out ffmpegProcess,
-                    out videoStream);
-            }
-            catch
-            {
-                try
-                {
-                    if (captureAudio)
-                    {
-                        if (screenRecording)
-                        {
-                            AudioEngine.EndScreenRecordAudio();
-                        }
-                        else
-                        {
-                            AudioEngine.EndReplayRenderAudio();
-                        }
-                    }
-                }
-                catch
-                {
-                }
-
-                if (stagingTexture != null)
-                {
-                    stagingTexture.Dispose();
-                    stagingTexture = null;
-                }
-
-                throw;
             }
 
             initialized = true;
