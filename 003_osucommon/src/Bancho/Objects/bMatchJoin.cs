@@ -36,8 +36,8 @@ namespace osu_common.Bancho.Objects
 
         public void WriteToStream(SerializationWriter sw)
         {
-            ((BinaryWriter)sw).Write(MatchId);
-            ((BinaryWriter)sw).Write(Password);
+            sw.Write(MatchId);
+            sw.Write(Password);
         }
 
         #endregion
