@@ -40,8 +40,7 @@ public class Id3TagReader
             Marshal.Copy(data, this.tagData, 0, size + 10);
             this.stream = new MemoryStream(this.tagData);
             this.stream.Position = 10 + extendedHeaderSize;
-            int totalSize = size + 10;
-            this.tagSize = totalSize - 10;
+            this.tagSize = size;
         }
         else
         {
@@ -316,14 +315,14 @@ public class Id3TagReader
     [MethodImpl(MethodImplOptions.NoInlining)]
     private int ReadSyncsafeInt32(IntPtr buffer, int nOffset)
     {
-        byte[] buffer2 = new byte[] {
+        byte[] bytes = new byte[] {
             Marshal.ReadByte(buffer, nOffset), Marshal.ReadByte(buffer, (nOffset + 1)), Marshal.ReadByte(buffer, (nOffset + 2)), Marshal.ReadByte(buffer, (nOffset + 3))
          };
-        if (((((buffer2[0] & 0x80) != 0) || ((buffer2[1] & 0x80) != 0)) || ((buffer2[2] & 0x80) != 0)) || ((buffer2[3] & 0x80) != 0))
+        if (((((bytes[0] & 0x80) != 0) || ((bytes[1] & 0x80) != 0)) || ((bytes[2] & 0x80) != 0)) || ((bytes[3] & 0x80) != 0))
         {
             throw new FormatException(Module.bh<string>(-597903081));
         }
-        return ((((buffer2[0] << 0x15) | (buffer2[1] << 14)) | (buffer2[2] << 7)) | buffer2[3]);
+        return ((((bytes[0] << 0x15) | (bytes[1] << 14)) | (bytes[2] << 7)) | bytes[3]);
     }
 
     // Fields

@@ -194,9 +194,7 @@ public sealed class WmMetadataAttribute
         [MethodImpl(MethodImplOptions.NoInlining)]
         get
         {
-            string str = string.Empty;
-            WmtAttributeType type = this.attributeType;
-            switch (type)
+            switch (this.attributeType)
             {
                 case WmtAttributeType.WMT_TYPE_DWORD:
                     return ((uint)this.attributeValue).ToString();
@@ -221,7 +219,7 @@ public sealed class WmMetadataAttribute
                 case WmtAttributeType.WMT_TYPE_GUID:
                     return ((Guid)this.attributeValue).ToString();
             }
-            return str;
+            return string.Empty;
         }
     }
 
