@@ -50,10 +50,10 @@ public class FontStashTextRenderer : ITextRenderer
         if (dynamicFont == null)
             return null;
 
-        var position2 = Unsafe.BitCast<Vector2, System.Numerics.Vector2>(position);
+        var numericsPosition = Unsafe.BitCast<Vector2, System.Numerics.Vector2>(position);
         var origin = Unsafe.BitCast<Vector2, System.Numerics.Vector2>(originPosition);
         var horizontalAlignment = (TextHorizontalAlignment)alignment;
-        var color2 = Unsafe.BitCast<Color, FSColor>(color);
+        var fsColor = Unsafe.BitCast<Color, FSColor>(color);
         int width = (int)(restrictBounds.X + padding.X * 2);
         int height = (int)(restrictBounds.Y + padding.Y * 2);
 
@@ -66,7 +66,7 @@ public class FontStashTextRenderer : ITextRenderer
         };
 
         renderer.Begin();
-        richTextLayout.Draw(renderer, position2, color2, scale: new System.Numerics.Vector2(scale), origin: origin,
+        richTextLayout.Draw(renderer, numericsPosition, fsColor, scale: new System.Numerics.Vector2(scale), origin: origin,
             horizontalAlignment: horizontalAlignment);
         renderer.End();
 

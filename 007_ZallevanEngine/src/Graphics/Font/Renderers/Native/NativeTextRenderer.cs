@@ -146,7 +146,7 @@ namespace Zallevan.Engine.Graphics.Font.Renderers.Native
                 _ => sf.Alignment
             };
 
-            System.Drawing.Font font2 = getFont(fontFace, fontSize * scale, style);
+            System.Drawing.Font drawingFont = getFont(fontFace, fontSize * scale, style);
 
             if (scale != 1)
                 restrictBounds *= scale;
@@ -162,10 +162,10 @@ namespace Zallevan.Engine.Graphics.Font.Renderers.Native
                 {
                     // measure within a given bounding size.
                     size = graphics.MeasureString
-                    (text, font2, new SizeF(restrictBounds.X, restrictBounds.Y), sf);
+                    (text, drawingFont, new SizeF(restrictBounds.X, restrictBounds.Y), sf);
                 }
                 else
-                    size = graphics.MeasureString(text, font2);
+                    size = graphics.MeasureString(text, drawingFont);
             }
             catch (InvalidOperationException)
             {
@@ -189,9 +189,9 @@ namespace Zallevan.Engine.Graphics.Font.Renderers.Native
             float offset = Math.Max(0.5f, Math.Min(1, fontSize * scale / 14));
 
             // create character regions.
-            var regions = determineCharacterRegions(text, font2, graphics, sf,
+            var regions = determineCharacterRegions(text, drawingFont, graphics, sf,
                                                     padding, restrictBounds);
-            return new RenderCalculations(font2, offset, width, height, regions);
+            return new RenderCalculations(drawingFont, offset, width, height, regions);
         }
 
         public void AddFont(byte[] fontData, FontStyle style)
