@@ -205,9 +205,7 @@ public class GdiTextRenderer : ITextRenderer
 
 		RectangleF[] rangeRectangles = DetermineCharacterRegions(text, f, graphics, sf, padding, restrictBounds);
 
-		RenderCalculations result = new(f, offset, width, height, rangeRectangles);
-
-		return result;
+		return new RenderCalculations(f, offset, width, height, rangeRectangles);
 	}
 
 	/// <summary>
@@ -418,14 +416,12 @@ public class GdiTextRenderer : ITextRenderer
         texture.SetDataPointerEXT(0, null, data.Scan0, length);
         bitmap.UnlockBits(data);
 
-		RenderedText rendered = new()
+		return new RenderedText
 		{
 			Measurements = new Vector2(calc.Width, calc.Height),
 			Texture = texture,
 			CharacterRegions = calc.CharacterRegions
 		};
-
-		return rendered;
 	}
 
 	private static RectangleF[] DetermineCharacterRegions(string text, Font f, Graphics graphics, StringFormat sf, Vector2 padding, Vector2 restrictBounds)
