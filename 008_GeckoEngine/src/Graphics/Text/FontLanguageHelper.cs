@@ -4,7 +4,7 @@ namespace GeckoEngine.Graphics.Text;
 
 internal static class FontLanguageHelper
 {
-    #region Step 2: Get Characters
+    #region Character ranges
 
     // https://unicode-explorer.com/blocks/Hiragana
     // https://unicode-explorer.com/blocks/Katakana
