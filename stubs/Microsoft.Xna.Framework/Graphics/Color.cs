@@ -7,7 +7,7 @@ namespace Microsoft.Xna.Framework.Graphics
     [Serializable]
     public struct Color : IEquatable<Color>
     {
-        public Color(byte r, byte g, byte b) : this(r, g, b, (byte)255) { }
+        public Color(byte r, byte g, byte b) : this(r, g, b, 255) { }
 
         public Color(byte r, byte g, byte b, byte a)
         {
