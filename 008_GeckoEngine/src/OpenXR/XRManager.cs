@@ -57,9 +57,9 @@ public class XRManager : IDisposable
 
         AppMetadata metadata = game.Metadata;
         SDL.SDL_SetStringProperty(props, "SDL.gpu.device.create.xr.application.name", metadata.AppName);
-        SDL.SDL_SetNumberProperty(props, "SDL.gpu.device.create.xr.application.version", (long)metadata.AppVersion);
+        SDL.SDL_SetNumberProperty(props, "SDL.gpu.device.create.xr.application.version", metadata.AppVersion);
         SDL.SDL_SetStringProperty(props, "SDL.gpu.device.create.xr.engine.name", metadata.EngineName);
-        SDL.SDL_SetNumberProperty(props, "SDL.gpu.device.create.xr.engine.version", (long)metadata.EngineVersion);
+        SDL.SDL_SetNumberProperty(props, "SDL.gpu.device.create.xr.engine.version", metadata.EngineVersion);
     }
 
     private static void ThrowIfFailure(Result result)
