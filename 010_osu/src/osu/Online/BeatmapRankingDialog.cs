@@ -166,7 +166,6 @@ namespace osu.Online
 		/// </summary>
 		public void RankMapClick(object sender, EventArgs e)
 		{
-			int messageType = 25;
 			string target = "AldelinBot";
 			string value = "!map rank map";
 			// The now-playing string from ChatEngine is cut after its first four characters and
@@ -176,10 +175,9 @@ namespace osu.Online
 			baseMessage = "\x0001" + "ACTION " + baseMessage.Substring(4) + "\x0001";
 
 			// Two requests go out in order to the same bot target: first the action line that
-			// names the current map, then the command. Both use the same request type cast from
-			// the integer.
-			BanchoClient.SendRequest((RequestType)messageType, new bMessage(null, target, baseMessage));
-			BanchoClient.SendRequest((RequestType)messageType, new bMessage(null, target, value));
+			// names the current map, then the command. Both go as private messages.
+			BanchoClient.SendRequest(RequestType.Osu_SendIrcMessagePrivate, new bMessage(null, target, baseMessage));
+			BanchoClient.SendRequest(RequestType.Osu_SendIrcMessagePrivate, new bMessage(null, target, value));
 
 			// The notification is shown as soon as both requests are queued, not in response to
 			// any reply from the server.
@@ -189,14 +187,13 @@ namespace osu.Online
 
 		public void LoveMapClick(object sender, EventArgs e)
 		{
-			int messageType = 25;
 			string target = "AldelinBot";
 			string value = "!map love map";
 			string baseMessage = Social.ChatEngine.GenerateNowPlayingString(null);
 			baseMessage = "\x0001" + "ACTION " + baseMessage.Substring(4) + "\x0001";
 
-			BanchoClient.SendRequest((RequestType)messageType, new bMessage(null, target, baseMessage));
-			BanchoClient.SendRequest((RequestType)messageType, new bMessage(null, target, value));
+			BanchoClient.SendRequest(RequestType.Osu_SendIrcMessagePrivate, new bMessage(null, target, baseMessage));
+			BanchoClient.SendRequest(RequestType.Osu_SendIrcMessagePrivate, new bMessage(null, target, value));
 
 			NotificationManager.ShowMessage("This beatmap has been loved.", Color.Pink, 3000);
 			DisposeSprites();
@@ -204,14 +201,13 @@ namespace osu.Online
 
 		public void UnRankMapClick(object sender, EventArgs e)
 		{
-			int messageType = 25;
 			string target = "AldelinBot";
 			string value = "!map unrank map";
 			string baseMessage = Social.ChatEngine.GenerateNowPlayingString(null);
 			baseMessage = "\x0001" + "ACTION " + baseMessage.Substring(4) + "\x0001";
 
-			BanchoClient.SendRequest((RequestType)messageType, new bMessage(null, target, baseMessage));
-			BanchoClient.SendRequest((RequestType)messageType, new bMessage(null, target, value));
+			BanchoClient.SendRequest(RequestType.Osu_SendIrcMessagePrivate, new bMessage(null, target, baseMessage));
+			BanchoClient.SendRequest(RequestType.Osu_SendIrcMessagePrivate, new bMessage(null, target, value));
 
 			NotificationManager.ShowMessage("This beatmap has been unranked.", Color.Gray, 3000);
 			DisposeSprites();
@@ -219,14 +215,13 @@ namespace osu.Online
 
 		public void RankSetClick(object sender, EventArgs e)
 		{
-			int messageType = 25;
 			string target = "AldelinBot";
 			string value = "!map rank set";
 			string baseMessage = Social.ChatEngine.GenerateNowPlayingString(null);
 			baseMessage = "\x0001" + "ACTION " + baseMessage.Substring(4) + "\x0001";
 
-			BanchoClient.SendRequest((RequestType)messageType, new bMessage(null, target, baseMessage));
-			BanchoClient.SendRequest((RequestType)messageType, new bMessage(null, target, value));
+			BanchoClient.SendRequest(RequestType.Osu_SendIrcMessagePrivate, new bMessage(null, target, baseMessage));
+			BanchoClient.SendRequest(RequestType.Osu_SendIrcMessagePrivate, new bMessage(null, target, value));
 
 			NotificationManager.ShowMessage("This beatmap set has been ranked.", Color.LightCyan, 3000);
 			DisposeSprites();
@@ -234,14 +229,13 @@ namespace osu.Online
 
 		public void LoveSetClick(object sender, EventArgs e)
 		{
-			int messageType = 25;
 			string target = "AldelinBot";
 			string value = "!map love set";
 			string baseMessage = Social.ChatEngine.GenerateNowPlayingString(null);
 			baseMessage = "\x0001" + "ACTION " + baseMessage.Substring(4) + "\x0001";
 
-			BanchoClient.SendRequest((RequestType)messageType, new bMessage(null, target, baseMessage));
-			BanchoClient.SendRequest((RequestType)messageType, new bMessage(null, target, value));
+			BanchoClient.SendRequest(RequestType.Osu_SendIrcMessagePrivate, new bMessage(null, target, baseMessage));
+			BanchoClient.SendRequest(RequestType.Osu_SendIrcMessagePrivate, new bMessage(null, target, value));
 
 			NotificationManager.ShowMessage("This beatmap set has been loved.", Color.Pink, 3000);
 			DisposeSprites();
@@ -249,14 +243,13 @@ namespace osu.Online
 
 		public void UnRankSetClick(object sender, EventArgs e)
 		{
-			int messageType = 25;
 			string target = "AldelinBot";
 			string value = "!map unrank set";
 			string baseMessage = Social.ChatEngine.GenerateNowPlayingString(null);
 			baseMessage = "\x0001" + "ACTION " + baseMessage.Substring(4) + "\x0001";
 
-			BanchoClient.SendRequest((RequestType)messageType, new bMessage(null, target, baseMessage));
-			BanchoClient.SendRequest((RequestType)messageType, new bMessage(null, target, value));
+			BanchoClient.SendRequest(RequestType.Osu_SendIrcMessagePrivate, new bMessage(null, target, baseMessage));
+			BanchoClient.SendRequest(RequestType.Osu_SendIrcMessagePrivate, new bMessage(null, target, value));
 
 			NotificationManager.ShowMessage("This beatmap set has been unranked.", Color.Gray, 1000);
 			DisposeSprites();

@@ -38,7 +38,6 @@ namespace osu.Online.Social
 
 		public void Send()
 		{
-			int messageType = 25;
 			string target = "AldelinBot";
 			string value = "!request";
 
@@ -48,8 +47,8 @@ namespace osu.Online.Social
 			baseMessage = "\x0001" + "ACTION " + baseMessage.Substring(4) + "\x0001";
 
 			// The action line goes first and the command second, both with the same request type.
-			BanchoClient.SendRequest((RequestType)messageType, new bMessage(null, target, baseMessage));
-			BanchoClient.SendRequest((RequestType)messageType, new bMessage(null, target, value));
+			BanchoClient.SendRequest(RequestType.Osu_SendIrcMessagePrivate, new bMessage(null, target, baseMessage));
+			BanchoClient.SendRequest(RequestType.Osu_SendIrcMessagePrivate, new bMessage(null, target, value));
 		}
 	}
 }
