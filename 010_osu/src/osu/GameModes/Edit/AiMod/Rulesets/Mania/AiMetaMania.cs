@@ -38,11 +38,11 @@ namespace osu.GameModes.Edit.AiMod.Rulesets.Mania
 
         protected override void checkStatistics()
         {
-            if (Math.Round(map.DifficultyHpDrainRate) < 4 && (int)Difficulty < 2)
+            if (Math.Round(map.DifficultyHpDrainRate) < 4 && Difficulty < BeatmapDifficulty.Hard)
             {
                 Reports.Add(new AiReport(Severity.Info, LocalisationManager.GetString(OsuString.AIMetaMania_EasyHpBelow4)));
             }
-            else if (Math.Round(map.DifficultyHpDrainRate) < 7 && (int)Difficulty >= 2)
+            else if (Math.Round(map.DifficultyHpDrainRate) < 7 && Difficulty >= BeatmapDifficulty.Hard)
             {
                 Reports.Add(new AiReport(Severity.Info, LocalisationManager.GetString(OsuString.AIMetaMania_HardHpBelow7)));
             }
