@@ -219,7 +219,7 @@ namespace osu.Online.GeckoNet
 
                     Send(new ClientHello
                     {
-                        ProtocolVersion = 5,
+                        ProtocolVersion = GeckoNetConstants.PROTOCOL_VERSION,
                         ClientName = General.ZALLEVAN_BUILD_NAME,
                         ServerDomain = _host,
                         UserId = GameBase.User.Id
