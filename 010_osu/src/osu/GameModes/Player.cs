@@ -1682,7 +1682,7 @@ namespace osu.GameModes.Play
                 if (flameFlashLast < hitCombo) flameFlash = true;
 
             if (!Spinning)
-                DrawFlame((float)MathHelper.Clamp((displayCombo - 29) / 300f * (s_scoreBar.CurrentColour.A / 255), 0, .25f));
+                DrawFlame(MathHelper.Clamp((displayCombo - 29) / 300f * (s_scoreBar.CurrentColour.A / 255), 0, .25f));
 
             s_score.Text = string.Format(@"{0:00000000}", displayScore);
             s_scoreS.Text = s_score.Text;
@@ -2148,7 +2148,7 @@ namespace osu.GameModes.Play
             AddScoreChange(currentScore, value, increaseCombo);
             scoreChecksum = CalcScoreChecksum();
             if (ReplayRendering.ReplayRenderController.AnalysisMode)
-                ReplayRendering.ReplayRenderController.AnalysisEvents?.Add(new ReplayRendering.ReplayEvent((int)AudioEngine.Time, (uint)currentScore.totalScore, hitCombo, value));
+                ReplayRendering.ReplayRenderController.AnalysisEvents?.Add(new ReplayRendering.ReplayEvent(AudioEngine.Time, (uint)currentScore.totalScore, hitCombo, value));
         }
 
         internal double CalculateHpDropRate()

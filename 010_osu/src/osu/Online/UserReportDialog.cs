@@ -60,7 +60,7 @@ namespace osu.Online
             var widthRemaining = 450 - biggestText;
             var xMore = x + biggestText + 5;
 
-            var reportedUserName = new pText(reportedUser.Name, 15, new Vector2((int)xMore - 1, -100), 0.92f, true, Color.White) { TextBold = true, Field = fieldSmall, Origin = Origins.TopLeft };
+            var reportedUserName = new pText(reportedUser.Name, 15, new Vector2(xMore - 1, -100), 0.92f, true, Color.White) { TextBold = true, Field = fieldSmall, Origin = Origins.TopLeft };
             spriteManager.Add(reportedUserName);
 
             reportReason = new pDropdown(null, string.Empty, new Vector2(xMore, -70), widthRemaining, 0.96f);

@@ -109,7 +109,7 @@ namespace osu.GameModes.Edit.AIMod
 
             selectedReport = dataGridView1.SelectedRows[0].Tag as AIReport;
 
-            Audio.AudioEngine.seekTo((int)selectedReport.Time - Audio.AudioEngine.Offset);
+            Audio.AudioEngine.seekTo(selectedReport.Time - Audio.AudioEngine.Offset);
         }
 
         void buttonToggle_Click(object sender, EventArgs e)

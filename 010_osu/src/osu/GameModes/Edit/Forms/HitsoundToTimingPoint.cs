@@ -257,7 +257,7 @@ namespace osu.GameModes.Edit.Forms
             }
 
             // Clone effective point for new timing point
-            ControlPoint clone = (ControlPoint)effective.Clone();
+            ControlPoint clone = effective.Clone();
             clone.offset = time;
             clone.timingChange = false;
             clone.sampleSet = desiredSampleSet;

@@ -207,7 +207,7 @@ namespace osu.GameModes.Edit.Forms
                                     continue;
                                 if (index == AudioEngine.ControlPoints.Count - 1 || (int)AudioEngine.ControlPoints[index + 1].offset != (int)point.offset)
                                 {
-                                    ControlPoint inherited = (ControlPoint)point.Clone();
+                                    ControlPoint inherited = point.Clone();
                                     inherited.timingChange = false;
                                     inherited.beatLength = -100.0 / (property.Multiplier + property.Additive);
                                     AudioEngine.ControlPoints.Insert(index + 1, inherited);
