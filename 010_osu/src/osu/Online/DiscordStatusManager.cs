@@ -304,7 +304,6 @@ namespace osu.Online
             string input = "(%)sugoma_" + str;
 
             byte[] hash = CryptoHelper.utf8Encoding.GetBytes(input);
-            string result;
             lock (CryptoHelper.md5Hasher)
             {
                 try
@@ -319,9 +318,7 @@ namespace osu.Online
             char[] hex = new char[hash.Length * 2];
             for (int i = 0; i < hash.Length; i++)
                 hash[i].ToString("x2", CryptoHelper.nfi).CopyTo(0, hex, i * 2, 2);
-            result = new string(hex);
-
-            return result;
+            return new string(hex);
         }
 
         private string truncate(string str)

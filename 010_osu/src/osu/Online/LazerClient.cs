@@ -206,8 +206,7 @@ public static class LazerClient
         var request = createRequest($"/beatmaps/{b.BeatmapId}/scores?mode={mode.LazerApiString()}");
         request.BlockingPerform();
 
-        var result = request.ReadResponseAsObject<LazerBeatmapScores>();
-        return result;
+        return request.ReadResponseAsObject<LazerBeatmapScores>();
     }
 
     public static LazerExtendedBeatmap LookupBeatmap(string checksum, string filename, int? id)
