@@ -50,9 +50,9 @@ namespace osu.GameModes.Edit.Records.Timing.Actions
                 int i = 0;
                 foreach (object o in changedObjects)
                 {
-                    ControlPoint se = (ControlPoint)o;
+                    ControlPoint point = (ControlPoint)o;
 
-                    if (se.Volume != volumes[i])
+                    if (point.Volume != volumes[i])
                         return true;
 
                     i++;
