@@ -1419,12 +1419,12 @@ namespace osu.GameModes
                 }
             }
             {
-                int length = BeatmapManager.Current.TotalLength/60000;
-                int length2 = (BeatmapManager.Current.TotalLength%60000)/1000;
+                int lengthMinutes = BeatmapManager.Current.TotalLength/60000;
+                int lengthSeconds = (BeatmapManager.Current.TotalLength%60000)/1000;
 
                 details.Text = BeatmapManager.Current.DisplayTitle;
                 details3.Text =
-                    String.Format("Length: {0:00}:{1:00}  BPM: {2:0} Hits: {3}", length, length2,
+                    String.Format("Length: {0:00}:{1:00}  BPM: {2:0} Hits: {3}", lengthMinutes, lengthSeconds,
                                   BeatmapManager.Current.BeatsPerMinute, BeatmapManager.Current.ObjectCount);
                 if (BeatmapManager.Current.Creator.Length > 0)
                     details2.Text = String.Format("Beatmap by {0}", BeatmapManager.Current.Creator);

@@ -436,14 +436,14 @@ public static class ZallevanMultiplayerClient
             return;
         }
 
-        byte[] bytes1 = TextureManager.LoadBytesFromSkin("cursor", out bool hasRes1);
-        byte[] bytes2 = TextureManager.LoadBytesFromSkin("cursormiddle", out bool hasRes2);
+        byte[] cursorBytes = TextureManager.LoadBytesFromSkin("cursor", out bool cursorHighRes);
+        byte[] cursorMiddleBytes = TextureManager.LoadBytesFromSkin("cursormiddle", out bool cursorMiddleHighRes);
         sendPacket(new ClientCursorTexture
         {
-            Cursor1 = bytes1,
-            Cursor2 = bytes2,
-            Cursor1DpiScale = hasRes1 ? 2 : 1,
-            Cursor2DpiScale = hasRes2 ? 2 : 1
+            Cursor1 = cursorBytes,
+            Cursor2 = cursorMiddleBytes,
+            Cursor1DpiScale = cursorHighRes ? 2 : 1,
+            Cursor2DpiScale = cursorMiddleHighRes ? 2 : 1
         });
     }
 

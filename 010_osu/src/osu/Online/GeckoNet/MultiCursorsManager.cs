@@ -228,13 +228,13 @@ public static class MultiCursorsManager
 
     private static void UploadSkinAsset(string filename)
     {
-        var cursor = TextureManager.SkinFilename(filename);
-        if (cursor == null)
+        var path = TextureManager.SkinFilename(filename);
+        if (path == null)
             return;
 
         GameBase.Scheduler.Add(() =>
         {
-            var fileData = File.ReadAllBytes(cursor);
+            var fileData = File.ReadAllBytes(path);
             GameBase.Instance.GeckoNet?.TransferManager.RequestTransfer(fileData,
                 type: TransferType.Cursor,
                 direction: TransferDirection.Upload,

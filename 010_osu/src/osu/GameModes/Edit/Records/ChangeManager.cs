@@ -1226,19 +1226,19 @@ namespace osu.GameModes.Edit.Records
             internal void RestoreState(bool undoState)
             {
                 // Go through all records in this state and undo/redo changes
-                foreach (ChangeRecord ChangeRecord in changeRecord)
+                foreach (ChangeRecord record in changeRecord)
                 {
                     // Types ignored now are skipped even if they were recorded earlier.
-                    if (ActiveManager.ignoreChange[(byte)ChangeRecord.StoreType] == true)
+                    if (ActiveManager.ignoreChange[(byte)record.StoreType] == true)
                         continue;
 
                     osu_common.Helpers.VoidDelegate method;
                     // UndoAction or RedoAction is chosen as a delegate so both directions share
                     // one loop.
                     if (undoState)
-                        method = ChangeRecord.UndoAction;
+                        method = record.UndoAction;
                     else
-                        method = ChangeRecord.RedoAction;
+                        method = record.RedoAction;
 
                     // Each record's failure is swallowed, so the remaining records are still
                     // restored.

@@ -47,12 +47,12 @@ namespace osu.GameModes.Edit.AiMod.Rulesets.Mania
                 Reports.Add(new AiReport(Severity.Info, LocalisationManager.GetString(OsuString.AIMetaMania_HardHpBelow7)));
             }
 
-            double silderRatio = (double)map.countSlider / (double)map.ObjectCount;
-            if (silderRatio < 0.05 && Math.Round(map.DifficultyOverall) < 8)
+            double sliderRatio = (double)map.countSlider / (double)map.ObjectCount;
+            if (sliderRatio < 0.05 && Math.Round(map.DifficultyOverall) < 8)
             {
                 Reports.Add(new AiReport(Severity.Info, LocalisationManager.GetString(OsuString.AIMetaMania_VeryLowSliderOdBelow8)));
             }
-            else if (silderRatio < 0.25 && Math.Round(map.DifficultyOverall) < 7)
+            else if (sliderRatio < 0.25 && Math.Round(map.DifficultyOverall) < 7)
             {
                 Reports.Add(new AiReport(Severity.Info, LocalisationManager.GetString(OsuString.AIMetaMania_LowSliderOdBelow7)));
             }
