@@ -1604,7 +1604,7 @@ namespace osu.GameModes.Play
 
         private static string makeProgressString()
         {
-            string temp = @"[";
+            string progress = @"[";
 
             int newPart =
                 (int)
@@ -1614,10 +1614,10 @@ namespace osu.GameModes.Play
 
             for (int i = 0; i < 20; i++)
             {
-                temp += (i == newPart ? @"|" : @"-");
+                progress += (i == newPart ? @"|" : @"-");
             }
-            temp += @"]";
-            return temp;
+            progress += @"]";
+            return progress;
         }
 
         internal void UpdatePassing(string comboAddition)

@@ -1781,27 +1781,27 @@ namespace osu.GameModes
                             checkButton.HoverEffect = new Transformation(Color.White, Color.LimeGreen, 0, 200);
                             checkButton.IsClickable = true;
 
-                            pSprite temp =
+                            pSprite updatePulse =
                                 new pSprite(content.Load<Texture2D>(@"selection-update"), FieldTypes.Window,
                                             OriginTypes.Centre,
                                             ClockTypes.Game, new Vector2(118, yOffset + 90), 0.11F, true,
                                             Color.TransparentWhite);
-                            temp.Transformations.Add(new Transformation(TransformationType.Fade, 0, 0,
+                            updatePulse.Transformations.Add(new Transformation(TransformationType.Fade, 0, 0,
                                                                          GameBase.Time, GameBase.Time + 400));
 
                             Transformation bounceTransformation = new Transformation(TransformationType.Fade | TransformationType.Scale, 1, 2,
                                                                                      GameBase.Time + 400,
                                                                                      GameBase.Time + 1400);
 
-                            checkButton.Tag = temp;
+                            checkButton.Tag = updatePulse;
 
                             bounceTransformation.StartAlpha = 1;
                             bounceTransformation.EndAlpha = 0;
                             bounceTransformation.Loop = true;
                             bounceTransformation.Easing = EasingTypes.In;
-                            scoreList.Add(temp);
-                            temp.Transformations.Add(bounceTransformation);
-                            temp.IsLoopable = true;
+                            scoreList.Add(updatePulse);
+                            updatePulse.Transformations.Add(bounceTransformation);
+                            updatePulse.IsLoopable = true;
                             break;
                         case SubmissionStatus.Ranked:
                             checkButton.Texture = content.Load<Texture2D>(@"selection-norecords");

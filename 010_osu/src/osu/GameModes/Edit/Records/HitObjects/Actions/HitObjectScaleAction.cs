@@ -76,10 +76,10 @@ namespace osu.GameModes.Edit.Records.HitObjects.Actions
             get
             {
                 int selectionIndex = 0;
-                int sliderPointIndex = 0;
+                int sliderIndex = 0;
                 int curvePointOffset = 0;
 
-                // selectionIndex counts every object and sliderPointIndex counts only sliders,
+                // selectionIndex counts every object and sliderIndex counts only sliders,
                 // matching how startPositions and spatialData were filled.
                 foreach (HitObject h in changedObjects)
                 {
@@ -88,9 +88,9 @@ namespace osu.GameModes.Edit.Records.HitObjects.Actions
                         SliderOsu slider = h as SliderOsu;
 
                         if (!slider.sliderCurvePoints.CompareTo(sliderPoints.GetRange(curvePointOffset, slider.sliderCurvePoints.Count))) return true;
-                        if (slider.sliderLength != spatialData[sliderPointIndex]) return true;
+                        if (slider.sliderLength != spatialData[sliderIndex]) return true;
 
-                        sliderPointIndex++;
+                        sliderIndex++;
                         curvePointOffset += slider.sliderCurvePoints.Count;
                     }
                     else
