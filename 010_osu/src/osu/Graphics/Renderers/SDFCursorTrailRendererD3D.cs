@@ -90,40 +90,40 @@ namespace osu.Graphics.Renderers
                     if (hitObjects != null && hitObjects.Count > 0 && HitObjectManager.ComboColours.Count > 0)
                     {
                         int time = (int)AudioEngine.Time - (int)HitObjectManager.PreEmpt;
-                        int num = hitObjects.BinarySearch(new HitObjectDummy(hitObjectManager, time));
+                        int index = hitObjects.BinarySearch(new HitObjectDummy(hitObjectManager, time));
 
-                        if (num < 0)
-                            num = ~num;
+                        if (index < 0)
+                            index = ~index;
 
-                        while (num < hitObjectManager.hitObjectsCount)
+                        while (index < hitObjectManager.hitObjectsCount)
                         {
-                            if (hitObjects[num].StartTime > (int)AudioEngine.Time)
+                            if (hitObjects[index].StartTime > (int)AudioEngine.Time)
                             {
-                                num--;
+                                index--;
                                 break;
                             }
-                            num++;
+                            index++;
                         }
 
-                        if (num >= 0 && num < hitObjects.Count)
+                        if (index >= 0 && index < hitObjects.Count)
                         {
-                            HitObject hitObject = hitObjects[num];
+                            HitObject hitObject = hitObjects[index];
                             color = (hitObject.ComboColourIndex >= HitObjectManager.ComboColours.Count) ? color : HitObjectManager.ComboColours[hitObject.ComboColourIndex];
 
-                            if (num < hitObjects.Count - 1)
+                            if (index < hitObjects.Count - 1)
                             {
-                                HitObject hitObject2 = hitObjects[num + 1];
-                                Color color2 = (hitObject2.ComboColourIndex >= HitObjectManager.ComboColours.Count) ? color : HitObjectManager.ComboColours[hitObject2.ComboColourIndex];
-                                int num2 = (hitObject2.StartTime < hitObject.EndTime) ? hitObject.StartTime : Math.Max(hitObject.StartTime, hitObject.EndTime);
+                                HitObject nextHitObject = hitObjects[index + 1];
+                                Color nextColor = (nextHitObject.ComboColourIndex >= HitObjectManager.ComboColours.Count) ? color : HitObjectManager.ComboColours[nextHitObject.ComboColourIndex];
+                                int startOfLerp = (nextHitObject.StartTime < hitObject.EndTime) ? hitObject.StartTime : Math.Max(hitObject.StartTime, hitObject.EndTime);
 
-                                if ((int)AudioEngine.Time > num2 && hitObject2.StartTime > num2)
-                                    color = ColourHelper.ColourLerpWithGamma(color, color2, ((int)AudioEngine.Time - num2) / (float)(hitObject2.StartTime - num2));
+                                if ((int)AudioEngine.Time > startOfLerp && nextHitObject.StartTime > startOfLerp)
+                                    color = ColourHelper.ColourLerpWithGamma(color, nextColor, ((int)AudioEngine.Time - startOfLerp) / (float)(nextHitObject.StartTime - startOfLerp));
                             }
                         }
                         else
                         {
-                            HitObject hitObject3 = hitObjects[(num < 0) ? 0 : (hitObjects.Count - 1)];
-                            color = (hitObject3.ComboColourIndex >= HitObjectManager.ComboColours.Count) ? color : HitObjectManager.ComboColours[hitObject3.ComboColourIndex];
+                            HitObject edgeHitObject = hitObjects[(index < 0) ? 0 : (hitObjects.Count - 1)];
+                            color = (edgeHitObject.ComboColourIndex >= HitObjectManager.ComboColours.Count) ? color : HitObjectManager.ComboColours[edgeHitObject.ComboColourIndex];
                         }
                     }
                 }
