@@ -62,9 +62,9 @@ namespace osu.Graphics.Renderers
 
         public void Draw(List<osu.Graphics.Primitives.Line> lines, osu.Graphics.Primitives.Line prev, float radius, Color colour, Color border_colour)
         {
-            Color colour2 = ConfigManager.sMatchSliderBorderToHitcircleColour ? colour : border_colour;
+            Color drawnBorderColour = ConfigManager.sMatchSliderBorderToHitcircleColour ? colour : border_colour;
             Color fillColour = new Color(colour.R, colour.G, colour.B, (byte)(ConfigManager.sFrostedSliders ? 64 : 180));
-            Draw(lines, radius * border_ratio, colour2, 0, "StandardBorder", true);
+            Draw(lines, radius * border_ratio, drawnBorderColour, 0, "StandardBorder", true);
             Draw(lines, radius * (52F / 64F), fillColour, 0, "Standard", true);
         }
         public override void Draw(List<osu.Graphics.Primitives.Line> lines, osu.Graphics.Primitives.Line prev, float radius, Color colour)

@@ -291,12 +291,12 @@ namespace osu.Graphics.Renderers
 
         private void CreateRoundMesh()
         {
-            int count = 40;
-            int num = 34;
+            int vertexCount = 40;
+            int triangleCount = 34;
 
-            indexCountRound = num * 3;
+            indexCountRound = triangleCount * 3;
 
-            var verts = new ValbetraVertex[count];
+            var verts = new ValbetraVertex[vertexCount];
             var indices = new ushort[indexCountRound];
             verts[0] = new ValbetraVertex {
                 Position = new Vector2(0f, -1.0f),
@@ -475,9 +475,9 @@ namespace osu.Graphics.Renderers
                 Vector2 dir, perp;
                 if (lenSq > 0.0001f)
                 {
-                    float invLen = (float)Math.Sqrt(lenSq);
-                    dir = diff / invLen;
-                    length = invLen;
+                    float distance = (float)Math.Sqrt(lenSq);
+                    dir = diff / distance;
+                    length = distance;
                 }
                 else
                 {
