@@ -14,9 +14,9 @@ namespace osu.Graphics.Renderers
         {
             ComputeSliderColour(colour, out Color outerColour, out Color innerColour);
             float aa_width = 1.0f / 128.0f;
-            Color border2 = new Color(0, 0, 0, 64);
-            Color border3 = ConfigManager.sMatchSliderBorderToHitcircleColour ? colour : border;
-            return RenderSliderTexture(border2, border3, innerColour, outerColour, aa_width);
+            Color shadow = new Color(0, 0, 0, 64);
+            Color effectiveBorder = ConfigManager.sMatchSliderBorderToHitcircleColour ? colour : border;
+            return RenderSliderTexture(shadow, effectiveBorder, innerColour, outerColour, aa_width);
         }
 
         internal static void ComputeSliderColour(Color colour, out Color outerColour, out Color innerColour)

@@ -75,8 +75,8 @@ namespace osu.Graphics.Renderers
         private osu.Graphics.DirectX11.Dx11Texture RenderSliderTexture(Microsoft.Xna.Framework.Graphics.Color border, Microsoft.Xna.Framework.Graphics.Color InnerColour, Microsoft.Xna.Framework.Graphics.Color OuterColour)
         {
             float aa_width = Math.Min(Math.Max(0.5f / DefaultRadius, 0.75f / TEX_WIDTH), 0.0625f);
-            var Outer = new Color(0, 0, 0, 64);
-            return RenderSliderTexture(Outer, border, InnerColour, OuterColour, aa_width);
+            var shadow = new Color(0, 0, 0, 64);
+            return RenderSliderTexture(shadow, border, InnerColour, OuterColour, aa_width);
         }
 
         private static Microsoft.Xna.Framework.Graphics.Color SampleGradient(GradientStop[] stops, float x)

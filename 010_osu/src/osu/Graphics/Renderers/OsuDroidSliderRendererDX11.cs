@@ -22,9 +22,9 @@ namespace osu.Graphics.Renderers
         {
             ComputeSliderColour(colour, out Color innerColour);
             float aa_width = 1f / TEX_WIDTH;
-            var Outer = new Color(0, 0, 0, 64);
+            var shadow = new Color(0, 0, 0, 64);
             Color borderColor = ConfigManager.sMatchSliderBorderToHitcircleColour ? colour : border;
-            return RenderSliderTexture(Outer, borderColor, innerColour, aa_width);
+            return RenderSliderTexture(shadow, borderColor, innerColour, aa_width);
         }
 
         internal static void ComputeSliderColour(Color colour, out Color innerColour)
