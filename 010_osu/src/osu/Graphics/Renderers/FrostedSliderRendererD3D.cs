@@ -63,7 +63,7 @@ namespace osu.Graphics.Renderers
             if (gd == null || gd.IsDisposed)
                 return false;
 
-            if (!GameBase.FrostedSlidersD3DReady || !(bool) ConfigManager.sFrostedSliders || GameBase.RenderTargetD3D == null || GameBase.RenderTargetD3D.IsDisposed || baseTexture == null || baseTexture.IsDisposed || maskTexture == null || maskTexture.IsDisposed)
+            if (!GameBase.FrostedSlidersD3DReady || !ConfigManager.sFrostedSliders || GameBase.RenderTargetD3D == null || GameBase.RenderTargetD3D.IsDisposed || baseTexture == null || baseTexture.IsDisposed || maskTexture == null || maskTexture.IsDisposed)
                 return false;
 
             RenderTarget2D oldTarget = gd.GetRenderTarget(0) as RenderTarget2D;

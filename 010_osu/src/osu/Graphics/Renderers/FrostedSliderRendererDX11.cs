@@ -193,7 +193,7 @@ namespace osu.Graphics.Renderers
             if (renderer == null || renderer.Device == null || renderer.Context == null)
                 return false;
 
-            if (!(bool)ConfigManager.sFrostedSliders || GameBase.RenderTargetDX11 == null || GameBase.RenderTargetDX11.Texture == null || GameBase.RenderTargetDX11.Texture.TextureDx11 == null)
+            if (!ConfigManager.sFrostedSliders || GameBase.RenderTargetDX11 == null || GameBase.RenderTargetDX11.Texture == null || GameBase.RenderTargetDX11.Texture.TextureDx11 == null)
                 return false;
 
             if (baseTexture == null || baseTexture.View == null || maskTexture == null || maskTexture.View == null)

@@ -21,7 +21,7 @@ namespace osu.Graphics.Renderers
         
         internal static void ComputeSliderColour(Color colour, out Color innerColour, out Color innerBorder)
         {
-            byte alpha = (bool)ConfigManager.sFrostedSliders ? (byte)64 : (byte)180;
+            byte alpha = ConfigManager.sFrostedSliders ? (byte)64 : (byte)180;
             innerColour = new Color(colour.R, colour.G, colour.B, alpha);
             innerBorder = new Color((byte)(colour.R * 0.75f), (byte)(colour.G * 0.75f), (byte)(colour.B * 0.75f), alpha);
         }

@@ -21,7 +21,7 @@ namespace osu.Graphics.Renderers
 
         internal static void ComputeSliderColour(Color colour, out Color outerColour, out Color innerColour)
         {
-            byte alpha = (bool)ConfigManager.sFrostedSliders ? (byte)64 : (byte)180;
+            byte alpha = ConfigManager.sFrostedSliders ? (byte)64 : (byte)180;
             innerColour = new Color(0, 0, 0, alpha);
             outerColour = new Color(colour.R, colour.G, colour.B, alpha);
         }
