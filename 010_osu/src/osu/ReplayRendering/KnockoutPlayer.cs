@@ -252,7 +252,7 @@ namespace osu.ReplayRendering
 
         private void updateEvents()
         {
-            while (eventIdx != replayEvents.Length && replayEvents[eventIdx].time < (int)AudioEngine.Time)
+            while (eventIdx != replayEvents.Length && replayEvents[eventIdx].time < AudioEngine.Time)
             {
                 if (!Dead)
                 {
@@ -284,13 +284,13 @@ namespace osu.ReplayRendering
                         deadText.Transformations.AddRange(
                             new[]
                             {
-                                new Transformation(TransformationType.Fade,     0, 1, (int)AudioEngine.Time, (int)AudioEngine.Time + HitObjectManager.HitFadeIn),
-                                new Transformation(TransformationType.Scale,    2, 1, (int)AudioEngine.Time, (int)AudioEngine.Time + HitObjectManager.HitFadeIn),
-                                new Transformation(TransformationType.Movement, curPosition + new Vector2(0, -5), curPosition + new Vector2(0, 40), (int)AudioEngine.Time, (int)AudioEngine.Time + HitObjectManager.PostEmpt + HitObjectManager.HitFadeOut, EasingTypes.In),
-                                new Transformation(TransformationType.Rotation, 0, rotation, (int)AudioEngine.Time, (int)AudioEngine.Time + HitObjectManager.HitFadeIn),
-                                new Transformation(TransformationType.Rotation, rotation, rotation * 2, (int)AudioEngine.Time + HitObjectManager.HitFadeIn, (int)AudioEngine.Time + HitObjectManager.PostEmpt + HitObjectManager.HitFadeOut, EasingTypes.In),
-                                new Transformation(TransformationType.Fade,     1, 0, (int)AudioEngine.Time + HitObjectManager.PostEmpt, (int)AudioEngine.Time + HitObjectManager.PostEmpt + HitObjectManager.HitFadeOut),
-                                new Transformation(sprColor, lumColor,          (int)AudioEngine.Time + HitObjectManager.PostEmpt, (int)AudioEngine.Time + HitObjectManager.PostEmpt + HitObjectManager.HitFadeOut)
+                                new Transformation(TransformationType.Fade,     0, 1, AudioEngine.Time, AudioEngine.Time + HitObjectManager.HitFadeIn),
+                                new Transformation(TransformationType.Scale,    2, 1, AudioEngine.Time, AudioEngine.Time + HitObjectManager.HitFadeIn),
+                                new Transformation(TransformationType.Movement, curPosition + new Vector2(0, -5), curPosition + new Vector2(0, 40), AudioEngine.Time, AudioEngine.Time + HitObjectManager.PostEmpt + HitObjectManager.HitFadeOut, EasingTypes.In),
+                                new Transformation(TransformationType.Rotation, 0, rotation, AudioEngine.Time, AudioEngine.Time + HitObjectManager.HitFadeIn),
+                                new Transformation(TransformationType.Rotation, rotation, rotation * 2, AudioEngine.Time + HitObjectManager.HitFadeIn, AudioEngine.Time + HitObjectManager.PostEmpt + HitObjectManager.HitFadeOut, EasingTypes.In),
+                                new Transformation(TransformationType.Fade,     1, 0, AudioEngine.Time + HitObjectManager.PostEmpt, AudioEngine.Time + HitObjectManager.PostEmpt + HitObjectManager.HitFadeOut),
+                                new Transformation(sprColor, lumColor,          AudioEngine.Time + HitObjectManager.PostEmpt, AudioEngine.Time + HitObjectManager.PostEmpt + HitObjectManager.HitFadeOut)
                             });
 
                         spriteManager.Add(deadText);
@@ -306,7 +306,7 @@ namespace osu.ReplayRendering
                         cursor.Transformations.Add(new Transformation(TransformationType.Fade, 1, 0, GameBase.Time, GameBase.Time + 1000));
 
                         HideScoreSprites();
-                        DeadTime = (int)AudioEngine.Time;
+                        DeadTime = AudioEngine.Time;
                     }
                 }
 
@@ -339,14 +339,14 @@ namespace osu.ReplayRendering
 
         private void updatePosition()
         {
-            while (catmullIdx != catmullParams.Length - 1 && catmullParams[catmullIdx + 1].Time <= (int)AudioEngine.Time)
+            while (catmullIdx != catmullParams.Length - 1 && catmullParams[catmullIdx + 1].Time <= AudioEngine.Time)
                 ++catmullIdx;
 
             if (catmullIdx != catmullParams.Length - 1)
             {
                 var cp = catmullParams[catmullIdx];
                 double nextTime = catmullParams[catmullIdx+1].Time;
-                var t = (float) (((int)AudioEngine.Time - cp.Time) / (nextTime - cp.Time));
+                var t = (float) ((AudioEngine.Time - cp.Time) / (nextTime - cp.Time));
                 var p = GameBase.GamefieldToDisplay(cp.Evaluate(t));
                 this.cursorTrail.Add(p);
                 this.cursor.CurrentPosition = p;

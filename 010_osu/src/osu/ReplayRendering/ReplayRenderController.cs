@@ -202,16 +202,16 @@ namespace osu.ReplayRendering
             if (!GameBase.RenderingMode)
                 return false;
 
-            if (renderEndTime.HasValue && (int)AudioEngine.Time >= renderEndTime.Value)
+            if (renderEndTime.HasValue && AudioEngine.Time >= renderEndTime.Value)
                 return true;
 
             if (AudioEngine.AudioLength <= 0)
                 return false;
 
-            if ((int)AudioEngine.Time - AudioEngine.Offset >= AudioEngine.AudioLength + RenderEndPadding)
+            if (AudioEngine.Time - AudioEngine.Offset >= AudioEngine.AudioLength + RenderEndPadding)
                 return true;
 
-            if (AudioEngine.AudioState == AudioStates.Stopped && (int)AudioEngine.Time - AudioEngine.Offset >= AudioEngine.AudioLength - 100)
+            if (AudioEngine.AudioState == AudioStates.Stopped && AudioEngine.Time - AudioEngine.Offset >= AudioEngine.AudioLength - 100)
                 return true;
 
             return false;
@@ -509,7 +509,7 @@ namespace osu.ReplayRendering
             if (renderEndTime.HasValue)
                 return;
 
-            renderEndTime = (int)AudioEngine.Time + RenderEndPadding;
+            renderEndTime = AudioEngine.Time + RenderEndPadding;
         }
 
         private static bool shouldStopAnalysisAtEnd()
@@ -535,7 +535,7 @@ namespace osu.ReplayRendering
             if (endTime <= 0)
                 return false;
 
-            return (int)AudioEngine.Time >= endTime + AnalysisEndPadding;
+            return AudioEngine.Time >= endTime + AnalysisEndPadding;
         }
     }
 }

@@ -89,7 +89,7 @@ namespace osu.Graphics.Renderers
 
                     if (hitObjects != null && hitObjects.Count > 0 && HitObjectManager.ComboColours.Count > 0)
                     {
-                        int time = (int)AudioEngine.Time - (int)HitObjectManager.PreEmpt;
+                        int time = AudioEngine.Time - HitObjectManager.PreEmpt;
                         int index = hitObjects.BinarySearch(new HitObjectDummy(hitObjectManager, time));
 
                         if (index < 0)
@@ -97,7 +97,7 @@ namespace osu.Graphics.Renderers
 
                         while (index < hitObjectManager.hitObjectsCount)
                         {
-                            if (hitObjects[index].StartTime > (int)AudioEngine.Time)
+                            if (hitObjects[index].StartTime > AudioEngine.Time)
                             {
                                 index--;
                                 break;
@@ -116,8 +116,8 @@ namespace osu.Graphics.Renderers
                                 Color nextColor = (nextHitObject.ComboColourIndex >= HitObjectManager.ComboColours.Count) ? color : HitObjectManager.ComboColours[nextHitObject.ComboColourIndex];
                                 int startOfLerp = (nextHitObject.StartTime < hitObject.EndTime) ? hitObject.StartTime : Math.Max(hitObject.StartTime, hitObject.EndTime);
 
-                                if ((int)AudioEngine.Time > startOfLerp && nextHitObject.StartTime > startOfLerp)
-                                    color = ColourHelper.ColourLerpWithGamma(color, nextColor, ((int)AudioEngine.Time - startOfLerp) / (float)(nextHitObject.StartTime - startOfLerp));
+                                if (AudioEngine.Time > startOfLerp && nextHitObject.StartTime > startOfLerp)
+                                    color = ColourHelper.ColourLerpWithGamma(color, nextColor, (AudioEngine.Time - startOfLerp) / (float)(nextHitObject.StartTime - startOfLerp));
                             }
                         }
                         else

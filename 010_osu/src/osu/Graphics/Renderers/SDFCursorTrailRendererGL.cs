@@ -216,13 +216,13 @@ namespace osu.Graphics.Renderers
                     List<HitObject> hitObjects = hitObjectManager?.hitObjects;
                     if (hitObjects != null && hitObjects.Count > 0 && HitObjectManager.ComboColours.Count > 0)
                     {
-                        int i = (int)Audio.AudioEngine.Time - (int)HitObjectManager.PreEmpt;
+                        int i = Audio.AudioEngine.Time - HitObjectManager.PreEmpt;
                         // find index in hitObjects closest to PreEmpt preceeding current time
                         int index = hitObjects.BinarySearch(new HitObjectDummy(hitObjectManager, i));
                         if (index < 0) index = ~index;
                         while (index < hitObjectManager.hitObjectsCount)
                         {
-                            if (hitObjects[index].StartTime > (int)Audio.AudioEngine.Time)
+                            if (hitObjects[index].StartTime > Audio.AudioEngine.Time)
                             {
                                 index--;
                                 break;
@@ -241,9 +241,9 @@ namespace osu.Graphics.Renderers
                                 var nextColor = next.ComboColourIndex >= HitObjectManager.ComboColours.Count ? color : HitObjectManager.ComboColours[next.ComboColourIndex];
 
                                 var startOfLerp = next.StartTime < o.EndTime ? o.StartTime : Math.Max(o.StartTime, o.EndTime);
-                                if ((int)Audio.AudioEngine.Time > startOfLerp && next.StartTime > startOfLerp)
+                                if (Audio.AudioEngine.Time > startOfLerp && next.StartTime > startOfLerp)
                                 {
-                                    color = ColourHelper.ColourLerpWithGamma(color, nextColor, (((int)Audio.AudioEngine.Time - startOfLerp) / (float)(next.StartTime - startOfLerp)));
+                                    color = ColourHelper.ColourLerpWithGamma(color, nextColor, ((Audio.AudioEngine.Time - startOfLerp) / (float)(next.StartTime - startOfLerp)));
                                 }
                             }
                         }
