@@ -20,8 +20,7 @@ internal class BlurredBorderSliderRendererGL : SkinnableTexturedSliderRendererGL
         var aaWidth = 0.046875f;
 		var shadow = new Color(0, 0, 0, 64);
 		var modeColour = ConfigManager.sMatchSliderBorderToHitcircleColour ? colour : border;
-        var sliderTex = RenderSliderTexture(shadow, modeColour, outerColour, innerColour, aaWidth);
-        return sliderTex;
+        return RenderSliderTexture(shadow, modeColour, outerColour, innerColour, aaWidth);
     }
 
     internal static void ComputeSliderColour(Color colour, out Color innerColour, out Color outerColour) {
