@@ -19,8 +19,8 @@ internal class BlurredBorderSliderRendererGL : SkinnableTexturedSliderRendererGL
         ComputeSliderColour(colour, out var innerColour, out var outerColour);
         var aaWidth = 0.046875f;
 		var shadow = new Color(0, 0, 0, 64);
-		var modeColour = ConfigManager.sMatchSliderBorderToHitcircleColour ? colour : border;
-        return RenderSliderTexture(shadow, modeColour, outerColour, innerColour, aaWidth);
+		var effectiveBorder = ConfigManager.sMatchSliderBorderToHitcircleColour ? colour : border;
+        return RenderSliderTexture(shadow, effectiveBorder, outerColour, innerColour, aaWidth);
     }
 
     internal static void ComputeSliderColour(Color colour, out Color innerColour, out Color outerColour) {
