@@ -13,7 +13,7 @@ namespace osu.Graphics.Renderers
         protected override Dx11Texture CreateTexture(Color colour, Color border)
         {
             ComputeSliderColour(colour, out Color innerColour, out Color innerBorder);
-            float aa_width = 1.0f / 128.0f;
+            float aa_width = 1.0f / TEX_WIDTH;
             Color shadow = new Color(0, 0, 0, 64);
             Color effectiveBorder = ConfigManager.sMatchSliderBorderToHitcircleColour ? colour : border;
             return RenderSliderTexture(shadow, effectiveBorder, innerColour, innerBorder, aa_width);

@@ -13,7 +13,7 @@ namespace osu.Graphics.Renderers
         protected override Dx11Texture CreateTexture(Color colour, Color border)
         {
             ComputeSliderColour(colour, out Color outerColour, out Color innerColour);
-            float aa_width = 1.0f / 128.0f;
+            float aa_width = 1.0f / TEX_WIDTH;
             Color shadow = new Color(0, 0, 0, 64);
             Color effectiveBorder = ConfigManager.sMatchSliderBorderToHitcircleColour ? colour : border;
             return RenderSliderTexture(shadow, effectiveBorder, innerColour, outerColour, aa_width);
@@ -40,7 +40,7 @@ namespace osu.Graphics.Renderers
             byte[] bitmap = new byte[TEX_WIDTH * 4];
             for (int i = 0; i < TEX_WIDTH; i++)
             {
-                Color colour = SampleGradient(vertices, (i + 0.5f) / 128);
+                Color colour = SampleGradient(vertices, (i + 0.5f) / TEX_WIDTH);
                 bitmap[i * 4 + 0] = colour.B;
                 bitmap[i * 4 + 1] = colour.G;
                 bitmap[i * 4 + 2] = colour.R;

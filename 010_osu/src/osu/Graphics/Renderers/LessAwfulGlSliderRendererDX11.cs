@@ -70,7 +70,7 @@ namespace osu.Graphics.Renderers
 
         private Dx11Texture RenderSliderTexture(Color border, Color track)
         {
-            float aa_width = Math.Min(Math.Max(0.5f / DefaultRadius, 1.5f / 128f), 8f / 128f);
+            float aa_width = Math.Min(Math.Max(0.5f / DefaultRadius, 1.5f / TEX_WIDTH), 8f / TEX_WIDTH);
             var shadow = new Color(0, 0, 0, 64);
             return RenderSliderTexture(shadow, border, track, aa_width);
         }
