@@ -216,15 +216,15 @@ namespace osu.Graphics.Renderers
                 context.Rasterizer.SetViewport(0, 0, GameBase.RenderTargetDX11.Width, GameBase.RenderTargetDX11.Height);
                 UnbindShaderResources(context);
 
-                Rectangle rectangle = srcRect.HasValue ? srcRect.GetValueOrDefault() : new Rectangle(0, 0, baseTexture.Width, baseTexture.Height);
+                Rectangle source = srcRect ?? new Rectangle(0, 0, baseTexture.Width, baseTexture.Height);
 
-                if (rectangle.Width <= 0 || rectangle.Height <= 0)
+                if (source.Width <= 0 || source.Height <= 0)
                     return false;
 
-                float u0 = (float)rectangle.Left / baseTexture.Width;
-                float v0 = (float)rectangle.Top / baseTexture.Height;
-                float u1 = (float)rectangle.Right / baseTexture.Width;
-                float v1 = (float)rectangle.Bottom / baseTexture.Height;
+                float u0 = (float)source.Left / baseTexture.Width;
+                float v0 = (float)source.Top / baseTexture.Height;
+                float u1 = (float)source.Right / baseTexture.Width;
+                float v1 = (float)source.Bottom / baseTexture.Height;
 
                 if ((spriteEffect & SpriteEffects.FlipHorizontally) != 0)
                     Swap(ref u0, ref u1);
@@ -234,8 +234,8 @@ namespace osu.Graphics.Renderers
 
                 float left = (-origin.X) * scaleVector.X;
                 float top = (-origin.Y) * scaleVector.Y;
-                float right = (rectangle.Width - origin.X) * scaleVector.X;
-                float bottom = (rectangle.Height - origin.Y) * scaleVector.Y;
+                float right = (source.Width - origin.X) * scaleVector.X;
+                float bottom = (source.Height - origin.Y) * scaleVector.Y;
 
                 float cos = rotation == 0 ? 1.0f : (float)Math.Cos(rotation);
                 float sin = rotation == 0 ? 0.0f : (float)Math.Sin(rotation);
