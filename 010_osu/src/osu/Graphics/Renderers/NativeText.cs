@@ -96,9 +96,9 @@ namespace osu.Graphics.Renderers
 
                             measured = new Vector2(width, height);
 
-                            using (Bitmap b = new Bitmap(width, height, PixelFormat.Format32bppArgb))
+                            using (Bitmap bitmap = new Bitmap(width, height, PixelFormat.Format32bppArgb))
                             {
-                                using (System.Drawing.Graphics bitmapGraphics = System.Drawing.Graphics.FromImage(b))
+                                using (System.Drawing.Graphics bitmapGraphics = System.Drawing.Graphics.FromImage(bitmap))
                                 {
                                     bitmapGraphics.TextRenderingHint = forceAa ? TextRenderingHint.AntiAlias : TextRenderingHint.AntiAliasGridFit;
                                     bitmapGraphics.SmoothingMode = SmoothingMode.HighQuality;
@@ -111,30 +111,30 @@ namespace osu.Graphics.Renderers
                                             bitmapGraphics.DrawRectangle(borderPen,
                                                 new Rectangle(borderWidth / 2, borderWidth / 2, width - borderWidth, height - borderWidth));
 
-                                    using (Brush b2 = new SolidBrush(OsuMathHelper.CConvert(color)))
+                                    using (Brush textBrush = new SolidBrush(OsuMathHelper.CConvert(color)))
                                     {
                                         if (restrictBounds != Vector2.Zero)
                                         {
                                             if (shadow)
                                                 bitmapGraphics.DrawString(text, f, blackBrush, new RectangleF(1, 1, restrictBounds.X, restrictBounds.Y), format);
-                                            bitmapGraphics.DrawString(text, f, b2, new RectangleF(0, 0, restrictBounds.X, restrictBounds.Y), format);
+                                            bitmapGraphics.DrawString(text, f, textBrush, new RectangleF(0, 0, restrictBounds.X, restrictBounds.Y), format);
                                         }
                                         else
                                         {
                                             if (shadow)
                                                 bitmapGraphics.DrawString(text, f, blackBrush, 1, 1);
-                                            bitmapGraphics.DrawString(text, f, b2, 0, 0);
+                                            bitmapGraphics.DrawString(text, f, textBrush, 0, 0);
                                         }
                                     }
                                 }
 
-                                BitmapData data = b.LockBits(new Rectangle(0, 0, width, height), ImageLockMode.ReadOnly, b.PixelFormat);
+                                BitmapData data = bitmap.LockBits(new Rectangle(0, 0, width, height), ImageLockMode.ReadOnly, bitmap.PixelFormat);
 
-                                pTexture bmp = pTexture.FromRawBytes(data.Scan0, width, height);
+                                pTexture texture = pTexture.FromRawBytes(data.Scan0, width, height);
 
-                                b.UnlockBits(data);
+                                bitmap.UnlockBits(data);
 
-                                return bmp;
+                                return texture;
                             }
                         }
                     }
