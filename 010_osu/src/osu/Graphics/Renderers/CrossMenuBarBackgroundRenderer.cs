@@ -810,10 +810,10 @@ void main()
             if (_disabled)
                 return;
 
-            if (!_dx11Ready || _dx11XmbFallback == null || (object)_dx11Buffer == null)
+            if (!_dx11Ready || _dx11XmbFallback == null || _dx11Buffer == null)
             {
                 InitializeDirectX11();
-                if (!_dx11Ready || _dx11XmbFallback == null || (object)_dx11Buffer == null)
+                if (!_dx11Ready || _dx11XmbFallback == null || _dx11Buffer == null)
                     return;
             }
 
@@ -871,7 +871,7 @@ void main()
 
         public static void DisposeDx11()
         {
-            if ((object)_dx11Buffer != null)
+            if (_dx11Buffer != null)
             {
                 _dx11Buffer.Dispose();
                 _dx11Buffer = null;
