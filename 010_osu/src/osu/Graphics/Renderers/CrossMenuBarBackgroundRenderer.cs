@@ -13,7 +13,6 @@ using RenderTarget2D = Microsoft.Xna.Framework.Graphics.RenderTarget2D;
 using osu.Graphics.DirectX11;
 using osu.Graphics.DirectX11.MojoShader;
 using osu.Configuration;
-using exception = System.Exception;
 using PrimitiveType = Microsoft.Xna.Framework.Graphics.PrimitiveType;
 
 namespace osu.Graphics.Renderers
@@ -418,7 +417,7 @@ namespace osu.Graphics.Renderers
                 pass.End();
                 fx.End();
             }
-            catch (exception)
+            catch (Exception)
             {
                 NotificationManager.ShowMessage("Failed to render CrossMenuBar. Disabling!");
                 _disabled = true;
@@ -536,7 +535,7 @@ void main()
                 string log = GL.GetProgramInfoLog(prog);
                 DisposeGl();
                 _glShaderFailed = true;
-                throw new exception("Link failed: " + log);
+                throw new Exception("Link failed: " + log);
             }
 
             uResolution  = GL.GetUniformLocation(prog, "uResolution");
