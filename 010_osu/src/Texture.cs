@@ -11,7 +11,7 @@ using System;
 using System.Runtime.InteropServices;
 using Microsoft.Xna.Framework;
 using OpenTK.Graphics.OpenGL;
-using GlState = osu.Graphics.OpenGl.GlControl;
+using osu.Graphics.OpenGl;
 
 internal sealed class TextureGl : TextureBase
 {
@@ -50,7 +50,7 @@ internal sealed class TextureGl : TextureBase
         width = w;
         height = h;
 
-        if (GlState.TextureTarget == TextureTarget.Texture2D)
+        if (GlControl.TextureTarget == TextureTarget.Texture2D)
         {
             sourceWidth = TextureBase.NextPowerOfTwo(w);
             sourceHeight = TextureBase.NextPowerOfTwo(h);
@@ -143,7 +143,7 @@ internal sealed class TextureGl : TextureBase
         bool flipY = size.Y < 0;
         bool flipX = size.X < 0;
 
-        GlState.SetColour(color);
+        GlControl.SetColour(color);
 
         // Translating to the location, then rotating, then shifting by the origin makes the
         // rotation pivot on the origin point.
@@ -159,7 +159,7 @@ internal sealed class TextureGl : TextureBase
 
         // Texture2D uses coordinates normalised by the padded size so the padding is never
         // sampled; the other target takes texture coordinates in pixels.
-        if (GlState.TextureTarget == TextureTarget.Texture2D)
+        if (GlControl.TextureTarget == TextureTarget.Texture2D)
         {
             // Example: Left 0 and Right 100 on a sourceWidth of 128 give u from 0 to 0.78125.
             float u1 = (float)sRect.Left / sourceWidth;
@@ -241,7 +241,7 @@ internal sealed class TextureGl : TextureBase
         if (textureId <= 0)
             return false;
 
-        GlState.BindTexture(textureId);
+        GlControl.BindTexture(textureId);
 
         return true;
     }
@@ -285,28 +285,28 @@ internal sealed class TextureGl : TextureBase
                 // name is never recorded.
                 textureId = 0;
 
-                GlState.BindTexture(newId);
-                GL.TexParameter(GlState.TextureTarget, TextureParameterName.TextureMinFilter, (int)TextureMinFilter.Linear);
-                GL.TexParameter(GlState.TextureTarget, TextureParameterName.TextureMagFilter, (int)TextureMagFilter.Linear);
+                GlControl.BindTexture(newId);
+                GL.TexParameter(GlControl.TextureTarget, TextureParameterName.TextureMinFilter, (int)TextureMinFilter.Linear);
+                GL.TexParameter(GlControl.TextureTarget, TextureParameterName.TextureMagFilter, (int)TextureMagFilter.Linear);
 
                 // Clamp-to-edge wrapping is set only on GL 1.2 or newer.
-                if (GlState.GlVersion >= new Version(1, 2))
+                if (GlControl.GlVersion >= new Version(1, 2))
                 {
-                    GL.TexParameter(GlState.TextureTarget, TextureParameterName.TextureWrapS, (int)TextureWrapMode.ClampToEdge);
-                    GL.TexParameter(GlState.TextureTarget, TextureParameterName.TextureWrapT, (int)TextureWrapMode.ClampToEdge);
+                    GL.TexParameter(GlControl.TextureTarget, TextureParameterName.TextureWrapS, (int)TextureWrapMode.ClampToEdge);
+                    GL.TexParameter(GlControl.TextureTarget, TextureParameterName.TextureWrapT, (int)TextureWrapMode.ClampToEdge);
                 }
 
                 // True only for a newly created texture, whose storage must be allocated with
                 // TexImage2D; otherwise the region is written into existing storage.
                 if (generateMipmaps)
                 {
-                    if (GlState.TextureTarget == TextureTarget.Texture2D)
+                    if (GlControl.TextureTarget == TextureTarget.Texture2D)
                     {
                         // A region matching the padded size is uploaded in one call; otherwise
                         // padded storage is first filled from the zeroed scratch buffer and the
                         // region is written on top.
                         if (sourceWidth == sourceRect.Width && sourceHeight == sourceRect.Height)
-                            GL.TexImage2D(GlState.TextureTarget, mipLevel, PixelInternalFormat.Rgba, sourceWidth, sourceHeight, 0, pixelFormat, PixelType.UnsignedByte, buffer);
+                            GL.TexImage2D(GlControl.TextureTarget, mipLevel, PixelInternalFormat.Rgba, sourceWidth, sourceHeight, 0, pixelFormat, PixelType.UnsignedByte, buffer);
                         else
                         {
                             // Four bytes per pixel, so a 128x64 texture needs 32768 bytes.
@@ -315,27 +315,27 @@ internal sealed class TextureGl : TextureBase
 
                             GCHandle handle2 = GCHandle.Alloc(scratchBuffer, GCHandleType.Pinned);
 
-                            GL.TexImage2D(GlState.TextureTarget, mipLevel, PixelInternalFormat.Rgba, sourceWidth, sourceHeight, 0, pixelFormat, PixelType.UnsignedByte, handle2.AddrOfPinnedObject());
+                            GL.TexImage2D(GlControl.TextureTarget, mipLevel, PixelInternalFormat.Rgba, sourceWidth, sourceHeight, 0, pixelFormat, PixelType.UnsignedByte, handle2.AddrOfPinnedObject());
 
                             handle2.Free();
 
-                            GL.TexSubImage2D(GlState.TextureTarget, mipLevel, sourceRect.X, sourceRect.Y, sourceRect.Width, sourceRect.Height, pixelFormat, PixelType.UnsignedByte, buffer);
+                            GL.TexSubImage2D(GlControl.TextureTarget, mipLevel, sourceRect.X, sourceRect.Y, sourceRect.Width, sourceRect.Height, pixelFormat, PixelType.UnsignedByte, buffer);
                         }
                     }
                     else
                     {
                         if (Width() == sourceRect.Width && Height() == sourceRect.Height)
-                            GL.TexImage2D(GlState.TextureTarget, mipLevel, PixelInternalFormat.Rgba, Width(), Height(), 0, pixelFormat, PixelType.UnsignedByte, buffer);
+                            GL.TexImage2D(GlControl.TextureTarget, mipLevel, PixelInternalFormat.Rgba, Width(), Height(), 0, pixelFormat, PixelType.UnsignedByte, buffer);
                         else
                         {
                             // A null pointer allocates storage without initial contents.
-                            GL.TexImage2D(GlState.TextureTarget, mipLevel, PixelInternalFormat.Rgba, Width(), Height(), 0, pixelFormat, PixelType.UnsignedByte, IntPtr.Zero);
-                            GL.TexSubImage2D(GlState.TextureTarget, mipLevel, sourceRect.X, sourceRect.Y, sourceRect.Width, sourceRect.Height, pixelFormat, PixelType.UnsignedByte, buffer);
+                            GL.TexImage2D(GlControl.TextureTarget, mipLevel, PixelInternalFormat.Rgba, Width(), Height(), 0, pixelFormat, PixelType.UnsignedByte, IntPtr.Zero);
+                            GL.TexSubImage2D(GlControl.TextureTarget, mipLevel, sourceRect.X, sourceRect.Y, sourceRect.Width, sourceRect.Height, pixelFormat, PixelType.UnsignedByte, buffer);
                         }
                     }
                 }
                 else
-                    GL.TexSubImage2D(GlState.TextureTarget, mipLevel, sourceRect.X, sourceRect.Y, sourceRect.Width, sourceRect.Height, pixelFormat, PixelType.UnsignedByte, buffer);
+                    GL.TexSubImage2D(GlControl.TextureTarget, mipLevel, sourceRect.X, sourceRect.Y, sourceRect.Width, sourceRect.Height, pixelFormat, PixelType.UnsignedByte, buffer);
 
                 // The id is published only after every GL call has succeeded.
                 textureId = newId;
