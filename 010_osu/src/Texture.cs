@@ -313,11 +313,11 @@ internal sealed class TextureGl : TextureBase
                             if (scratchBuffer.Length < sourceWidth * sourceHeight * 4)
                                 scratchBuffer = new byte[sourceWidth * sourceHeight * 4];
 
-                            GCHandle handle2 = GCHandle.Alloc(scratchBuffer, GCHandleType.Pinned);
+                            GCHandle scratchHandle = GCHandle.Alloc(scratchBuffer, GCHandleType.Pinned);
 
-                            GL.TexImage2D(GlControl.TextureTarget, mipLevel, PixelInternalFormat.Rgba, sourceWidth, sourceHeight, 0, pixelFormat, PixelType.UnsignedByte, handle2.AddrOfPinnedObject());
+                            GL.TexImage2D(GlControl.TextureTarget, mipLevel, PixelInternalFormat.Rgba, sourceWidth, sourceHeight, 0, pixelFormat, PixelType.UnsignedByte, scratchHandle.AddrOfPinnedObject());
 
-                            handle2.Free();
+                            scratchHandle.Free();
 
                             GL.TexSubImage2D(GlControl.TextureTarget, mipLevel, sourceRect.X, sourceRect.Y, sourceRect.Width, sourceRect.Height, pixelFormat, PixelType.UnsignedByte, buffer);
                         }
