@@ -81,7 +81,7 @@ namespace FloppyBord
             bodyHueLabel.TextShadow = true;
             FloppyBord.SpriteManager.Add(bodyHueLabel);
             bodyHueSlider = new pSliderBar(FloppyBord.SpriteManager, 0, 1, ConfigManager.sFloppyBordBodyHue, new Vector2(15, 137), 170, pSliderBar.SliderColorScheme.White, pSliderBar.ImageStyle.SeekbarOverHexis, pSliderBar.TrackStyle.HueGradient, 10);
-            bodyHueSlider.seekbar1.StartColour = Color.White;
+            bodyHueSlider.knob.StartColour = Color.White;
             bodyHueSlider.KeyboardStep = 0.015625;
             bodyHueSlider.ValueChanged += BodyHueSlider_ValueChanged;
 
@@ -90,7 +90,7 @@ namespace FloppyBord
             beakHueLabel.TextShadow = true;
             FloppyBord.SpriteManager.Add(beakHueLabel);
             beakHueSlider = new pSliderBar(FloppyBord.SpriteManager, 0, 1, ConfigManager.sFloppyBordBeakHue, new Vector2(197, 137), 170, pSliderBar.SliderColorScheme.White, pSliderBar.ImageStyle.SeekbarOverHexis, pSliderBar.TrackStyle.HueGradient, 10);
-            beakHueSlider.seekbar1.StartColour = Color.White;
+            beakHueSlider.knob.StartColour = Color.White;
             beakHueSlider.KeyboardStep = 0.015625;
             beakHueSlider.ValueChanged += BeakHueSlider_ValueChanged;
 

@@ -43,7 +43,7 @@ namespace osu.Graphics.UserInterface
         internal Vector2 position;
         internal int length;
 
-        internal pSprite seekbar1;
+        internal pSprite knob;
         private readonly pSprite line;
         private readonly SpriteManager spriteManager;
 
@@ -73,14 +73,14 @@ namespace osu.Graphics.UserInterface
                 VectorScale = new Vector2(length, Math.Max(1, lineWidth)),
                 UseVectorScale = true
             };
-            seekbar1 = new pSprite(GameBase.WhitePixel, FieldTypes.Standard, OriginTypes.Centre, ClockTypes.Game, position, 0.96f, true, Color.White)
+            knob = new pSprite(GameBase.WhitePixel, FieldTypes.Standard, OriginTypes.Centre, ClockTypes.Game, position, 0.96f, true, Color.White)
             {
                 VectorScale = new Vector2(imageStyle == ImageStyle.SeekbarOverHexis ? 4 : 6, 14),
                 UseVectorScale = true
             };
 
             SpriteCollection.Add(line);
-            SpriteCollection.Add(seekbar1);
+            SpriteCollection.Add(knob);
             updateKnob();
 
             spriteManager?.Add(SpriteCollection);
@@ -101,8 +101,8 @@ namespace osu.Graphics.UserInterface
 
         internal string ToolTip
         {
-            get => seekbar1.ToolTip;
-            set => seekbar1.ToolTip = value;
+            get => knob.ToolTip;
+            set => knob.ToolTip = value;
         }
 
         internal string Tooltip
@@ -159,7 +159,7 @@ namespace osu.Graphics.UserInterface
         private void updateKnob()
         {
             double p = max > min ? (current - min) / (max - min) : 0;
-            seekbar1.CurrentPosition = position + new Vector2((float)(p * length), 0);
+            knob.CurrentPosition = position + new Vector2((float)(p * length), 0);
         }
 
         private void updateHover()

@@ -372,7 +372,7 @@ namespace osu.GameModes.Options.Tabs
         private void BackgroundDimChanged(object sender, EventArgs e)
         {
             ConfigManager.gDimLevel = (int) backgroundDim.current;
-            backgroundDim.seekbar1.ToolTip = $"{ConfigManager.gDimLevel}% dimmed";
+            backgroundDim.knob.ToolTip = $"{ConfigManager.gDimLevel}% dimmed";
         }
 
         private void AddResolution(Size res, Size native, Size desktop)

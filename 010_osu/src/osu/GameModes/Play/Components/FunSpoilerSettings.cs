@@ -166,7 +166,7 @@ internal class FunSpoilerSettings : GameComponent
     {
         EventManager.UserDimLevel = (int)backgroundTransparency.current;
         BeatmapManager.Current.DimLevel = EventManager.UserDimLevel;
-        backgroundTransparency.seekbar1.ToolTip = EventManager.UserDimLevel + "% dimmed";
+        backgroundTransparency.knob.ToolTip = EventManager.UserDimLevel + "% dimmed";
     }
 
     private void showRestartNotice() => NotificationManager.ShowMessageMassive("Please restart the map for changes to take effect", 1000);
