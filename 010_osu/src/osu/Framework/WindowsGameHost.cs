@@ -34,7 +34,7 @@ namespace osu.Framework
             get { return base.Window as WindowsGameWindow; }
         }
 
-        void onacApplicationIdle(object sender, System.EventArgs e)
+        void onApplicationIdle(object sender, System.EventArgs e)
         {
             do
             {
@@ -56,7 +56,7 @@ namespace osu.Framework
             Exception e = null;
             try
             {
-                Application.Idle += onacApplicationIdle;
+                Application.Idle += onApplicationIdle;
                 Application.Run(Window.Form);
             }
             catch (OutOfMemoryException oe)
@@ -66,7 +66,7 @@ namespace osu.Framework
             }
             finally
             {
-                Application.Idle -= onacApplicationIdle;
+                Application.Idle -= onApplicationIdle;
                 if (e == null || !(e is OutOfMemoryException))
                 {
                     //if we exited normally, trigger our own Exiting event.
