@@ -540,8 +540,8 @@ namespace FloppyBord
         {
             if (ConfigManager.sUnStableRainbowCursor)
             {
-                double i = GameBase.TimeAccurate / 2000.0;
-                return ColourHelper.HSL2RGB(i - Math.Truncate(i), 0.95, 0.55);
+                double cycles = GameBase.TimeAccurate / 2000.0;
+                return ColourHelper.HSL2RGB(cycles - Math.Truncate(cycles), 0.95, 0.55);
             }
 
             return ColourHelper.HSL2RGB((GameBase.Time % 7000.0) / 7000.0, 0.85, 0.55);
@@ -553,8 +553,8 @@ namespace FloppyBord
 
             if (ConfigManager.sUnStableRainbowCursor)
             {
-                double i = GameBase.TimeAccurate / 2000.0;
-                rainbowHue = i - Math.Truncate(i);
+                double cycles = GameBase.TimeAccurate / 2000.0;
+                rainbowHue = cycles - Math.Truncate(cycles);
             }
             else
             {

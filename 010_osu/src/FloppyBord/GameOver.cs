@@ -364,8 +364,8 @@ namespace FloppyBord
 
             for (int i = 0; i < digits.Length; i++)
             {
-                int d = digits[i] - '0';
-                totalWidth += digitTextures[d].Width;
+                int digit = digits[i] - '0';
+                totalWidth += digitTextures[digit].Width;
 
                 if (i < digits.Length - 1)
                     totalWidth += digitSpacing;
@@ -383,8 +383,8 @@ namespace FloppyBord
                     continue;
                 }
 
-                int value2 = digits[i] - '0';
-                pTexture texture = digitTextures[value2];
+                int digit = digits[i] - '0';
+                pTexture texture = digitTextures[digit];
 
                 sprite.Texture = texture;
                 sprite.CurrentScale = FloppyBord.DisplayScale;

@@ -50,7 +50,7 @@ public class BPIntegration : IDisposable
 
         GameBase.Scheduler.AddDelayed(() => VibratePulse(0.5D, 100, BPPriority.Reward), 500, false);
 
-        Thread Thread = new Thread(() =>
+        Thread thread = new Thread(() =>
         {
             try
             {
@@ -61,7 +61,7 @@ public class BPIntegration : IDisposable
                 GameBase.softHandle(e);
             }
         });
-        Thread.Start();
+        thread.Start();
     }
 
     /// <summary>
@@ -249,11 +249,11 @@ public class BPIntegration : IDisposable
 
         if (client.Devices.Length == 0) return;
 
-        uint mgap = client.Devices.Max(d => d.MessageTimingGap);
-        if (messageGap == mgap) return;
+        uint gap = client.Devices.Max(d => d.MessageTimingGap);
+        if (messageGap == gap) return;
 
-        Logger.Log($"Message gap updated to {mgap}ms (from {messageGap}ms)");
-        messageGap = (int)mgap;
+        Logger.Log($"Message gap updated to {gap}ms (from {messageGap}ms)");
+        messageGap = (int)gap;
     }
 
     public void Clear()

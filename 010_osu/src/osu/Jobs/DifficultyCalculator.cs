@@ -75,15 +75,15 @@ public class BackgroundDifficultyCalculationJob : IDisposable
         }
     }
 
-    private void StartThread(int i = 0)
+    private void StartThread(int index = 0)
     {
-        new Thread(() => ThreadLoop(i))
+        new Thread(() => ThreadLoop(index))
         {
-            Name = "Difficulty Calculation Thread " + i
+            Name = "Difficulty Calculation Thread " + index
         }.Start();
     }
 
-    private void ThreadLoop(int i)
+    private void ThreadLoop(int index)
     {
         while (_running)
         {
@@ -106,7 +106,7 @@ public class BackgroundDifficultyCalculationJob : IDisposable
                 continue;
             }
 
-            if (i == 0)
+            if (index == 0)
             {
                 UpdateStatus();
             }
@@ -122,7 +122,7 @@ public class BackgroundDifficultyCalculationJob : IDisposable
             }
             ScheduleStarRefresh(map);
         }
-        if (i == 0)
+        if (index == 0)
             Stop(false);
     }
 

@@ -64,14 +64,14 @@ namespace osu.valvafen
 		/// Replaces the connection from JSON without calling getClientData, unlike the Connection
 		/// overload.
 		/// </summary>
-		internal static void setServer(string s)
+		internal static void setServer(string json)
 		{
-			con = JsonConvert.DeserializeObject<Connection>(s);
+			con = JsonConvert.DeserializeObject<Connection>(json);
 		}
 
-		internal static void setServer(Connection s)
+		internal static void setServer(Connection connection)
 		{
-			con = s;
+			con = connection;
 
 			getClientData();
 		}
@@ -82,7 +82,7 @@ namespace osu.valvafen
 			// replaces the whole list with the default.
 			sServerList = defaultServerList;
 
-			var d = new Connection
+			var connection = new Connection
 			{
 				Host = "server",
 				Frontend = "server.example",
@@ -90,17 +90,17 @@ namespace osu.valvafen
 				Avatar = "a.server.example"
 			};
 
-			setServer(d);
+			setServer(connection);
 		}
 
 		private static int getServerId()
 		{
-			var d = JsonConvert.DeserializeObject<Connection[]>(sServerList);
-			var hosts = new string[d.Length];
+			var connections = JsonConvert.DeserializeObject<Connection[]>(sServerList);
+			var hosts = new string[connections.Length];
 
-			for (int i = 0; i < d.Length; i++)
+			for (int i = 0; i < connections.Length; i++)
 			{
-				hosts[i] = d[i].Host;
+				hosts[i] = connections[i].Host;
 			}
 
 			// Returns the index of the last host equal to the configured server, or 0 when none
@@ -155,9 +155,9 @@ namespace osu.valvafen
 			{
 				// The list is parsed again on each enumeration, and each host is used as both the
 				// item text and its value.
-				Connection[] d = JsonConvert.DeserializeObject<Connection[]>(sServerList);
+				Connection[] connections = JsonConvert.DeserializeObject<Connection[]>(sServerList);
 
-				foreach (Connection c in d)
+				foreach (Connection c in connections)
 					yield return new pDropdownItem(c.Host, c.Host);
 			}
 		}

@@ -15,11 +15,11 @@ namespace osu_common.Helpers
 
             timer = new Timer();
             timer.Interval = 10;
-            timer.Tick += new EventHandler(t_Tick);
+            timer.Tick += new EventHandler(timer_Tick);
             timer.Start();
         }
 
-        private void t_Tick(object sender, EventArgs e)
+        private void timer_Tick(object sender, EventArgs e)
         {
             if (IsDisposed || Opacity == 1)
             {

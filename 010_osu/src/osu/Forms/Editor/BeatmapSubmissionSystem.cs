@@ -85,8 +85,8 @@ namespace osu.Forms.Editor
                 fs.Read(bytes, 0, (int)fs.Length);
                 fs.Close();
 
-                string str = UploadFileEx(bytes, Path.GetFileName(b.Filename), requestURL);
-                string[] args = str.Split('\n');
+                string response = UploadFileEx(bytes, Path.GetFileName(b.Filename), requestURL);
+                string[] args = response.Split('\n');
 
                 if (args[0] == "ranked") {
 					MessageBox.Show(this, "This beatmap is already ranked.  Updates to ranked maps are not supported currently!");
@@ -272,12 +272,12 @@ namespace osu.Forms.Editor
 				fs.Read(bytes, 0, (int)fs.Length);
 				fs.Close();
 
-				string str;
+				string response;
 				
 				try
 				{
-					str = UploadFileEx(bytes, Path.GetFileName(osuUploadTicket.Filename), requestURL);
-					Console.WriteLine(str);
+					response = UploadFileEx(bytes, Path.GetFileName(osuUploadTicket.Filename), requestURL);
+					Console.WriteLine(response);
 				}
 				catch (Exception) { uploadError = true; }
 
@@ -387,10 +387,10 @@ namespace osu.Forms.Editor
 			threadId = int.Parse(args[0]);
 		}
 
-		void updateStatus(string str)
+		void updateStatus(string message)
 		{
 			if (formClosing) return;
-			this.Invoke((VoidDelegate)delegate { status.Text = str; });
+			this.Invoke((VoidDelegate)delegate { status.Text = message; });
 		}
 
 		private void buttonUpload_Click(object sender, EventArgs e)

@@ -163,8 +163,8 @@ namespace osu.valvafen.Performance
         /// </summary>
         public void ApplySmoothing()
         {
-            double num1 = Math.Round(smoothedPP - currentPP, 2);
-            double change = Math.Round(num1 / 6.0, 2);
+            double gap = Math.Round(smoothedPP - currentPP, 2);
+            double change = Math.Round(gap / 6.0, 2);
 
             SetCurrentPP(Math.Round(currentPP + change, 2));
         }
