@@ -71,7 +71,7 @@ namespace osu
                         msgBytes = msgQueue.Dequeue();
                     }
 
-                    using (BinaryReader reader = new BinaryReader(new MemoryStream(msgBytes.ToArray())))
+                    using (BinaryReader reader = new BinaryReader(new MemoryStream(msgBytes)))
                     using (BinaryWriter ret = new BinaryWriter(new MemoryStream()))
                     {
                         // The first four bytes select the request. No case reads anything more, so
@@ -194,7 +194,7 @@ namespace osu
                                 break;
                             case MTIPC.IpcCommon.MessageType.GetTime:
                                 // Time holds the universal offset already.
-                                ret.Write((int)AudioEngine.Time);
+                                ret.Write(AudioEngine.Time);
                                 break;
                             case MTIPC.IpcCommon.MessageType.NewGridSize:
                                 throw new NotImplementedException("GridSize");

@@ -21,7 +21,7 @@ namespace osu.Framework
             var hwnd = Window.Handle;
             IsActive =
                 new CachedProperty<bool>(
-                    new CachedProperty<bool>.PropertyUpdater<bool>(() => GetForegroundWindow().Equals(hwnd)), 50, true);
+                    () => GetForegroundWindow().Equals(hwnd), 50, true);
         }
 
         public override OsuGlControl GlControl

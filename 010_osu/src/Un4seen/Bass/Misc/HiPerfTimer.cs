@@ -53,7 +53,7 @@ namespace Un4seen.Bass.Misc
 				// With a frequency of 10,000,000 and a gap of 2,500,000 ticks this gives 0.25
 				// seconds. Calling Duration before Start and Stop returns 0, and calling it
 				// without Stop after Start gives a negative value.
-				return (double)(this.stopTime - this.startTime) / (double)this.freq;
+				return (double)(this.stopTime - this.startTime) / this.freq;
 			}
 		}
 

@@ -125,7 +125,7 @@ namespace osu.valvafen.Performance
                 return 0.0;
             }
 
-            uint modsFlags = (uint)(int)mods;
+            uint modsFlags = (uint)mods;
             // The request uses a combo of 999999, zero misses, no passed-object count and zero
             // score. Only the pp field of the result is returned.
             CalculateResult result = calculate_score(
