@@ -37,7 +37,7 @@ namespace osu
         /// <summary>
         /// The share of the window's width (and, at 4:3, height) that the play field takes.
         /// </summary>
-        internal static float GamefieldRatioWindowIndependent => gamefieldWidth / 640f;
+        internal static float GamefieldRatioWindowIndependent => gamefieldWidth / (float)WindowDefaultWidth;
 
         internal static int GamefieldWidth => (int)(GamefieldDefaultWidth * GamefieldRatio);
         internal static int GamefieldHeight => (int)(GamefieldDefaultHeight * GamefieldRatio);

@@ -6,6 +6,6 @@ namespace osu
 {
     public partial class GameBase
     {
-        public static int WindowOffsetY => (int)((WindowHeight - 480 * WindowRatio) / 2);
+        public static int WindowOffsetY => (int)((WindowHeight - WindowDefaultHeight * WindowRatio) / 2);
     }
 }

@@ -19,7 +19,7 @@ namespace osu
         /// <summary>
         /// The window is wider than the classic 4:3 field.
         /// </summary>
-        internal static bool Widescreen => WindowWidthScaled > 640;
+        internal static bool Widescreen => WindowWidthScaled > WindowDefaultWidth;
 
         /// <summary>
         /// The mode the gem game starts in when its screen is entered next (set by its mode selector).

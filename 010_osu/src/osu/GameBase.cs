@@ -131,18 +131,18 @@ namespace osu
         /// <summary>
         /// The window size divided by the 480-pixel height of the standard field.
         /// </summary>
-        public static float WindowRatio => WindowHeight / 480f;
+        public static float WindowRatio => WindowHeight / (float)WindowDefaultHeight;
 
         public static int WindowWidthScaled => (int)(WindowWidth / WindowRatio);
 
-        public static int WindowHeightScaled => 480;
+        public static int WindowHeightScaled => WindowDefaultHeight;
 
         /// <summary>
         /// How far a 640-wide standard field sits from the left of a wider window, in window pixels.
         /// </summary>
-        public static int WindowOffsetX => (int)((WindowWidth - 640 * WindowRatio) / 2);
+        public static int WindowOffsetX => (int)((WindowWidth - WindowDefaultWidth * WindowRatio) / 2);
 
-        public static float WindowOffsetXScaled => (WindowWidthScaled - 640) / 2f;
+        public static float WindowOffsetXScaled => (WindowWidthScaled - WindowDefaultWidth) / 2f;
 
         public override void Run()
         {
