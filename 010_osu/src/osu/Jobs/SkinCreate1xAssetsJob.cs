@@ -129,7 +129,7 @@ namespace osu.Jobs
                 try
                 {
                     var ext = Path.GetExtension(file);
-                    // ③ 读取 @2x 取出的 name（去掉 @2x），比如 "button@2x.png" -> "button.png"
+                    // 读取 @2x 取出的 name（去掉 @2x），比如 "button@2x.png" -> "button.png"
                     var name = System.Text.RegularExpressions.Regex.Replace(Path.GetFileNameWithoutExtension(file), "@2x", "", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
                     var outputPathFile = Path.Combine(Path.GetDirectoryName(file) ?? "", name + ext);
                     if (File.Exists(outputPathFile))
@@ -144,7 +144,7 @@ namespace osu.Jobs
 
                 Interlocked.Increment(ref _completedAssets);
 
-                // ④ 让出CPU，给其他线程和UI更新留时间
+                // 让出CPU，给其他线程和UI更新留时间
                 Thread.Sleep(0);
             }
         }
