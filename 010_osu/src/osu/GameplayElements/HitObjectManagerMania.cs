@@ -281,20 +281,20 @@ namespace osu.GameplayElements
                 AddManiaNote(h as osu.GameplayElements.HitObjects.Mania.HitCircleMania);
                 return;
             }
-            foreach (osu.GameplayElements.HitObjects.Mania.HitCircleMania cura in (h as osu.GameplayElements.HitObjects.Mania.HitCircleManiaRow).HitObjects)
-                AddManiaNote(cura);
+            foreach (osu.GameplayElements.HitObjects.Mania.HitCircleMania note in (h as osu.GameplayElements.HitObjects.Mania.HitCircleManiaRow).HitObjects)
+                AddManiaNote(note);
         }
 
         protected override void AddSlider(Slider s)
         {
-            foreach (osu.GameplayElements.HitObjects.Mania.HitCircleMania curc in (s as osu.GameplayElements.HitObjects.Mania.SliderMania).HitObjects)
-                AddManiaNote(curc);
+            foreach (osu.GameplayElements.HitObjects.Mania.HitCircleMania note in (s as osu.GameplayElements.HitObjects.Mania.SliderMania).HitObjects)
+                AddManiaNote(note);
         }
 
         protected override void AddSpinner(osu.GameplayElements.HitObjects.Spinner s)
         {
-            foreach (osu.GameplayElements.HitObjects.Mania.HitCircleMania curd in (s as osu.GameplayElements.HitObjects.Mania.SpinnerMania).HitObjects)
-                AddManiaNote(curd);
+            foreach (osu.GameplayElements.HitObjects.Mania.HitCircleMania note in (s as osu.GameplayElements.HitObjects.Mania.SpinnerMania).HitObjects)
+                AddManiaNote(note);
         }
 
         protected override void PostProcessing()
@@ -660,43 +660,43 @@ namespace osu.GameplayElements
         internal override void UpdateHitObjects()
         {
             osu.GameModes.Play.Player.IsSliding = false;
-            osu.GameplayElements.HitObjects.Mania.HitCircleMania h3;
-            osu.GameplayElements.HitObjects.Mania.HitCircleMania h2;
+            osu.GameplayElements.HitObjects.Mania.HitCircleMania note;
+            osu.GameplayElements.HitObjects.Mania.HitCircleMania candidate;
             osu.GameplayElements.HitObjects.Mania.HitCircleManiaLong hlong = null;
-            bool[] array = new bool[ManiaStage.Columns.Count];
+            bool[] columnHandled = new bool[ManiaStage.Columns.Count];
             ColumnMania column;
 
             osu.GameplayElements.HitObjects.Mania.HitCircleMania[] nextHitObject = new osu.GameplayElements.HitObjects.Mania.HitCircleMania[ManiaStage.Columns.Count];
-            int num = 0;
+            int index = 0;
 
             bool scoringHax = Player.currentScore?.Processor != null;
 
             if (scoringHax)
             {
-                bool[] nextBoolean = new bool[ManiaStage.Columns.Count];
-                for (num = hitObjectsMinimal.Count - 1; num >= 0; num--)
+                bool[] nextHitObjectFound = new bool[ManiaStage.Columns.Count];
+                for (index = hitObjectsMinimal.Count - 1; index >= 0; index--)
                 {
-                    h2 = (osu.GameplayElements.HitObjects.Mania.HitCircleMania)hitObjectsMinimal[num];
-                    osu.GameplayElements.HitObjects.Mania.HitCircleMania row = nextHitObject[(int)h2.Column];
-                    if (!nextBoolean[(int)h2.Column])
+                    candidate = (osu.GameplayElements.HitObjects.Mania.HitCircleMania)hitObjectsMinimal[index];
+                    osu.GameplayElements.HitObjects.Mania.HitCircleMania row = nextHitObject[(int)candidate.Column];
+                    if (!nextHitObjectFound[(int)candidate.Column])
                     {
-                        if (h2.IsHit)
+                        if (candidate.IsHit)
                         {
-                            nextBoolean[(int)h2.Column] = true;
+                            nextHitObjectFound[(int)candidate.Column] = true;
                         }
-                        else if (nextHitObject[(int)h2.Column] == null || osu.Audio.AudioEngine.Time < h2.StartTime)
+                        else if (nextHitObject[(int)candidate.Column] == null || osu.Audio.AudioEngine.Time < candidate.StartTime)
                         {
-                            nextHitObject[(int)h2.Column] = h2;
+                            nextHitObject[(int)candidate.Column] = candidate;
                         }
                         else // Checking a row
                         {
-                            int time = System.Math.Min(h2.StartTime + HitWindow50, row.StartTime - 1);
-                            time += System.Math.Max(0, row.StartTime - h2.StartTime - HitWindow50 - HitWindow50);
+                            int time = System.Math.Min(candidate.StartTime + HitWindow50, row.StartTime - 1);
+                            time += System.Math.Max(0, row.StartTime - candidate.StartTime - HitWindow50 - HitWindow50);
 
                             if (osu.Audio.AudioEngine.Time <= time)
                                 // We are within the HitWindow50 of this note, or either the delta to the next note.
-                                nextHitObject[(int)h2.Column] = h2;
-                            nextBoolean[(int)h2.Column] = true;
+                                nextHitObject[(int)candidate.Column] = candidate;
+                            nextHitObjectFound[(int)candidate.Column] = true;
                         }
                     }
                 }
@@ -706,86 +706,86 @@ namespace osu.GameplayElements
 
             foreach (osu.GameplayElements.HitObjects.HitObject item in hitObjectsMinimal)
             {
-                h3 = (osu.GameplayElements.HitObjects.Mania.HitCircleMania)item;
-                hlong = h3 as osu.GameplayElements.HitObjects.Mania.HitCircleManiaLong;
-                h3.CheckHit();
+                note = (osu.GameplayElements.HitObjects.Mania.HitCircleMania)item;
+                hlong = note as osu.GameplayElements.HitObjects.Mania.HitCircleManiaLong;
+                note.CheckHit();
 
-                if (h3.IsHit)
+                if (note.IsHit)
                     // We've just hit this note. Don't send a second key foward. NOTE: Hit holds are checked later in the code
                     // Don't bar sending the next key when not scoring HAX - holds would be released right after being hit
                 {
-                    if (!scoringHax && h3.StartTime > osu.Audio.AudioEngine.Time)
-                        array[(int)h3.Column] = true;
+                    if (!scoringHax && note.StartTime > osu.Audio.AudioEngine.Time)
+                        columnHandled[(int)note.Column] = true;
                     continue;
                 }
-                if (array[(int)h3.Column] || osu.Audio.AudioEngine.Time < h3.StartTime - hitWindowEarly || tryApplyMissJudgement(item))
+                if (columnHandled[(int)note.Column] || osu.Audio.AudioEngine.Time < note.StartTime - hitWindowEarly || tryApplyMissJudgement(item))
                     continue;
 
-                if (h3.Column.KeyState && !h3.Column.KeyStateLast) // Button pressed
+                if (note.Column.KeyState && !note.Column.KeyStateLast) // Button pressed
                 {
-                    if (!scoringHax || h3 == nextHitObject[(int)h3.Column])
+                    if (!scoringHax || note == nextHitObject[(int)note.Column])
                     {
-                        if (h3.ManiaType == ManiaNoteType.Normal || h3.ManiaType == ManiaNoteType.Special)
+                        if (note.ManiaType == ManiaNoteType.Normal || note.ManiaType == ManiaNoteType.Special)
                         {
-                            h3.Pressed = true;
-                            h3.TimePress = osu.Audio.AudioEngine.Time;
-                            array[(int)h3.Column] = true;
-                            nextSound[(int)h3.Column] = null;
+                            note.Pressed = true;
+                            note.TimePress = osu.Audio.AudioEngine.Time;
+                            columnHandled[(int)note.Column] = true;
+                            nextSound[(int)note.Column] = null;
 
-                            Player.Instance.LogHitError(h3);
+                            Player.Instance.LogHitError(note);
 
-                            Hit(h3);
+                            Hit(note);
                         }
-                        else if (h3.ManiaType == ManiaNoteType.Long && !h3.Pressed)
+                        else if (note.ManiaType == ManiaNoteType.Long && !note.Pressed)
                         {
                             Player.IsSliding = true;
 
-                            h3.TimePress = osu.Audio.AudioEngine.Time;
-                            array[(int)h3.Column] = true;
-                            nextSound[(int)h3.Column] = null;
-                            h3.Pressed = true;
+                            note.TimePress = osu.Audio.AudioEngine.Time;
+                            columnHandled[(int)note.Column] = true;
+                            nextSound[(int)note.Column] = null;
+                            note.Pressed = true;
                             hlong.TimesPressed++;
 
                             if (hlong.TimesPressed <= 1)
-                                Player.Instance.LogHitError(h3);
+                                Player.Instance.LogHitError(note);
 
                             HitStart(hlong);
-                            h3.Column.HasLongHitLight = true;
+                            note.Column.HasLongHitLight = true;
                         }
                     }
                 }
-                else if (h3.Column.KeyState && h3.Column.KeyStateLast) // Button still down
+                else if (note.Column.KeyState && note.Column.KeyStateLast) // Button still down
                 {
-                    if (h3.ManiaType == ManiaNoteType.Long && h3.Pressed)
+                    if (note.ManiaType == ManiaNoteType.Long && note.Pressed)
                     {
-                        array[(int)h3.Column] = true;
-                        nextSound[(int)h3.Column] = null;
+                        columnHandled[(int)note.Column] = true;
+                        nextSound[(int)note.Column] = null;
 
                         Holding(hlong);
 
                         Player.IsSliding = true;
 
-                        h3.Column.HasLongHitLight = true;
+                        note.Column.HasLongHitLight = true;
                     }
                 }
-                else if (!h3.Column.KeyState) // Button released
+                else if (!note.Column.KeyState) // Button released
                 {
-                    if (h3.ManiaType == ManiaNoteType.Long)
+                    if (note.ManiaType == ManiaNoteType.Long)
                     {
-                        if (h3.Pressed)
+                        if (note.Pressed)
                         {
-                            h3.Pressed = false;
-                            h3.TimeRelease = osu.Audio.AudioEngine.Time;
+                            note.Pressed = false;
+                            note.TimeRelease = osu.Audio.AudioEngine.Time;
                             hlong.TimesReleased++;
 
                             if (hlong.TimesReleased <= 1)
-                                Player.Instance.LogHitError(h3, osu.Audio.AudioEngine.Time - h3.EndTime);
-                            Hit(h3);
+                                Player.Instance.LogHitError(note, osu.Audio.AudioEngine.Time - note.EndTime);
+                            Hit(note);
                         }
                         else if (!hlong.IsMissing)
-                            Hit(h3);
+                            Hit(note);
                     }
-                    h3.Column.HasLongHitLight = false;
+                    note.Column.HasLongHitLight = false;
                 }
             }
 
@@ -819,13 +819,13 @@ namespace osu.GameplayElements
                         pressHaxChecked++;
                 }
 
-                if (array[i] || !column.KeyState || column.KeyStateLast) //Don't send a sound
+                if (columnHandled[i] || !column.KeyState || column.KeyStateLast) //Don't send a sound
                     continue;
                 if (nextSound[i] == null)
                 {
-                    osu.GameplayElements.HitObjects.Mania.HitCircleMania value = (osu.GameplayElements.HitObjects.Mania.HitCircleMania)hitObjects.Find(delegate (osu.GameplayElements.HitObjects.HitObject obj)
+                    osu.GameplayElements.HitObjects.Mania.HitCircleMania value = (osu.GameplayElements.HitObjects.Mania.HitCircleMania)hitObjects.Find(delegate (osu.GameplayElements.HitObjects.HitObject hitObject)
                     {
-                        return obj.StartTime > osu.Audio.AudioEngine.Time && (int)((osu.GameplayElements.HitObjects.Mania.HitCircleMania)obj).Column == i;
+                        return hitObject.StartTime > osu.Audio.AudioEngine.Time && (int)((osu.GameplayElements.HitObjects.Mania.HitCircleMania)hitObject).Column == i;
                     });
                     nextSound[i] = value;
                 }
@@ -836,8 +836,8 @@ namespace osu.GameplayElements
 
         private bool tryApplyMissJudgement(osu.GameplayElements.HitObjects.HitObject h)
         {
-            HitCircleMania h3 = (HitCircleMania)h;
-            HitCircleManiaLong hLong = h3 as osu.GameplayElements.HitObjects.Mania.HitCircleManiaLong;
+            HitCircleMania note = (HitCircleMania)h;
+            HitCircleManiaLong hLong = note as osu.GameplayElements.HitObjects.Mania.HitCircleManiaLong;
 
             float passOverDistance = HitWindow100;
             if (GameModes.Play.Player.currentScore?.Processor != null && hLong != null)
@@ -846,9 +846,9 @@ namespace osu.GameplayElements
                 if (osu.Audio.AudioEngine.Time >= hLong.StartTime + HitWindow100 && !hLong.StartWasHit)
                     HitStart(hLong);
             }
-            if (osu.Audio.AudioEngine.Time >= h3.EndTime + passOverDistance && !h3.IsHit)
+            if (osu.Audio.AudioEngine.Time >= note.EndTime + passOverDistance && !note.IsHit)
             {
-                Hit(h3);
+                Hit(note);
                 return true;
             }
             return false;
@@ -952,9 +952,9 @@ namespace osu.GameplayElements
             if (perfectMod && result < IncreaseScoreType.Hit320)
                 result = IncreaseScoreType.Miss; //Perfect mod instant fails
 
-            HitCircleMania h3 = (osu.GameplayElements.HitObjects.Mania.HitCircleMania)h;
+            HitCircleMania note = (osu.GameplayElements.HitObjects.Mania.HitCircleMania)h;
             if (ManiaStage.Skin.SeparateScore)
-                h3.Column.Host.TriggerScoreIncrease(result);
+                note.Column.Host.TriggerScoreIncrease(result);
             else
                 foreach (StageMania stage in ManiaStage)
                     stage.TriggerScoreIncrease(result);
@@ -962,10 +962,10 @@ namespace osu.GameplayElements
             if (result > 0)
             {
                 Player.Instance.OnHitSuccess(h);
-                h3.Column.AddHitLight();
+                note.Column.AddHitLight();
             }
 
-            h3.Column.HasLongHitLight = false;
+            note.Column.HasLongHitLight = false;
             OnHit(result, string.Empty, h);
             return result;
         }
