@@ -823,11 +823,10 @@ namespace osu.GameplayElements
                     continue;
                 if (nextSound[i] == null)
                 {
-                    osu.GameplayElements.HitObjects.Mania.HitCircleMania value = (osu.GameplayElements.HitObjects.Mania.HitCircleMania)hitObjects.Find(delegate (osu.GameplayElements.HitObjects.HitObject hitObject)
+                    nextSound[i] = (osu.GameplayElements.HitObjects.Mania.HitCircleMania)hitObjects.Find(delegate (osu.GameplayElements.HitObjects.HitObject hitObject)
                     {
                         return hitObject.StartTime > osu.Audio.AudioEngine.Time && (int)((osu.GameplayElements.HitObjects.Mania.HitCircleMania)hitObject).Column == i;
                     });
-                    nextSound[i] = value;
                 }
                 if (nextSound[i] != null)
                     nextSound[i].PlaySound();
