@@ -10,13 +10,13 @@ namespace osu.GameplayElements.Scoring.Processors
 			{
 				IncreaseScoreType type =
 					this.HitValue & (IncreaseScoreType)(~7);
-				int num = 0;
+				int baseValue = 0;
 				if ((((int)type) & 1536) > 0)
-					num = 300;
+					baseValue = 300;
 				else if ((((int)type) & 0x8000) > 0)
-					num = 200;
+					baseValue = 200;
 
-				return num;
+				return baseValue;
 			}
 		}
 
