@@ -33,36 +33,36 @@ namespace osu.GameplayElements.Events.Trigger
             // All in either field means that field is not filtered on.
             SampleSet = SampleSet.All;
             SampleSetAdditions = SampleSet.All;
-            string text = description;
-            SampleSet outvalue;
-            if (EnumHelper.TryParseStartsWith(text, out outvalue) && outvalue != SampleSet.None)
+            string remaining = description;
+            SampleSet sampleSet;
+            if (EnumHelper.TryParseStartsWith(remaining, out sampleSet) && sampleSet != SampleSet.None)
             {
-                SampleSet = outvalue;
+                SampleSet = sampleSet;
                 MainSampleSetDefined = true;
                 // The parsed name's length is cut from the front, so the next parse sees only the
                 // remaining text.
-                text = text.Substring(SampleSet.ToString().Length, text.Length - SampleSet.ToString().Length);
-                if (EnumHelper.TryParseStartsWith(text, out outvalue) && outvalue != SampleSet.None)
+                remaining = remaining.Substring(SampleSet.ToString().Length, remaining.Length - SampleSet.ToString().Length);
+                if (EnumHelper.TryParseStartsWith(remaining, out sampleSet) && sampleSet != SampleSet.None)
                 {
-                    SampleSetAdditions = outvalue;
+                    SampleSetAdditions = sampleSet;
                     AdditionsSampleSetDefined = true;
-                    text = text.Substring(SampleSetAdditions.ToString().Length, text.Length - SampleSetAdditions.ToString().Length);
+                    remaining = remaining.Substring(SampleSetAdditions.ToString().Length, remaining.Length - SampleSetAdditions.ToString().Length);
                 }
             }
-            HitObjectSoundType outvalue2;
+            HitObjectSoundType soundType;
             // None and Normal are not accepted here, so text starting with either stays unparsed
             // and makes the round-trip check below fail.
-            if (EnumHelper.TryParseStartsWith(text, out outvalue2) && outvalue2 != HitObjectSoundType.None && outvalue2 != HitObjectSoundType.Normal)
+            if (EnumHelper.TryParseStartsWith(remaining, out soundType) && soundType != HitObjectSoundType.None && soundType != HitObjectSoundType.Normal)
             {
-                SoundType = outvalue2;
-                text = text.Substring(SoundType.ToString().Length, text.Length - SoundType.ToString().Length);
+                SoundType = soundType;
+                remaining = remaining.Substring(SoundType.ToString().Length, remaining.Length - SoundType.ToString().Length);
             }
-            int num;
+            int customSampleSet;
             // Anything left over must be a whole integer; any other text is ignored here and
             // caught by the round-trip check.
-            if (int.TryParse(text, out num))
+            if (int.TryParse(remaining, out customSampleSet))
             {
-                CustomSampleSet = (CustomSampleSet) num;
+                CustomSampleSet = (CustomSampleSet) customSampleSet;
                 CheckCustomSampleSet = true;
             }
             // A single sample set followed by a sound type is read as the additions set, and the
