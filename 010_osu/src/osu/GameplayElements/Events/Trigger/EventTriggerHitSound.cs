@@ -118,8 +118,7 @@ namespace osu.GameplayElements.Events.Trigger
 
         public override string ToString()
         {
-            TriggerGroup baseTriggerGroup = BaseTriggerGroup;
-            string text = baseTriggerGroup.ToString();
+            string text = BaseTriggerGroup.ToString();
             if (MainSampleSetDefined)
             {
                 text += SampleSet.ToString();
