@@ -50,38 +50,38 @@ namespace osu.Helpers
             return true;
         }
 
-        public static void Swap<T>(List<T> valList, int valIndex, ref T val2)
+        public static void Swap<T>(List<T> list, int index, ref T value)
         {
-            T tmp = valList[valIndex];
-            valList[valIndex] = val2;
-            val2 = tmp;
+            T tmp = list[index];
+            list[index] = value;
+            value = tmp;
         }
 
-        public static void Swap<T>(List<T> list1, List<T> list2)
+        public static void Swap<T>(List<T> first, List<T> second)
         {
             int i = 0;
-            while (i < list1.Count && i < list2.Count)
+            while (i < first.Count && i < second.Count)
             {
-                T tmp = list1[i];
-                list1[i] = list2[i];
-                list2[i] = tmp;
+                T tmp = first[i];
+                first[i] = second[i];
+                second[i] = tmp;
                 i++;
             }
 
-            if (i < list1.Count)
+            if (i < first.Count)
             {
-                while (i < list1.Count)
+                while (i < first.Count)
                 {
-                    list2.Add(list1[i]);
-                    list1.RemoveAt(i);
+                    second.Add(first[i]);
+                    first.RemoveAt(i);
                 }
             }
-            else if (i < list2.Count)
+            else if (i < second.Count)
             {
-                while (i < list2.Count)
+                while (i < second.Count)
                 {
-                    list1.Add(list2[i]);
-                    list2.RemoveAt(i);
+                    first.Add(second[i]);
+                    second.RemoveAt(i);
                 }
             }
         }
@@ -92,15 +92,15 @@ namespace osu.Helpers
             values.Clear();
         }
 
-        public static void RemoveDuplicateValues<T>(List<T> list1, List<T> list2)
+        public static void RemoveDuplicateValues<T>(List<T> first, List<T> second)
         {
-            int valuesRemaining = list2.Count;
-            for (int i = 0; i < list1.Count && valuesRemaining > 0; i++)
+            int valuesRemaining = second.Count;
+            for (int i = 0; i < first.Count && valuesRemaining > 0; i++)
             {
-                if (list2.Remove(list1[i]))
+                if (second.Remove(first[i]))
                 {
                     valuesRemaining--;
-                    list1.RemoveAt(i);
+                    first.RemoveAt(i);
                     i--;
                 }
             }
