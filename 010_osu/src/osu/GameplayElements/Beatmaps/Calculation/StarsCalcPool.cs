@@ -74,14 +74,14 @@ namespace osu.GameplayElements.Beatmaps.Calculation
             Pool.Shutdown();
         }
 
-        object CalculateWorker(object obj)
+        object CalculateWorker(object state)
         {
-            Beatmap b = obj as Beatmap;
-            calc.CalculateStarRatings(b);
+            Beatmap beatmap = state as Beatmap;
+            calc.CalculateStarRatings(beatmap);
             
             OnProgress?.Invoke(this, UnfinishedJobCount);
 
-            return obj;
+            return state;
         }
 
         public void Dispose()
