@@ -100,7 +100,7 @@ namespace osu.GameplayElements.Beatmaps.Difficulty.Rulesets.Catch
             ((HitObjectManagerFruits)this.HitObjectManager).InitializeHyperDash(spawnDistance);
             scalingFactor = spawnDistance / 2;
 
-            scalingFactor *= (float)0.8; // Reduced AR 5 circle size for osu!ctb (AR 0 will be half the screen)
+            scalingFactor *= 0.8f; // Reduced AR 5 circle size for osu!ctb (AR 0 will be half the screen)
 
             // Circle sizes of >5.5 make the catcher spaz out due to weird Hyper Dash behaviour
             scalingFactor *= 1f - Math.Max(0f, Beatmap.DifficultyCircleSize - 5.5f) / 16;
