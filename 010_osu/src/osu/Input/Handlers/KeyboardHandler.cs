@@ -25,21 +25,21 @@ namespace osu.Input.Handlers
 
             if (OnKeyPressed != null)
             {
-                var d = OnKeyPressed.GetInvocationList();
+                var handlers = OnKeyPressed.GetInvocationList();
                 if (ControlPressed && ShiftPressed)
                 {
-                    List<Delegate> l = new List<Delegate>(d);
-                    l.Reverse();
-                    d = l.ToArray();
+                    List<Delegate> reversed = new List<Delegate>(handlers);
+                    reversed.Reverse();
+                    handlers = reversed.ToArray();
                 }
 
-                if (d.Length == 0)
+                if (handlers.Length == 0)
                     return false;
 
-                for (int i = d.Length - 1; i >= 0; i--)
+                for (int i = handlers.Length - 1; i >= 0; i--)
                 {
-                    KeyEventHandler tempd = d[i] as KeyEventHandler;
-                    if (tempd != null && (bool)tempd.DynamicInvoke(null, k))
+                    KeyEventHandler handler = handlers[i] as KeyEventHandler;
+                    if (handler != null && (bool)handler.DynamicInvoke(null, k))
                         return true;
                 }
             }
@@ -50,21 +50,21 @@ namespace osu.Input.Handlers
         {
             if (OnKeyReleased != null)
             {
-                var d = OnKeyReleased.GetInvocationList();
+                var handlers = OnKeyReleased.GetInvocationList();
                 if (ControlPressed && ShiftPressed)
                 {
-                    List<Delegate> l = new List<Delegate>(d);
-                    l.Reverse();
-                    d = l.ToArray();
+                    List<Delegate> reversed = new List<Delegate>(handlers);
+                    reversed.Reverse();
+                    handlers = reversed.ToArray();
                 }
 
-                if (d.Length == 0)
+                if (handlers.Length == 0)
                     return;
-                for (int i = d.Length - 1; i >= 0; i--)
+                for (int i = handlers.Length - 1; i >= 0; i--)
                 {
-                    KeyEventHandler tempd = d[i] as KeyEventHandler;
+                    KeyEventHandler handler = handlers[i] as KeyEventHandler;
 
-                    if (tempd != null && (bool)tempd.DynamicInvoke(null, k))
+                    if (handler != null && (bool)handler.DynamicInvoke(null, k))
                         break;
                 }
             }
@@ -74,21 +74,21 @@ namespace osu.Input.Handlers
         {
             if (OnKeyRepeat != null)
             {
-                var d = OnKeyRepeat.GetInvocationList();
+                var handlers = OnKeyRepeat.GetInvocationList();
 
                 if (ControlPressed && ShiftPressed)
                 {
-                    List<Delegate> l = new List<Delegate>(d);
-                    l.Reverse();
-                    d = l.ToArray();
+                    List<Delegate> reversed = new List<Delegate>(handlers);
+                    reversed.Reverse();
+                    handlers = reversed.ToArray();
                 }
 
-                if (d.Length == 0)
+                if (handlers.Length == 0)
                     return false;
-                for (int i = d.Length - 1; i >= 0; i--)
+                for (int i = handlers.Length - 1; i >= 0; i--)
                 {
-                    RepeatKeyEventHandler tempd = d[i] as RepeatKeyEventHandler;
-                    if (tempd != null && (bool)tempd.DynamicInvoke(null, k, first))
+                    RepeatKeyEventHandler handler = handlers[i] as RepeatKeyEventHandler;
+                    if (handler != null && (bool)handler.DynamicInvoke(null, k, first))
                         return true;
                 }
             }
