@@ -48,7 +48,7 @@ namespace osu.GameplayElements.Scoring
                     return 1;
                 // Under ScoreV2 with a processor, geki is worth 305 out of 305 per hit, so only
                 // all-geki plays reach 1; e.g. one 300 and one geki give 605/610 ≈ 0.992.
-                if (Processor != null && (((Mods)EnabledMods & Mods.ScoreV2) > 0))
+                if (Processor != null && ((EnabledMods & Mods.ScoreV2) > 0))
                 {
                     return (float)(Count50 * 50 + Count100 * 100 + CountKatu * 200 + Count300 * 300 + CountGeki * 305) / (TotalHits * 305);
                 }
@@ -84,9 +84,9 @@ namespace osu.GameplayElements.Scoring
                 if (!Pass)
                     return Rankings.F;
                 else if (acc == 1)
-                    return (((Mods)EnabledMods & (Mods.Hidden | Mods.Flashlight | Mods.FadeIn)) > 0) ? Rankings.XH : Rankings.X;
+                    return ((EnabledMods & (Mods.Hidden | Mods.Flashlight | Mods.FadeIn)) > 0) ? Rankings.XH : Rankings.X;
                 else if (acc > 0.95)
-                    return (((Mods)EnabledMods & (Mods.Hidden | Mods.Flashlight | Mods.FadeIn)) > 0) ? Rankings.SH : Rankings.S;
+                    return ((EnabledMods & (Mods.Hidden | Mods.Flashlight | Mods.FadeIn)) > 0) ? Rankings.SH : Rankings.S;
                 else if (acc > 0.9)
                     return Rankings.A;
                 else if (acc > 0.8)
