@@ -23,30 +23,30 @@ namespace osu.Helpers
 
         internal void add_OnACOffline(Action value)
         {
-            Action action;
-            Action onACOffline = OnACOffline;
+            Action expected;
+            Action current = OnACOffline;
             do
             {
-                action = onACOffline;
-                Action action3 = (Action) Delegate.Combine(action, value);
+                expected = current;
+                Action updated = (Action) Delegate.Combine(expected, value);
                 // If another thread replaced the handler list after it was read, the exchange
                 // fails and the loop retries with the newer list, so no registration is lost.
-                onACOffline = Interlocked.CompareExchange<Action>(ref OnACOffline, action3, action);
+                current = Interlocked.CompareExchange<Action>(ref OnACOffline, updated, expected);
             }
-            while (onACOffline != action);
+            while (current != expected);
         }
 
         internal void remove_OnACOffline(Action value)
         {
-            Action action;
-            Action onACOffline = OnACOffline;
+            Action expected;
+            Action current = OnACOffline;
             do
             {
-                action = onACOffline;
-                Action action3 = (Action) Delegate.Remove(action, value);
-                onACOffline = Interlocked.CompareExchange<Action>(ref OnACOffline, action3, action);
+                expected = current;
+                Action updated = (Action) Delegate.Remove(expected, value);
+                current = Interlocked.CompareExchange<Action>(ref OnACOffline, updated, expected);
             }
-            while (onACOffline != action);
+            while (current != expected);
         }
 
         public void Start()
