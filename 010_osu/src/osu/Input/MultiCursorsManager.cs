@@ -23,7 +23,6 @@ using osu.Input.Handlers;
 using osu.Online;
 using osu_common;
 using Clocks = osu.Graphics.Sprites.ClockTypes;
-using CursorD = osu.Graphics.Sprites.pSprite;
 using Fields = osu.Graphics.Sprites.FieldTypes;
 using LoopTypes = osu.Graphics.Sprites.LoopTypes;
 using Origins = osu.Graphics.Sprites.OriginTypes;
@@ -34,11 +33,11 @@ public static class MultiCursorsManager
 {
     private static SpriteManager spriteManager = null;
     /// <summary>
-    /// Both maps are keyed by user id: cursors1 holds the main cursor sprite and cursors2 the
+    /// Both maps are keyed by user id: cursors holds the main cursor sprite and cursorMiddles the
     /// middle sprite, and a user's cursor is rebuilt unless the id is found in both.
     /// </summary>
-    private static Dictionary<int, CursorD> cursors1 = new();
-    private static Dictionary<int, CursorD> cursors2 = new();
+    private static Dictionary<int, pSprite> cursors = new();
+    private static Dictionary<int, pSprite> cursorMiddles = new();
     /// <summary>
     /// The most recently sent position; a new position equal to it is not sent again.
     /// </summary>
@@ -72,10 +71,10 @@ public static class MultiCursorsManager
 
         // If either map lacks the user, both sprites are created again and overwrite any old
         // entry.
-        if (!cursors1.TryGetValue(position.UserId, out var c1) || !cursors2.TryGetValue(position.UserId, out var c2))
+        if (!cursors.TryGetValue(position.UserId, out var cursor) || !cursorMiddles.TryGetValue(position.UserId, out var cursorMiddle))
         {
             pTexture cursorTexture = null;
-            pTexture cursorTexture2 = null;
+            pTexture cursorMiddleTexture = null;
 
             if (texture != null)
             {
@@ -93,36 +92,36 @@ public static class MultiCursorsManager
 
                 if (texture.Cursor2 != null)
                 {
-                    cursorTexture2 = pTexture.FromBytes(texture.Cursor2);
-                    cursorTexture2.DpiScale = texture.Cursor2DpiScale;
+                    cursorMiddleTexture = pTexture.FromBytes(texture.Cursor2);
+                    cursorMiddleTexture.DpiScale = texture.Cursor2DpiScale;
                 }
 
                 // With only Cursor1 sent, an empty 0×0 texture takes the middle slot, so the
                 // default "cursormiddle" below is not loaded over the custom cursor.
                 if (texture.Cursor1 != null && texture.Cursor2 == null)
-                    cursorTexture2 = new pTexture(0, 0);
+                    cursorMiddleTexture = new pTexture(0, 0);
             }
 
             if (cursorTexture == null)
                 cursorTexture = TextureManager.Load("cursor", SkinSource.Osu);
 
-            if (cursorTexture2 == null)
-                cursorTexture2 = TextureManager.Load("cursormiddle", SkinSource.Osu);
+            if (cursorMiddleTexture == null)
+                cursorMiddleTexture = TextureManager.Load("cursormiddle", SkinSource.Osu);
 
-            // Both sprites share a position; c2 gets depth 1 against c1's 0.999, so the two always
-            // keep the same order.
-            c1 = new pSprite(cursorTexture,
+            // Both sprites share a position; cursorMiddle gets depth 1 against cursor's 0.999, so the
+            // two always keep the same order.
+            cursor = new pSprite(cursorTexture,
                 Fields.TopLeft, Origins.Centre,
                 Clocks.Game, Vector2.Zero, 0.999f, true, Color.White);
-            c2 = new pSprite(cursorTexture2,
+            cursorMiddle = new pSprite(cursorMiddleTexture,
                 Fields.TopLeft, Origins.Centre,
                 Clocks.Game, Vector2.Zero, 1f, true, Color.White);
 
-            spriteManager.Add(c1);
-            spriteManager.Add(c2);
+            spriteManager.Add(cursor);
+            spriteManager.Add(cursorMiddle);
 
-            cursors1[position.UserId] = c1;
-            cursors2[position.UserId] = c2;
+            cursors[position.UserId] = cursor;
+            cursorMiddles[position.UserId] = cursorMiddle;
         }
 
         float x, y;
@@ -140,12 +139,12 @@ public static class MultiCursorsManager
             y = position.Y / (float)short.MaxValue * GameBase.WindowManager.HeightScaled * GameBase.WindowManager.Ratio;
         }
 
-        c2.Position.X = c1.Position.X = x;
-        c2.Position.Y = c1.Position.Y = y;
+        cursorMiddle.Position.X = cursor.Position.X = x;
+        cursorMiddle.Position.Y = cursor.Position.Y = y;
 
         // The local cursor size setting is applied to remote cursors again on every update.
-        c1.Scale = (float)ConfigManager.sCursorSize.Value;
-        c2.Scale = (float)ConfigManager.sCursorSize.Value;
+        cursor.Scale = (float)ConfigManager.sCursorSize.Value;
+        cursorMiddle.Scale = (float)ConfigManager.sCursorSize.Value;
     }
 
     public static void AddMiss(ServerSharedPosition position)
@@ -167,12 +166,12 @@ public static class MultiCursorsManager
         // units, and the sprites use Fields.Gamefield512x384.
         Vector2 pos = new Vector2(position.X, position.Y);
 
-        pAnimation cursor1 = new pAnimation(new[] { textures }, Fields.Gamefield512x384, Origins.Centre, Clocks.AudioOnce, pos, 0.95f, false, Color.White)
+        pAnimation missMarker = new pAnimation(new[] { textures }, Fields.Gamefield512x384, Origins.Centre, Clocks.AudioOnce, pos, 0.95f, false, Color.White)
         {
             LoopType = LoopTypes.LoopOnce
         };
 
-        pText cursor2 = new pText(Online.UsersManager.GetUserById(position.UserId)?.Name ?? "Unknown", 12, pos, 0.96f, true, Color.White)
+        pText nameText = new pText(Online.UsersManager.GetUserById(position.UserId)?.Name ?? "Unknown", 12, pos, 0.96f, true, Color.White)
         {
             Field = Fields.Gamefield512x384,
             Origin = Origins.Centre,
@@ -183,7 +182,7 @@ public static class MultiCursorsManager
 
         // Only a single-frame miss texture gets the scale, drop and tilt motion; an animation
         // plays its own frames.
-        if (cursor1.TextureCount == 1)
+        if (missMarker.TextureCount == 1)
         {
             list.Add(new Transformation(TransformationType.Scale, 2, 1, AudioEngine.Time, AudioEngine.Time + HitObjectManager.HitFadeIn));
 
@@ -215,13 +214,13 @@ public static class MultiCursorsManager
         list.Add(new Transformation(TransformationType.Fade, normalizedAlpha, 0,
             AudioEngine.Time + HitObjectManager.PostEmpt, AudioEngine.Time + HitObjectManager.PostEmpt + HitObjectManager.HitFadeOut));
 
-        cursor1.Transformations.AddRange(list);
+        missMarker.Transformations.AddRange(list);
         // The same list is shared, so the name text moves, scales and fades together with the
         // marker.
-        cursor2.Transformations.AddRange(list);
+        nameText.Transformations.AddRange(list);
 
-        Player.Instance.hitObjectManager.spriteManager.Add(cursor1);
-        Player.Instance.hitObjectManager.spriteManager.Add(cursor2);
+        Player.Instance.hitObjectManager.spriteManager.Add(missMarker);
+        Player.Instance.hitObjectManager.spriteManager.Add(nameText);
     }
 
     public static void UpdateCursorPosition()
@@ -277,18 +276,18 @@ public static class MultiCursorsManager
     /// </summary>
     public static void RemoveUser(int userId)
     {
-        if (cursors1.TryGetValue(userId, out var c1))
+        if (cursors.TryGetValue(userId, out var cursor))
         {
-            spriteManager.Remove(c1);
-            cursors1.Remove(userId);
-            c1.Dispose();
+            spriteManager.Remove(cursor);
+            cursors.Remove(userId);
+            cursor.Dispose();
         }
 
-        if (cursors2.TryGetValue(userId, out var c2))
+        if (cursorMiddles.TryGetValue(userId, out var cursorMiddle))
         {
-            spriteManager.Remove(c2);
-            cursors2.Remove(userId);
-            c2.Dispose();
+            spriteManager.Remove(cursorMiddle);
+            cursorMiddles.Remove(userId);
+            cursorMiddle.Dispose();
         }
     }
 
@@ -297,8 +296,8 @@ public static class MultiCursorsManager
         // Clears the manager and both maps, so the next move packet from any user builds fresh
         // sprites.
         spriteManager.Clear();
-        cursors1.Clear();
-        cursors2.Clear();
+        cursors.Clear();
+        cursorMiddles.Clear();
     }
 
     public static void Update()
