@@ -194,22 +194,22 @@ namespace osu.Helpers.Forms
                 // Only the strip between the old and new widths is invalidated: with width 200,
                 // range 0–100 and a change from 30 to 50, that is x 60 to 100.
                 float percent;
-                Rectangle rect1 = ClientRectangle;
-                Rectangle rect2 = ClientRectangle;
+                Rectangle newRect = ClientRectangle;
+                Rectangle oldRect = ClientRectangle;
                 percent = (float)(val - min) / (float)(max - min);
-                rect1.Width = (int)(rect1.Width * percent);
+                newRect.Width = (int)(newRect.Width * percent);
                 percent = (float)(oldValue - min) / (float)(max - min);
-                rect2.Width = (int)(rect2.Width * percent);
+                oldRect.Width = (int)(oldRect.Width * percent);
                 Rectangle updateRect = new Rectangle();
-                if (rect1.Width > rect2.Width)
+                if (newRect.Width > oldRect.Width)
                 {
-                    updateRect.X = rect2.Size.Width;
-                    updateRect.Width = rect1.Width - rect2.Width;
+                    updateRect.X = oldRect.Size.Width;
+                    updateRect.Width = newRect.Width - oldRect.Width;
                 }
                 else
                 {
-                    updateRect.X = rect1.Size.Width;
-                    updateRect.Width = rect2.Width - rect1.Width;
+                    updateRect.X = newRect.Size.Width;
+                    updateRect.Width = oldRect.Width - newRect.Width;
                 }
                 updateRect.Height = Height;
                 Invalidate(updateRect);
