@@ -85,8 +85,8 @@ namespace osu.GameplayElements
             lastHitObject = h;
 
             //keep miss streak
-            IncreaseScoreType i = h.Hit();
-            if (i == IncreaseScoreType.Miss)
+            IncreaseScoreType result = h.Hit();
+            if (result == IncreaseScoreType.Miss)
                 CurrentComboBad++;
 
             //keep a barrier on hitObjects recognized by current time
@@ -99,13 +99,13 @@ namespace osu.GameplayElements
             if (index == hitObjectsCount - 1 || hitObjects[index + 1].NewCombo)
             {
                 audio = CurrentComboBad == 0 ? "g" : "b";
-                if (i == IncreaseScoreType.Hit300 && CurrentComboBad == 0)
-                    i |= IncreaseScoreType.GekiAddition;
+                if (result == IncreaseScoreType.Hit300 && CurrentComboBad == 0)
+                    result |= IncreaseScoreType.GekiAddition;
                 CurrentComboBad = 0;
             }
 
-            OnHit(i, audio, h);
-            return i;
+            OnHit(result, audio, h);
+            return result;
         }
     }
 }
