@@ -135,7 +135,7 @@ namespace osu.GameplayElements.HitObjects
             EndTime = StartTime + (int)(sliderLength / scoringDistance * beatLength);
 
             taikoMiddle = new pSprite(SkinManager.Load(@"taiko-roll-middle"), FieldTypes.Gamefield, OriginTypes.TopLeft, ClockTypes.Audio,
-                new Vector2(Position.X, Position.Y - HitObjectManager.HitObjectRadius * (float)heightRatio), SpriteManager.drawOrderBwd(EndTime + 10), false, new Color(252,184,6));
+                new Vector2(Position.X, Position.Y - HitObjectManager.HitObjectRadius * heightRatio), SpriteManager.drawOrderBwd(EndTime + 10), false, new Color(252,184,6));
 
             taikoMiddle.UseVectorScale = true;
             taikoMiddle.VectorScale = new Vector2((float)sliderLength * GameBase.WindowRatio / HitObjectManager.SpriteRatio * (1f / heightRatio), 1);
@@ -146,7 +146,7 @@ namespace osu.GameplayElements.HitObjects
             SpriteCollection.Add(taikoMiddle);
 
             taikoEnd = new pSprite(SkinManager.Load(@"taiko-roll-end"), FieldTypes.Gamefield, OriginTypes.TopLeft, ClockTypes.Audio,
-                new Vector2(Position.X, Position.Y - HitObjectManager.HitObjectRadius * (float)heightRatio), SpriteManager.drawOrderBwd(EndTime + 8), false, new Color(252,184,6));
+                new Vector2(Position.X, Position.Y - HitObjectManager.HitObjectRadius * heightRatio), SpriteManager.drawOrderBwd(EndTime + 8), false, new Color(252,184,6));
 
             taikoEnd.OriginPosition = new Vector2((float)-sliderLength * GameBase.WindowRatio / HitObjectManager.SpriteRatio * (1f / heightRatio), 0f); 
             taikoEnd.Transformations.Add(new Transformation(TransformationType.Fade, 0, 1, StartTime - HitObjectManager.PreEmpt, StartTime));
