@@ -62,12 +62,12 @@ namespace osu.Input.Handlers
 
         public ButtonState? Left
         {
-            get { return (ButtonState?)leftState; }
+            get { return leftState; }
         }
 
         public ButtonState? Right
         {
-            get { return (ButtonState?)rightState; }
+            get { return rightState; }
         }
 
         public ButtonState? Middle
