@@ -92,9 +92,9 @@ namespace osu.Helpers.Forms
             {
                 // The extension is taken without the dot and lowercased, so "Song.OSZ" matches the
                 // "osz" case.
-                string ObjectExt = Path.GetExtension(f).Trim('.').ToLower();
+                string extension = Path.GetExtension(f).Trim('.').ToLower();
                 // deal with DB
-                if (ObjectExt.Equals("db", StringComparison.OrdinalIgnoreCase))
+                if (extension.Equals("db", StringComparison.OrdinalIgnoreCase))
                 {
                     // A failed delete is ignored. The db file then just falls through the switch,
                     // which has no db case.
@@ -112,12 +112,12 @@ namespace osu.Helpers.Forms
                 {
                     Show(GameBase.Form);
                 }
-                string fn = Path.GetFileName(f);
+                string fileName = Path.GetFileName(f);
                 // Names longer than 50 characters are cut to the first 50 plus an ellipsis.
                 // Refresh forces a repaint because the loop blocks the message pump.
-                text.Text = fn.Length > 50 ? Path.GetFileName(f).Remove(50) + "..." : fn;
+                text.Text = fileName.Length > 50 ? Path.GetFileName(f).Remove(50) + "..." : fileName;
                 Refresh();
-                switch (ObjectExt)
+                switch (extension)
                 {
                     case "osz2":
                         // Scratch folder shared by all archive types. Leftover files from an
@@ -138,10 +138,10 @@ namespace osu.Helpers.Forms
                         {
                             // A read-only archive is made writable first, because File.Delete
                             // throws on read-only files.
-                            FileInfo attrtest = new FileInfo(f);
-                            if ((Convert.ToInt32(attrtest.Attributes) & Convert.ToInt32(FileAttributes.ReadOnly)) > 0)
+                            FileInfo archiveInfo = new FileInfo(f);
+                            if ((Convert.ToInt32(archiveInfo.Attributes) & Convert.ToInt32(FileAttributes.ReadOnly)) > 0)
                             {
-                                attrtest.Attributes = attrtest.Attributes & ~FileAttributes.ReadOnly;
+                                archiveInfo.Attributes = archiveInfo.Attributes & ~FileAttributes.ReadOnly;
                             }
                             File.Delete(f);
 
@@ -153,10 +153,10 @@ namespace osu.Helpers.Forms
 
                             string[] files = Directory.GetFiles(destpathTEMP, "*.osu");
 
-                            foreach (string _f in files)
+                            foreach (string osuFile in files)
                             {
                                 Beatmap b = new BeatmapV2(f);
-                                b.Filename = _f;
+                                b.Filename = osuFile;
                                 BeatmapManager.ProcessHeaders(b);
 
                                 // Every checksum is recorded in NewFiles, but only the first one
@@ -204,10 +204,10 @@ namespace osu.Helpers.Forms
                             ExtractArchive(f, destpathTEMPZ);
 
                             {
-                                FileInfo attrtest = new FileInfo(f);
-                                if ((Convert.ToInt32(attrtest.Attributes) & Convert.ToInt32(FileAttributes.ReadOnly)) > 0)
+                                FileInfo archiveInfo = new FileInfo(f);
+                                if ((Convert.ToInt32(archiveInfo.Attributes) & Convert.ToInt32(FileAttributes.ReadOnly)) > 0)
                                 {
-                                    attrtest.Attributes = attrtest.Attributes & ~FileAttributes.ReadOnly;
+                                    archiveInfo.Attributes = archiveInfo.Attributes & ~FileAttributes.ReadOnly;
                                 }
 
                                 File.Delete(f);
@@ -217,10 +217,10 @@ namespace osu.Helpers.Forms
 
                             string[] files = Directory.GetFiles(destpathTEMPZ, "*.osu");
 
-                            foreach (string _f in files)
+                            foreach (string osuFile in files)
                             {
                                 Beatmap b = new Beatmap();
-                                b.Filename = _f;
+                                b.Filename = osuFile;
                                 BeatmapManager.ProcessHeaders(b);
 
                                 GameBase.NewFiles.Add(b.BeatmapChecksum);
@@ -260,7 +260,7 @@ namespace osu.Helpers.Forms
                         }
                         // Only the first mp3 of the scan is remembered. hasNewFiles is set even if
                         // the move below fails.
-                        if (ObjectExt.Equals("mp3", StringComparison.OrdinalIgnoreCase) && newFileFilename.Length == 0)
+                        if (extension.Equals("mp3", StringComparison.OrdinalIgnoreCase) && newFileFilename.Length == 0)
                         {
                             newFileFilename = Path.GetFileName(f);
                         }
