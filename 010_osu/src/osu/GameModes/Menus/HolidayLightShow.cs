@@ -654,7 +654,7 @@ namespace osu.GameModes.Menus
             }
 
             int nowAbs = GameBase.Time;
-            int localAbs = (int)AudioEngine.Time;
+            int localAbs = AudioEngine.Time;
             int local = localAbs % loopLengthMs;
 
             int preempt = GetPreemptMs(ar);
@@ -722,7 +722,7 @@ namespace osu.GameModes.Menus
                 if (isStream)
                 {
                     sizeMul *= 0.35f;
-                    tint = new Color((byte)tint.R, (byte)tint.G, (byte)tint.B, 200);
+                    tint = new Color(tint.R, tint.G, tint.B, 200);
                 }
 
                 SpawnHolidayLight(pos, cachedPfScale, tint, appearAbs, hitAbs, isTick, isStream, sizeMul);
@@ -749,7 +749,7 @@ namespace osu.GameModes.Menus
 
             var hitCircle = new pSprite(texHitCircle, FieldTypes.Standard, OriginTypes.Centre, ClockTypes.Game, pos, 0.31f, false,
                 tint);
-            float texW = Math.Max(1f, (float)texHitCircle.Width);
+            float texW = Math.Max(1f, texHitCircle.Width);
             hitCircle.CurrentScale = diameter / texW;
             hitCircle.Tag = "mbp";
             hitCircle.CurrentAlpha = 0f;
@@ -762,7 +762,7 @@ namespace osu.GameModes.Menus
             {
                 var approach = new pSprite(texApproach, FieldTypes.Standard, OriginTypes.Centre, ClockTypes.Game, pos, 0.30f, false,
                     tint);
-                float approachScale = diameter / Math.Max(1f, (float)texApproach.Width);
+                float approachScale = diameter / Math.Max(1f, texApproach.Width);
 
                 approach.Tag = "mbp";
                 approach.CurrentAlpha = 0f;
@@ -936,7 +936,7 @@ namespace osu.GameModes.Menus
 
             if (AudioEngine.AudioLength <= 0) return;
 
-            int local = (int)AudioEngine.Time % loopLengthMs;
+            int local = AudioEngine.Time % loopLengthMs;
             int preempt = GetPreemptMs(ar);
 
             DrawGameplaySliders(local, preempt);

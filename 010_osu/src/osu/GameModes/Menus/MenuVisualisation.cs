@@ -37,7 +37,7 @@ namespace osu.GameModes.Menus
         internal void SetColour(Color colour)
         {
             foreach (pSprite bar in bars)
-                bar.CurrentColour = new Color(colour.R, colour.G, colour.B, (byte)255);
+                bar.CurrentColour = new Color(colour.R, colour.G, colour.B, 255);
         }
 
         internal void Update()

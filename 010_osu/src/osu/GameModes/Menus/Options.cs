@@ -157,7 +157,7 @@ namespace osu.GameModes.Menus
                 pDialog diag = new pDialog("osu! will restart using the new renderer", true);
                 diag.AddOption("Let's do it!", Color.YellowGreen, delegate(object sender, EventArgs e)
                 {
-                    ConfigManager.sRenderer = (string)"opengl";
+                    ConfigManager.sRenderer = "opengl";
                     GameBase.Restart();
                 });
                 diag.AddOption("Cancel", Color.OrangeRed, delegate(object sender, EventArgs e)
@@ -174,7 +174,7 @@ namespace osu.GameModes.Menus
                 pDialog diag = new pDialog("osu! will restart using the new renderer", true);
                 diag.AddOption("Let's do it!", Color.YellowGreen, delegate(object sender, EventArgs e)
                 {
-                    ConfigManager.sRenderer = (string)"d3d";
+                    ConfigManager.sRenderer = "d3d";
                     GameBase.Restart();
                 });
                 diag.AddOption("Cancel", Color.OrangeRed, delegate(object sender, EventArgs e)
@@ -722,7 +722,7 @@ namespace osu.GameModes.Menus
                     long bytePos = Un4seen.Bass.Bass.BASS_ChannelGetPosition(offsetStream);
                     int time = (int)(Un4seen.Bass.Bass.BASS_ChannelBytes2Seconds(offsetStream, bytePos) * 1000) + ConfigManager.sOffset + 30;
 
-                    currBeatTotal = (int)Math.Floor((float)time / 500f);
+                    currBeatTotal = (int)Math.Floor(time / 500f);
 
                     if (lastMetronomeBeat == (currBeatTotal - 1) || lastMetronomeBeat > currBeatTotal)//we discovered a beat (or missed, if now < last)
                     {

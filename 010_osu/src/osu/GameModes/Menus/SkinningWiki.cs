@@ -754,8 +754,8 @@ namespace osu.GameModes.Menus
             searchTextBox = new pTextBox("", 12, new Vector2(x, BodyLineHeight), width, 0.99f)
             { 
                 LengthLimit = 64, 
-            BackgroundFocused = new Color((byte)33, (byte)44, (byte)62, (byte)220),
-            BackgroundUnfocused = new Color((byte)33, (byte)44, (byte)62, (byte)160),
+            BackgroundFocused = new Color(33, 44, 62, 220),
+            BackgroundUnfocused = new Color(33, 44, 62, 160),
             BorderFocused = TextSecondary
             };
 

@@ -38,7 +38,7 @@ namespace osu.GameModes.Menus
             foreach (pSprite t in triangles)
             {
                 float shade = 0.6f + (float)GameBase.random.NextDouble() * 0.4f;
-                t.CurrentColour = new Color((byte)(baseColour.R * shade), (byte)(baseColour.G * shade), (byte)(baseColour.B * shade), (byte)255);
+                t.CurrentColour = new Color((byte)(baseColour.R * shade), (byte)(baseColour.G * shade), (byte)(baseColour.B * shade), 255);
                 t.CurrentAlpha = 0.3f;
             }
         }

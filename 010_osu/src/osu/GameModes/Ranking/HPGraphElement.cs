@@ -73,7 +73,7 @@ namespace osu.GameModes.Ranking
                     //Check if we need to update the display list.
                     drawList.Clear();
 
-                    double goalLength = graphLength * Math.Min((float)lengthMS, (float)snapshotTime / lengthMS);
+                    double goalLength = graphLength * Math.Min(lengthMS, (float)snapshotTime / lengthMS);
 
                     int index = 0;
                     do

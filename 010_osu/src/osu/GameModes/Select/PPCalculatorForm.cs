@@ -633,7 +633,7 @@ namespace osu.GameModes.Select
                 double accF = accuracy / 100.0;
                 uint n100 = checkBoxTaikoSpecify100Count.Checked
                     ? (uint)Math.Min(Math.Max(0, int.Parse(textBoxTaiko100Count.Text)), (int)hitObjects)
-                    : (uint)Math.Round(Math.Max(0.0, Math.Min((double)hitObjects, 2.0 * hitObjects * (1.0 - accF))));
+                    : (uint)Math.Round(Math.Max(0.0, Math.Min(hitObjects, 2.0 * hitObjects * (1.0 - accF))));
                 uint n300 = hitObjects - n100;
 
                 double pp = RosuStarRatingCalculator.CalcPPFromAttrs(
@@ -743,25 +743,25 @@ namespace osu.GameModes.Select
                     // 50
                     double count50F = Math.Max(0.0, Math.Min(0.1, 0.9 - accF));
                     uint count50 = (uint)Math.Round(restAfterMiss * count50F);
-                    if (count50 > restAfterMiss) count50 = (uint)restAfterMiss;
+                    if (count50 > restAfterMiss) count50 = restAfterMiss;
                     uint afterCount50 = restAfterMiss - count50;
 
                     // 100
                     double count100F = Math.Max(0.0, Math.Min(0.25, 0.97 - accF));
                     uint count100 = (uint)Math.Round(afterCount50 * count100F);
-                    if (count100 > afterCount50) count100 = (uint)afterCount50;
+                    if (count100 > afterCount50) count100 = afterCount50;
                     uint afterCount100 = afterCount50 - count100;
 
                     // 200
                     double count200F = Math.Max(0.0, Math.Min(0.4, (1.0 - accF) * 2.0));
                     uint count200 = (uint)Math.Round(afterCount100 * count200F);
-                    if (count200 > afterCount100) count200 = (uint)afterCount100;
+                    if (count200 > afterCount100) count200 = afterCount100;
                     uint afterCount200 = afterCount100 - count200;
 
                     // 320 (Geki)
                     double count320F = Math.Max(0.0, Math.Min(1.0, (accF - 0.9) / 0.1));
                     uint count320 = (uint)Math.Round(afterCount200 * count320F);
-                    if (count320 > afterCount200) count320 = (uint)afterCount200;
+                    if (count320 > afterCount200) count320 = afterCount200;
 
                     // Remaining are 300 (Great)
                     uint great = afterCount200 - count320;

@@ -39,7 +39,7 @@ public class TabletTab(GeckoGame game) : OptionsTab(game)
 
             if (ConfigManager.gTabletEnabled)
             {
-                var driver = new OpenTabletDriverDriver((GeckoGame)GameBase.Instance, TabletConfigurationExtensions.FromConfigManager());
+                var driver = new OpenTabletDriverDriver(GameBase.Instance, TabletConfigurationExtensions.FromConfigManager());
 
                 if (!InputManager.RegisterDriver(driver))
                 {

@@ -45,7 +45,7 @@ namespace osu.GameModes.Other.Drawings
             // Each column holds groupsPerColumn - 1 groups (the title gaps take the rest), but at least one.
             // For example, if groupsPerColumn is 4, groups 0 to 2 sit at x 38.5 and group 3 starts the next column at 114.5.
             int perColumn = Math.Max(1, Group.groupsPerColumn - 1);
-            xPos = 38.5f + (float)Math.Floor((float)groupID / (float)perColumn) * 76;
+            xPos = 38.5f + (float)Math.Floor((float)groupID / perColumn) * 76;
             // From here groupID holds the row within its column, not the original index.
             groupID = groupID % perColumn;
             yPos = 6 + (11 * groupID); //size of group name + padding

@@ -112,7 +112,7 @@ namespace osu.GameModes.Play.Components
         internal void AdjustVolume(int adjust)
         {
             Visible = true;
-            int volume = (int)OsuMathHelper.Clamp(currentVolume + adjust, 0, 100);
+            int volume = OsuMathHelper.Clamp(currentVolume + adjust, 0, 100);
             switch (volumeTarget)
             {
                 case AdjustType.Effect:

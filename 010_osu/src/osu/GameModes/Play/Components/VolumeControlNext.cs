@@ -136,9 +136,9 @@ namespace osu.GameModes.Play.Components {
             get {
                 switch (volumeTarget) {
                     case AdjustType.Effect:
-                        return (int)AudioEngine.VolumeEffect;
+                        return AudioEngine.VolumeEffect;
                     case AdjustType.Music:
-                        return (int)AudioEngine.VolumeMusic;
+                        return AudioEngine.VolumeMusic;
                     case AdjustType.Universal:
                         return AudioEngine.VolumeUniversal;
                 }
@@ -240,7 +240,7 @@ namespace osu.GameModes.Play.Components {
 
             if (Visible) {
                 if (progressVisibilityAlpha > 0.98f) {
-                    var target = (float)((int)(CurrentVolume)) / 100f;
+                    var target = CurrentVolume / 100f;
 
                     if (Math.Abs(progress.Progress - target) > 0.0001f) {
                         float difference = progress.Progress - target;
@@ -308,15 +308,15 @@ namespace osu.GameModes.Play.Components {
 
             switch (volumeTarget) {
                 case AdjustType.Effect:
-                    double trueVal = OsuMathHelper.Clamp(((int)AudioEngine.VolumeEffect) + adjust, 0, 100);
+                    double trueVal = OsuMathHelper.Clamp(AudioEngine.VolumeEffect + adjust, 0, 100);
                     AudioEngine.SetVolumeEffect((int)trueVal);
                     break;
                 case AdjustType.Music:
-                    trueVal = OsuMathHelper.Clamp(((int)AudioEngine.VolumeMusic) + adjust, 0, 100);
+                    trueVal = OsuMathHelper.Clamp(AudioEngine.VolumeMusic + adjust, 0, 100);
                     AudioEngine.SetVolumeMusic((int)trueVal);
                     break;
                 case AdjustType.Universal:
-                    trueVal = OsuMathHelper.Clamp(((int)AudioEngine.VolumeUniversal) + adjust, 0, 100);
+                    trueVal = OsuMathHelper.Clamp(AudioEngine.VolumeUniversal + adjust, 0, 100);
                     AudioEngine.SetVolumeUniversal((int)trueVal);
                     break;
             }

@@ -1102,7 +1102,7 @@ internal class GaldaRexClicker : DrawableGameComponent
         int beatLength = 1000;
         if (BeatmapManager.Current != null && !AudioEngine.Paused && AudioEngine.beatSync)
         {
-            double effectiveTime = (int)AudioEngine.Time - AudioEngine.beatOffset;
+            double effectiveTime = AudioEngine.Time - AudioEngine.beatOffset;
             if (effectiveTime > 0)
             {
                 progress = (int)(effectiveTime % AudioEngine.beatLength);

@@ -420,7 +420,7 @@ namespace osu.GameModes.Play.Rulesets.GaldaRexPainter
                 string fullPath = ExportPath(extensions[(int)format]);
 
                 int size = (int)ConfigManager.sPainterExportImageSize;
-                PixelIconTextureFactory.SavePixels(pixels, gridN, gridN, fullPath, formats[(int)format], size > 0 ? size : (int?)null, 90);
+                PixelIconTextureFactory.SavePixels(pixels, gridN, gridN, fullPath, formats[(int)format], size > 0 ? size : null, 90);
 
                 NotificationManager.ShowMessageMassive("Exported image to:\n" + fullPath, 2000, NotificationManager.NotificationType.Info);
                 return fullPath;

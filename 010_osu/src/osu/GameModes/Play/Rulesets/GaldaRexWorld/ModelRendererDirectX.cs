@@ -218,8 +218,8 @@ namespace osu.GameModes.Play.Rulesets.GaldaRexWorld
             dev.SamplerStates[0].MipFilter = TextureFilter.Linear;
 
             // ---- Projection / view (45° fov, near 0.1, far 100) ----
-            float aspect = (float)GameBase.WindowWidth /
-                           Math.Max(1f, (float)GameBase.WindowHeight);
+            float aspect = GameBase.WindowWidth /
+                           Math.Max(1f, GameBase.WindowHeight);
 
             XnaMatrix proj = XnaMatrix.CreatePerspectiveFieldOfView(
                 OsuMathHelper.ToRadians(45f),

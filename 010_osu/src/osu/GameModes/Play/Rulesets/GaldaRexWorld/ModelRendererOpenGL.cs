@@ -389,8 +389,8 @@ namespace osu.GameModes.Play.Rulesets.GaldaRexWorld
 
             if (!useRectangleCoords && boundLevelWidth > 0 && boundLevelHeight > 0)
             {
-                uScale = (float)texture.TextureWidth / (float)boundLevelWidth;
-                vScale = (float)texture.TextureHeight / (float)boundLevelHeight;
+                uScale = (float)texture.TextureWidth / boundLevelWidth;
+                vScale = (float)texture.TextureHeight / boundLevelHeight;
             }
             else
             {

@@ -136,7 +136,7 @@ namespace osu.GameModes.Play.Rulesets.Mania
                     // notes enter. Positions such as 0, 100, 200 and 480 are not run through
                     // ScaleFlipPosition; they are shifted later by the Top setter like every other
                     // sprite.
-                    bool isActiveHD = ((Mods)Player.currentScore.EnabledMods & Mods.Hidden) > 0;
+                    bool isActiveHD = (Player.currentScore.EnabledMods & Mods.Hidden) > 0;
 
                     pTexture maskTexture = TextureManager.Load(OsuTexture.mask_stage);
                     if (maskTexture == null)
@@ -230,7 +230,7 @@ namespace osu.GameModes.Play.Rulesets.Mania
 
                 if (hasHiddenSprites)
                 {
-                    var allMods = (Mods)Player.currentScore.EnabledMods;
+                    var allMods = Player.currentScore.EnabledMods;
                     bool isActiveHD = (allMods & Mods.Hidden) > 0;
                     // The mask starts with a Y scale of 160, the same floor updateHiddenMask grows
                     // from; both sprites start transparent and fade in during play.
@@ -275,7 +275,7 @@ namespace osu.GameModes.Play.Rulesets.Mania
         /// mods give.
         /// </summary>
         internal StageMania(HitObjectManager hom) :
-            this(new SkinMania(ColumnsWithMods(hom.Beatmap, (Mods)hom.ActiveMods)), true)
+            this(new SkinMania(ColumnsWithMods(hom.Beatmap, hom.ActiveMods)), true)
         { }
 
         /// <summary>
@@ -372,7 +372,7 @@ namespace osu.GameModes.Play.Rulesets.Mania
                 // True when the current score has Hidden or FadeIn; null score means false.
                 return
                     Player.currentScore != null &&
-                    ((Mods)Player.currentScore.EnabledMods & (Mods.Hidden | Mods.FadeIn)) > 0;
+                    (Player.currentScore.EnabledMods & (Mods.Hidden | Mods.FadeIn)) > 0;
             }
         }
 
@@ -796,7 +796,7 @@ namespace osu.GameModes.Play.Rulesets.Mania
         internal Vector2 SnapPosition(Vector2 org)
         {
             double floorColumn = Math.Floor(org.X * Columns.Count / 512f);
-            return new Vector2((float)((int)((floorColumn >= Columns.Count ? floorColumn - 0.5 : 0.5 + floorColumn) * (512d / Columns.Count))), org.Y);
+            return new Vector2((int)((floorColumn >= Columns.Count ? floorColumn - 0.5 : 0.5 + floorColumn) * (512d / Columns.Count)), org.Y);
         }
 
         internal int ColumnAt(Vector2 pos, bool allowSpecial)
@@ -823,7 +823,7 @@ namespace osu.GameModes.Play.Rulesets.Mania
         /// </summary>
         private static int getOriginKey(Beatmap map)
         {
-            float sliderRatio = (float)(map.countSlider + map.countSpinner) / (float)map.ObjectCount; //includes spinners since spinners are probably reloads/sliderdashes/no note anyway
+            float sliderRatio = (float)(map.countSlider + map.countSpinner) / map.ObjectCount; //includes spinners since spinners are probably reloads/sliderdashes/no note anyway
             if (sliderRatio < 0.2) return 7;
             else if (sliderRatio < 0.3 || (Math.Round(map.DifficultyCircleSize) >= 5))
                 return Math.Round(map.DifficultyOverall) > 5 ? 7 : 6;
@@ -970,14 +970,14 @@ namespace osu.GameModes.Play.Rulesets.Mania
                 // away from the hit position for Hidden, or from the screen edge for FadeIn.
                 if (UpsideDown)
                 {
-                    if (((Mods)Player.currentScore.EnabledMods & Mods.Hidden) > 0) //hidden
+                    if ((Player.currentScore.EnabledMods & Mods.Hidden) > 0) //hidden
                         hiddenFade.Position.Y = HitPosition + hiddenMask.VectorScale.Y / 1.6f;
                     else
                         hiddenFade.Position.Y = 480 - hiddenMask.VectorScale.Y / 1.6f;
                 }
                 else
                 {
-                    if (((Mods)Player.currentScore.EnabledMods & Mods.Hidden) > 0) //hidden
+                    if ((Player.currentScore.EnabledMods & Mods.Hidden) > 0) //hidden
                         hiddenFade.Position.Y = HitPosition - hiddenMask.VectorScale.Y / 1.6f;
                     else
                         hiddenFade.Position.Y = hiddenMask.VectorScale.Y / 1.6f;

@@ -84,7 +84,7 @@ namespace osu.GameModes.Play.Rulesets.Minecraft
 
                 fScreen2.CurrentAlpha = 1.0f;
                 fScreen2.UseVectorScale = true;
-                fScreen2.VectorScale = new Vector2((float)GameBase.WindowWidthScaled, (float)GameBase.WindowHeightScaled);
+                fScreen2.VectorScale = new Vector2(GameBase.WindowWidthScaled, GameBase.WindowHeightScaled);
 
                 fScreen2.CurrentScale = 1.6f;
 
