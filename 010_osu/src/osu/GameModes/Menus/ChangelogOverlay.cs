@@ -220,22 +220,22 @@ namespace osu.GameModes.Menus
             {
                 ClearContent();
 
-                float num = startHeight * 2 - 2;
+                float yOffset = startHeight * 2 - 2;
 
-                AddHeaderTextWeb(ref num);
+                AddHeaderTextWeb(ref yOffset);
 
                 foreach (string s in r.ResponseString.Split('\n'))
                 {
-                    string[] array3 = s.Split('\t');
+                    string[] parts = s.Split('\t');
                     string prefix;
-                    Microsoft.Xna.Framework.Graphics.Color color = GetColorForChangeType(array3[0], out prefix);
-                    pText text = CreateChangelogText(array3, prefix, color, ref num);
+                    Microsoft.Xna.Framework.Graphics.Color color = GetColorForChangeType(parts[0], out prefix);
+                    pText text = CreateChangelogText(parts, prefix, color, ref yOffset);
                     area.SpriteManager.Add(text);
 
-                    num += text.MeasureText().Y;
+                    yOffset += text.MeasureText().Y;
                 }
 
-                area.SetContentDimensions(new Microsoft.Xna.Framework.Vector2(Width, num));
+                area.SetContentDimensions(new Microsoft.Xna.Framework.Vector2(Width, yOffset));
             });
         }
 
@@ -369,9 +369,9 @@ namespace osu.GameModes.Menus
             return textSprite;
         }
 
-        private void AddHeaderTextWeb(ref float num)
+        private void AddHeaderTextWeb(ref float yOffset)
         {
-            pText openWebChangelog = new pText("View Full Web Changelog", 10, new Microsoft.Xna.Framework.Vector2(Width / 2, num), new Microsoft.Xna.Framework.Vector2(Width, 0), 0.999F, true, Microsoft.Xna.Framework.Graphics.Color.White, false)
+            pText openWebChangelog = new pText("View Full Web Changelog", 10, new Microsoft.Xna.Framework.Vector2(Width / 2, yOffset), new Microsoft.Xna.Framework.Vector2(Width, 0), 0.999F, true, Microsoft.Xna.Framework.Graphics.Color.White, false)
             {
                 IsClickable = true,
                 TextAlignment = TextAlignment.Centre,
@@ -380,7 +380,7 @@ namespace osu.GameModes.Menus
             };
             area.SpriteManager.Add(openWebChangelog);
 
-            var goldenBar = new pSprite(GameBase.WhitePixel, new Microsoft.Xna.Framework.Vector2(0, num), 0.999F, true, new Microsoft.Xna.Framework.Graphics.Color(218, 165, 32, 255))
+            var goldenBar = new pSprite(GameBase.WhitePixel, new Microsoft.Xna.Framework.Vector2(0, yOffset), 0.999F, true, new Microsoft.Xna.Framework.Graphics.Color(218, 165, 32, 255))
             {
                 CurrentScale = 1.6F,
                 UseVectorScale = true,
@@ -391,12 +391,12 @@ namespace osu.GameModes.Menus
             };
             goldenBar.OnClick += (_, __) => GameBase.ProcessStart("https://changelog.example/p/changelog");
             area.SpriteManager.Add(goldenBar);
-            num += 1.5F * openWebChangelog.MeasureText().Y;
+            yOffset += 1.5F * openWebChangelog.MeasureText().Y;
         }
 
-        private void AddHeaderTextClient(ref float num)
+        private void AddHeaderTextClient(ref float yOffset)
         {
-            pText openChangelog = new pText("View Full Client Changelog", 10, new Microsoft.Xna.Framework.Vector2(Width / 2, num), new Microsoft.Xna.Framework.Vector2(Width, 0), 0.999F, true, Microsoft.Xna.Framework.Graphics.Color.White, false)
+            pText openChangelog = new pText("View Full Client Changelog", 10, new Microsoft.Xna.Framework.Vector2(Width / 2, yOffset), new Microsoft.Xna.Framework.Vector2(Width, 0), 0.999F, true, Microsoft.Xna.Framework.Graphics.Color.White, false)
             {
                 IsClickable = true,
                 TextAlignment = TextAlignment.Centre,
@@ -405,7 +405,7 @@ namespace osu.GameModes.Menus
             };
             area.SpriteManager.Add(openChangelog);
 
-            var goldenBar = new pSprite(GameBase.WhitePixel, new Microsoft.Xna.Framework.Vector2(0, num), 0.999F, true, new Microsoft.Xna.Framework.Graphics.Color(218, 165, 32, 255))
+            var goldenBar = new pSprite(GameBase.WhitePixel, new Microsoft.Xna.Framework.Vector2(0, yOffset), 0.999F, true, new Microsoft.Xna.Framework.Graphics.Color(218, 165, 32, 255))
             {
                 CurrentScale = 1.6F,
                 UseVectorScale = true,
@@ -423,7 +423,7 @@ namespace osu.GameModes.Menus
                 catch (Exception) { }
             };
             area.SpriteManager.Add(goldenBar);
-            num += 1.5F * openChangelog.MeasureText().Y;
+            yOffset += 1.5F * openChangelog.MeasureText().Y;
         }
     }
 }

@@ -309,7 +309,7 @@ namespace osu.GameModes.Menus
 
             height = topHeight;
 
-            pSprite title2 = new pText("Volume", 24, new Vector2(320, height), Vector2.Zero, 1, true, Color.White, true); title2.OriginType = OriginTypes.Centre; spriteManagerAudio.Add(title2);
+            pSprite volumeTitle = new pText("Volume", 24, new Vector2(320, height), Vector2.Zero, 1, true, Color.White, true); volumeTitle.OriginType = OriginTypes.Centre; spriteManagerAudio.Add(volumeTitle);
 
             height += yOffset - 8;
             yOffset = 25;

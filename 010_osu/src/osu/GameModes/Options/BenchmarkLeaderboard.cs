@@ -109,11 +109,11 @@ namespace osu.GameModes.Options
             };
 
             // second
-            pText sortText2 = new pText("Date Format", 22, new Vector2(x + 90, 0), 0.86f, true, new Color(146, 195, 230))
+            pText dateFormatText = new pText("Date Format", 22, new Vector2(x + 90, 0), 0.86f, true, new Color(146, 195, 230))
             {
                 OriginType = OriginTypes.TopLeft
             };
-            spriteManager.Add(sortText2);
+            spriteManager.Add(dateFormatText);
 
             var cfgDateFormat = "";
 

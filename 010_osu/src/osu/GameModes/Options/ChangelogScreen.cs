@@ -80,19 +80,19 @@ namespace osu.GameModes.Options
 
             if (ConfigManager.sBackgroundImageSource != Menu.BackgroundImageSource.CrossMenuBar)
             {
-                pSprite bg1 = new pSprite(GameBase.WhitePixel, FieldTypes.Standard, OriginTypes.TopLeft, ClockTypes.Game, new Vector2(0, 0), 0.001f, true, Color.Black);
-                bg1.CurrentAlpha = 1f;
-                bg1.UseVectorScale = true;
-                bg1.VectorScale = new Vector2(GameBase.WindowWidthScaled, GameBase.WindowHeightScaled);
-                bg1.CurrentScale = 1.6f;
-                spriteManager.Add(bg1);
+                pSprite blackScreen = new pSprite(GameBase.WhitePixel, FieldTypes.Standard, OriginTypes.TopLeft, ClockTypes.Game, new Vector2(0, 0), 0.001f, true, Color.Black);
+                blackScreen.CurrentAlpha = 1f;
+                blackScreen.UseVectorScale = true;
+                blackScreen.VectorScale = new Vector2(GameBase.WindowWidthScaled, GameBase.WindowHeightScaled);
+                blackScreen.CurrentScale = 1.6f;
+                spriteManager.Add(blackScreen);
 
                 Menu.BackgroundChanged += OnGlobalBackgroundChanged;
 
-                pSprite bg2 = Menu.MakeBackgroundSprite();
-                bg2.StartColour = new Color(80, 80, 80);
-                localBackground = bg2;
-                spriteManager.Add(bg2);
+                pSprite background = Menu.MakeBackgroundSprite();
+                background.StartColour = new Color(80, 80, 80);
+                localBackground = background;
+                spriteManager.Add(background);
             }
             else
             {

@@ -56,25 +56,25 @@ namespace osu.GameModes.Options
                     t.OnHover += delegate { t.BackgroundColour = Color.Gray; t.TextColour = Color.Black; t.refreshTexture(); };
                     t.OnHoverLost += delegate { t.BackgroundColour = Color.Black; t.TextColour = Color.White; t.refreshTexture(); };
 
-                    int sp2 = space;
-                    string name2 = name;
+                    int bindingIndex = space;
+                    string bindingName = name;
 
                     t.OnClick += (o, e) =>
                                      {
-                                         OptionsBindKey k = new OptionsBindKey(delegate(object obj, EventArgs e2) { BindingManager.Set((Bindings)sp2, (Keys)obj); 
-                                         }, "Binding: "+ name2);
+                                         OptionsBindKey k = new OptionsBindKey(delegate(object obj, EventArgs e2) { BindingManager.Set((Bindings)bindingIndex, (Keys)obj); 
+                                         }, "Binding: "+ bindingName);
                                          k.Closed += delegate(object obj, EventArgs e2) { RefreshDisplay(); };
                                          GameBase.ShowDialog(k);
                                      };
 
                     t.TextAlignment = TextAlignment.LeftFixed;
 
-                    pText t2 = new pText(BindingManager.NiceName((Bindings)space), 12, new Vector2(305, (space-1) * 17 + 2), new Vector2(100, 15), 1, true, Color.Gold);
-                    t2.BackgroundColour = new Color(0, 0, 0, 160);
-                    t2.BorderWidth = 2;
-                    t2.BorderColour = Color.LightGray;
-                    t2.TextAlignment = TextAlignment.Centre;
-                    pa.SpriteManager.Add(t2);
+                    pText keyText = new pText(BindingManager.NiceName((Bindings)space), 12, new Vector2(305, (space-1) * 17 + 2), new Vector2(100, 15), 1, true, Color.Gold);
+                    keyText.BackgroundColour = new Color(0, 0, 0, 160);
+                    keyText.BorderWidth = 2;
+                    keyText.BorderColour = Color.LightGray;
+                    keyText.TextAlignment = TextAlignment.Centre;
+                    pa.SpriteManager.Add(keyText);
                 }
 
             }

@@ -201,17 +201,17 @@ namespace osu.GameModes.Options
 
             spriteManager.Add(scoreBar);
 
-            pSprite scoreDanger3 = new pSprite(SkinManager.Load(@"scorebar-ki"), OriginTypes.Centre, 
+            pSprite scoreKi = new pSprite(SkinManager.Load(@"scorebar-ki"), OriginTypes.Centre, 
                                     new Vector2(287, 16), 0.97f, true, Color.White);
-            spriteManager.Add(scoreDanger3);
+            spriteManager.Add(scoreKi);
 
-            pSprite scoreDanger2 = new pSprite(SkinManager.Load(@"scorebar-kidanger"), OriginTypes.Centre, 
+            pSprite scoreKiDanger = new pSprite(SkinManager.Load(@"scorebar-kidanger"), OriginTypes.Centre, 
                                     new Vector2(160, 16), 0.98f, true, Color.White);
-            spriteManager.Add(scoreDanger2);
+            spriteManager.Add(scoreKiDanger);
 
-            pSprite scoreDanger = new pSprite(SkinManager.Load(@"scorebar-kidanger2"), OriginTypes.Centre, 
+            pSprite scoreKiDanger2 = new pSprite(SkinManager.Load(@"scorebar-kidanger2"), OriginTypes.Centre, 
                                     new Vector2(100, 16), 0.99f, true, Color.White);
-            spriteManager.Add(scoreDanger);
+            spriteManager.Add(scoreKiDanger2);
 
             pSprite scoreBarBg = new pSprite(SkinManager.Load(@"scorebar-bg"), Vector2.Zero, 0.9f, true, Color.White);
             spriteManager.Add(scoreBarBg);

@@ -434,42 +434,42 @@ namespace osu.GameModes.Select
     "Visual Editor for editing the Display Title", 0.75f, new Vector2(.35f, .42f), new Color(0, 255, 0, 0));
 
             // determine what to display based on the counted statuses
-            string str;
+            string statusText;
             if (Total == 0)
             {
-                str = @"Failed to load the status of this Beatmap Set!";
+                statusText = @"Failed to load the status of this Beatmap Set!";
                 BeatmapStats.TextColour = Color.Red;
             }
             else if (Total == Ranked)
             {
-                str = @"This Beatmap Set is Ranked!";
+                statusText = @"This Beatmap Set is Ranked!";
                 BeatmapStats.TextColour = Color.LightGreen;
                 CurrentHeight = 420;
                 AddTextCenter(@"You cannot change the status of a Ranked Map!", 0, 24);
             }
             else if (Total == Approved)
             {
-                str = @"This Beatmap Set is Approved!";
+                statusText = @"This Beatmap Set is Approved!";
                 BeatmapStats.TextColour = Color.Orange;
                 CurrentHeight = 420;
                 AddTextCenter(@"You cannot change the status of a Approved Map!", 0, 24);
             }
             else if (Total == Loved)
             {
-                str = @"This Beatmap Set is Loved!";
+                statusText = @"This Beatmap Set is Loved!";
                 BeatmapStats.TextColour = Color.OrangeRed;
                 CurrentHeight = 420;
                 AddTextCenter(@"You cannot change the status of a Loved Map!", 0, 24);
             }
             else if (Total == Qualified)
             {
-                str = @"This Beatmap Set is Qualified!";
+                statusText = @"This Beatmap Set is Qualified!";
                 BeatmapStats.TextColour = Color.Yellow;
                 AddButton("Disqualify", new Vector2(320 + GameBase.WindowOffsetXScaled, 420), DisqualifyOnClick, "Disqualifies a map if issues are Found", 1f, new Vector2(.3f, 1f), new Color(255, 0, 0, 0));
             }
             else if (enoughNominations)
             {
-                str = @"This Beatmap Set has enough Nominations for a leaderboard!";
+                statusText = @"This Beatmap Set has enough Nominations for a leaderboard!";
                 BeatmapStats.TextColour = Color.Cyan;
                 if (!hasUserNominated)
                 {
@@ -481,7 +481,7 @@ namespace osu.GameModes.Select
             }
             else if (wasNominated)
             {
-                str = @"This Beatmap Set has been Nominated once!";
+                statusText = @"This Beatmap Set has been Nominated once!";
                 BeatmapStats.TextColour = Color.Cyan;
                 if (!hasUserNominated)
                 {
@@ -491,29 +491,29 @@ namespace osu.GameModes.Select
             }
             else if (Total == Unsubmitted)
             {
-                str = @"This Beatmap Set is Unsubmitted...";
+                statusText = @"This Beatmap Set is Unsubmitted...";
                 BeatmapStats.TextColour = Color.Red;
                 CurrentHeight = 420;
                 AddTextCenter(@"You cannot Nominate unsubmitted Maps!", 0, 24);
             }
             else if (Total == Pending)
             {
-                str = @"This Beatmap Set is in the Pending Category!";
+                statusText = @"This Beatmap Set is in the Pending Category!";
                 AddButton("Bubble", new Vector2(320 + GameBase.WindowOffsetXScaled, 420), BubbleOnClick, "First Nomination", 1f, new Vector2(.3f, 1f), new Color(255, 0, 200, 0));
             }
             else if (Total == Graveyard)
             {
-                str = @"This Beatmap Set is in the Graveyard Category!";
+                statusText = @"This Beatmap Set is in the Graveyard Category!";
                 AddButton("Bubble", new Vector2(320 + GameBase.WindowOffsetXScaled, 420), BubbleOnClick, "First Nomination", 1f, new Vector2(.3f, 1f), new Color(255, 0, 200, 0));
             }
             else if (Total == WIP)
             {
-                str = @"This Beatmap Set is in the Work in Progress Category!";
+                statusText = @"This Beatmap Set is in the Work in Progress Category!";
                 AddButton("Bubble", new Vector2(320 + GameBase.WindowOffsetXScaled, 420), BubbleOnClick, "First Nomination", 1f, new Vector2(.3f, 1f), new Color(255, 0, 200, 0));
             }
             else
             {
-                str = string.Format(@"{0}/{1} difficulties of this set have a status", Approved + Nominated + Ranked + Qualified, Total);
+                statusText = string.Format(@"{0}/{1} difficulties of this set have a status", Approved + Nominated + Ranked + Qualified, Total);
                 CurrentHeight = 420;
                 AddTextCenter(@"Delete the unnecessary Difficulties to proceed!", 0, 24);
             }
@@ -539,7 +539,7 @@ namespace osu.GameModes.Select
 
             // now can add stuff
             AddButton("Update Metadata", new Vector2(170 + GameBase.WindowOffsetXScaled - 10, 365), UpdateMetadataOnClick, "Update offset/tags/genre/language", .75f, new Vector2(.35f, .42f), new Color(0, 255, 0, 0), out updateBg, out updateTxt);
-            BeatmapStats.Text = str;
+            BeatmapStats.Text = statusText;
 
             // Nominator text
             string nominationText = "";

@@ -329,47 +329,47 @@ namespace osu.GameModes.ServerSelect
             content.SpriteManager.Add(AdvancedMode.SpriteCollection);
 
 
-            pText title2 = new pText("Server Adress", 20, new Vector2(10, 100), .41f, true, Color.White);
-            title2.OriginType = OriginTypes.TopCentre;
-            title2.Field = FieldTypes.StandardSnapTopCentre;
-            content.SpriteManager.Add(title2);
+            pText ServerAdressText = new pText("Server Adress", 20, new Vector2(10, 100), .41f, true, Color.White);
+            ServerAdressText.OriginType = OriginTypes.TopCentre;
+            ServerAdressText.Field = FieldTypes.StandardSnapTopCentre;
+            content.SpriteManager.Add(ServerAdressText);
             pTextBox ServerAdressSimplified = new pTextBox(string.Empty, 20, new Vector2(210, 120), 300, 1);
             content.SpriteManager.Add(ServerAdressSimplified.SpriteCollection);
 
-            pText title3 = new pText("Server Bancho", 20, new Vector2(10, 100), .41f, true, Color.White);
-            title3.OriginType = OriginTypes.TopCentre;
-            title3.Field = FieldTypes.StandardSnapTopCentre;
-            content.SpriteManager.Add(title3);
+            pText ServerBanchoText = new pText("Server Bancho", 20, new Vector2(10, 100), .41f, true, Color.White);
+            ServerBanchoText.OriginType = OriginTypes.TopCentre;
+            ServerBanchoText.Field = FieldTypes.StandardSnapTopCentre;
+            content.SpriteManager.Add(ServerBanchoText);
             pTextBox ServerBancho = new pTextBox(string.Empty, 20, new Vector2(210, 120), 300, 1);
             content.SpriteManager.Add(ServerBancho.SpriteCollection);
-            title3.Hide();
+            ServerBanchoText.Hide();
             ServerBancho.SpriteCollection.ForEach(s => s.Hide());
 
-            pText title4 = new pText("Server Avatar", 20, new Vector2(10, 150), .41f, true, Color.White);
-            title4.OriginType = OriginTypes.TopCentre;
-            title4.Field = FieldTypes.StandardSnapTopCentre;
-            content.SpriteManager.Add(title4);
+            pText ServerAvatarText = new pText("Server Avatar", 20, new Vector2(10, 150), .41f, true, Color.White);
+            ServerAvatarText.OriginType = OriginTypes.TopCentre;
+            ServerAvatarText.Field = FieldTypes.StandardSnapTopCentre;
+            content.SpriteManager.Add(ServerAvatarText);
             pTextBox ServerAvatar = new pTextBox(string.Empty, 20, new Vector2(210, 170), 300, 1);
             content.SpriteManager.Add(ServerAvatar.SpriteCollection);
-            title4.Hide();
+            ServerAvatarText.Hide();
             ServerAvatar.SpriteCollection.ForEach(s => s.Hide());
 
-            pText title5 = new pText("Server Frontend", 20, new Vector2(10, 200), .41f, true, Color.White);
-            title5.OriginType = OriginTypes.TopCentre;
-            title5.Field = FieldTypes.StandardSnapTopCentre;
-            content.SpriteManager.Add(title5);
+            pText ServerFrontendText = new pText("Server Frontend", 20, new Vector2(10, 200), .41f, true, Color.White);
+            ServerFrontendText.OriginType = OriginTypes.TopCentre;
+            ServerFrontendText.Field = FieldTypes.StandardSnapTopCentre;
+            content.SpriteManager.Add(ServerFrontendText);
             pTextBox ServerFrontend = new pTextBox(string.Empty, 20, new Vector2(210, 220), 300, 1);
             content.SpriteManager.Add(ServerFrontend.SpriteCollection);
-            title5.Hide();
+            ServerFrontendText.Hide();
             ServerFrontend.SpriteCollection.ForEach(s => s.Hide());
 
-            pText title6 = new pText("Server Beatmap Mirror", 20, new Vector2(10, 250), .41f, true, Color.White);
-            title6.OriginType = OriginTypes.TopCentre;
-            title6.Field = FieldTypes.StandardSnapTopCentre;
-            content.SpriteManager.Add(title6);
+            pText ServerBeatmapText = new pText("Server Beatmap Mirror", 20, new Vector2(10, 250), .41f, true, Color.White);
+            ServerBeatmapText.OriginType = OriginTypes.TopCentre;
+            ServerBeatmapText.Field = FieldTypes.StandardSnapTopCentre;
+            content.SpriteManager.Add(ServerBeatmapText);
             pTextBox ServerBeatmap = new pTextBox("osu.direct", 20, new Vector2(210, 270), 300, 1);
             content.SpriteManager.Add(ServerBeatmap.SpriteCollection);
-            title6.Hide();
+            ServerBeatmapText.Hide();
             ServerBeatmap.SpriteCollection.ForEach(s => s.Hide());
 
 
@@ -402,29 +402,29 @@ namespace osu.GameModes.ServerSelect
                                    {
                                        if (AdvancedMode.Checked)
                                        {
-                                           title2.Hide();
+                                           ServerAdressText.Hide();
                                            ServerAdressSimplified.SpriteCollection.ForEach(s => s.Hide());
-                                           title3.Show();
+                                           ServerBanchoText.Show();
                                            ServerBancho.SpriteCollection.ForEach(s => s.Show());
-                                           title4.Show();
+                                           ServerAvatarText.Show();
                                            ServerAvatar.SpriteCollection.ForEach(s => s.Show());
-                                           title5.Show();
+                                           ServerFrontendText.Show();
                                            ServerFrontend.SpriteCollection.ForEach(s => s.Show());
-                                           title6.Show();
+                                           ServerBeatmapText.Show();
                                            ServerBeatmap.SpriteCollection.ForEach(s => s.Show());
 
                                            return;
                                        }
 
-                                       title2.Show();
+                                       ServerAdressText.Show();
                                        ServerAdressSimplified.SpriteCollection.ForEach(s => s.Show());
-                                       title3.Hide();
+                                       ServerBanchoText.Hide();
                                        ServerBancho.SpriteCollection.ForEach(s => s.Hide());
-                                       title4.Hide();
+                                       ServerAvatarText.Hide();
                                        ServerAvatar.SpriteCollection.ForEach(s => s.Hide());
-                                       title5.Hide();
+                                       ServerFrontendText.Hide();
                                        ServerFrontend.SpriteCollection.ForEach(s => s.Hide());
-                                       title6.Hide();
+                                       ServerBeatmapText.Hide();
                                        ServerBeatmap.SpriteCollection.ForEach(s => s.Hide());
                                    };
 
@@ -486,7 +486,7 @@ namespace osu.GameModes.ServerSelect
                 };
                 content.SpriteManager.Add(Motd);
 
-                var offset1 = offset;
+                var serverOffset = offset;
 
                 var serverData = new InitServerSpriteInstance
                 {
@@ -497,12 +497,12 @@ namespace osu.GameModes.ServerSelect
 
                 if (InfoCache.TryGetValue(connection, out var infos))
                 {
-                    InsertServer(serverData, offset1, infos, (bool)infos["online"], (bool)infos["compatible"], connection);
+                    InsertServer(serverData, serverOffset, infos, (bool)infos["online"], (bool)infos["compatible"], connection);
                 }
                 else
                 {
                     var request = new pWebRequest((connection.GetBancho + "/infos")) { Timeout = 1000 };
-                    request.Finished += (req, ex) => InsertOnlineServer(req, ex, offset1, serverData, connection);
+                    request.Finished += (req, ex) => InsertOnlineServer(req, ex, serverOffset, serverData, connection);
                     request.Perform();
                 }
 

@@ -494,9 +494,9 @@ namespace osu.GameModes.Options.Tabs
             while (true)
             {
                 if (b == 0) return a;
-                int a1 = a;
+                int dividend = a;
                 a = b;
-                b = a1 % b;
+                b = dividend % b;
             }
         }
 

@@ -206,12 +206,12 @@ namespace osu.GameModes.Play.Rulesets.Bejeweled
                 };
                 scrollArea.SpriteManager.Add(userAvatar);
 
-                float x2 = 73f;
-                pText rankText = new pText($"#{rank}", 20f, new Vector2(x2, y + 8), 0.61f, true, Color.White);
+                float textX = 73f;
+                pText rankText = new pText($"#{rank}", 20f, new Vector2(textX, y + 8), 0.61f, true, Color.White);
                 scrollArea.SpriteManager.Add(rankText);
 
-                float x3 = x2 + (rank < 10 ? 25f : rank < 100 ? 35f : 45f);
-                pText usernameText = new pText(rec.UserName, 20f, new Vector2(x3, y + 8), 0.61f, true, Color.White);
+                float usernameX = textX + (rank < 10 ? 25f : rank < 100 ? 35f : 45f);
+                pText usernameText = new pText(rec.UserName, 20f, new Vector2(usernameX, y + 8), 0.61f, true, Color.White);
                 scrollArea.SpriteManager.Add(usernameText);
 
                 pText scoreText = new pText(rec.Score.ToString(), 28, new Vector2(scrollArea.DisplayRectangle.Width * 0.987f, y + 2), 0.61f, true, Color.Gold);
@@ -222,10 +222,10 @@ namespace osu.GameModes.Play.Rulesets.Bejeweled
                 versionText.OriginType = OriginTypes.TopRight;
                 scrollArea.SpriteManager.Add(versionText);
 
-                pText statsText1 = new pText($"{rec.Date.ToString("MM/dd/yyyy HH:mm")}  Matches: {rec.TotalMatches}", 14, new Vector2(x2 + 1, y + 8 + 24), 0.61f, true, Color.LightGray);
+                pText statsText1 = new pText($"{rec.Date.ToString("MM/dd/yyyy HH:mm")}  Matches: {rec.TotalMatches}", 14, new Vector2(textX + 1, y + 8 + 24), 0.61f, true, Color.LightGray);
                 scrollArea.SpriteManager.Add(statsText1);
 
-                pText statsText2 = new pText($"Hypercubes: {rec.Hypercubes}  Lightning: {rec.LightningGems}  Flame: {rec.FlameGems}", 14, new Vector2(x2 + 1, y + 8 + 42), 0.61f, true, Color.LightGray);
+                pText statsText2 = new pText($"Hypercubes: {rec.Hypercubes}  Lightning: {rec.LightningGems}  Flame: {rec.FlameGems}", 14, new Vector2(textX + 1, y + 8 + 42), 0.61f, true, Color.LightGray);
                 scrollArea.SpriteManager.Add(statsText2);
 
                 string extraStat = "";

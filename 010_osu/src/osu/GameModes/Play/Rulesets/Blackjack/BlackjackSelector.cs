@@ -119,7 +119,7 @@ namespace osu.GameModes.Play.Rulesets.Blackjack
 
             if (ConfigManager.sBackgroundImageSource != Menu.BackgroundImageSource.CrossMenuBar)
             {
-                pSprite bh1 = new pSprite(GameBase.WhitePixel, FieldTypes.Standard, OriginTypes.TopLeft, ClockTypes.Game,
+                pSprite blackScreen = new pSprite(GameBase.WhitePixel, FieldTypes.Standard, OriginTypes.TopLeft, ClockTypes.Game,
                     new Vector2(), 0.001F, true, Color.Black)
                 {
                     CurrentAlpha = 1,
@@ -127,7 +127,7 @@ namespace osu.GameModes.Play.Rulesets.Blackjack
                     VectorScale = new Vector2(GameBase.WindowWidthScaled, GameBase.WindowHeightScaled),
                     CurrentScale = 1.6f,
                 };
-                spriteManagerBg.Add(bh1);
+                spriteManagerBg.Add(blackScreen);
 
                 pSprite background = ChooseBackgroundSprite();
                 spriteManagerBg.Add(background);

@@ -79,16 +79,16 @@ namespace osu.GameModes.Play.Rulesets.Minecraft
 
             if (ConfigManager.sBackgroundImageSource != Menu.BackgroundImageSource.CrossMenuBar)
             {
-                pSprite fScreen2 = new pSprite(GameBase.WhitePixel, FieldTypes.Standard, OriginTypes.TopLeft, ClockTypes.Game,
+                pSprite blackScreen = new pSprite(GameBase.WhitePixel, FieldTypes.Standard, OriginTypes.TopLeft, ClockTypes.Game,
                     new Vector2(0.0f, 0.0f), 0.001f, true, Color.Black);
 
-                fScreen2.CurrentAlpha = 1.0f;
-                fScreen2.UseVectorScale = true;
-                fScreen2.VectorScale = new Vector2(GameBase.WindowWidthScaled, GameBase.WindowHeightScaled);
+                blackScreen.CurrentAlpha = 1.0f;
+                blackScreen.UseVectorScale = true;
+                blackScreen.VectorScale = new Vector2(GameBase.WindowWidthScaled, GameBase.WindowHeightScaled);
 
-                fScreen2.CurrentScale = 1.6f;
+                blackScreen.CurrentScale = 1.6f;
 
-                spriteManagerBg.Add(fScreen2);
+                spriteManagerBg.Add(blackScreen);
 
                 pSprite background = ChooseBackgroundSprite();
                 spriteManagerBg.Add(background);

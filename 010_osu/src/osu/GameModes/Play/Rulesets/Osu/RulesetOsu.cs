@@ -328,14 +328,14 @@ namespace osu.GameModes.Play.Rulesets.Osu
                         {
                             SliderOsu s = (SliderOsu)currentObj;
                             // Example: 1 repeat point and 4 score timing points give repeats = 3
-                            // and num = 2. TotalHitsPossible grows by 4 here and by 1 more below,
+                            // and ticks = 2. TotalHitsPossible grows by 4 here and by 1 more below,
                             // 5 in all.
                             int repeats = s.sliderRepeatPoints.Count + 2;
-                            int num = s.sliderScoreTimingPoints.Count - s.sliderRepeatPoints.Count - 1;
-                            TotalHitsPossible += (repeats + num) - 1;
+                            int ticks = s.sliderScoreTimingPoints.Count - s.sliderRepeatPoints.Count - 1;
+                            TotalHitsPossible += (repeats + ticks) - 1;
                             for (int j = 0; j < repeats; j++)
                                 IncreaseScoreHit(IncreaseScoreType.SliderRepeat, currentObj);
-                            for (int j = 0; j < num; j++)
+                            for (int j = 0; j < ticks; j++)
                                 IncreaseScoreHit(IncreaseScoreType.SliderTick, currentObj);
                         }
                         else if ((currentObj.Type & HitObjectType.Spinner) > 0)
