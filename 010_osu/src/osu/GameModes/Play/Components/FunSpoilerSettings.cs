@@ -10,6 +10,7 @@ using osu.Graphics.Sprites;
 using osu.Graphics.UserInterface;
 using osu.GameplayElements.Beatmaps;
 using osu.GameplayElements.Events;
+using osu.GameplayElements.Scoring;
 using osu.Input;
 using osu.Input.Handlers;
 
@@ -66,7 +67,7 @@ internal class FunSpoilerSettings : GameComponent
 
     #endregion
 
-    private bool CurrentMapHasBeenPlayed => ConfigManager.gVisualSettingsAlwaysAllowed || (int)BeatmapManager.Current.PlayerRank < 8;
+    private bool CurrentMapHasBeenPlayed => ConfigManager.gVisualSettingsAlwaysAllowed || BeatmapManager.Current.PlayerRank < Rankings.F;
 
     protected override void Dispose(bool disposing)
     {
@@ -223,7 +224,7 @@ internal class FunSpoilerSettings : GameComponent
         spriteManager.Draw();
 
         Player.Instance.spriteManagerPauseScreen.Alpha = 1 - Math.Max(0,
-            (background.StartPosition.Y - background.CurrentPosition.Y - 45) / (extended_display - initial_display));
+            (background.StartPosition.Y - background.CurrentPosition.Y - initial_display) / (extended_display - initial_display));
     }
 
     public override void Update(GameTime time)

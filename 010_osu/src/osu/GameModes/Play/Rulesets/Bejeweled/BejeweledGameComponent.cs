@@ -128,8 +128,8 @@ namespace osu.GameModes.Play.Rulesets.Bejeweled
             spriteManager = new SpriteManager(true);
 
             gridOffset = new Vector2(
-                (GameBase.WindowWidthScaled - 8 * GRID_SPACING) / 2,
-                (GameBase.WindowHeightScaled - 8 * GRID_SPACING) / 2
+                (GameBase.WindowWidthScaled - GRID_SIZE * GRID_SPACING) / 2,
+                (GameBase.WindowHeightScaled - GRID_SIZE * GRID_SPACING) / 2
             );
 
             if (ConfigManager.sBackgroundImageSource != Menu.BackgroundImageSource.CrossMenuBar)
@@ -498,9 +498,9 @@ namespace osu.GameModes.Play.Rulesets.Bejeweled
 
         private void UpdateSpritesFromBoard()
         {
-            for (int x = 0; x < 8; x++)
+            for (int x = 0; x < GRID_SIZE; x++)
             {
-                for (int y = 0; y < 8; y++)
+                for (int y = 0; y < GRID_SIZE; y++)
                 {
                     Gem gem = board.Grid[x, y];
                     pSprite sprite = jewelSprites[x, y];
@@ -689,9 +689,9 @@ namespace osu.GameModes.Play.Rulesets.Bejeweled
 
         private void UpdateHypercubeRotation()
         {
-            for (int x = 0; x < 8; x++)
+            for (int x = 0; x < GRID_SIZE; x++)
             {
-                for (int y = 0; y < 8; y++)
+                for (int y = 0; y < GRID_SIZE; y++)
                 {
                     if (board.Grid[x, y].Type == GemType.Hypercube)
                     {
