@@ -869,33 +869,33 @@ namespace osu.GameModes.Select
 
                 // figure out status color and counter
                 Color colour;
-                switch ((int)beatmap.Status)
+                switch (beatmap.Status)
                 {
-                    case 1:
+                    case OnlineBeatmapStatus.Ranked:
                         colour = Color.LightGreen;
                         Ranked++;
                         break;
-                    case 4:
+                    case OnlineBeatmapStatus.Loved:
                         colour = Color.OrangeRed;
                         Loved++;
                         break;
-                    case 2:
+                    case OnlineBeatmapStatus.Approved:
                         colour = Color.Orange;
                         Approved++;
                         break;
-                    case 3:
+                    case OnlineBeatmapStatus.Qualified:
                         colour = Color.Yellow;
                         Qualified++;
                         break;
-                    case 0:
+                    case OnlineBeatmapStatus.Pending:
                         colour = Color.Red;
                         Pending++;
                         break;
-                    case -2:
+                    case OnlineBeatmapStatus.Graveyard:
                         colour = Color.Red;
                         Graveyard++;
                         break;
-                    case -1:
+                    case OnlineBeatmapStatus.WIP:
                         colour = Color.Red;
                         WIP++;
                         break;
