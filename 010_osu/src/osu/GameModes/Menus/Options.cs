@@ -146,14 +146,14 @@ namespace osu.GameModes.Menus
             pText pTextTemp = new pText("Renderer", 24, new Vector2(160, height), Vector2.Zero, 1, true, Color.White, true); pTextTemp.OriginType = OriginTypes.Centre; spriteManagerGraphics.Add(pTextTemp);
             height += 30;
 
-            pCheckbox mode = new pCheckbox(spriteManagerGraphics, "OpenGl", new Vector2(10, height), 0.8F, GameBase.OGL);
-            mode.Tooltip = "New backwards-compatibility renderer.\nRuns about 90% performance of DirectX in general and does not yet have all graphical features implemented.";
-            pCheckbox mode2 = new pCheckbox(spriteManagerGraphics, "DirectX", new Vector2(160, height), 0.8F, GameBase.D3D);
-            mode2.Tooltip = "Default renderer.\nUses shaders to accelerate performance, but may run worse on very old machines.\nUse this unless you experience problems.";
+            pCheckbox openGlCheckbox = new pCheckbox(spriteManagerGraphics, "OpenGl", new Vector2(10, height), 0.8F, GameBase.OGL);
+            openGlCheckbox.Tooltip = "New backwards-compatibility renderer.\nRuns about 90% performance of DirectX in general and does not yet have all graphical features implemented.";
+            pCheckbox directXCheckbox = new pCheckbox(spriteManagerGraphics, "DirectX", new Vector2(160, height), 0.8F, GameBase.D3D);
+            directXCheckbox.Tooltip = "Default renderer.\nUses shaders to accelerate performance, but may run worse on very old machines.\nUse this unless you experience problems.";
 
-            mode.OnCheckChanged += delegate(object a, bool b)
+            openGlCheckbox.OnCheckChanged += delegate(object a, bool b)
             {
-                mode2.SetStatusQuietly(false);
+                directXCheckbox.SetStatusQuietly(false);
                 pDialog diag = new pDialog("osu! will restart using the new renderer", true);
                 diag.AddOption("Let's do it!", Color.YellowGreen, delegate(object sender, EventArgs e)
                 {
@@ -162,15 +162,15 @@ namespace osu.GameModes.Menus
                 });
                 diag.AddOption("Cancel", Color.OrangeRed, delegate(object sender, EventArgs e)
                 {
-                    mode.SetStatusQuietly(false);
-                    mode2.SetStatusQuietly(true);
+                    openGlCheckbox.SetStatusQuietly(false);
+                    directXCheckbox.SetStatusQuietly(true);
                 });
                 GameBase.ShowDialog(diag);
             };
 
-            mode2.OnCheckChanged += delegate(object a, bool b)
+            directXCheckbox.OnCheckChanged += delegate(object a, bool b)
             {
-                mode.SetStatusQuietly(false);
+                openGlCheckbox.SetStatusQuietly(false);
                 pDialog diag = new pDialog("osu! will restart using the new renderer", true);
                 diag.AddOption("Let's do it!", Color.YellowGreen, delegate(object sender, EventArgs e)
                 {
@@ -179,8 +179,8 @@ namespace osu.GameModes.Menus
                 });
                 diag.AddOption("Cancel", Color.OrangeRed, delegate(object sender, EventArgs e)
                 {
-                    mode.SetStatusQuietly(true);
-                    mode2.SetStatusQuietly(false);
+                    openGlCheckbox.SetStatusQuietly(true);
+                    directXCheckbox.SetStatusQuietly(false);
                 });
                 GameBase.ShowDialog(diag);
 
@@ -314,27 +314,27 @@ namespace osu.GameModes.Menus
             height += yOffset - 8;
             yOffset = 25;
 
-            pSprite volumeameter = new pText("Master", 20, new Vector2(230, height), Vector2.Zero, 1, true, Color.White, true) { OriginType = OriginTypes.Centre };
-            spriteManagerAudio.Add(volumeameter);
+            pSprite audioLabel = new pText("Master", 20, new Vector2(230, height), Vector2.Zero, 1, true, Color.White, true) { OriginType = OriginTypes.Centre };
+            spriteManagerAudio.Add(audioLabel);
             masterVolume = new pSliderBar(spriteManagerAudio, 0, 100, AudioEngine.VolumeUniversal, new Vector2(280, height), 180);
 
             height += yOffset;
-            volumeameter = new pText("Music", 20, new Vector2(230, height), Vector2.Zero, 1, true, Color.White, true) { OriginType = OriginTypes.Centre };
-            spriteManagerAudio.Add(volumeameter);
+            audioLabel = new pText("Music", 20, new Vector2(230, height), Vector2.Zero, 1, true, Color.White, true) { OriginType = OriginTypes.Centre };
+            spriteManagerAudio.Add(audioLabel);
             musicVolume = new pSliderBar(spriteManagerAudio, 0, 100, AudioEngine.VolumeMusic, new Vector2(280, height), 180);
 
             height += yOffset;
-            volumeameter = new pText("Effect", 20, new Vector2(230, height), Vector2.Zero, 1, true, Color.White, true) { OriginType = OriginTypes.Centre };
-            spriteManagerAudio.Add(volumeameter);
+            audioLabel = new pText("Effect", 20, new Vector2(230, height), Vector2.Zero, 1, true, Color.White, true) { OriginType = OriginTypes.Centre };
+            spriteManagerAudio.Add(audioLabel);
             yOffset = 35;
             effectVolume = new pSliderBar(spriteManagerAudio, 0, 100, AudioEngine.VolumeEffect, new Vector2(280, height), 180);
 
             height += yOffset * 3;
-            volumeameter = new pText("Universal Audio Offset", 20, new Vector2(320, height), Vector2.Zero, 1, true, Color.White, true) { OriginType = OriginTypes.Centre };
-            spriteManagerAudio.Add(volumeameter);
+            audioLabel = new pText("Universal Audio Offset", 20, new Vector2(320, height), Vector2.Zero, 1, true, Color.White, true) { OriginType = OriginTypes.Centre };
+            spriteManagerAudio.Add(audioLabel);
             height += 25;
-            volumeameter = new pText("Use left/right arrows to adjust until you can no longer hear the two\nseparate sounds.  This is not perfect, but will be improved soon.", 12, new Vector2(320, height), Vector2.Zero, 1, true, Color.White, true) { OriginType = OriginTypes.Centre };
-            spriteManagerAudio.Add(volumeameter);
+            audioLabel = new pText("Use left/right arrows to adjust until you can no longer hear the two\nseparate sounds.  This is not perfect, but will be improved soon.", 12, new Vector2(320, height), Vector2.Zero, 1, true, Color.White, true) { OriginType = OriginTypes.Centre };
+            spriteManagerAudio.Add(audioLabel);
 
             height += yOffset;
             // The audio tab's offset slider takes the arrow keys: this section is never shown.
@@ -367,19 +367,19 @@ namespace osu.GameModes.Menus
             SetMouseSensitivity = new pText("Toggles", 24, new Vector2(160, height), Vector2.Zero, 1, true, Color.White, true); SetMouseSensitivity.OriginType = OriginTypes.Centre; spriteManagerInput.Add(SetMouseSensitivity);
             height += yOffset;
 
-            pCheckbox pctemp = new pCheckbox(spriteManagerInput, "Disable mouse wheel in play mode", new Vector2(10, height), 0.8F, ConfigManager.sMouseDisableWheel);
-            pctemp.Tooltip = "During play, you can use the mouse wheel to adjust the volume and pause the game.\nThis will disable that functionality";
-            pctemp.OnCheckChanged += new CheckboxCheckedDelegate(disableMouseWheel_OnClick);
+            pCheckbox pCheckboxTemp = new pCheckbox(spriteManagerInput, "Disable mouse wheel in play mode", new Vector2(10, height), 0.8F, ConfigManager.sMouseDisableWheel);
+            pCheckboxTemp.Tooltip = "During play, you can use the mouse wheel to adjust the volume and pause the game.\nThis will disable that functionality";
+            pCheckboxTemp.OnCheckChanged += new CheckboxCheckedDelegate(disableMouseWheel_OnClick);
             height += yOffset;
             
-            pctemp = new pCheckbox(spriteManagerInput, "Disable mouse buttons in play mode", new Vector2(10, height), 0.8F, ConfigManager.sMouseDisableButtons);
-            pctemp.Tooltip = "This option will disable all mouse buttons.\nSpecifically for people who use Z/X/Ctrl/Space to click.";
-            pctemp.OnCheckChanged += new CheckboxCheckedDelegate(disableMouseButtons_OnClick);
+            pCheckboxTemp = new pCheckbox(spriteManagerInput, "Disable mouse buttons in play mode", new Vector2(10, height), 0.8F, ConfigManager.sMouseDisableButtons);
+            pCheckboxTemp.Tooltip = "This option will disable all mouse buttons.\nSpecifically for people who use Z/X/Ctrl/Space to click.";
+            pCheckboxTemp.OnCheckChanged += new CheckboxCheckedDelegate(disableMouseButtons_OnClick);
             height += yOffset;
 
-            pctemp = new pCheckbox(spriteManagerInput, "Force TabletPC support", new Vector2(10, height), 0.8F, ConfigManager.sTablet);
-            pctemp.Tooltip = "osu! attempts to auto-detect if you are running on a tablet PC.\nThis sometimes fails depending on the operating sytem.\nEnable this if you are running a TabletPC or using a tablet and your clicks aren't handled correctly.";
-            pctemp.OnCheckChanged += new CheckboxCheckedDelegate(tablet_OnClick);
+            pCheckboxTemp = new pCheckbox(spriteManagerInput, "Force TabletPC support", new Vector2(10, height), 0.8F, ConfigManager.sTablet);
+            pCheckboxTemp.Tooltip = "osu! attempts to auto-detect if you are running on a tablet PC.\nThis sometimes fails depending on the operating sytem.\nEnable this if you are running a TabletPC or using a tablet and your clicks aren't handled correctly.";
+            pCheckboxTemp.OnCheckChanged += new CheckboxCheckedDelegate(tablet_OnClick);
 
             height += yOffset;
 
@@ -440,24 +440,24 @@ namespace osu.GameModes.Menus
             pSprite onlineStuff = new pText("Toggles", 24, new Vector2(160, height), Vector2.Zero, 1, true, Color.White, true); onlineStuff.OriginType = OriginTypes.Centre; spriteManagerOnline.Add(onlineStuff);
             height += yOffset;
 
-            pCheckbox pc1 = new pCheckbox(spriteManagerOnline, "Show chat ticker", new Vector2(10, height), 0.8F, ConfigManager.sTicker);
-            pc1.Tooltip = "Popup new chat messages in a one-line display at the bottom of the screen\nwhen the chat console is not visible";
-            pc1.OnCheckChanged += delegate(object a, bool b) { osu.Online.Social.ChatEngine.ticker_OnClick(null, null); pc1.SetStatusQuietly(ConfigManager.sTicker); };
+            pCheckbox tickerCheckbox = new pCheckbox(spriteManagerOnline, "Show chat ticker", new Vector2(10, height), 0.8F, ConfigManager.sTicker);
+            tickerCheckbox.Tooltip = "Popup new chat messages in a one-line display at the bottom of the screen\nwhen the chat console is not visible";
+            tickerCheckbox.OnCheckChanged += delegate(object a, bool b) { osu.Online.Social.ChatEngine.ticker_OnClick(null, null); tickerCheckbox.SetStatusQuietly(ConfigManager.sTicker); };
             height += yOffset;
 
-            pCheckbox pc2 = new pCheckbox(spriteManagerOnline, "Automatically hide chat", new Vector2(10, height), 0.8F, ConfigManager.sAutoChatHide);
-            pc2.Tooltip = "When enabled, chat will automatically hide itself during gameplay.\nIt will be visible during breaks and intro/outro time.";
-            pc2.OnCheckChanged += delegate(object a, bool b) { osu.Online.Social.ChatEngine.hideMode_OnClick(null, null); pc2.SetStatusQuietly(ConfigManager.sAutoChatHide); };
+            pCheckbox chatHideCheckbox = new pCheckbox(spriteManagerOnline, "Automatically hide chat", new Vector2(10, height), 0.8F, ConfigManager.sAutoChatHide);
+            chatHideCheckbox.Tooltip = "When enabled, chat will automatically hide itself during gameplay.\nIt will be visible during breaks and intro/outro time.";
+            chatHideCheckbox.OnCheckChanged += delegate(object a, bool b) { osu.Online.Social.ChatEngine.hideMode_OnClick(null, null); chatHideCheckbox.SetStatusQuietly(ConfigManager.sAutoChatHide); };
             height += yOffset;
 
-            pCheckbox pc3 = new pCheckbox(spriteManagerOnline, "Popup notification when someone says your name", new Vector2(10, height), 0.8F, ConfigManager.sChatHighlightName);
-            pc3.Tooltip = "A message will flash at the bottom of your screen (even during gameplay)\nwhen someone mentions yourname in chat.";
-            pc3.OnCheckChanged += delegate(object a, bool b) { ConfigManager.sChatHighlightName = !ConfigManager.sChatHighlightName; pc3.SetStatusQuietly(ConfigManager.sChatHighlightName); };
+            pCheckbox highlightNameCheckbox = new pCheckbox(spriteManagerOnline, "Popup notification when someone says your name", new Vector2(10, height), 0.8F, ConfigManager.sChatHighlightName);
+            highlightNameCheckbox.Tooltip = "A message will flash at the bottom of your screen (even during gameplay)\nwhen someone mentions yourname in chat.";
+            highlightNameCheckbox.OnCheckChanged += delegate(object a, bool b) { ConfigManager.sChatHighlightName = !ConfigManager.sChatHighlightName; highlightNameCheckbox.SetStatusQuietly(ConfigManager.sChatHighlightName); };
             height += yOffset;
 
-            pCheckbox pc4 = new pCheckbox(spriteManagerOnline, "Share your city location with others", new Vector2(10, height), 0.8F, ConfigManager.sDisplayCityLocation);
-            pc4.Tooltip = "By default, other users will only be able to see your country.  Enabling this adds your city to the\npublicly visible location.  This is usually quite accurate.";
-            pc4.OnCheckChanged += delegate(object a, bool b) { ConfigManager.sDisplayCityLocation = !ConfigManager.sDisplayCityLocation; pc4.SetStatusQuietly(ConfigManager.sDisplayCityLocation); };
+            pCheckbox cityLocationCheckbox = new pCheckbox(spriteManagerOnline, "Share your city location with others", new Vector2(10, height), 0.8F, ConfigManager.sDisplayCityLocation);
+            cityLocationCheckbox.Tooltip = "By default, other users will only be able to see your country.  Enabling this adds your city to the\npublicly visible location.  This is usually quite accurate.";
+            cityLocationCheckbox.OnCheckChanged += delegate(object a, bool b) { ConfigManager.sDisplayCityLocation = !ConfigManager.sDisplayCityLocation; cityLocationCheckbox.SetStatusQuietly(ConfigManager.sDisplayCityLocation); };
 
 
             height = topHeight;

@@ -419,9 +419,9 @@ namespace osu.GameModes.Select
             Total = Ranked = Approved = Loved = Qualified = Pending = Graveyard = WIP = Unsubmitted = Nominated = 0;
 
             // Start lookup statuses to determine if Nomination is appropriate
-            Thread thda = new Thread(new ThreadStart(auf));
-            thda.IsBackground = true;
-            thda.Start();
+            Thread lookupThread = new Thread(new ThreadStart(LookupStatuses));
+            lookupThread.IsBackground = true;
+            lookupThread.Start();
         }
         // builds the status UI from the counted difficulty statuses and nominations
         private void FinalizeStatusUI()
@@ -844,7 +844,7 @@ namespace osu.GameModes.Select
 
         public delegate void Action();
 
-        private void auf()
+        private void LookupStatuses()
         {
 
             List<Action> uiActions = new List<Action>();

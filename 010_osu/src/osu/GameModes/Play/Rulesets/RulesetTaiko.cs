@@ -135,32 +135,32 @@ namespace osu.GameModes.Play.Rulesets
 
             taikoInnerLeft = new pSprite(SkinManager.Load(@"taiko-drum-inner"), FieldTypes.Window, OriginTypes.TopLeft, ClockTypes.Game, new Vector2(18f, 193f), 0.96f, true, Color.TransparentWhite);
             HitObjectManager.spriteManager.Add(taikoInnerLeft);
-            pText ptbn = new pText((ConfigManager.sKeyboardBind1).ToString(), 18, new Vector2(25, 212), Vector2.Zero, 0.98f, false, Color.White, true) { TextBold = true };
-            ptbn.FadeOut(5000);
-            HitObjectManager.spriteManager.Add(ptbn);
+            pText keyLabel = new pText((ConfigManager.sKeyboardBind1).ToString(), 18, new Vector2(25, 212), Vector2.Zero, 0.98f, false, Color.White, true) { TextBold = true };
+            keyLabel.FadeOut(5000);
+            HitObjectManager.spriteManager.Add(keyLabel);
 
 
             taikoInnerRight = new pSprite(SkinManager.Load(@"taiko-drum-inner"), FieldTypes.Window, OriginTypes.TopLeft, ClockTypes.Game, new Vector2(54, 193), 0.96f, true, Color.TransparentWhite);
             taikoInnerRight.SpriteEffect = Microsoft.Xna.Framework.Graphics.SpriteEffects.FlipHorizontally;
             HitObjectManager.spriteManager.Add(taikoInnerRight);
-            ptbn = new pText((ConfigManager.sKeyboardBind3).ToString(), 18, new Vector2(64, 212), Vector2.Zero, 0.98f, false, Color.White, true) { TextBold = true };
-            ptbn.FadeOut(5000);
-            HitObjectManager.spriteManager.Add(ptbn);
+            keyLabel = new pText((ConfigManager.sKeyboardBind3).ToString(), 18, new Vector2(64, 212), Vector2.Zero, 0.98f, false, Color.White, true) { TextBold = true };
+            keyLabel.FadeOut(5000);
+            HitObjectManager.spriteManager.Add(keyLabel);
 
 
             taikoOuterLeft = new pSprite(SkinManager.Load(@"taiko-drum-outer"), FieldTypes.Window, OriginTypes.TopLeft, ClockTypes.Game, new Vector2(8f, 185f), 0.96f, true, Color.TransparentWhite);
             taikoOuterLeft.SpriteEffect = Microsoft.Xna.Framework.Graphics.SpriteEffects.FlipHorizontally;
             HitObjectManager.spriteManager.Add(taikoOuterLeft);
-            ptbn = new pText((ConfigManager.sKeyboardBind2).ToString(), 18, new Vector2(8, 185), Vector2.Zero, 0.98f, false, Color.White, true) { TextBold = true };
-            ptbn.FadeOut(5000);
-            HitObjectManager.spriteManager.Add(ptbn);
+            keyLabel = new pText((ConfigManager.sKeyboardBind2).ToString(), 18, new Vector2(8, 185), Vector2.Zero, 0.98f, false, Color.White, true) { TextBold = true };
+            keyLabel.FadeOut(5000);
+            HitObjectManager.spriteManager.Add(keyLabel);
 
 
             taikoOuterRight = new pSprite(SkinManager.Load(@"taiko-drum-outer"), FieldTypes.Window, OriginTypes.TopLeft, ClockTypes.Game, new Vector2(53f, 185f), 0.96f, true, Color.TransparentWhite);
             HitObjectManager.spriteManager.Add(taikoOuterRight);
-            ptbn = new pText((ConfigManager.sKeyboardBind4).ToString(), 18, new Vector2(75, 185), Vector2.Zero, 0.98f, false, Color.White, true) { TextBold = true };
-            ptbn.FadeOut(5000);
-            HitObjectManager.spriteManager.Add(ptbn);
+            keyLabel = new pText((ConfigManager.sKeyboardBind4).ToString(), 18, new Vector2(75, 185), Vector2.Zero, 0.98f, false, Color.White, true) { TextBold = true };
+            keyLabel.FadeOut(5000);
+            HitObjectManager.spriteManager.Add(keyLabel);
 
             base.Initialize();
         }
