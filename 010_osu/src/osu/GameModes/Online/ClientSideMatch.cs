@@ -10,7 +10,7 @@ namespace osu.GameModes.Online
 {
     public class ClientSideMatch : bMatch
     {
-        public new User[] UserSlots = new User[8];
+        public new User[] UserSlots = new User[MAX_PLAYERS];
 
         /// <summary>
         /// The slots that are not locked: the most players the match can hold.
@@ -53,7 +53,7 @@ namespace osu.GameModes.Online
         internal ClientSideMatch(Stream s) : base(s)
         {
 
-            for (int i = 0; i < 8; i++)
+            for (int i = 0; i < MAX_PLAYERS; i++)
             {
                 if (slotId[i] != -1)
                 {

@@ -59,7 +59,7 @@ namespace osu.GameModes.Online
         {
             Beatmap beatmap = BeatmapManager.Current;
             CreateMatch(new ClientSideMatch(MatchTypes.Standard, MatchScoringTypes.Score, MatchTeamTypes.HeadToHead, PlayModes.Osu,
-                GameBase.User.Name + "'s game", string.Empty, 8, beatmap?.DisplayTitle ?? string.Empty, beatmap?.BeatmapChecksum ?? string.Empty,
+                GameBase.User.Name + "'s game", string.Empty, bMatch.MAX_PLAYERS, beatmap?.DisplayTitle ?? string.Empty, beatmap?.BeatmapChecksum ?? string.Empty,
                 0, Mods.None, GameBase.User.Id));
         }
 

@@ -16,7 +16,7 @@ namespace osu.GameModes.Online
 
         private SpriteManager spriteManager;
         private pText title;
-        private readonly pText[] slots = new pText[8];
+        private readonly pText[] slots = new pText[ClientSideMatch.MAX_PLAYERS];
         private ClientSideMatch shownMatch;
 
         internal MatchSetup(Game game)
