@@ -172,9 +172,9 @@ namespace osu.GameModes.Menus
 
             int startDate = int.Parse((new System.DateTime(releaseYear, releaseMonth, releaseDay)).AddDays(-14).ToString("yyyyMMdd"));
 
-            pWebRequest snr = new pWebRequest(ConfigManager.sWebHost + "/p/changelog?updater=3" + (!string.IsNullOrEmpty(Constants.General.SUBVERSION) ? "&test=1" : "&current=" + releaseDate + "&from=" + startDate));
-            snr.Finished += snr_onFinish;
-            snr.Perform();
+            pWebRequest request = new pWebRequest(ConfigManager.sWebHost + "/p/changelog?updater=3" + (!string.IsNullOrEmpty(Constants.General.SUBVERSION) ? "&test=1" : "&current=" + releaseDate + "&from=" + startDate));
+            request.Finished += webChangelog_onFinish;
+            request.Perform();
         }
 
         private void LoadClientChangelog()
@@ -182,7 +182,7 @@ namespace osu.GameModes.Menus
             try
             {
                 string changelogContent = File.ReadAllText("Fenlavex's Changelog.txt");
-                snr_onClientFinish(changelogContent, null);
+                clientChangelog_onFinish(changelogContent, null);
             }
             catch (Exception e)
             {
@@ -214,7 +214,7 @@ namespace osu.GameModes.Menus
             base.Update();
         }
 
-        private void snr_onFinish(pWebRequest r, Exception e)
+        private void webChangelog_onFinish(pWebRequest r, Exception e)
         {
             GameBase.Scheduler.Add(delegate
             {
@@ -239,7 +239,7 @@ namespace osu.GameModes.Menus
             });
         }
 
-        private void snr_onClientFinish(string _result, Exception e)
+        private void clientChangelog_onFinish(string _result, Exception e)
         {
             GameBase.Scheduler.Add(delegate
             {
