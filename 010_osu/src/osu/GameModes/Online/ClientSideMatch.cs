@@ -10,7 +10,7 @@ namespace osu.GameModes.Online
 {
     public class ClientSideMatch : bMatch
     {
-        public new User[] UserSlots = new User[MAX_PLAYERS];
+        public User[] UserSlots = new User[MAX_PLAYERS];
 
         /// <summary>
         /// The slots that are not locked: the most players the match can hold.

@@ -12,7 +12,6 @@ using osu.GameplayElements.HitObjects;
 using osu.Graphics;
 using osu.Graphics.Sprites;
 using osu.Input;
-using osu.Input;
 
 namespace osu.GameModes.Play.Rulesets
 {
