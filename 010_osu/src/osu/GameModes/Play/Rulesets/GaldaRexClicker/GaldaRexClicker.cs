@@ -356,16 +356,16 @@ internal class GaldaRexClicker : DrawableGameComponent
                 + LocalisationManager.GetString(OsuString.GaldaRexClicker_RulesNoAutoclicker)
                 + "\n\n"
                 + LocalisationManager.GetString(OsuString.GaldaRexClicker_RulesHaveFun);
-            pDialog d1 = new pDialog(LocalisationManager.GetString(OsuString.GaldaRexClicker_RulesTitle), false, true);
+            pDialog rulesDialog = new pDialog(LocalisationManager.GetString(OsuString.GaldaRexClicker_RulesTitle), false, true);
             pText tRules = new pText(msg, 20f,
-                new Vector2(40f, d1.currentVerticalSpace), new Vector2(GameBase.WindowWidthScaled - 80, 0f), 0.92f, true, Color.White);
+                new Vector2(40f, rulesDialog.currentVerticalSpace), new Vector2(GameBase.WindowWidthScaled - 80, 0f), 0.92f, true, Color.White);
             tRules.TextAlignment = TextAlignment.Centre;
-            d1.AddSprite(tRules);
-            d1.currentVerticalSpace += tRules.MeasureText().Y + 30f;
-            d1.AddOption(LocalisationManager.GetString(OsuString.General_Okay), Color.YellowGreen,
+            rulesDialog.AddSprite(tRules);
+            rulesDialog.currentVerticalSpace += tRules.MeasureText().Y + 30f;
+            rulesDialog.AddOption(LocalisationManager.GetString(OsuString.General_Okay), Color.YellowGreen,
                 (a, b) => { }, true);
-            d1.Closed += (a, b) => { GaldaRexDatabase.LadybugClickerFirstRunShown = true; };
-            GameBase.ShowDialog(d1);
+            rulesDialog.Closed += (a, b) => { GaldaRexDatabase.LadybugClickerFirstRunShown = true; };
+            GameBase.ShowDialog(rulesDialog);
         }
 
 
