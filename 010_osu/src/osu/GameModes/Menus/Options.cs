@@ -354,17 +354,17 @@ namespace osu.GameModes.Menus
 
             height = topHeight;
 
-            pSprite SetMouseSensitivity = new pText("Mouse Sensitivity", 24, new Vector2(480, height), Vector2.Zero, 1, true, Color.White, true); SetMouseSensitivity.OriginType = OriginTypes.Centre; spriteManagerInput.Add(SetMouseSensitivity);
+            pSprite inputLabel = new pText("Mouse Sensitivity", 24, new Vector2(480, height), Vector2.Zero, 1, true, Color.White, true); inputLabel.OriginType = OriginTypes.Centre; spriteManagerInput.Add(inputLabel);
             height += yOffset;
 
-            SetMouseSensitivity = new pText("The default rate is the same as your desktop mouse speed.", 14, new Vector2(480, height), Vector2.Zero, 1, true, Color.White, true); SetMouseSensitivity.OriginType = OriginTypes.Centre; spriteManagerInput.Add(SetMouseSensitivity);
+            inputLabel = new pText("The default rate is the same as your desktop mouse speed.", 14, new Vector2(480, height), Vector2.Zero, 1, true, Color.White, true); inputLabel.OriginType = OriginTypes.Centre; spriteManagerInput.Add(inputLabel);
             height += yOffset;
 
             mouseSpeed = new pSliderBar(spriteManagerInput, 0.5, 4, ConfigManager.sMouseSpeed, new Vector2(370, height), 200);
             mouseSpeedText = new pText("", 20, new Vector2(600, height), Vector2.Zero, 1, true, Color.White, true); mouseSpeedText.OriginType = OriginTypes.Centre; spriteManagerInput.Add(mouseSpeedText);
             
             height = topHeight;
-            SetMouseSensitivity = new pText("Toggles", 24, new Vector2(160, height), Vector2.Zero, 1, true, Color.White, true); SetMouseSensitivity.OriginType = OriginTypes.Centre; spriteManagerInput.Add(SetMouseSensitivity);
+            inputLabel = new pText("Toggles", 24, new Vector2(160, height), Vector2.Zero, 1, true, Color.White, true); inputLabel.OriginType = OriginTypes.Centre; spriteManagerInput.Add(inputLabel);
             height += yOffset;
 
             pCheckbox pCheckboxTemp = new pCheckbox(spriteManagerInput, "Disable mouse wheel in play mode", new Vector2(10, height), 0.8F, ConfigManager.sMouseDisableWheel);
@@ -383,7 +383,7 @@ namespace osu.GameModes.Menus
 
             height += yOffset;
 
-            SetMouseSensitivity = new pText("Key Bindings", 24, new Vector2(320, height), Vector2.Zero, 1, true, Color.White, true); SetMouseSensitivity.OriginType = OriginTypes.Centre; spriteManagerInput.Add(SetMouseSensitivity);
+            inputLabel = new pText("Key Bindings", 24, new Vector2(320, height), Vector2.Zero, 1, true, Color.White, true); inputLabel.OriginType = OriginTypes.Centre; spriteManagerInput.Add(inputLabel);
             height += yOffset - 10;
 
             pt1 = new pText(ConfigManager.sKeyboardBind1.ToString(), 24, new Vector2(330, height), Vector2.Zero, 1, true, Color.White, true); 
