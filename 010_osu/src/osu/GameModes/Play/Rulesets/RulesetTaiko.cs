@@ -59,19 +59,19 @@ namespace osu.GameModes.Play.Rulesets
         {
             if ( (h != null && h is HitCircle) || Player.IsSliding)
             {
-                pSprite p2 = new pSprite(SkinManager.Load( "hitcircle"), FieldTypes.Gamefield, OriginTypes.Centre, ClockTypes.Audio, new Vector2(100f, 150f), SpriteManager.drawOrderBwd(h != null ? h.StartTime : 0.1f), true, h != null ? h.Colour : new Color(252, 184, 6));
-                p2.CurrentScale = h != null ? h.SpriteCollection[0].CurrentScale : 0.7f;
-                HitObjectManager.spriteManager.Add(p2);
-                p2.StartPosition.X = GameBase.DisplayToGamefieldX(player.s_scoreKi.CurrentPosition.X);
-                p2.TagNumeric = 180;
-                flyingCircles.Add(p2);
+                pSprite flyingCircle = new pSprite(SkinManager.Load( "hitcircle"), FieldTypes.Gamefield, OriginTypes.Centre, ClockTypes.Audio, new Vector2(100f, 150f), SpriteManager.drawOrderBwd(h != null ? h.StartTime : 0.1f), true, h != null ? h.Colour : new Color(252, 184, 6));
+                flyingCircle.CurrentScale = h != null ? h.SpriteCollection[0].CurrentScale : 0.7f;
+                HitObjectManager.spriteManager.Add(flyingCircle);
+                flyingCircle.StartPosition.X = GameBase.DisplayToGamefieldX(player.s_scoreKi.CurrentPosition.X);
+                flyingCircle.TagNumeric = 180;
+                flyingCircles.Add(flyingCircle);
 
-                p2 = new pSprite(SkinManager.Load( "hitcircleoverlay"), FieldTypes.Gamefield, OriginTypes.Centre, ClockTypes.Audio, new Vector2(100f, 150f), SpriteManager.drawOrderBwd(h != null ? h.StartTime - 1 : 0.11f), true, Color.White);
-                p2.CurrentScale = h != null ? h.SpriteCollection[0].CurrentScale : 0.7f;
-                p2.StartPosition.X = GameBase.DisplayToGamefieldX(player.s_scoreKi.CurrentPosition.X);
-                p2.TagNumeric = 180;
-                HitObjectManager.spriteManager.Add(p2);
-                flyingCircles.Add(p2);
+                flyingCircle = new pSprite(SkinManager.Load( "hitcircleoverlay"), FieldTypes.Gamefield, OriginTypes.Centre, ClockTypes.Audio, new Vector2(100f, 150f), SpriteManager.drawOrderBwd(h != null ? h.StartTime - 1 : 0.11f), true, Color.White);
+                flyingCircle.CurrentScale = h != null ? h.SpriteCollection[0].CurrentScale : 0.7f;
+                flyingCircle.StartPosition.X = GameBase.DisplayToGamefieldX(player.s_scoreKi.CurrentPosition.X);
+                flyingCircle.TagNumeric = 180;
+                HitObjectManager.spriteManager.Add(flyingCircle);
+                flyingCircles.Add(flyingCircle);
             }
 
             
@@ -118,19 +118,19 @@ namespace osu.GameModes.Play.Rulesets
         {
             InputManager.MouseButtonInstantRelease = true;
 
-            pSprite p2 = new pSprite(SkinManager.Load(@"approachcircle"), FieldTypes.Gamefield, OriginTypes.Centre, ClockTypes.Game, new Vector2(100f, 150f), 1f, true, new Color(255, 255, 255, 180));
-            p2.CurrentScale = 0.73f;
-            HitObjectManager.spriteManager.Add(p2);
+            pSprite sprite = new pSprite(SkinManager.Load(@"approachcircle"), FieldTypes.Gamefield, OriginTypes.Centre, ClockTypes.Game, new Vector2(100f, 150f), 1f, true, new Color(255, 255, 255, 180));
+            sprite.CurrentScale = 0.73f;
+            HitObjectManager.spriteManager.Add(sprite);
 
-            p2 = new pSprite(SkinManager.Load(@"hitcircle"), FieldTypes.Gamefield, OriginTypes.Centre, ClockTypes.Game, new Vector2(100f, 150f), 0.02f, true, new Color(255, 255, 255, 120));
-            p2.CurrentScale = 0.7f;
-            HitObjectManager.spriteManager.Add(p2);
+            sprite = new pSprite(SkinManager.Load(@"hitcircle"), FieldTypes.Gamefield, OriginTypes.Centre, ClockTypes.Game, new Vector2(100f, 150f), 0.02f, true, new Color(255, 255, 255, 120));
+            sprite.CurrentScale = 0.7f;
+            HitObjectManager.spriteManager.Add(sprite);
 
-            p2 = new pSprite(SkinManager.Load(@"taiko-bar-left"), FieldTypes.Window, OriginTypes.TopLeft, ClockTypes.Game, new Vector2(0f, 162f), 0.95f, true, Color.White);
-            HitObjectManager.spriteManager.Add(p2);
+            sprite = new pSprite(SkinManager.Load(@"taiko-bar-left"), FieldTypes.Window, OriginTypes.TopLeft, ClockTypes.Game, new Vector2(0f, 162f), 0.95f, true, Color.White);
+            HitObjectManager.spriteManager.Add(sprite);
 
-            p2 = new pSprite(SkinManager.Load(@"taiko-bar-right"), FieldTypes.Window, OriginTypes.TopLeft, ClockTypes.Game, new Vector2(113f, 162f), 0f, true, Color.White);
-            HitObjectManager.spriteManager.Add(p2);
+            sprite = new pSprite(SkinManager.Load(@"taiko-bar-right"), FieldTypes.Window, OriginTypes.TopLeft, ClockTypes.Game, new Vector2(113f, 162f), 0f, true, Color.White);
+            HitObjectManager.spriteManager.Add(sprite);
 
 
             taikoInnerLeft = new pSprite(SkinManager.Load(@"taiko-drum-inner"), FieldTypes.Window, OriginTypes.TopLeft, ClockTypes.Game, new Vector2(18f, 193f), 0.96f, true, Color.TransparentWhite);
