@@ -377,20 +377,20 @@ namespace osu.GameModes.Options
             // Example with beatLength 500: timebefore 1000 and halfbeatlength 250, so at M 0 the
             // index is 4 and a tick is made; at M 1000 beatcount reaches 4 as that tick reaches
             // the centre.
-            int dummycountn = (int)((M + timebefore) / halfbeatlength);
+            int currentDummycount = (int)((M + timebefore) / halfbeatlength);
 
-            if (dummycountn > dummycount)
+            if (currentDummycount > dummycount)
             {
-                dummycount = dummycountn;
+                dummycount = currentDummycount;
                 if (Activate(dummycount))
                     CreateLine();
             }
 
-            int beatcountn = (int)(M / halfbeatlength);
+            int currentBeatcount = (int)(M / halfbeatlength);
 
-            if (beatcountn > beatcount)
+            if (currentBeatcount > beatcount)
             {
-                beatcount = beatcountn;
+                beatcount = currentBeatcount;
 
                 // With ticking muted, the mute ends on the first half-beat at least one beat
                 // (timebefore / 2) after the new pattern's first tick was made.

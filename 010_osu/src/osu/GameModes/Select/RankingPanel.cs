@@ -211,9 +211,9 @@ namespace osu.GameModes.Select
             SpriteCollection.AddRange(offsetText.SpriteCollection);
 
 
-            pText dheader = new pText(@"Offset:", 12, new Vector2(30 + GameBase.WindowOffsetXScaled - 30, 222), new Vector2(200, 40), 0.95f, true, Color.White);
-            dheader.TextAlignment = TextAlignment.Left;
-            SpriteCollection.Add(dheader);
+            pText offsetHeader = new pText(@"Offset:", 12, new Vector2(30 + GameBase.WindowOffsetXScaled - 30, 222), new Vector2(200, 40), 0.95f, true, Color.White);
+            offsetHeader.TextAlignment = TextAlignment.Left;
+            SpriteCollection.Add(offsetHeader);
 
             tagsText = new pTextBox(@"", 12, new Vector2(ddpos + GameBase.WindowOffsetXScaled - 30, 290), 200f, 0.95f);
             SpriteCollection.AddRange(tagsText.SpriteCollection);
@@ -221,16 +221,16 @@ namespace osu.GameModes.Select
             tagsText.ExpandOnFocus = true;
             tagsText.FocusedLength = 500;
             tagsText.UnfocusedLength = 200;
-            pText theader = new pText(@"Tags:", 12, new Vector2(30 + GameBase.WindowOffsetXScaled - 30, 290), new Vector2(182, 20), 0.95f, true, Color.White);
-            theader.TextAlignment = TextAlignment.Left;
-            SpriteCollection.Add(theader);
+            pText tagsHeader = new pText(@"Tags:", 12, new Vector2(30 + GameBase.WindowOffsetXScaled - 30, 290), new Vector2(182, 20), 0.95f, true, Color.White);
+            tagsHeader.TextAlignment = TextAlignment.Left;
+            SpriteCollection.Add(tagsHeader);
 
             // instantiate display title textbox
             displayTitleText = new pTextBox(displayTitle.ToString(), 12, new Vector2(30, 250), 200f, 0.95f);
 
-            pText dlheader = new pText(@"Genre/Lang:", 12, new Vector2(30 + GameBase.WindowOffsetXScaled - 30, 200), new Vector2(182, 20), 0.95f, true, Color.White);
-            dlheader.TextAlignment = TextAlignment.Left;
-            SpriteCollection.Add(dlheader);
+            pText genreLanguageHeader = new pText(@"Genre/Lang:", 12, new Vector2(30 + GameBase.WindowOffsetXScaled - 30, 200), new Vector2(182, 20), 0.95f, true, Color.White);
+            genreLanguageHeader.TextAlignment = TextAlignment.Left;
+            SpriteCollection.Add(genreLanguageHeader);
 
             genre = DropdownFactory.Create(DropdownStyle.ClassicPreferred, spriteManager, "Genre", new Vector2(100 + GameBase.WindowOffsetXScaled - 30, 200), 75, 2f, false, false);
             genre.AddOption("Any", BeatmapGenre.Any);
@@ -361,7 +361,7 @@ namespace osu.GameModes.Select
             enoughNominations = (totalNominations >= 2);
 
             hasUserNominated = false;
-            int currentuserid = GameBase.User?.Id ?? 0;
+            int currentUserId = GameBase.User?.Id ?? 0;
 
             nominationNames = "";
             foreach (var nom in nomResponse)
@@ -372,7 +372,7 @@ namespace osu.GameModes.Select
                     nominationNames += nom.User.Name;
 
                     // Check if this nomination is from the current user
-                    if (nom.User.Id == currentuserid)
+                    if (nom.User.Id == currentUserId)
                     {
                         hasUserNominated = true;
                     }
