@@ -190,7 +190,7 @@ namespace osu.GameModes.Play.Rulesets.GaldaRexPainter
 
                             checker[idx + (px + py * gridN * cellPx)] = light
                                 ? new Color(48, 48, 48, 255)
-                                : new Color(BrushSizeMax, BrushSizeMax, BrushSizeMax, 255);
+                                : new Color(64, 64, 64, 255);
                         }
                     }
                 }
@@ -238,7 +238,7 @@ namespace osu.GameModes.Play.Rulesets.GaldaRexPainter
 
             _toolBtnSprites.Clear();
 
-            var toolsText = new pText("Tools", ZOOM_MAX, new Vector2(basePx, baseY), 0.71f, true, Color.White);
+            var toolsText = new pText("Tools", 16f, new Vector2(basePx, baseY), 0.71f, true, Color.White);
             uiSpriteManager.Add(toolsText);
             baseY += 20;
 
@@ -332,7 +332,7 @@ namespace osu.GameModes.Play.Rulesets.GaldaRexPainter
             baseY += 28;
             basePx = leftPanelX;
 
-            var actionsText = new pText("Actions", ZOOM_MAX, new Vector2(basePx, baseY), 0.71f, true, Color.White);
+            var actionsText = new pText("Actions", 16f, new Vector2(basePx, baseY), 0.71f, true, Color.White);
             uiSpriteManager.Add(actionsText);
             baseY += 20;
             
@@ -388,7 +388,7 @@ namespace osu.GameModes.Play.Rulesets.GaldaRexPainter
             baseY += 28;
             basePx = leftPanelX;
 
-            var paletteText = new pText("Color Palette", ZOOM_MAX, new Vector2(basePx, baseY), 0.71f, true, Color.White);
+            var paletteText = new pText("Color Palette", 16f, new Vector2(basePx, baseY), 0.71f, true, Color.White);
             uiSpriteManager.Add(paletteText);
 
             basePx += 2;
@@ -465,7 +465,7 @@ namespace osu.GameModes.Play.Rulesets.GaldaRexPainter
             coordBg.VectorScale = new Vector2(106f, 24f);
             coordBg.UseVectorScale = true;
             uiSpriteManager.Add(coordBg);
-            coordLabel = new pText("", ZOOM_MAX, new Vector2(CanvasLeft + 253.75f + 33f, CanvasTop + 319 + 5), 0.7f, true, Color.White);
+            coordLabel = new pText("", 16f, new Vector2(CanvasLeft + 253.75f + 33f, CanvasTop + 319 + 5), 0.7f, true, Color.White);
             coordLabel.OriginType = OriginTypes.TopCentre;
             uiSpriteManager.Add(coordLabel);
             _lastCoordText = null;
@@ -473,7 +473,7 @@ namespace osu.GameModes.Play.Rulesets.GaldaRexPainter
             int midX = canvasRect.Left - 30;
             baseY += 200;
 
-            var sizeText = new pText("Canvas size", ZOOM_MAX, new Vector2(midX - 2, baseY - 17), 0.71f, true, Color.White);
+            var sizeText = new pText("Canvas size", 16f, new Vector2(midX - 2, baseY - 17), 0.71f, true, Color.White);
             uiSpriteManager.Add(sizeText);
 
             if (_sizeDropdown != null)
@@ -549,7 +549,7 @@ namespace osu.GameModes.Play.Rulesets.GaldaRexPainter
             // ------- Export size dropdown ------- //
             midX += 90;
 
-            var exportSizeText = new pText("Export size", ZOOM_MAX, new Vector2(midX - 2, baseY - 17), 0.71f, true, Color.White);
+            var exportSizeText = new pText("Export size", 16f, new Vector2(midX - 2, baseY - 17), 0.71f, true, Color.White);
             uiSpriteManager.Add(exportSizeText);
 
             try { _exportSizeDropdown?.Dispose(); } catch { }
@@ -582,7 +582,7 @@ namespace osu.GameModes.Play.Rulesets.GaldaRexPainter
             // ------- Export format dropdown ------- //
             midX += BackgroundDimMax;
 
-            var exportFormatText = new pText("Format", ZOOM_MAX, new Vector2(midX - 2, baseY - 17), 0.71f, true, Color.White);
+            var exportFormatText = new pText("Format", 16f, new Vector2(midX - 2, baseY - 17), 0.71f, true, Color.White);
             uiSpriteManager.Add(exportFormatText);
 
             try { _exportFormatDropdown?.Dispose(); } catch { }
@@ -774,7 +774,7 @@ namespace osu.GameModes.Play.Rulesets.GaldaRexPainter
             int ry = canvasRect.Top;
 
             // ---------- Header: View ----------
-            var viewHeader = new pText("View", ZOOM_MAX, new Vector2(rx - 1, ry), 0.71f, true, Color.White);
+            var viewHeader = new pText("View", 16f, new Vector2(rx - 1, ry), 0.71f, true, Color.White);
             uiSpriteManager.Add(viewHeader);
             ry += 18;
 
@@ -798,7 +798,7 @@ namespace osu.GameModes.Play.Rulesets.GaldaRexPainter
             ry += 28;
 
             // ---------- Header: Zoom ----------
-            var zoomHeader = new pText("Zoom", ZOOM_MAX, new Vector2(rx, ry), 0.71f, true, Color.White);
+            var zoomHeader = new pText("Zoom", 16f, new Vector2(rx, ry), 0.71f, true, Color.White);
             uiSpriteManager.Add(zoomHeader);
             ry += 18;
 
@@ -946,14 +946,14 @@ namespace osu.GameModes.Play.Rulesets.GaldaRexPainter
             rx = xr;
             ry += 24;
 
-            brushSizeLabel = new pText("Brush Size", ZOOM_MAX, new Vector2(rx, ry), 0.71f, true, Color.White);
+            brushSizeLabel = new pText("Brush Size", 16f, new Vector2(rx, ry), 0.71f, true, Color.White);
             brushSizeLabel.ToolTip = "Change the size of your brush for drawing.\nShortcut: [ and ]";
             brushSizeLabel.IsClickable = true;
             brushSizeLabel.CurrentScale = 0.9f;
 
             uiSpriteManager.Add(brushSizeLabel);
 
-            brushSizeValue = new pText(brushSize.ToString(), ZOOM_MAX,
+            brushSizeValue = new pText(brushSize.ToString(), 16f,
                 new Vector2(rx + (FiveByFourAspectRatio ? 62 : 86), ry),
                 0.71f, true, Color.White);
             brushSizeValue.CurrentScale = 0.9f;
@@ -997,14 +997,14 @@ namespace osu.GameModes.Play.Rulesets.GaldaRexPainter
 
             ry += 16;
 
-            backgroundDimLabel = new pText("BG Dim", ZOOM_MAX, new Vector2(rx, ry), 0.71f, true, Color.White);
+            backgroundDimLabel = new pText("BG Dim", 16f, new Vector2(rx, ry), 0.71f, true, Color.White);
             backgroundDimLabel.ToolTip = "Change the dim applied to the background.";
             backgroundDimLabel.IsClickable = true;
             backgroundDimLabel.CurrentScale = 0.9f;
 
             uiSpriteManager.Add(backgroundDimLabel);
 
-            backgroundDimValue = new pText(brushSize.ToString(), ZOOM_MAX,
+            backgroundDimValue = new pText(brushSize.ToString(), 16f,
                 new Vector2(rx + (FiveByFourAspectRatio ? MaxUndoStrokes : 74), ry),
                 0.71f, true, Color.White);
             backgroundDimValue.CurrentScale = 0.9f;

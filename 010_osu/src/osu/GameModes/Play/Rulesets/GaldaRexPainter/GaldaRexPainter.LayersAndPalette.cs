@@ -321,7 +321,7 @@ namespace osu.GameModes.Play.Rulesets.GaldaRexPainter
 
                 extraTop += 24;
 
-                pText currentBrushText = new pText("Current Brush", ZOOM_MAX, new Vector2(left - 3, extraTop), 0.7f, true, Color.White);
+                pText currentBrushText = new pText("Current Brush", 16f, new Vector2(left - 3, extraTop), 0.7f, true, Color.White);
                 uiSpriteManager.Add(currentBrushText);
                 extraTop += 22;
 
