@@ -12,7 +12,7 @@ namespace osu.Input.Handlers
         internal static bool InitialiseTablet()
         {
             InputManager.UnregisterDriver<OpenTabletDriverDriver>();
-            return InputManager.RegisterDriver(new OpenTabletDriverDriver((GeckoGame)GameBase.Instance, TabletConfigurationExtensions.FromConfigManager()));
+            return InputManager.RegisterDriver(new OpenTabletDriverDriver(GameBase.Instance, TabletConfigurationExtensions.FromConfigManager()));
         }
     }
 }
