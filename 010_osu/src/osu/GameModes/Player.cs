@@ -2278,7 +2278,7 @@ namespace osu.GameModes.Play
                                                                              VertexElementUsage.TextureCoordinate, 0)
                                                        };
 
-            internal static int SizeInBytes = (int)sizeof(float) * 3 + (int)sizeof(float) * 4;
+            internal static int SizeInBytes = sizeof(float) * 3 + sizeof(float) * 4;
 
             private Vector4 position;
 
