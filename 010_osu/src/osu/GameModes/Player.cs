@@ -1464,7 +1464,7 @@ namespace osu.GameModes.Play
                 displayHp -= Math.Abs(displayHp - currentHp) / 6d * GameBase.FrameRatio;
             }
 
-            s_scoreBar.DrawWidth = (int)(s_scoreBar.Width * (displayHp / 200f));
+            s_scoreBar.DrawWidth = (int)(s_scoreBar.Width * (displayHp / HpBarMaximum));
 
             OnUpdate?.Invoke();
             hitObjectManager.Update();
