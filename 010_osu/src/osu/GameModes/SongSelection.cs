@@ -1658,7 +1658,7 @@ namespace osu.GameModes
                     Score s = active[i];
                     Transformation scoreTransformation = new Transformation(TransformationType.Fade, 0, 1, t, t + 200);
 
-                    string name = string.Format("#{0} {1}", ScorePage * 8 + xOffset++, s.playerName);
+                    string name = string.Format("#{0} {1}", ScorePage * SCORES_PER_PAGE + xOffset++, s.playerName);
                     string score = string.Format("Score: {0:0,0} Combo: {1:0,0}", s.totalScore, s.maxCombo);
 
                     pSprite scoreText =
