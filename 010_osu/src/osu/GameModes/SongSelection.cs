@@ -946,8 +946,7 @@ namespace osu.GameModes
         internal static void Refresh()
         {
             forceRefresh = true;
-            GameStates state = GameBase.GameState;
-            GameBase.Instance.ChangeMode(state, true);
+            GameBase.Instance.ChangeMode(GameBase.GameState, true);
         }
 
         void Current_OnGotOnlineScores(object sender)
@@ -1850,9 +1849,7 @@ namespace osu.GameModes
 
                 try
                 {
-                    string file = BeatmapManager.Current.Filename + "_";
-
-                    newBeatmapName = file;
+                    newBeatmapName = BeatmapManager.Current.Filename + "_";
                     updatingBeatmap = BeatmapManager.Current;
                     FileRequest fnr =
                         new FileRequest(BeatmapManager.Current.Filename + "_",
