@@ -1200,15 +1200,15 @@ namespace osu.GameModes
                     BeatmapTreeManager.MenuItems[i].SpriteCollection.ForEach(
                         px => px.CurrentScale = p.CurrentScale*(100 + px.TagNumeric)/100);
 
-                float noww = (TopOffset + targetOffset + currentPosition*40 - thumbHeight*progress);
-                float x = (300 + groupItemOffset + groupOffset + item.Level*50 + MathHelper.Clamp(Math.Abs(noww / 480 - 0.5F) * 100, 0, 200));
-                Vector2 yy = new Vector2(x,noww) ;
-                Vector2 z = spriteManager.tweenValues(p.CurrentPosition, yy,
+                float y = (TopOffset + targetOffset + currentPosition*40 - thumbHeight*progress);
+                float x = (300 + groupItemOffset + groupOffset + item.Level*50 + MathHelper.Clamp(Math.Abs(y / 480 - 0.5F) * 100, 0, 200));
+                Vector2 target = new Vector2(x,y) ;
+                Vector2 tweened = spriteManager.tweenValues(p.CurrentPosition, target,
                                                       (int)gameTime.ElapsedGameTime.TotalMilliseconds / 2, 0,
                                                       scrollSpeed, EasingTypes.In);
 
                 for (int sl=0; sl<Sprites.Count; sl++)
-                    Sprites[sl].CurrentPosition = firstMove ? yy : z;
+                    Sprites[sl].CurrentPosition = firstMove ? target : tweened;
 
                 if (item.Beatmap != null && item.Beatmap == BeatmapManager.Current && AudioEngine.Time != AudioEngine.TimeLastFrame)
                 {
