@@ -1081,10 +1081,10 @@ namespace osu.GameModes
 
             int visibleCount = BeatmapTreeManager.VisibleCount;
             int thumbHeight = 40 * visibleCount;
-            bool badMouseLocation =
+            bool mouseOverList =
                 selectionValidArea.Contains(new Point((int) (InputManager.CursorPoint.X/GameBase.WindowRatio),
                                                       (int) (InputManager.CursorPoint.Y/GameBase.WindowRatio)));
-            if (badMouseLocation && !s_Osu2.Hovering && !rouletteActive && keyHoldCache == 0 && dialog == null)
+            if (mouseOverList && !s_Osu2.Hovering && !rouletteActive && keyHoldCache == 0 && dialog == null)
             {
                 progress =
                     MathHelper.Clamp(InputManager.CursorPosition.Y - 70*GameBase.WindowRatio, 0,
@@ -1107,7 +1107,7 @@ namespace osu.GameModes
             bool groupHidden = false;
             int checkSelectedPosition = 0;
 
-            if (badMouseLocation || keyHoldCache > 0)
+            if (mouseOverList || keyHoldCache > 0)
             {
                 if (scrollSpeed > 200)
                     scrollSpeed = (int)(scrollSpeed * 0.98);
@@ -1246,7 +1246,7 @@ namespace osu.GameModes
             else
                 hoverProgress = 0;
 
-            if (hoverTime > 1000 && hoverIndex != hoverLastLoaded1 && hoverIndex<BeatmapTreeManager.MenuItems.Count && BeatmapTreeManager.MenuItems[hoverIndex].Level == 1 && GameBase.IsActive && badMouseLocation)
+            if (hoverTime > 1000 && hoverIndex != hoverLastLoaded1 && hoverIndex<BeatmapTreeManager.MenuItems.Count && BeatmapTreeManager.MenuItems[hoverIndex].Level == 1 && GameBase.IsActive && mouseOverList)
             {
                 if (!hoverLoaded && keyHoldCache == 0)
                     HoverLoad();
