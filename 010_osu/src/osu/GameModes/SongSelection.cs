@@ -1646,18 +1646,18 @@ namespace osu.GameModes
                 rankRefresh.FadeOut(300);
             }
 
-            int xOffset = 1;
+            int placeOnPage = 1;
             int yOffset = 110;
             if (active != null && active.Count > 0)
             {
                 Vector2 changeVector = new Vector2(200, 0);
                 for (int i = ScorePage * SCORES_PER_PAGE; i < Math.Min(ScorePage * SCORES_PER_PAGE + SCORES_PER_PAGE, active.Count) ; i++)
                 {
-                    int t = (xOffset * 50) + GameBase.Time;
+                    int t = (placeOnPage * 50) + GameBase.Time;
                     Score s = active[i];
                     Transformation scoreTransformation = new Transformation(TransformationType.Fade, 0, 1, t, t + 200);
 
-                    string name = string.Format("#{0} {1}", ScorePage * SCORES_PER_PAGE + xOffset++, s.playerName);
+                    string name = string.Format("#{0} {1}", ScorePage * SCORES_PER_PAGE + placeOnPage++, s.playerName);
                     string score = string.Format("Score: {0:0,0} Combo: {1:0,0}", s.totalScore, s.maxCombo);
 
                     pSprite scoreText =
