@@ -123,9 +123,9 @@ namespace osu.GameModes.Ranking
 
         public override void Update(GameTime gameTime)
         {
-            int i = GameBase.Time - startTime;
+            int elapsed = GameBase.Time - startTime;
 
-            int tens = i / 500;
+            int tens = elapsed / 500;
 
             string current = "";
             for (int index = 0; index < 8; index++)
@@ -141,10 +141,10 @@ namespace osu.GameModes.Ranking
 
             if (graphLine.Count > 0)
             {
-                if (i <= 4000 || drawingGraph)
+                if (elapsed <= 4000 || drawingGraph)
                 {
                     drawList.Clear();
-                    double length = graphLength * Math.Max(0f, Math.Min(1f, i / 4000f));
+                    double length = graphLength * Math.Max(0f, Math.Min(1f, elapsed / 4000f));
 
                     int index = 0;
                     do
@@ -170,7 +170,7 @@ namespace osu.GameModes.Ranking
                 }
             }
 
-            if (i > 4000 && !recording && !recorded && isHighScore && !ReplayMode)
+            if (elapsed > 4000 && !recording && !recorded && isHighScore && !ReplayMode)
                 PopupRecord();
 
             if (gettingRating)
@@ -448,8 +448,8 @@ namespace osu.GameModes.Ranking
             pr.CurrentScale = 2f;
             spriteManager.Add(pr);
 
-            pText tbgt = new pText(BeatmapManager.Current.DisplayTitle, 22f, new Vector2(4, 1), Vector2.Zero, 0.79F, true, Color.White, false);
-            spriteManager.Add(tbgt);
+            pText titleText = new pText(BeatmapManager.Current.DisplayTitle, 22f, new Vector2(4, 1), Vector2.Zero, 0.79F, true, Color.White, false);
+            spriteManager.Add(titleText);
 
             pr = new pSprite(GameBase.NormalFont, "Beatmap by " + BeatmapManager.Current.Creator, FieldTypes.Window, OriginTypes.TopLeft, ClockTypes.Game,
                                  new Vector2(10, 22), 0.79f, true, Color.White);
