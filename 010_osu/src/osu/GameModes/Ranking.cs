@@ -742,8 +742,7 @@ namespace osu.GameModes.Ranking
                 star[i].TagNumeric = i + 1;
                 star[i].IsClickable = true;
 
-                Transformation t1 = new Transformation(TransformationType.Scale, 1, 1.5f, 0, 300) { Easing = EasingTypes.In };
-                star[i].HoverEffect = t1;
+                star[i].HoverEffect = new Transformation(TransformationType.Scale, 1, 1.5f, 0, 300) { Easing = EasingTypes.In };
                 star[i].OnClick += Ranking_OnClick;
                 spriteManager.Add(star[i]);
             }
