@@ -766,7 +766,7 @@ namespace osu.GameModes.Edit
             switch (menu)
             {
                 case Menus.Compose:
-                    GameBase.ResizeGamefield(512);
+                    GameBase.ResizeGamefield(GameBase.GamefieldDefaultWidth);
                     TimelineTickHeight = 8;
                     TimelineWidth = 420;
                     TimelineMagnification = 1;
@@ -774,7 +774,7 @@ namespace osu.GameModes.Edit
                     EventManager.backgroundTexture.CurrentColour = new Color(0, 0, 0, 120);
                     break;
                 case Menus.Timing:
-                    GameBase.ResizeGamefield(512);
+                    GameBase.ResizeGamefield(GameBase.GamefieldDefaultWidth);
                     SelectNone();
                     TimelineTickHeight = 5;
                     TimelineWidth = 200;

@@ -135,7 +135,7 @@ namespace osu.GameModes.Edit
                     Vector2 realDest = matchObjEndPos + theoDest * (float)HitObjectManager.SliderVelocityAt(referenceTime) * (float)altSpacingFactor * (referenceTime - matchObjEndTime) / 1000.0f;
 
                     // don't snap cursor to a position outside the game field
-                    if (realDest.X >= 0 && realDest.X < 512 && realDest.Y >= 0 && realDest.Y < 384)
+                    if (realDest.X >= 0 && realDest.X < GameBase.GamefieldDefaultWidth && realDest.Y >= 0 && realDest.Y < GameBase.GamefieldDefaultHeight)
                     {
                         snapX = (int)realDest.X;
                         snapY = (int)realDest.Y;

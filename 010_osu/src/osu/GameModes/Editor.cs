@@ -168,7 +168,7 @@ namespace osu.GameModes.Edit
         {
             GameBase.HideMenu();
             MouseManager.WindowsMouse(false);
-            GameBase.ResizeGamefield(512);
+            GameBase.ResizeGamefield(GameBase.GamefieldDefaultWidth);
             MouseManager.ChangeCursor();
             content.Unload();
             ConfigManager.sBeatSnapDivisor = beatSnapDivisor;
