@@ -646,12 +646,12 @@ namespace osu.GameModes.Edit
                     {
                         s.sliderCurvePoints[i] = new Vector2(GameBase.GamefieldDefaultWidth - s.sliderCurvePoints[i].X, s.sliderCurvePoints[i].Y);
                     }
-                    s.sliderStartCircle.ModifyPosition(new Vector2((int) GameBase.GamefieldDefaultWidth - h.Position.X, h.Position.Y));
-                    s.Position = new Vector2((int)GameBase.GamefieldDefaultWidth - h.Position.X, h.Position.Y);
+                    s.sliderStartCircle.ModifyPosition(new Vector2(GameBase.GamefieldDefaultWidth - h.Position.X, h.Position.Y));
+                    s.Position = new Vector2(GameBase.GamefieldDefaultWidth - h.Position.X, h.Position.Y);
                     s.ForceUpdate();
                 }
                 else    
-                    h.ModifyPosition(new Vector2((int)GameBase.GamefieldDefaultWidth - h.Position.X, h.Position.Y)); //Invert it in place by subtracting from the gamefield width
+                    h.ModifyPosition(new Vector2(GameBase.GamefieldDefaultWidth - h.Position.X, h.Position.Y)); //Invert it in place by subtracting from the gamefield width
             }
         }
 

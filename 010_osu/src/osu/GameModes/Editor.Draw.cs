@@ -534,7 +534,7 @@ namespace osu.GameModes.Edit
         {
             altSpacingFactor = f;
             if (altPressed) {
-                beatDivisorSlider.SetValue((float)f, true);
+                beatDivisorSlider.SetValue(f, true);
                 beatDivisorText.Text = String.Format("{0:0.0}x", altSpacingFactor);
             }
         }

@@ -211,7 +211,7 @@ namespace osu.GameModes.Edit
 
         private int TimeToTimelinePos(double audioTime)
         {
-            return (int)Math.Min(Math.Max(TimelineRectangle.Left + (double)(audioTime - this.TimelineLeftBound) / this.TimelineDisplayRange * this.TimelineRectangle.Width, TimelineRectangle.Left), TimelineRectangle.Right);
+            return (int)Math.Min(Math.Max(TimelineRectangle.Left + (audioTime - this.TimelineLeftBound) / this.TimelineDisplayRange * this.TimelineRectangle.Width, TimelineRectangle.Left), TimelineRectangle.Right);
         }
 
         private int TimelinePosToTime(int xPos) 

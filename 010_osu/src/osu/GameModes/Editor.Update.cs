@@ -132,7 +132,7 @@ namespace osu.GameModes.Edit
                     // snap the destination to the nearest valid distance snap point along the "spoke" between the cursor position
                     // and the last hitobject.
                     Vector2 theoDest = Vector2.Normalize(new Vector2(snapX, snapY) - matchObjEndPos);
-                    Vector2 realDest = matchObjEndPos + theoDest * (float)HitObjectManager.SliderVelocityAt(referenceTime) * (float)altSpacingFactor * (referenceTime - matchObjEndTime) / 1000.0f;
+                    Vector2 realDest = matchObjEndPos + theoDest * (float)HitObjectManager.SliderVelocityAt(referenceTime) * altSpacingFactor * (referenceTime - matchObjEndTime) / 1000.0f;
 
                     // don't snap cursor to a position outside the game field
                     if (realDest.X >= 0 && realDest.X < GameBase.GamefieldDefaultWidth && realDest.Y >= 0 && realDest.Y < GameBase.GamefieldDefaultHeight)
@@ -505,7 +505,7 @@ namespace osu.GameModes.Edit
                     for (int i = 0; i < spritesInTimeline.Count; i++)
                     {
                         pSprite p = spritesInTimeline[i];
-                        float dist = (float)Vector2.Distance(cursorPos, (p.CurrentPosition * GameBase.WindowRatio + new Vector2(0, GameBase.WindowVOffset)));
+                        float dist = Vector2.Distance(cursorPos, (p.CurrentPosition * GameBase.WindowRatio + new Vector2(0, GameBase.WindowVOffset)));
                         HitObject h = (HitObject)p.Tag;
 
                         bool timelineComparison = TimelinePosToTime(InputManager.CursorPoint.X) > h.StartTime && TimelinePosToTime(InputManager.CursorPoint.X) < h.EndTime && InTimeline;
