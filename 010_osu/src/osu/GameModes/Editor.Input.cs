@@ -63,7 +63,7 @@ namespace osu.GameModes.Edit
 
             if (CurrentMenu == Menus.Compose)
             {
-                List<HitObject> matchingHitObjects2 = HitObjectManager.hitObjects.FindAll(delegate(HitObject o)
+                List<HitObject> longObjectsInView = HitObjectManager.hitObjects.FindAll(delegate(HitObject o)
                 {
                     if ((o.Type & HitObjectType.Slider) > 0 || (o.Type & HitObjectType.Spinner) > 0)
                         if (o != mouseCircle)
@@ -71,7 +71,7 @@ namespace osu.GameModes.Edit
                     return false;
                 });
 
-                foreach (HitObject h in matchingHitObjects2)
+                foreach (HitObject h in longObjectsInView)
                 {
                     List<Line> SliderLine = new List<Line>();
                     SliderLine.Add(new Line(new Vector2(TimeToTimelinePos(h.StartTime), TimelineRectangle.Top + 3 * GameBase.WindowRatio + TimelineRectangle.Height / 2), new Vector2(TimeToTimelinePos(h.EndTime), TimelineRectangle.Top + 3 * GameBase.WindowRatio + TimelineRectangle.Height / 2)));
