@@ -260,7 +260,7 @@ namespace osu.GameModes.Edit
                 switch (CurrentMenu)
                 {
                     case Menus.Compose:
-                        ChangeComposeTool((ComposeTools)Math.Min(3, (int)CurrentComposeTool + 1));
+                        ChangeComposeTool((ComposeTools)Math.Min((int)ComposeTools.Spinner, (int)CurrentComposeTool + 1));
                         break;
                 }
             }
