@@ -41,11 +41,11 @@ namespace osu.GameModes.Play.Rulesets.GaldaRexPainter
 
             FiveByFourAspectRatio = GameBase.WindowWidth * 4 == GameBase.WindowHeight * 5;
 
-            int panelXScaled = FiveByFourAspectRatio ? 2 : CLICK_THRESHOLD;
-            int spriteRightMargin = FiveByFourAspectRatio ? -9 : CLICK_THRESHOLD;
+            int panelXScaled = FiveByFourAspectRatio ? 2 : 10;
+            int spriteRightMargin = FiveByFourAspectRatio ? -9 : 10;
             int leftPanelW = 175;
-            int rightPanelW = FiveByFourAspectRatio ? 95 : BackgroundDimMax;
-            int gap = FiveByFourAspectRatio ? CLICK_THRESHOLD : 16;
+            int rightPanelW = FiveByFourAspectRatio ? 95 : 100;
+            int gap = FiveByFourAspectRatio ? 10 : 16;
 
             leftPanelX = panelXScaled;
             int xr = GameBase.WindowWidthScaled - spriteRightMargin - rightPanelW;
@@ -304,7 +304,7 @@ namespace osu.GameModes.Play.Rulesets.GaldaRexPainter
                 foreach (var s in btn.SpriteCollection) _toolBtnSprites.Add(s);
 
                 var icon = new pSprite(SkinManager.Load(iconName), FieldTypes.Standard, OriginTypes.Centre,
-                    ClockTypes.Game, new Vector2(t == ToolMode.Selection ? xpos + 13 : t == ToolMode.Brush ? xpos + 25 : t == ToolMode.Fill ? xpos + 31 : xpos + 29, ypos + CLICK_THRESHOLD), 0.71f, true, Color.White);
+                    ClockTypes.Game, new Vector2(t == ToolMode.Selection ? xpos + 13 : t == ToolMode.Brush ? xpos + 25 : t == ToolMode.Fill ? xpos + 31 : xpos + 29, ypos + 10), 0.71f, true, Color.White);
 
                 icon.CurrentScale = 0.7f;
 
@@ -580,7 +580,7 @@ namespace osu.GameModes.Play.Rulesets.GaldaRexPainter
             };
 
             // ------- Export format dropdown ------- //
-            midX += BackgroundDimMax;
+            midX += 100;
 
             var exportFormatText = new pText("Format", 16f, new Vector2(midX - 2, baseY - 17), 0.71f, true, Color.White);
             uiSpriteManager.Add(exportFormatText);
@@ -671,7 +671,7 @@ namespace osu.GameModes.Play.Rulesets.GaldaRexPainter
                 new Vector2(midX, baseY),
                 new Vector2(70f, 20f),
                 0.7f,
-                new Color(200, 80, (byte)MaxUndoStrokes, 200),
+                new Color(200, 80, 50, 200),
                 delegate
                 {
                     if (overlayOpen || ChatEngine.IsVisible) return;
@@ -840,7 +840,7 @@ namespace osu.GameModes.Play.Rulesets.GaldaRexPainter
             btnUp = new pButton(
                 "Up",
                 new Vector2(rx, ry - 18),
-                new Vector2(FiveByFourAspectRatio ? 30 : MaxUndoStrokes, 15f),
+                new Vector2(FiveByFourAspectRatio ? 30 : 50, 15f),
                 0.7f,
                 new Color(60, 60, 60, 200),
                 delegate
@@ -856,7 +856,7 @@ namespace osu.GameModes.Play.Rulesets.GaldaRexPainter
             btnDown = new pButton(
                 "Down",
                 new Vector2(rx, ry + 18),
-                new Vector2(FiveByFourAspectRatio ? 30 : MaxUndoStrokes, 15f),
+                new Vector2(FiveByFourAspectRatio ? 30 : 50, 15f),
                 0.7f,
                 new Color(60, 60, 60, 200),
                 delegate
@@ -872,7 +872,7 @@ namespace osu.GameModes.Play.Rulesets.GaldaRexPainter
             btnLeft = new pButton(
                 "Left",
                 new Vector2(rx - 28, ry),
-                new Vector2(FiveByFourAspectRatio ? 30 : MaxUndoStrokes, 15f),
+                new Vector2(FiveByFourAspectRatio ? 30 : 50, 15f),
                 0.7f,
                 new Color(60, 60, 60, 200),
                 delegate
@@ -887,7 +887,7 @@ namespace osu.GameModes.Play.Rulesets.GaldaRexPainter
             btnRight = new pButton(
                 "Right",
                 new Vector2(rx + 28, ry),
-                new Vector2(FiveByFourAspectRatio ? 30 : MaxUndoStrokes, 15f),
+                new Vector2(FiveByFourAspectRatio ? 30 : 50, 15f),
                 0.7f,
                 new Color(60, 60, 60, 200),
                 delegate
@@ -969,7 +969,7 @@ namespace osu.GameModes.Play.Rulesets.GaldaRexPainter
                     sliderSpriteManager,
                     1, BrushSizeMax, brushSize,
                     new Vector2(rx, ry),
-                    FiveByFourAspectRatio ? 70 : BackgroundDimMax,
+                    FiveByFourAspectRatio ? 70 : 100,
                     pSliderBar.SliderColorScheme.White,
                     pSliderBar.ImageStyle.SeekbarOver)
                 { Visible = true, lineColour = Color.White };
@@ -1005,7 +1005,7 @@ namespace osu.GameModes.Play.Rulesets.GaldaRexPainter
             uiSpriteManager.Add(backgroundDimLabel);
 
             backgroundDimValue = new pText(brushSize.ToString(), 16f,
-                new Vector2(rx + (FiveByFourAspectRatio ? MaxUndoStrokes : 74), ry),
+                new Vector2(rx + (FiveByFourAspectRatio ? 50 : 74), ry),
                 0.71f, true, Color.White);
             backgroundDimValue.CurrentScale = 0.9f;
 
@@ -1020,7 +1020,7 @@ namespace osu.GameModes.Play.Rulesets.GaldaRexPainter
                     sliderSpriteManager,
                     0, 100, ConfigManager.sPainterBackgroundDim,
                     new Vector2(rx + 3, ry),
-                    FiveByFourAspectRatio ? 70 : BackgroundDimMax,
+                    FiveByFourAspectRatio ? 70 : 100,
                     pSliderBar.SliderColorScheme.White,
                     pSliderBar.ImageStyle.SeekbarOver)
                 { Visible = true, lineColour = Color.White };
@@ -1072,9 +1072,9 @@ namespace osu.GameModes.Play.Rulesets.GaldaRexPainter
             showcaseBtn = new pButton(
                 FiveByFourAspectRatio ? "Showcase" : "Drawing Showcase",
                 new Vector2(rx, ry),
-                new Vector2(FiveByFourAspectRatio ? 75 : BackgroundDimMax, 17.5f),
+                new Vector2(FiveByFourAspectRatio ? 75 : 100, 17.5f),
                 0.4f,
-                new Color((byte)BackgroundDimMax, 80, 180, 200),
+                new Color(100, 80, 180, 200),
                 delegate
                 {
                     ToggleShowcase(true);
@@ -1090,7 +1090,7 @@ namespace osu.GameModes.Play.Rulesets.GaldaRexPainter
             openFolderBtn = new pButton(
                 FiveByFourAspectRatio ? "Exports" : "Open Exports Folder",
                 new Vector2(rx, ry),
-                new Vector2(FiveByFourAspectRatio ? 75 : BackgroundDimMax, 16.2f),
+                new Vector2(FiveByFourAspectRatio ? 75 : 100, 16.2f),
                 0.4f, Color.MediumOrchid,
                 delegate
                 {

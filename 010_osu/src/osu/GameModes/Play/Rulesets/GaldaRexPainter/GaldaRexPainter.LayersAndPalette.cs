@@ -89,7 +89,7 @@ namespace osu.GameModes.Play.Rulesets.GaldaRexPainter
                 int i = layersPage * perPage + n;
                 int cardLeft = startLeft + n * (cardW + cardGap);
 
-                Color cardCol = (i == activeLayer) ? new Color((byte)MaxUndoStrokes, 120, (byte)MaxUndoStrokes, 220) : new Color(30, 30, 30, 220);
+                Color cardCol = (i == activeLayer) ? new Color(50, 120, 50, 220) : new Color(30, 30, 30, 220);
                 pSprite cardBg = new pSprite(GameBase.WhitePixel, FieldTypes.Standard, OriginTypes.TopLeft, ClockTypes.Game, new Vector2(cardLeft, previewTop), 0.82f, true, cardCol);
                 cardBg.VectorScale = new Vector2(cardW, cardH);
                 cardBg.UseVectorScale = true;
@@ -279,7 +279,7 @@ namespace osu.GameModes.Play.Rulesets.GaldaRexPainter
                 int rowsHeight = rows * size;
                 int extraTop = top + rowsHeight;
 
-                customBtn = new pButton("Custom Color", new Vector2(left - 2, extraTop + 2), new Vector2(70, 15), 0.7f, new Color(210, 35, (byte)MaxUndoStrokes, 178), (sender, e) =>
+                customBtn = new pButton("Custom Color", new Vector2(left - 2, extraTop + 2), new Vector2(70, 15), 0.7f, new Color(210, 35, 50, 178), (sender, e) =>
                 {
                     PickCustomColor();
                 });
@@ -541,7 +541,7 @@ namespace osu.GameModes.Play.Rulesets.GaldaRexPainter
                 for (int ox = -r; ox <= r; ox++)
                 {
                     float dist2 = ox * ox + oy * oy;
-                    if (dist2 > inscribed + SizeInitialDelay)
+                    if (dist2 > inscribed + 0.25f)
                         continue;
 
                     changed |= WritePixel(cx + ox, cy + oy);

@@ -700,7 +700,7 @@ namespace osu.GameModes.Play.Rulesets.GaldaRexPainter
                         fullPath,
                         ImageFormat.Png,
                         null,
-                        BackgroundDimMax
+                        100
                     );
                 }
 
