@@ -371,7 +371,7 @@ namespace osu.GameModes.Play.Rulesets.GaldaRexPainter
         /// </summary>
         private void ApplyLoadedPixels(uint[] pixels, int w, int h)
         {
-            Color[][] layers = new Color[8][];
+            Color[][] layers = new Color[LayerCount][];
             layers[0] = ConvertUintPixelsToColors(pixels);
             ApplyLoadedLayerColors(layers, 0);
         }
@@ -381,10 +381,10 @@ namespace osu.GameModes.Play.Rulesets.GaldaRexPainter
         /// </summary>
         private void ApplyLoadedPixelsV2(int w, int h, int activeLayerLoaded, int[] layerFormats, uint[][] layerData)
         {
-            Color[][] layers = new Color[8][];
-            for (int i = 0; i < 8 && i < layerData.Length; i++)
+            Color[][] layers = new Color[LayerCount][];
+            for (int i = 0; i < LayerCount && i < layerData.Length; i++)
             {
-                uint[][] one = new uint[8][];
+                uint[][] one = new uint[LayerCount][];
                 one[i] = layerData[i];
                 layers[i] = ConvertUintPixelsToColors(BuildCompositePixelsFromLayerData(w, h, layerFormats, one));
             }

@@ -47,7 +47,7 @@ namespace osu.GameModes.Play.Rulesets.GaldaRexPainter
             layersSpriteManager.Add(exportBtn.SpriteCollection);
 
             int perPage = 4;
-            int pageCount = (8 + perPage - 1) / perPage;
+            int pageCount = (LayerCount + perPage - 1) / perPage;
             if (layersPage < 0) layersPage = 0;
             if (layersPage >= pageCount) layersPage = pageCount - 1;
 
@@ -78,7 +78,7 @@ namespace osu.GameModes.Play.Rulesets.GaldaRexPainter
             int cardGap = 0;
             int innerW = cardW - 20;
             int innerH = 128;
-            int itemsInPage = Math.Min(perPage, 8 - layersPage * perPage);
+            int itemsInPage = Math.Min(perPage, LayerCount - layersPage * perPage);
             int totalW = itemsInPage * cardW + (itemsInPage - 1) * cardGap;
             int startLeft = (screenW - totalW + 55) / 2;
             int previewTop = oy + headerH;
@@ -512,7 +512,7 @@ namespace osu.GameModes.Play.Rulesets.GaldaRexPainter
         {
             Color clear = new Color(255, 255, 255, 0);
 
-            for (int l = 0; l < 8; l++)
+            for (int l = 0; l < LayerCount; l++)
             {
                 for (int i = 0; i < layerColors[l].Length; i++)
                     layerColors[l][i] = clear;

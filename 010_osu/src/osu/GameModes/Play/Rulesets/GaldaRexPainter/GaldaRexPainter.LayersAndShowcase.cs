@@ -19,12 +19,12 @@ namespace osu.GameModes.Play.Rulesets.GaldaRexPainter
     {
         private void InitLayers()
         {
-            layerColors   = new Color[8][];
-            layerVisible  = new bool[8];
-            layerNames    = new string[8];
+            layerColors   = new Color[LayerCount][];
+            layerVisible  = new bool[LayerCount];
+            layerNames    = new string[LayerCount];
             compositedColors = new Color[gridN * gridN];
 
-            for (int i = 0; i < 8; i++)
+            for (int i = 0; i < LayerCount; i++)
             {
                 layerColors[i]  = new Color[gridN * gridN];
                 layerVisible[i] = true;
@@ -40,7 +40,7 @@ namespace osu.GameModes.Play.Rulesets.GaldaRexPainter
             {
                 Color composite = Colors.Transparent;
 
-                for (int i = 0; i < 8; i++)
+                for (int i = 0; i < LayerCount; i++)
                 {
                     if (!layerVisible[i])
                         continue;
@@ -470,14 +470,14 @@ namespace osu.GameModes.Play.Rulesets.GaldaRexPainter
         private void LoadShowcaseEntryLayeredFromResources(string[] layerResourceNames, string title, string creator,
             string clientUsed, DateTime date)
         {
-            if (layerResourceNames == null || layerResourceNames.Length != 8)
+            if (layerResourceNames == null || layerResourceNames.Length != LayerCount)
                 return;
 
             int w = 0, h = 0;
-            int[] layerFormats = new int[8];
-            uint[][] layerData = new uint[8][];
+            int[] layerFormats = new int[LayerCount];
+            uint[][] layerData = new uint[LayerCount][];
 
-            for (int i = 0; i < 8; i++)
+            for (int i = 0; i < LayerCount; i++)
             {
                 string name = layerResourceNames[i];
                 uint[] px;
@@ -630,7 +630,7 @@ namespace osu.GameModes.Play.Rulesets.GaldaRexPainter
             if (!HasLayers)
                 return;
 
-            if (layer < 0 || layer >= 8)
+            if (layer < 0 || layer >= LayerCount)
                 return;
 
             activeLayer = layer;
@@ -648,7 +648,7 @@ namespace osu.GameModes.Play.Rulesets.GaldaRexPainter
                 return;
 
             int rowsPerPage = 4;
-            int pageCount = (8 + rowsPerPage - 1) / rowsPerPage;
+            int pageCount = (LayerCount + rowsPerPage - 1) / rowsPerPage;
 
             if (pageCount <= 1)
                 return;
@@ -668,12 +668,12 @@ namespace osu.GameModes.Play.Rulesets.GaldaRexPainter
             if (!HasLayers)
                 return;
 
-            if (layer < 0 || layer >= 8)
+            if (layer < 0 || layer >= LayerCount)
                 return;
 
             int visibleCount = 0;
 
-            for (int i = 0; i < 8; i++)
+            for (int i = 0; i < LayerCount; i++)
             {
                 if (layerVisible[i])
                     visibleCount++;

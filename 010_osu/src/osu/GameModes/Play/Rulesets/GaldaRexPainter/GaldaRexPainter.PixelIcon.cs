@@ -373,16 +373,16 @@ namespace osu.GameModes.Play.Rulesets.GaldaRexPainter
         private void ApplyLoadedLayerColors(Color[][] loadedLayers, int activeLayerLoaded)
         {
             // Clear all layers, copy what the file gave us, make all visible.
-            for (int i = 0; i < 8; i++)
+            for (int i = 0; i < LayerCount; i++)
                 Array.Clear(layerColors[i], 0, layerColors[i].Length);
-            int copyCount = Math.Min(loadedLayers.Length, 8);
+            int copyCount = Math.Min(loadedLayers.Length, LayerCount);
             for (int i = 0; i < copyCount; i++)
             {
                 if (loadedLayers[i] == null) continue;
                 int n = Math.Min(loadedLayers[i].Length, gridN * gridN);
                 Array.Copy(loadedLayers[i], layerColors[i], n);
             }
-            for (int i = 0; i < 8; i++)
+            for (int i = 0; i < LayerCount; i++)
             {
                 layerVisible[i] = true;
                 layerNames[i] = "Layer " + (i + 1);
@@ -462,7 +462,7 @@ namespace osu.GameModes.Play.Rulesets.GaldaRexPainter
         }
         bool HasAnyNonTransparentPixel()
         {
-            for (int layer = 0; layer < 8; layer++)
+            for (int layer = 0; layer < LayerCount; layer++)
             {
                 for (int i = 0; i < layerColors[layer].Length; i++)
                 {
@@ -686,7 +686,7 @@ namespace osu.GameModes.Play.Rulesets.GaldaRexPainter
                     DateTime.Now
                 );
 
-                for (int layer = 0; layer < 8; layer++)
+                for (int layer = 0; layer < LayerCount; layer++)
                 {
                     uint[] pixels = BuildLayerExportPixels(layer);
 
@@ -748,12 +748,12 @@ namespace osu.GameModes.Play.Rulesets.GaldaRexPainter
 		    uint[][] layerData)
 		{
 		    int count = w * h;
-		    Color[][] layers = new Color[8][];
+		    Color[][] layers = new Color[LayerCount][];
 		
-		    for (int layer = 0; layer < 8; layer++)
+		    for (int layer = 0; layer < LayerCount; layer++)
 		        layers[layer] = new Color[count];
 		
-		    for (int layer = 0; layer < 8; layer++)
+		    for (int layer = 0; layer < LayerCount; layer++)
 		    {
 		        uint[] data = layerData[layer];
 		        int format = layerFormats[layer];
@@ -810,7 +810,7 @@ namespace osu.GameModes.Play.Rulesets.GaldaRexPainter
 		    {
 		        Color composite = Color.TransparentWhite;
 		
-		        for (int layer = 0; layer < 8; layer++)
+		        for (int layer = 0; layer < LayerCount; layer++)
 		        {
 		            Color c = layers[layer][i];
 		            if (c.A > 0)
