@@ -142,7 +142,7 @@ namespace osu.GameModes.Play.Rulesets.GaldaRexPainter
             using (BinaryWriter bw = new BinaryWriter(ms))
             {
                 bw.Write(V3Magic);
-                bw.Write((byte)3);                      // version
+                bw.Write(V3Version);                    // version
                 bw.Write((ushort)w);
                 bw.Write((ushort)h);
                 bw.Write((byte)layerColors.Length);
@@ -169,7 +169,7 @@ namespace osu.GameModes.Play.Rulesets.GaldaRexPainter
 
             if (nonTransparent == 0)
             {
-                bw.Write((byte)0);                      // empty-layer skip
+                bw.Write(V3FmtEmpty);                   // empty-layer skip
                 return;
             }
 
@@ -177,17 +177,17 @@ namespace osu.GameModes.Play.Rulesets.GaldaRexPainter
             byte[] raw;
             if (colorSet.Count <= 255)
             {
-                encoding = 1;                            // palette
+                encoding = V3FmtPalette;                 // palette
                 raw = BuildPalettePayload(pixels, colorSet);
             }
             else if (nonTransparent < pixels.Length >> 1)
             {
-                encoding = 2;                            // sparse
+                encoding = V3FmtSparse;                  // sparse
                 raw = BuildSparsePayload(pixels);
             }
             else
             {
-                encoding = 3;                            // dense
+                encoding = V3FmtDense;                   // dense
                 raw = BuildDensePayload(pixels);
             }
 
@@ -300,7 +300,7 @@ namespace osu.GameModes.Play.Rulesets.GaldaRexPainter
                     byte[] magic = br.ReadBytes(V3Magic.Length);
                     for (int i = 0; i < V3Magic.Length; i++)
                         if (magic[i] != V3Magic[i]) return false;
-                    if (br.ReadByte() != 3) return false;   // version
+                    if (br.ReadByte() != V3Version) return false;   // version
                     w = br.ReadUInt16();
                     h = br.ReadUInt16();
                     fileLayerCount = br.ReadByte();
@@ -313,7 +313,7 @@ namespace osu.GameModes.Play.Rulesets.GaldaRexPainter
                     for (int li = 0; li < fileLayerCount; li++)
                     {
                         byte enc = br.ReadByte();
-                        if (enc == 0)
+                        if (enc == V3FmtEmpty)
                         {
                             layers[li] = new Color[lim];    // empty layer: all transparent
                             continue;
@@ -326,7 +326,7 @@ namespace osu.GameModes.Play.Rulesets.GaldaRexPainter
                         {
                             switch (enc)
                             {
-                                case 1:     // palette
+                                case V3FmtPalette:     // palette
                                     {
                                         int pc = rd.ReadByte();
                                         uint[] pal = new uint[pc];
@@ -338,7 +338,7 @@ namespace osu.GameModes.Play.Rulesets.GaldaRexPainter
                                         }
                                         break;
                                     }
-                                case 2:     // sparse
+                                case V3FmtSparse:     // sparse
                                     while (rms.Position + 8 <= rms.Length)
                                     {
                                         uint idxSp = rd.ReadUInt32();
@@ -347,7 +347,7 @@ namespace osu.GameModes.Play.Rulesets.GaldaRexPainter
                                             arr[idxSp] = UintToColor(col);
                                     }
                                     break;
-                                case 3:     // dense
+                                case V3FmtDense:     // dense
                                     {
                                         int can = Math.Min(lim, dec.Length / 4);
                                         for (int r = 0; r < can; r++)
