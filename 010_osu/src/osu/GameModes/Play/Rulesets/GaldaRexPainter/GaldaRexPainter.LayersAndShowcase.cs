@@ -485,7 +485,7 @@ namespace osu.GameModes.Play.Rulesets.GaldaRexPainter
 
                 if (string.IsNullOrEmpty(name) || !LoadTextureAsPixelIcon(name, out lw, out lh, out px))
                 {
-                    layerFormats[i] = 0;
+                    layerFormats[i] = PixelLayerFormatSparse;
                     layerData[i] = new uint[0];
                     continue;
                 }

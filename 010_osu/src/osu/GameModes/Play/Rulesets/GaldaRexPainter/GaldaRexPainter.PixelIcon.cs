@@ -645,18 +645,18 @@ namespace osu.GameModes.Play.Rulesets.GaldaRexPainter
             uint[] runs = BuildRunLayerData(pixels);
 
             data = sparse;
-            int format = 0;
+            int format = PixelLayerFormatSparse;
 
             if (runs.Length < data.Length)
             {
                 data = runs;
-                format = 2;
+                format = PixelLayerFormatRuns;
             }
 
             if (dense.Length < data.Length)
             {
                 data = dense;
-                format = 1;
+                format = PixelLayerFormatDense;
             }
 
             return format;
@@ -761,7 +761,7 @@ namespace osu.GameModes.Play.Rulesets.GaldaRexPainter
 		        if (data == null || data.Length == 0)
 		            continue;
 		
-		        if (format == 0)
+		        if (format == PixelLayerFormatSparse)
 		        {
 		            // Sparse:
 		            // index, packedColor, index, packedColor, ...
@@ -774,7 +774,7 @@ namespace osu.GameModes.Play.Rulesets.GaldaRexPainter
 		                layers[layer][p] = UintToColor(data[i + 1]);
 		            }
 		        }
-		        else if (format == 1)
+		        else if (format == PixelLayerFormatDense)
 		        {
 		            // Dense:
 		            // width*height color values in row-major order.
@@ -782,7 +782,7 @@ namespace osu.GameModes.Play.Rulesets.GaldaRexPainter
 		            for (int i = 0; i < limit; i++)
 		                layers[layer][i] = UintToColor(data[i]);
 		        }
-		        else if (format == 2)
+		        else if (format == PixelLayerFormatRuns)
 		        {
 		            // Ordered literal-run encoding:
 		            // start, length, packedColor
