@@ -967,7 +967,7 @@ namespace osu.GameModes.Play.Rulesets.GaldaRexPainter
             {
                 brushSizeSlider = new pSliderBar(
                     sliderSpriteManager,
-                    1, BrushSizeMax, brushSize,
+                    BrushSizeMin, BrushSizeMax, brushSize,
                     new Vector2(rx, ry),
                     FiveByFourAspectRatio ? 70 : 100,
                     pSliderBar.SliderColorScheme.White,
@@ -977,7 +977,7 @@ namespace osu.GameModes.Play.Rulesets.GaldaRexPainter
                 brushSizeSlider.ValueChanged += delegate(object sender, EventArgs args)
                 {
                     int val = (int)Math.Round(brushSizeSlider.current);
-                    val = Math.Max(1, Math.Min(BrushSizeMax, val));
+                    val = Math.Max(BrushSizeMin, Math.Min(BrushSizeMax, val));
 
                     if (val != brushSize)
                     {
@@ -1018,7 +1018,7 @@ namespace osu.GameModes.Play.Rulesets.GaldaRexPainter
             {
                 backgroundDimSlider = new pSliderBar(
                     sliderSpriteManager,
-                    0, 100, ConfigManager.sPainterBackgroundDim,
+                    BackgroundDimMin, BackgroundDimMax, ConfigManager.sPainterBackgroundDim,
                     new Vector2(rx + 3, ry),
                     FiveByFourAspectRatio ? 70 : 100,
                     pSliderBar.SliderColorScheme.White,
@@ -1031,7 +1031,7 @@ namespace osu.GameModes.Play.Rulesets.GaldaRexPainter
                         return;
 
                     int val = (int)Math.Round(backgroundDimSlider.current);
-                    val = Math.Max(0, Math.Min(BackgroundDimMax, val));
+                    val = Math.Max(BackgroundDimMin, Math.Min(BackgroundDimMax, val));
 
                     if (val != _bgDimPercent)
                     {

@@ -532,7 +532,7 @@ namespace osu.GameModes.Play.Rulesets.GaldaRexPainter
         {
             bool changed = false;
 
-            float baseHalf = (Math.Max(1, brushSize) - 1) * 0.5f;
+            float baseHalf = (Math.Max(BrushSizeMin, brushSize) - 1) * 0.5f;
             int r = (int)Math.Ceiling(baseHalf);
             float inscribed = baseHalf * baseHalf;
 

@@ -80,7 +80,7 @@ namespace osu.GameModes.Play.Rulesets.GaldaRexPainter
 
         private void SetBackgroundDim(int percent)
         {
-            _bgDimPercent = OsuMathHelper.Clamp(percent, 0, BackgroundDimMax);
+            _bgDimPercent = OsuMathHelper.Clamp(percent, BackgroundDimMin, BackgroundDimMax);
 
             if (backgroundDimValue != null)
                 backgroundDimValue.Text = _bgDimPercent + "%";
