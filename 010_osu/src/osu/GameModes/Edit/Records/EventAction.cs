@@ -61,11 +61,11 @@ namespace osu.GameModes.Edit.Records
 		private void backupTransformationData(EventRecord.TransformationData data)
 		{
 			if (data == null) return;
-			// ChangeSetTransformations records into addedTransformations, ChangeState into
+			// EventAddTransformation records into addedTransformations, EventRemoveTransformation into
 			// removedTransformations; any other Type throws.
 			switch (Type)
 			{
-				case ActionType.ChangeSetTransformations:
+				case ActionType.EventAddTransformation:
 					if (!addedTransformations.Contains(data))
 					{
 						IsActive = true;
@@ -74,7 +74,7 @@ namespace osu.GameModes.Edit.Records
 						newObjectCount = 0;
 					}
 					break;
-				case ActionType.ChangeState:
+				case ActionType.EventRemoveTransformation:
 					if (!removedTransformations.Contains(data))
 					{
 						IsActive = true;

@@ -16,7 +16,7 @@ namespace osu.GameModes.Edit.Records.Events.Actions
         internal EventColourAction(EventRecord record, Modifier mod)
             : base(record, mod)
         {
-            Type = ActionType.EventPositionXY;
+            Type = ActionType.EventColourChange;
         }
         internal override bool SetBackupData()
         {
