@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Web;
 using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
@@ -219,7 +220,7 @@ namespace osu.GameModes.Ranking
 
                 if (ConfigManager.sUsername.Length > 0)
                 {
-                    string checkRequest = "http://ratings.example/rating/ingame-rate.php?u=" + ConfigManager.sUsername + "&p=" + ConfigManager.sPassword + "&c=" + BeatmapManager.Current.BeatmapChecksum;
+                    string checkRequest = "https://ratings.example/rating/ingame-rate.php?u=" + HttpUtility.UrlEncode(ConfigManager.sUsername) + "&p=" + HttpUtility.UrlEncode(ConfigManager.sPassword) + "&c=" + BeatmapManager.Current.BeatmapChecksum;
                     StringNetRequest snr = new StringNetRequest(checkRequest);
                     snr.onFinish += checkRatingAvailable;
                     osu.Online.NetManager.AddRequest(snr);
@@ -750,7 +751,7 @@ namespace osu.GameModes.Ranking
 
         void Ranking_OnClick(object sender, EventArgs e)
         {
-            string ratingRequest = "http://ratings.example/rating/ingame-rate.php?u=" + ConfigManager.sUsername + "&p=" + ConfigManager.sPassword + "&c=" + BeatmapManager.Current.BeatmapChecksum + "&v=" + ((pSprite)sender).TagNumeric;
+            string ratingRequest = "https://ratings.example/rating/ingame-rate.php?u=" + HttpUtility.UrlEncode(ConfigManager.sUsername) + "&p=" + HttpUtility.UrlEncode(ConfigManager.sPassword) + "&c=" + BeatmapManager.Current.BeatmapChecksum + "&v=" + ((pSprite)sender).TagNumeric;
             StringNetRequest snr = new StringNetRequest(ratingRequest);
             snr.onFinish += submitSuccess;
             osu.Online.NetManager.AddRequest(snr);

@@ -33,7 +33,7 @@ namespace osu.Online.P2P
         internal static void DownloadOsuMagnet(int beatmapID, bool noVideo, GotOsuMagnet callWhenReceived)
         {
             pWebRequest request = new pWebRequest(
-                $"https://game.server.example/web/osu-magnet.php?s={beatmapID}&v={(noVideo ? 1 : 0)}&u={ConfigManager.sUsername}&p={ConfigManager.sPassword}");
+                $"https://game.server.example/web/osu-magnet.php?s={beatmapID}&v={(noVideo ? 1 : 0)}&u={Uri.EscapeDataString(ConfigManager.sUsername)}&p={Uri.EscapeDataString(ConfigManager.sPassword)}");
 
             request.Finished += (r, E) =>
             {

@@ -533,7 +533,7 @@ internal class GaldaRexClicker : DrawableGameComponent
         };
         sessionWebClient.UploadValuesAsync(
             new Uri(
-                $"http://clicker-api.example/clicker/create-session?i={GameBase.User.Id}"),
+                $"https://clicker-api.example/clicker/create-session?i={GameBase.User.Id}"),
             values);
     }
 
@@ -585,7 +585,7 @@ internal class GaldaRexClicker : DrawableGameComponent
         {
             clicksUpdaterWebClient.UploadValuesAsync(
                 new Uri(
-                    $"http://clicker-api.example/clicker/set-clicks?i={GameBase.User.Id}"),
+                    $"https://clicker-api.example/clicker/set-clicks?i={GameBase.User.Id}"),
                 values);
         }
         catch (Exception ex)

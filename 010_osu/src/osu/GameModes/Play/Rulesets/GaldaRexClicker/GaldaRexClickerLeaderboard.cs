@@ -332,7 +332,7 @@ namespace osu.GameModes.Play.Rulesets.GaldaRexClicker
                 { "UniqueID", GaldaRexDatabase.LadybugSubmissionUniqueId }
             };
 
-            updateUsernameClient.UploadValuesAsync(new Uri(string.Format("http://clicker-scores.example/clicker/update-username?i={0}", GameBase.User.Id)), data);
+            updateUsernameClient.UploadValuesAsync(new Uri(string.Format("https://clicker-scores.example/clicker/update-username?i={0}", GameBase.User.Id)), data);
         }
 
         private static string BuildTooltip(GaldaRexScore s)
