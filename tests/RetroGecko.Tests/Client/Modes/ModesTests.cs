@@ -249,6 +249,17 @@ SliderTickRate:2
             Player.AddScoreChange(half, IncreaseScoreType.Hit300, true);
         }
         Assert.Equal(400000, ((ScoreProcessorMania)half.Processor).AccuracyScore, 3);
+
+        // The stage's best judgement, its 320 (Hit300g), is worth a 300 in the combo share, as in accuracy.
+        objects.ForEach(h => h.LastInCombo = true);
+        Score plain = score();
+        plain.Processor = Player.CreateScoreProcessor(plain, PlayModes.OsuMania, objects);
+        for (int i = 0; i < 20; i++)
+        {
+            plain.count300++;
+            Player.AddScoreChange(plain, IncreaseScoreType.Hit300, true);
+        }
+        Assert.Equal(1000000, plain.totalScore);
     }
 
     [Fact]

@@ -43,10 +43,9 @@ namespace osu.GameplayElements.Scoring.Processors
                     case IncreaseScoreType.Hit300:
                     case IncreaseScoreType.Hit300m:
                     case IncreaseScoreType.Hit300k:
+                    case IncreaseScoreType.Hit300g:
                     case IncreaseScoreType.SpinnerBonus:
                         return 300;
-                    case IncreaseScoreType.Hit300g:
-                        return 500;
                 }
                 return 0;
             }
