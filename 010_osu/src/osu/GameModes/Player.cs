@@ -1802,7 +1802,7 @@ namespace osu.GameModes.Play
                 return false;
 
             AudioEngine.VolumeUniversal = Math.Min(100,
-                                        AudioEngine.VolumeMusicRaw +
+                                        AudioEngine.VolumeUniversal +
                                         5);
             return true;
         }
@@ -1818,7 +1818,7 @@ namespace osu.GameModes.Play
                     break;
                 case Keys.Up:
                     AudioEngine.VolumeUniversal = Math.Min(100,
-                                                AudioEngine.VolumeMusicRaw +
+                                                AudioEngine.VolumeUniversal +
                                                 5);
                     return true;
             }

@@ -377,6 +377,31 @@ public partial class PlayerTests : IDisposable
     }
 
     [Fact]
+    public void DownAndUpStepTheOverallVolumeByFiveFromItself()
+    {
+        int universal = AudioEngine.VolumeUniversal, music = AudioEngine.VolumeMusicRaw;
+        start();
+        try
+        {
+            AudioEngine.SetVolumeUniversal(50);
+            AudioEngine.VolumeMusicRaw = 80;
+            // The game's volume metre, once started, lowers it by another 5 after the player's own step.
+            window.Key(Keys.Down);
+            InputManager.UpdateFrame();
+            int lowered = AudioEngine.VolumeUniversal;
+            Assert.InRange(lowered, 40, 45);
+            window.Key(Keys.Up);
+            InputManager.UpdateFrame();
+            Assert.Equal(lowered + 5, AudioEngine.VolumeUniversal);
+        }
+        finally
+        {
+            AudioEngine.SetVolumeUniversal(universal);
+            AudioEngine.VolumeMusicRaw = music;
+        }
+    }
+
+    [Fact]
     public void EscapePausesAndThePauseMenusBackButtonLeavesForSongSelect()
     {
         start();
