@@ -97,7 +97,7 @@ public class DiscordIntegration : IDisposable
             _presence.Details = BeatmapManager.Current.DisplayTitleFull;
 
         if (GameBase.User.Id >= 1)
-            _presence.Assets.SmallImageText += $" | ralrarex (#{GameBase.User.Rank:N0})";
+            _presence.Assets.SmallImageText += $" | {GameBase.User.Name} (#{GameBase.User.Rank:N0})";
 
         _client.SetPresence(_presence);
     }
