@@ -126,6 +126,13 @@ public class WebScreensTests : IDisposable
         waitFor(() => select.InfoCache.ContainsKey(local));
         Assert.Equal("hello from the stand-in", select.InfoCache[local]["motd"]);
         Assert.Equal(true, select.InfoCache[local]["online"]);
+
+        // A server whose info answer is no JSON object is listed online but not compatible.
+        File.WriteAllText(Path.Combine(data, "infos.json"), "null");
+        select = new ServerSelect();
+        select.Show(0);
+        waitFor(() => select.InfoCache.ContainsKey(local));
+        Assert.Equal(false, select.InfoCache[local]["compatible"]);
     }
 
     [Fact]

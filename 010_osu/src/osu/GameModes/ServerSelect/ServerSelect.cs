@@ -707,11 +707,20 @@ namespace osu.GameModes.ServerSelect
             else
             {
 
-                infos = JsonConvert.DeserializeObject<Dictionary<string, object>>(request.ResponseString);
+                Dictionary<string, object> answer = null;
+                try
+                {
+                    answer = JsonConvert.DeserializeObject<Dictionary<string, object>>(request.ResponseString);
+                }
+                catch (JsonException)
+                {
+                }
 
                 online = true;
 
-                aerisCompatible = true;
+                // An answer that is no JSON object leaves the server online but not compatible.
+                aerisCompatible = answer != null;
+                infos = answer ?? infos;
             }
 
             infos["online"] = online;
