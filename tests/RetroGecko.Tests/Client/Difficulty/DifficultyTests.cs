@@ -1,8 +1,14 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
+using System.Reflection;
 using System.Text;
 using osu.GameplayElements.Beatmaps;
+using osu.GameplayElements.Beatmaps.Difficulty.Preprocessing;
+using osu.GameplayElements.Beatmaps.Difficulty.Rulesets.Osu;
+using osu.GameplayElements.Beatmaps.Difficulty.Rulesets.Osu.Evaluators.Aim;
+using osu.GameplayElements.Beatmaps.Difficulty.Rulesets.Osu.Preprocessing;
 using osu.GameplayElements.Scoring;
 using osu.Helpers;
 using osu_common;
@@ -99,6 +105,25 @@ SliderTickRate:1
         Assert.Equal(2, shown.Count);
         Assert.Contains(flashlight.ToString("0.00", System.Globalization.CultureInfo.InvariantCulture), shown.Values);
         Assert.Equal(new[] { "Aim", "Speed", "Flashlight" }, strains.Keys);
+    }
+
+    [Fact]
+    public void ACircleWhereTheCursorLeftASliderGivesAFlowAimValueAndNoNaN()
+    {
+        // A circle, a slider from the same spot whose lagging cursor ends at x 195.328186, and a circle right there.
+        string dir = Path.Combine(BeatmapManager.SongsDirectory, "still");
+        Directory.CreateDirectory(dir);
+        File.WriteAllText(Path.Combine(dir, "still.osu"), "osu file format v14\n\n[Metadata]\nTitle:Still\n\n[Difficulty]\nCircleSize:4\n" +
+            "OverallDifficulty:7\nApproachRate:8\nSliderMultiplier:1.6\nSliderTickRate:1\n\n[TimingPoints]\n0,333.333,4,1,0,100,1,0\n\n" +
+            "[HitObjects]\n100,100,1000,5,0\n100,100,2000,1,0\n100,100,3000,2,0,L|300:100,1,200\n195.328186,100,4000,1,0\n");
+        BeatmapManager.ProcessBeatmaps();
+        using var calculator = BeatmapManager.BeatmapAvailable.Find(b => b.Title == "Still").CreateDifficultyCalculator(PlayModes.Osu);
+        calculator.GetDifficulty(Mods.None, null, null);
+        List<DifficultyHitObject> objects = ((IEnumerable<DifficultyHitObject>)typeof(OsuDifficultyCalculator)
+            .GetMethod("CreateDifficultyHitObjects", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(calculator, null)).ToList();
+
+        Assert.Equal(0, ((OsuDifficultyHitObject)objects[2]).LazyJumpDistance);
+        Assert.False(double.IsNaN(FlowAimEvaluator.EvaluateDifficultyOf(objects[2], true)));
     }
 
     [Fact]

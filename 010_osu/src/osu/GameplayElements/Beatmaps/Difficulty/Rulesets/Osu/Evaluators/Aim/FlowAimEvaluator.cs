@@ -99,8 +99,8 @@ namespace osu.GameplayElements.Beatmaps.Difficulty.Rulesets.Osu.Evaluators.Aim
                           SnapAimEvaluator.CalcAngleAcuteness(osuCurrObj.Angle.Value) * overlapImportance;
             }
 
-            // Add velocity change bonus.
-            if (Math.Max(LastMovementJudge, result) != 0)
+            // Add velocity change bonus, when either plain jump speed is above zero.
+            if (Math.Max(LastMovementJudge, withSliderTravelDistance ? jumpDistance / minJumpTime : result) != 0)
             {
                 if (withSliderTravelDistance)
                 {
