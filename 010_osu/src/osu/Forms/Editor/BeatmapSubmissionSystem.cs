@@ -89,8 +89,8 @@ namespace osu.Forms.Editor
                 string[] args = response.Split('\n');
 
                 if (args[0] == "ranked") {
-					MessageBox.Show(this, "This beatmap is already ranked.  Updates to ranked maps are not supported currently!");
-					Close();
+					// The completion handler shows it and closes the window, on the window's own thread.
+					error = "This beatmap is already ranked.  Updates to ranked maps are not supported currently!";
 					return;
 				}
 
@@ -240,9 +240,10 @@ namespace osu.Forms.Editor
 			download.Text = ConfigManager.sWebHost + "/bss/" + oszFilename.Replace(" ", "%20");
 			
 			if (uploadError) {
-				if (DialogResult.Yes == MessageBox.Show(this, "Error during upload.  Retry?", "osu!", MessageBoxButtons.YesNo, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1))
+				if (DialogResult.Yes == MessageBox.Show(this, "Error during upload.  Retry?", "osu!", MessageBoxButtons.YesNo, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1)) {
 					bgWeb.RunWorkerAsync();
-				else {
+					return;
+				} else {
 					Close();
 					return;
 				}
@@ -284,7 +285,8 @@ namespace osu.Forms.Editor
 				progress = (int)((i + 1) / (float)osuUploadTickets.Count * 100);
 			}
 
-			if (oszFilename != null)
+			// A failed upload keeps the archive for a retry; closing the window deletes it.
+			if (oszFilename != null && !uploadError)
                 File.Delete(oszFilename);
 		}
 
