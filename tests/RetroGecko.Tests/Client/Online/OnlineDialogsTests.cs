@@ -159,9 +159,13 @@ public class OnlineDialogsTests : IDisposable
         File.WriteAllText(Path.Combine(data, "nominations.txt"), nominations);
         RankingPanel panel = new RankingPanel("Ranking Panel", false, new List<Beatmap> { beatmap("map1"), beatmap("map2") });
         GameBase.ShowDialog(panel);
-        // the loading thread adds its sprites until it takes the spinner away; read them only then
+        // once the lookups end, the game loop adds the panel's sprites and takes the spinner away; read them only then
         pSprite spinner = (pSprite)typeof(RankingPanel).GetField("spinner", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(panel);
-        waitFor(() => !panel.SpriteCollection.Contains(spinner));
+        waitFor(() =>
+        {
+            GameBase.Scheduler.Update();
+            return !panel.SpriteCollection.Contains(spinner);
+        });
         Assert.NotNull(text(panel.SpriteCollection.ToList(), shown));
         return panel;
     }

@@ -917,21 +917,28 @@ namespace osu.GameModes.Select
 
                 // diff text
                 string diffText = b.Artist + " - " + b.Title + " [" + b.Version + "]";
-                pText diffLabel = AddText(diffText, 320, 2, 10, false, colour);
+                uiActions.Add(() =>
+                {
+                    pText diffLabel = AddText(diffText, 320, 2, 10, false, colour);
 
-                BeatmapTexts.Add(diffLabel);
+                    BeatmapTexts.Add(diffLabel);
 
-                diffLabel.FadeInFromZero(300);
-                CurrentHeight += 12;
+                    diffLabel.FadeInFromZero(300);
+                    CurrentHeight += 12;
+                });
 
                 Total++;
             }
 
-            foreach (Action a in uiActions)
-                a();
+            // The sprites are added on the game thread, between its frames.
+            GameBase.Scheduler.Add(() =>
+            {
+                foreach (Action a in uiActions)
+                    a();
 
-            // show ui stuff
-            FinalizeStatusUI();
+                // show ui stuff
+                FinalizeStatusUI();
+            });
         }
 
 
