@@ -1815,7 +1815,7 @@ namespace osu.GameModes.Play
                     AudioEngine.VolumeUniversal = Math.Max(0,
                                                 AudioEngine.VolumeUniversal -
                                                 5);
-                    break;
+                    return true;
                 case Keys.Up:
                     AudioEngine.VolumeUniversal = Math.Min(100,
                                                 AudioEngine.VolumeUniversal +

@@ -380,22 +380,23 @@ public partial class PlayerTests : IDisposable
     public void DownAndUpStepTheOverallVolumeByFiveFromItself()
     {
         int universal = AudioEngine.VolumeUniversal, music = AudioEngine.VolumeMusicRaw;
+        // The game's volume metre takes the same keys on any screen that leaves them.
+        osu.GameModes.Play.Components.VolumeMetre metre = new osu.GameModes.Play.Components.VolumeMetre(GameBase.spriteManagerOverlay);
         start();
         try
         {
             AudioEngine.SetVolumeUniversal(50);
             AudioEngine.VolumeMusicRaw = 80;
-            // The game's volume metre, once started, lowers it by another 5 after the player's own step.
             window.Key(Keys.Down);
             InputManager.UpdateFrame();
-            int lowered = AudioEngine.VolumeUniversal;
-            Assert.InRange(lowered, 40, 45);
+            Assert.Equal(45, AudioEngine.VolumeUniversal);
             window.Key(Keys.Up);
             InputManager.UpdateFrame();
-            Assert.Equal(lowered + 5, AudioEngine.VolumeUniversal);
+            Assert.Equal(50, AudioEngine.VolumeUniversal);
         }
         finally
         {
+            metre.Dispose();
             AudioEngine.SetVolumeUniversal(universal);
             AudioEngine.VolumeMusicRaw = music;
         }
